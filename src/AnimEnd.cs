@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimEnd : MonoBehaviour {
+    public HallUIHandler HallScript;
+    public void DaoHangAnimEnd()
+    {
+        HallScript.AnimDone();
+    }
+}

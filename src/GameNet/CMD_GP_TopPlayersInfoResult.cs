@@ -9,7 +9,7 @@ namespace GameNet {
     /// 50-slot array mirrors the server-side record limit.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct CMD_GP_TopPlayersInfoResoult {
+    public struct CMD_GP_TopPlayersInfoResult {
         public uint lResultCode;
         public byte cbRankBoardType;
         public ushort wItemCount;

@@ -1,0 +1,205 @@
+// The host's part: plays the game's scenes as the Unity player would. Boots the engine stand-in, loads the
+// start scene, ticks frames in real time and reads typed commands from standard input (see README).
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+static class Program
+{
+    const float FrameSeconds = 1f / 30f;
+    static readonly Stopwatch s_Clock = Stopwatch.StartNew();
+    static double s_LastFrame;
+    static bool s_Quit;
+
+    static int Main(string[] args)
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        EngineHost.SceneNames = Scenes.Names;
+        EngineHost.SceneBuilder = Scenes.Build;
+        EngineHost.QuitRequested += () => s_Quit = true;
+        EngineHost.Boot(args.Length > 0 ? args[0] : "GameLand");
+
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        Thread reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+                lines.Add(line);
+            lines.CompleteAdding();
+        }) { IsBackground = true };
+        reader.Start();
+
+        while (!s_Quit)
+        {
+            string line;
+            if (lines.TryTake(out line, 0))
+                Execute(line.Trim());
+            else if (lines.IsCompleted)
+                break;
+            else
+                Frame();
+        }
+        return 0;
+    }
+
+    /// <summary>Runs one frame with the real time that has passed, keeping about 30 frames a second.</summary>
+    static void Frame()
+    {
+        double now = s_Clock.Elapsed.TotalSeconds;
+        double wait = s_LastFrame + FrameSeconds - now;
+        if (wait > 0)
+        {
+            Thread.Sleep(TimeSpan.FromSeconds(wait));
+            now = s_Clock.Elapsed.TotalSeconds;
+        }
+        float dt = (float)Math.Min(now - s_LastFrame, 0.25);
+        s_LastFrame = now;
+        EngineHost.Tick(dt);
+    }
+
+    static void Execute(string line)
+    {
+        if (line.Length == 0 || line.StartsWith("#"))
+            return;
+        string[] p = line.Split(new[] { ' ' }, 2);
+        string rest = p.Length > 1 ? p[1].Trim() : "";
+        try
+        {
+            switch (p[0])
+            {
+                case "click": Click(rest); break;
+                case "call": Call(rest); break;
+                case "input": Input(rest); break;
+                case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+                case "show": Show(rest); break;
+                case "quit": s_Quit = true; break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | wait SECONDS | show [PATH] | quit"); break;
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("! " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+        }
+        Frame();
+    }
+
+    static void Wait(float seconds)
+    {
+        double end = s_Clock.Elapsed.TotalSeconds + seconds;
+        while (!s_Quit && s_Clock.Elapsed.TotalSeconds < end)
+            Frame();
+    }
+
+    static GameObject Require(string path)
+    {
+        GameObject go = EngineHost.FindExisting(path);
+        if (go == null)
+            throw new ArgumentException("no object at " + path);
+        return go;
+    }
+
+    static void Click(string path)
+    {
+        GameObject go = Require(path);
+        if (!go.activeInHierarchy)
+            throw new ArgumentException(path + " is not active");
+        Toggle toggle;
+        Button button;
+        if (go.TryGetComponent(out toggle))
+        {
+            if (toggle.interactable)
+                toggle.isOn = !toggle.isOn;
+        }
+        else if (go.TryGetComponent(out button))
+        {
+            if (button.interactable)
+                button.onClick.Invoke();
+        }
+        else
+            throw new ArgumentException("no Button or Toggle at " + path);
+    }
+
+    static void Input(string rest)
+    {
+        string[] p = rest.Split(new[] { ' ' }, 2);
+        InputField field;
+        if (!Require(p[0]).TryGetComponent(out field))
+            throw new ArgumentException("no InputField at " + p[0]);
+        field.text = p.Length > 1 ? p[1] : "";
+        field.onEndEdit.Invoke(field.text);
+    }
+
+    /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>
+    static void Call(string rest)
+    {
+        string[] p = rest.Split(new[] { ' ' }, 2);
+        int dot = p[0].LastIndexOf('.');
+        string script = p[0].Substring(0, dot), method = p[0].Substring(dot + 1);
+        string[] args = p.Length > 1 ? p[1].Split(' ') : new string[0];
+        foreach (MonoBehaviour mb in EngineHost.Behaviours())
+        {
+            if (mb.GetType().Name != script)
+                continue;
+            foreach (MethodInfo mi in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            {
+                ParameterInfo[] ps = mi.GetParameters();
+                if (mi.Name != method || ps.Length != args.Length)
+                    continue;
+                object[] values = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                {
+                    Type t = ps[i].ParameterType;
+                    values[i] = t.IsEnum ? Enum.Parse(t, args[i]) : Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+                }
+                object result = mi.Invoke(mb, values);
+                if (result is System.Collections.IEnumerator routine)
+                    mb.StartCoroutine(routine);
+                else if (mi.ReturnType != typeof(void))
+                    Console.WriteLine("= " + result);
+                return;
+            }
+            throw new ArgumentException(script + " has no public method " + method + " with " + args.Length + " arguments");
+        }
+        throw new ArgumentException("no script " + script + " in the loaded scenes");
+    }
+
+    /// <summary>Prints the active objects under the path (all roots when none) with their texts.</summary>
+    static void Show(string path)
+    {
+        if (path.Length > 0)
+            Print(Require(path), 0);
+        else
+            foreach (GameObject root in EngineHost.RootObjects())
+                Print(root, 0);
+    }
+
+    static void Print(GameObject go, int depth)
+    {
+        if (!go.activeInHierarchy)
+            return;
+        StringBuilder sb = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
+        Text text;
+        InputField field;
+        Toggle toggle;
+        Image image;
+        if (go.TryGetComponent(out text))
+            sb.Append(" \"").Append(text.text).Append('"');
+        if (go.TryGetComponent(out field))
+            sb.Append(" [input \"").Append(field.text).Append("\"]");
+        if (go.TryGetComponent(out toggle))
+            sb.Append(toggle.isOn ? " [on]" : " [off]");
+        else if (go.TryGetComponent(out Button _))
+            sb.Append(" [button]");
+        if (go.TryGetComponent(out image) && image.sprite != null)
+            sb.Append(" <").Append(image.sprite.name).Append('>');
+        Console.WriteLine(sb.ToString());
+        foreach (Transform child in go.transform)
+            Print(child.gameObject, depth + 1);
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the Unity engine (no renderer, physics, sound or scene files): UnityEvent and UnityAction.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public abstract class UnityEventBase
+    {
+        protected readonly List<Delegate> m_Calls = new List<Delegate>();
+
+        public int GetPersistentEventCount() { return 0; }
+
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+
+        /// <summary>Listeners in the order they were added (the host reads them to press a button).</summary>
+        internal Delegate[] Calls { get { return m_Calls.ToArray(); } }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { m_Calls.Add(call); }
+
+        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
+
+        public void Invoke()
+        {
+            foreach (Delegate d in Calls)
+                ((UnityAction)d)();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
+
+        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate d in Calls)
+                ((UnityAction<T0>)d)(arg0);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) { m_Calls.Add(call); }
+
+        public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate d in Calls)
+                ((UnityAction<T0, T1>)d)(arg0, arg1);
+        }
+    }
+}

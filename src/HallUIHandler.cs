@@ -533,7 +533,7 @@ public class HallUIHandler : MonoBehaviour
             if (errorStr.Equals(string.Empty))
             {
                 Hall.SCCheckInCount checkIn = JsonReader.Deserialize<Hall.SCCheckInCount>(data);
-                Looms.QueueOnMainThread(() =>
+                Loom.QueueOnMainThread(() =>
                 {
                     BrileZo.GlobalUserInfo_wawaji.setUserGold(checkIn.gold);
                     UpdateSignUI(checkIn, true);
@@ -680,7 +680,7 @@ public class HallUIHandler : MonoBehaviour
         {
             SCSuccessRank recordsRet = JsonReader.Deserialize<SCSuccessRank>(jsonData);
             Debug.Log("充值排行榜记录数目为： " + recordsRet.users.Length);
-            Looms.QueueOnMainThread(() =>
+            Loom.QueueOnMainThread(() =>
             {
                 updatePayRankUI(recordsRet);
             });
@@ -794,7 +794,7 @@ public class HallUIHandler : MonoBehaviour
         {
             SCSuccessRank recordsRet = JsonReader.Deserialize<SCSuccessRank>(jsonData);
             Debug.Log("排行榜记录数目为： " + recordsRet.users.Length);
-            Looms.QueueOnMainThread(() =>
+            Loom.QueueOnMainThread(() =>
             {
                 updateSuccessRankUI(recordsRet);
             });
@@ -874,7 +874,7 @@ public class HallUIHandler : MonoBehaviour
         {
             allAddressInfos = JsonReader.Deserialize<SCAddresss>(jsonData);
             Debug.Log("地址记录数目为： " + allAddressInfos.addrs.Length);
-            Looms.QueueOnMainThread(updateAddressUI);
+            Loom.QueueOnMainThread(updateAddressUI);
         }
         else
         {
@@ -968,7 +968,7 @@ public class HallUIHandler : MonoBehaviour
             if (errStr.Equals(string.Empty))
             {
                 allAddressInfos = newAddrs;
-                Looms.QueueOnMainThread(updateAddressUI);
+                Loom.QueueOnMainThread(updateAddressUI);
             }
             else
             {
@@ -1014,7 +1014,7 @@ public class HallUIHandler : MonoBehaviour
         Debug.Log("支付返回：" + jsonData);
         if (errorStr.Equals(string.Empty))
         {
-            Looms.QueueOnMainThread(() =>
+            Loom.QueueOnMainThread(() =>
             {
                 SCPrePayID info = JsonReader.Deserialize<SCPrePayID>(jsonData);
                 PlayerPrefs.SetString("H5PayURL", info.trade);
@@ -1048,7 +1048,7 @@ public class HallUIHandler : MonoBehaviour
         {
             BrileZo.GlobalUserInfo_wawaji.GetInstance().WawaList = JsonReader.Deserialize<SCWawaList>(jsonData);
             Debug.Log("显示娃娃列表：" + jsonData + "111");
-            Looms.QueueOnMainThread(updateWawaList);
+            Loom.QueueOnMainThread(updateWawaList);
         }
         else
         {
@@ -1156,7 +1156,7 @@ public class HallUIHandler : MonoBehaviour
             SCWaWaExchangeRet info = JsonReader.Deserialize<SCWaWaExchangeRet>(jsonData);
             BrileZo.GlobalUserInfo_wawaji.GetInstance().WawaList = info.list;
             BrileZo.GlobalUserInfo_wawaji.setUserGold(info.gold);
-            Looms.QueueOnMainThread(() => {
+            Loom.QueueOnMainThread(() => {
                 transform.Find("Window/Glod/GlodCount").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getUserGold().ToString();
                 updateWawaList();
             });
@@ -1176,7 +1176,7 @@ public class HallUIHandler : MonoBehaviour
             Hall.SCUserInfoRet info = JsonReader.Deserialize<Hall.SCUserInfoRet>(jsonData);
             int golds = (int)info.gold;
             BrileZo.GlobalUserInfo_wawaji.setUserGold(golds);
-            Looms.QueueOnMainThread(() => {
+            Loom.QueueOnMainThread(() => {
                 transform.Find("Window/Glod/GlodCount").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getUserGold().ToString();
             });
         }
@@ -1318,7 +1318,7 @@ public class HallUIHandler : MonoBehaviour
                 {
                     allAddressInfos = JsonReader.Deserialize<SCAddresss>(data);
                     Debug.Log("地址记录数目为： " + allAddressInfos.addrs.Length);
-                    Looms.QueueOnMainThread(updateDeliveryAddrs);
+                    Loom.QueueOnMainThread(updateDeliveryAddrs);
                 }
                 else
                 {
@@ -1382,7 +1382,7 @@ public class HallUIHandler : MonoBehaviour
             SCWaWaExchangeRet info = JsonReader.Deserialize<SCWaWaExchangeRet>(jsonData);
             BrileZo.GlobalUserInfo_wawaji.GetInstance().WawaList = info.list;
             BrileZo.GlobalUserInfo_wawaji.setUserGold(info.gold);
-            Looms.QueueOnMainThread(() => {
+            Loom.QueueOnMainThread(() => {
                 transform.Find("Window/Glod/GlodCount").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getUserGold().ToString();
                 updateWawaList();
             });
@@ -1566,7 +1566,7 @@ public class HallUIHandler : MonoBehaviour
         MqttSingleton.Instance().RemoveClientSpecialCallback(topic);
         if (errorStr.Equals(string.Empty))
         {
-            Looms.QueueOnMainThread(() => {
+            Loom.QueueOnMainThread(() => {
                 Transform contactTrans = SubWindow.transform.Find("Contact us");
                 if (contactTrans.gameObject.activeInHierarchy)
                 {

@@ -325,7 +325,6 @@ public class HotFix : MonoBehaviour
             }
 
             var timeout = http.IsTimeOut;
-            thread.Abort();
             if (timeout)
             {
                 i--;

@@ -192,7 +192,6 @@ public class HttpDownLoad
             _currentFileLength = _fileLengthBeforeDownload;
             if (stream != null)
             {
-                stream.ReadTimeout = 1000;
                 int size = stream.Read(state.Buffer, 0, WebReqState.BufferSize);
                 while (size > 0)
                 {

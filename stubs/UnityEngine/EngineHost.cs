@@ -47,7 +47,11 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in s_Objects.ToArray())
+            {
                 go.m_Destroyed = true;
+                foreach (Component c in go.Components)
+                    c.m_Destroyed = true;
+            }
             s_Objects.Clear();
             s_Behaviours.Clear();
             s_Pending.Clear();

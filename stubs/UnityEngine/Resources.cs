@@ -174,8 +174,9 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
         public Color GetColor(string name) { return color; }
-        public void SetFloat(string name, float value) { }
-        public float GetFloat(string name) { return 0f; }
+        readonly System.Collections.Generic.Dictionary<string, float> m_Floats = new System.Collections.Generic.Dictionary<string, float>();
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
+        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetTexture(string name, Texture value) { mainTexture = value; }
         public Texture GetTexture(string name) { return mainTexture; }
         public bool HasProperty(string name) { return true; }

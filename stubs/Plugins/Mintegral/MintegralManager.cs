@@ -37,14 +37,16 @@ public class MintegralManager : MonoBehaviour
     // Runs the action on a later frame.
     internal static void Post(Action action)
     {
-        pending.Add(action);
-        if (instance == null)
+        if (instance == null || instance.gameObject == null)
         {
+            // First use, or the engine was reset: answers of the old run are dropped.
+            pending.Clear();
             GameObject go = new GameObject("MintegralManager");
             go.hideFlags = HideFlags.HideAndDontSave;
             DontDestroyOnLoad(go);
             instance = go.AddComponent<MintegralManager>();
         }
+        pending.Add(action);
     }
 
     internal static void RaiseLoaded(string unitId)

@@ -96,11 +96,6 @@ namespace Sproto
         {
         }
 
-        public int size()
-        {
-            return dataPos;
-        }
-
         private ushort ReadUInt16(int p)
         {
             return (ushort)(data[p] | (data[p + 1] << 8));

@@ -19,13 +19,5 @@ namespace Sproto
         {
             bits[idx] = has;
         }
-
-        public void clear_field()
-        {
-            for (int i = 0; i < bits.Length; i++)
-            {
-                bits[i] = false;
-            }
-        }
     }
 }

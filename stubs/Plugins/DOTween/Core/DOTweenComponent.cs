@@ -18,7 +18,7 @@ namespace DG.Tweening.Core
         {
             get
             {
-                if (instance == null)
+                if (instance == null || instance.gameObject == null)
                 {
                     // First use, or the engine was reset: tweens of the old run are dropped.
                     tweens.Clear();

@@ -24,6 +24,11 @@ public class HNGameManager : MonoBehaviour
     public static PlazaVersionCheckResul s_ePlazaVersionCheckResult = PlazaVersionCheckResul.NotAvailable;
 
     /// <summary>
+    /// 登录场景 (GameLand's; the scene wires it)
+    /// </summary>
+    public LoginScene m_loginScene;
+
+    /// <summary>
     /// 游戏类型 (13 关灯模式, 0 普通)
     /// </summary>
     public static int GameType = 0;

@@ -162,7 +162,7 @@ public class VersionCheck : MonoBehaviour {
         // error box.
         yield return new WaitForSecondsRealtime(5.0f);
 		while (!VersionCheck.isInitSuccess || HNGameManager.s_ePlazaVersionCheckResult == PlazaVersionCheckResul.NotAvailable) {
-            if (HotFix.State == HotFix.HotFixState.None || IsUnderMaintenance == false) {
+            if (HotFix.State == HotFix.HotFixState.UnCheck || IsUnderMaintenance == false) {
                 SetMessageBox_OKVisable(true, "网络错误,\n请检查网络是否已经连接");
                 isSetNetWorkError = true;
 

@@ -107,6 +107,7 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_Started;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
+        internal readonly List<GameObject> m_Blanks = new List<GameObject>();
 
         public bool useGUILayout { get; set; }
 

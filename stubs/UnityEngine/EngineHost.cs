@@ -469,7 +469,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Fills a script's null serialized fields as a scene would: engine objects get a blank child named
+        /// <summary>Fills a script's null serialized fields as a scene would: engine objects get a blank object named
         /// after the field, scripts get their instance in the loaded scenes, arrays and lists start empty.</summary>
         internal static void Wire(MonoBehaviour mb)
         {
@@ -520,10 +520,12 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>A blank root object in the owner's scene; it follows the owner into DontDestroyOnLoad.</summary>
         static Transform BlankChild(MonoBehaviour owner, string name, bool rect)
         {
             GameObject go = new GameObject(name, null, rect || owner.transform is RectTransform);
-            go.transform.SetParent(owner.transform, false);
+            go.m_Scene = owner.transform.root.gameObject.m_Scene;
+            owner.m_Blanks.Add(go);
             return go.transform;
         }
 

@@ -63,8 +63,13 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-                go.transform.root.gameObject.MoveToScene(SceneManagement.Scene.DontDestroy);
+            if (go == null)
+                return;
+            go.transform.root.gameObject.MoveToScene(SceneManagement.Scene.DontDestroy);
+            foreach (MonoBehaviour mb in go.transform.root.gameObject.GetComponentsInChildren<MonoBehaviour>(true))
+                foreach (GameObject blank in mb.m_Blanks)
+                    if (blank != null && blank.transform.parent == null)
+                        blank.MoveToScene(SceneManagement.Scene.DontDestroy);
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }

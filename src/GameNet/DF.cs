@@ -1,0 +1,22 @@
+using HotUpdate;
+
+namespace GameNet
+{
+	/// <summary>
+	/// 全局定义 (the client's values that go on the wire)
+	/// </summary>
+	public class DF
+	{
+		private static DF _instance = new DF();
+
+		public static DF shared()
+		{
+			return _instance;
+		}
+
+		public uint GetPlazaVersion()
+		{
+			return GameServerDefines.VERSION_PLAZA;
+		}
+	}
+}

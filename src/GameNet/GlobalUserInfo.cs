@@ -1,0 +1,53 @@
+using System;
+using System.Text;
+
+namespace GameNet
+{
+	/// <summary>
+	/// 用户全局信息 (the logged-in user's data, one instance; filled by the login)
+	/// </summary>
+	public class GlobalUserInfo
+	{
+		private static GlobalUserInfo _instance = new GlobalUserInfo();
+		private tagGlobalUserData m_kUserData = new tagGlobalUserData();
+
+		public static GlobalUserInfo GetInstance()
+		{
+			return _instance;
+		}
+
+		public tagGlobalUserData GetGlobalUserData()
+		{
+			return m_kUserData;
+		}
+
+		public static uint getUserID()
+		{
+			return _instance.m_kUserData.dwUserID;
+		}
+
+		public static string getNickName()
+		{
+			return GBToUtf8(_instance.m_kUserData.szNickName);
+		}
+
+		public static long getUserScore()
+		{
+			return _instance.m_kUserData.lUserScore;
+		}
+
+		public static long getUserInsure()
+		{
+			return _instance.m_kUserData.lUserInsure;
+		}
+
+		/// <summary>
+		/// GBK 转 UTF8, up to the first NUL
+		/// </summary>
+		public static string GBToUtf8(byte[] szText)
+		{
+			int len = Array.IndexOf(szText, (byte)0);
+			return Encoding.GetEncoding(936).GetString(szText, 0, len < 0 ? szText.Length : len);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace GameNet
+{
+	/// <summary>
+	/// 广场命令 (the plaza's main and sub ids, for the game and the servers stand-in alike)
+	/// </summary>
+	public static class PlazaCmd
+	{
+		public const int MDM_GP_LOGON = 1; //广场登录
+		public const int SUB_GP_LOGON_GAMEID = 1; //ID 登录 CMD_GP_LogonByUserID
+		public const int SUB_GP_VISITOR_LOGON = 5; //游客登录 CMD_GP_VisitorLogon
+		public const int SUB_GP_PLAZA_VERSION = 10; //版本检测 CMD_GP_PlazaVersion; the answer is one byte, a PlazaVersionCheckResul
+		public const int SUB_GP_LOGON_SUCCESS = 100; //登录成功 CMD_GP_LogonSuccess
+		public const int SUB_GP_OPERATE_FAILURE = 101; //操作失败 CMD_GP_OperateFailure
+
+		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
+		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
+	}
+}

@@ -16,6 +16,9 @@ static class Scenes
             case "GameLand":
                 Camera();
                 Canvas();
+                Root("HNGameManager", typeof(HNGameManager));
+                Root("Loom", typeof(Loom));
+                Login();
                 return true;
             case "GameHall":
                 Camera();
@@ -40,5 +43,24 @@ static class Scenes
         foreach (Type t in scripts)
             canvas.AddComponent(t);
         return canvas;
+    }
+
+    /// <summary>GameLand's login: LoginScene, its account and password inputs, and the two buttons wired to it.</summary>
+    static GameObject Login()
+    {
+        GameObject root = Root("LoginScene", typeof(RectTransform), typeof(LoginScene));
+        LoginScene login = root.GetComponent<LoginScene>();
+        login.AccountInput = Child(root, "AccountInput", typeof(InputField)).GetComponent<InputField>();
+        login.PasswordInput = Child(root, "PasswordInput", typeof(InputField)).GetComponent<InputField>();
+        Child(root, "LoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.Login);
+        Child(root, "YouKeLoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.YouKeLogin);
+        return root;
+    }
+
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.SetParent(parent.transform, false);
+        return go;
     }
 }

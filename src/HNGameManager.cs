@@ -33,6 +33,16 @@ public class HNGameManager : MonoBehaviour
     /// </summary>
     public static int GameType = 0;
 
+    /// <summary>
+    /// 当前广告平台
+    /// </summary>
+    public static ADPlatform CurrentAdPlatform = ADPlatform.None;
+
+    /// <summary>
+    /// 等待广告加载的界面
+    /// </summary>
+    public GameObject AdWaitingUI;
+
     //静态表
     public static List<Tagger> listTagger = new List<Tagger>();
     public static List<Item> listItem = new List<Item>();
@@ -96,6 +106,11 @@ public class HNGameManager : MonoBehaviour
             Activities = items.Activities;
         }
         Debug.Log("HNGameManager:ReadJsonFile: " + listItem.Count + " maps, " + listTagger.Count + " taggers, " + ChannelInfo.Count + " channels");
+    }
+
+    public void ShowHideAdWaitingUI(bool bShow)
+    {
+        AdWaitingUI.SetActive(bShow);
     }
 
     public void PlaySoundEffect(AudioManager.Sound_Effect_Defines eSound)

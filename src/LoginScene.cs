@@ -120,6 +120,7 @@ public class LoginScene : MonoBehaviour
         userdata.cbOnOffFlag = kNetInfo.cbOnOffFlag;
         userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
         userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
+        Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
         SceneManager.LoadScene("GameHall");
     }
 

@@ -1,6 +1,8 @@
 // A plain stand-in of the game's servers: one program that serves them all on 127.0.0.1 until stopped.
-// For now its HTTP side: the hot-update files and the network time (through http_proxy=http://127.0.0.1:8091).
+// HTTP: the hot-update files and the network time (through http_proxy=http://127.0.0.1:8091); plaza and lobby
+// TCP on the ports of the game's Resources/ServerSettings.txt, with the users of ServerData.json.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
@@ -23,6 +25,17 @@ namespace Servers
             http.Start();
             Console.WriteLine("Servers: HTTP on 127.0.0.1:" + HttpPort);
 
+            Dictionary<string, string> settings = new Dictionary<string, string>();
+            foreach (string line in File.ReadAllLines(Path.Combine(baseDir, "Resources", "ServerSettings.txt")))
+            {
+                string[] kv = line.Split('=');
+                if (kv.Length == 2)
+                    settings[kv[0].Trim()] = kv[1].Trim();
+            }
+            PlazaServer plaza = new PlazaServer(ServerData.Load(Path.Combine(baseDir, "ServerData.json")));
+            plaza.Start(IPAddress.Loopback, int.Parse(settings["PlazaPort"]), int.Parse(settings["LobbyPort"]));
+            Console.WriteLine("Servers: plaza on 127.0.0.1:" + settings["PlazaPort"] + ", lobby on 127.0.0.1:" + settings["LobbyPort"]);
+
             // Ctrl-C and SIGTERM end the program.
             ManualResetEvent stop = new ManualResetEvent(false);
             Action<PosixSignalContext> onSignal = c => { c.Cancel = true; stop.Set(); };
@@ -32,6 +45,7 @@ namespace Servers
                 stop.WaitOne();
             }
             http.Stop();
+            plaza.Stop();
             Console.WriteLine("Servers: stopped");
             return 0;
         }

@@ -1,0 +1,10 @@
+/// <summary>
+/// 广告平台 (Channel.ADPlatform)
+/// </summary>
+public enum ADPlatform
+{
+    None,
+    Mobvista,
+    Ploy,
+    Other,
+}

@@ -1,0 +1,200 @@
+// A plain stand-in of the game's servers: the plaza and lobby TCP side, with the game's own framing
+// (GameNet.CSocketMission.Pack/ReadPacket), structs (CMD_Plaza.cs) and ids (GameNet.PlazaCmd).
+//   plaza: the version check answers Equal for the current version, AdviceUpdate for an older one and MustUpdate
+//          below the required one; account login by game ID and MD5 password, visitor login (a new user); the
+//          plaza closes the link after a login's answer.
+//   lobby: the lobby login (sub 233) binds the link to its user (friends and chat come later).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using GameNet;
+using HotUpdate;
+
+namespace Servers
+{
+    public class PlazaServer
+    {
+        readonly ServerData m_Data;
+        readonly List<TcpListener> m_Listeners = new List<TcpListener>();
+        readonly Dictionary<uint, Stream> m_LobbyUsers = new Dictionary<uint, Stream>();
+
+        public PlazaServer(ServerData data)
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            m_Data = data;
+        }
+
+        public void Start(IPAddress address, int plazaPort, int lobbyPort)
+        {
+            Listen(address, plazaPort, Plaza);
+            Listen(address, lobbyPort, Lobby);
+        }
+
+        public void Stop()
+        {
+            foreach (TcpListener listener in m_Listeners)
+                listener.Stop();
+        }
+
+        void Listen(IPAddress address, int port, Func<Stream, int, int, byte[], bool> handler)
+        {
+            TcpListener listener = new TcpListener(address, port);
+            listener.Start();
+            m_Listeners.Add(listener);
+            Thread accept = new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try
+                    {
+                        client = listener.AcceptTcpClient();
+                    }
+                    catch (Exception)
+                    {
+                        return; // stopped
+                    }
+                    new Thread(() => Serve(client, handler)) { IsBackground = true }.Start();
+                }
+            });
+            accept.IsBackground = true;
+            accept.Start();
+        }
+
+        /// <summary>Hands each packet to the handler until the client closes or the handler ends the link.</summary>
+        void Serve(TcpClient client, Func<Stream, int, int, byte[], bool> handler)
+        {
+            using (client)
+            {
+                Stream stream = client.GetStream();
+                try
+                {
+                    int main, sub;
+                    byte[] data;
+                    while (CSocketMission.ReadPacket(stream, out main, out sub, out data) && handler(stream, main, sub, data))
+                    {
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                lock (m_LobbyUsers)
+                    foreach (KeyValuePair<uint, Stream> user in new List<KeyValuePair<uint, Stream>>(m_LobbyUsers))
+                        if (user.Value == stream)
+                            m_LobbyUsers.Remove(user.Key);
+            }
+        }
+
+        bool Plaza(Stream stream, int main, int sub, byte[] data)
+        {
+            if (main != PlazaCmd.MDM_GP_LOGON)
+                return true;
+            switch (sub)
+            {
+                case PlazaCmd.SUB_GP_PLAZA_VERSION:
+                {
+                    CMD_GP_PlazaVersion kNetInfo = (CMD_GP_PlazaVersion)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_PlazaVersion));
+                    uint current = PackVersion(m_Data.PlazaVersion, GameServerDefines.VERSION_PLAZA);
+                    PlazaVersionCheckResul result = kNetInfo.dwPlazaVersion < PackVersion(m_Data.RequiredPlazaVersion, current & 0xFF000000) ? PlazaVersionCheckResul.MustUpdate
+                        : kNetInfo.dwPlazaVersion < current ? PlazaVersionCheckResul.AdviceUpdate : PlazaVersionCheckResul.Equal;
+                    Send(stream, main, sub, new byte[] { (byte)result });
+                    return true;
+                }
+                case PlazaCmd.SUB_GP_LOGON_GAMEID:
+                {
+                    CMD_GP_LogonByUserID kNetInfo = (CMD_GP_LogonByUserID)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_LogonByUserID));
+                    string password = GlobalUserInfo.GBToUtf8(kNetInfo.szPassword);
+                    ServerData.User user;
+                    lock (m_Data)
+                        user = m_Data.Users.Find(u => u.GameID == kNetInfo.dwGameID && Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(u.Password))) == password);
+                    if (user == null)
+                        Failure(stream, "帐号不存在或者密码输入有误，请查证后再次尝试登录！");
+                    else
+                        LogonSuccess(stream, user);
+                    return false;
+                }
+                case PlazaCmd.SUB_GP_VISITOR_LOGON:
+                {
+                    CMD_GP_VisitorLogon kNetInfo = (CMD_GP_VisitorLogon)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_VisitorLogon));
+                    ServerData.User user = new ServerData.User { Gender = kNetInfo.cbGender, Level = 1, Score = 1000 };
+                    lock (m_Data)
+                    {
+                        foreach (ServerData.User u in m_Data.Users)
+                        {
+                            user.UserID = Math.Max(user.UserID, u.UserID + 1);
+                            user.GameID = Math.Max(user.GameID, u.GameID + 1);
+                        }
+                        m_Data.Users.Add(user);
+                    }
+                    user.NickName = "游客" + user.GameID;
+                    LogonSuccess(stream, user);
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        bool Lobby(Stream stream, int main, int sub, byte[] data)
+        {
+            if (main == PlazaCmd.MDM_GL_LOBBY && sub == PlazaCmd.SUB_GL_LOGIN_USER)
+            {
+                CMD_GL_LoginUser kNetInfo = (CMD_GL_LoginUser)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GL_LoginUser));
+                lock (m_LobbyUsers)
+                    m_LobbyUsers[kNetInfo.dwUserID] = stream;
+                Console.WriteLine("Lobby: user " + kNetInfo.dwUserID + " logged in");
+            }
+            return true;
+        }
+
+        static void LogonSuccess(Stream stream, ServerData.User user)
+        {
+            CMD_GP_LogonSuccess kNetInfo = new CMD_GP_LogonSuccess();
+            kNetInfo.dwUserID = user.UserID;
+            kNetInfo.dwGameID = user.GameID;
+            kNetInfo.cbCurLevel = user.Level;
+            kNetInfo.lUserScore = user.Score;
+            kNetInfo.lUserInsure = user.Insure;
+            kNetInfo.cbGender = user.Gender;
+            kNetInfo.szNickName = Gbk(user.NickName, 22);
+            kNetInfo.wHeadPicIdx = user.HeadPicIdx;
+            Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
+        }
+
+        static void Failure(Stream stream, string text)
+        {
+            CMD_GP_OperateFailure kNetInfo = new CMD_GP_OperateFailure();
+            kNetInfo.lResultCode = 1;
+            kNetInfo.szDescribeString = Gbk(text, 128);
+            Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_OPERATE_FAILURE, StructConverterByteArray.StructToBytes(kNetInfo));
+        }
+
+        static void Send(Stream stream, int main, int sub, byte[] data)
+        {
+            byte[] packet = CSocketMission.Pack(main, sub, data, data.Length);
+            lock (stream)
+                stream.Write(packet, 0, packet.Length);
+        }
+
+        /// <summary>Text as the fixed-size GBK field of a struct.</summary>
+        static byte[] Gbk(string text, int size)
+        {
+            byte[] bytes = new byte[size];
+            Encoding.GetEncoding(936).GetBytes(text, 0, text.Length, bytes, 0);
+            return bytes;
+        }
+
+        /// <summary>"1.0.3.1" as the game packs it (main &lt;&lt; 24 | sub &lt;&lt; 16 | develop &lt;&lt; 8 | extension).</summary>
+        static uint PackVersion(string text, uint empty)
+        {
+            if (string.IsNullOrEmpty(text))
+                return empty;
+            Version v = System.Version.Parse(text);
+            return (uint)(v.Major << 24 | v.Minor << 16 | v.Build << 8 | v.Revision);
+        }
+    }
+}

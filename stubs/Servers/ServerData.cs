@@ -1,0 +1,37 @@
+// A plain stand-in of the game's servers: their state, seeded from ServerData.json beside the program and
+// kept in memory.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace Servers
+{
+    public class ServerData
+    {
+        /// <summary>The plaza version the servers run, "1.0.3.1"; empty: the game's GameServerDefines.VERSION_PLAZA.</summary>
+        public string PlazaVersion = "";
+
+        /// <summary>The oldest plaza version that may log in (older ones must update); empty: the current main version.</summary>
+        public string RequiredPlazaVersion = "";
+
+        public List<User> Users = new List<User>();
+
+        public class User
+        {
+            public uint UserID;
+            public uint GameID;
+            public string Password = "";
+            public string NickName = "";
+            public byte Gender;
+            public byte Level;
+            public ushort HeadPicIdx;
+            public long Score; // gold
+            public long Insure; // diamonds
+        }
+
+        public static ServerData Load(string file)
+        {
+            return JsonSerializer.Deserialize<ServerData>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true });
+        }
+    }
+}

@@ -15,14 +15,19 @@ static class Scenes
         {
             case "GameLand":
                 Camera();
-                Canvas();
-                Root("HNGameManager", typeof(HNGameManager));
+                GameObject canvas = Canvas();
+                Manager();
                 Root("Loom", typeof(Loom));
-                Login();
+                Root("EventHandle", typeof(EventHandle));
+                StartScreen(canvas, Login());
                 return true;
             case "GameHall":
                 Camera();
-                Canvas();
+                GameObject hall = Canvas();
+                Child(hall, "CreateOrJoinRoom", typeof(CreateOrJoinRoom)).GetComponent<CreateOrJoinRoom>().SpecialFavorableButton =
+                    Child(hall, "CreateOrJoinRoom/SpecialFavorableButton", typeof(Button));
+                Root("CheckTimeFromNet", typeof(CheckTimeFromNet));
+                Root("AdvertisementManager", typeof(AdvertisementManager));
                 return true;
         }
         return false;
@@ -45,6 +50,42 @@ static class Scenes
         return canvas;
     }
 
+    /// <summary>The game's manager, kept across scenes, with its menu's special offer (SpecialFavorable).</summary>
+    static GameObject Manager()
+    {
+        GameObject manager = Root("GameManager", typeof(HNGameManager));
+        manager.GetComponent<HNGameManager>().AdWaitingUI = Child(manager, "AdWaitingUI");
+        manager.GetComponent<HNGameManager>().AdWaitingUI.SetActive(false);
+        SpecialFavorable offer = Child(manager, "SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>();
+        offer.SpecialFavorableButton = Child(manager, "Menu/Btn/SpecialFavorableButton", typeof(Button));
+        offer.SpecialFavorableWindows = Child(manager, "Menu/SpecialFavorableWindows");
+        offer.SpecialFavorableButton.SetActive(false);
+        offer.SpecialFavorableWindows.SetActive(false);
+        offer.SpecialFavorableButton.GetComponent<Button>().onClick.AddListener(() => offer.SpecialFavorableWindows.SetActive(true));
+        Child(offer.SpecialFavorableWindows, "PayButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(offer.ClickPay);
+        return manager;
+    }
+
+    /// <summary>GameLand's start screen: the version text (VersionCheck), the hot update (HotFix) and its windows.</summary>
+    static void StartScreen(GameObject canvas, GameObject login)
+    {
+        VersionCheck version = Child(canvas, "Version", typeof(Text), typeof(VersionCheck)).GetComponent<VersionCheck>();
+        version.LoginButton = login.transform.Find("LoginButton").gameObject;
+        version.YouKeLoginButton = login.transform.Find("YouKeLoginButton").gameObject;
+        version.UpdateWindow = Child(canvas, "UpdateWindow");
+        Child(version.UpdateWindow, "DownloadButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(version.RedirectToDownloadPage);
+        version.MessageBox_OK = Child(canvas, "MessageBox_OK");
+        Child(version.MessageBox_OK, "Text", typeof(Text));
+        version.MessageBox_OK.SetActive(false);
+        HotFix hotFix = Child(canvas, "HotFix", typeof(HotFix)).GetComponent<HotFix>();
+        hotFix.Info = Child(canvas, "UpdatePanel/Info", typeof(Text)).GetComponent<Text>();
+        hotFix.UpdateProgress = Child(canvas, "UpdatePanel/UpdateProgress", typeof(Image));
+        hotFix.RequestWindows = Child(canvas, "RequestWindows");
+        Child(hotFix.RequestWindows, "OKButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(hotFix.StartUpdate);
+        hotFix.RequestWindows.SetActive(false);
+        Child(canvas, "LogText", typeof(Text)).SetActive(false);
+    }
+
     /// <summary>GameLand's login: LoginScene, its account and password inputs, and the two buttons wired to it.</summary>
     static GameObject Login()
     {
@@ -57,10 +98,13 @@ static class Scenes
         return root;
     }
 
-    static GameObject Child(GameObject parent, string name, params Type[] components)
+    /// <summary>A new object at the path under the parent (the path's missing parents are made too).</summary>
+    static GameObject Child(GameObject parent, string path, params Type[] components)
     {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform, false);
+        int slash = path.LastIndexOf('/');
+        Transform p = slash < 0 ? parent.transform : parent.transform.Find(path.Substring(0, slash));
+        GameObject go = new GameObject(path.Substring(slash + 1), components);
+        go.transform.SetParent(p, false);
         return go;
     }
 }

@@ -104,6 +104,10 @@ public class HNGameManager : MonoBehaviour
             ChannelInfo = items.ChannelInfo;
             SystemParameterList = items.SystemParameterList;
             Activities = items.Activities;
+            foreach (HSParameter p in items.HSParameterList)
+            {
+                GameNet.GlobalUserInfo.GetInstance().m_fHSParameters[p.Index] = p.Value;
+            }
         }
         Debug.Log("HNGameManager:ReadJsonFile: " + listItem.Count + " maps, " + listTagger.Count + " taggers, " + ChannelInfo.Count + " channels");
     }

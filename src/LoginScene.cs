@@ -31,7 +31,9 @@ public class LoginScene : MonoBehaviour
             if (kv.Length == 2)
                 kSettings[kv[0].Trim()] = kv[1].Trim();
         }
-        m_mission = new CGPLoginMission(this, Encoding.ASCII.GetBytes(kSettings["PlazaAddress"]), int.Parse(kSettings["PlazaPort"]));
+        DF.shared().m_szPlazaAddr = Encoding.ASCII.GetBytes(kSettings["PlazaAddress"]);
+        DF.shared().m_wPlazaPort = int.Parse(kSettings["PlazaPort"]);
+        m_mission = new CGPLoginMission(this, DF.shared().m_szPlazaAddr, DF.shared().m_wPlazaPort);
         tagGameLobby kLobby = new tagGameLobby();
         kLobby.wLobbyID = ushort.Parse(kSettings["LobbyID"]);
         kLobby.wLobbyPort = ushort.Parse(kSettings["LobbyPort"]);
@@ -91,6 +93,13 @@ public class LoginScene : MonoBehaviour
         {
             case PlazaCmd.SUB_GP_PLAZA_VERSION:
                 HNGameManager.s_ePlazaVersionCheckResult = (PlazaVersionCheckResul)data[0];
+                break;
+            case PlazaCmd.SUB_GP_SPECIAL_FAVORABLE:
+                List<serverSpecialFavorableInfo> kList = GlobalUserInfo.GetInstance().m_SpecialFavorableDetailInfoList;
+                kList.Clear();
+                int kSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(serverSpecialFavorableInfo));
+                for (int i = 0; i + kSize <= data.Length; i += kSize)
+                    kList.Add((serverSpecialFavorableInfo)StructConverterByteArray.BytesToStruct(data.AsSpan(i, kSize).ToArray(), typeof(serverSpecialFavorableInfo)));
                 break;
             case PlazaCmd.SUB_GP_LOGON_SUCCESS:
                 onSubGPLogonSuccess((CMD_GP_LogonSuccess)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_LogonSuccess)));

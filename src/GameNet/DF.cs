@@ -9,6 +9,9 @@ namespace GameNet
 	{
 		private static DF _instance = new DF();
 
+		public byte[] m_szPlazaAddr; //广场地址 (from the server settings)
+		public int m_wPlazaPort; //广场端口
+
 		public static DF shared()
 		{
 			return _instance;

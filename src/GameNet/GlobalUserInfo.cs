@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 
 namespace GameNet
@@ -10,6 +11,16 @@ namespace GameNet
 	{
 		private static GlobalUserInfo _instance = new GlobalUserInfo();
 		private tagGlobalUserData m_kUserData = new tagGlobalUserData();
+
+		/// <summary>
+		/// 躲猫猫参数, by HSParameter index (the config table)
+		/// </summary>
+		public float[] m_fHSParameters = new float[64];
+
+		/// <summary>
+		/// 特惠礼包 (sent by the plaza before the logon success)
+		/// </summary>
+		public List<serverSpecialFavorableInfo> m_SpecialFavorableDetailInfoList = new List<serverSpecialFavorableInfo>();
 
 		public static GlobalUserInfo GetInstance()
 		{

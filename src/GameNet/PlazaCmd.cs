@@ -11,6 +11,11 @@ namespace GameNet
 		public const int SUB_GP_PLAZA_VERSION = 10; //版本检测 CMD_GP_PlazaVersion; the answer is one byte, a PlazaVersionCheckResul
 		public const int SUB_GP_LOGON_SUCCESS = 100; //登录成功 CMD_GP_LogonSuccess
 		public const int SUB_GP_OPERATE_FAILURE = 101; //操作失败 CMD_GP_OperateFailure
+		public const int SUB_GP_SPECIAL_FAVORABLE = 102; //特惠礼包 serverSpecialFavorableInfo[], before the logon success
+
+		public const int MDM_GP_USER_SERVICE = 3; //用户服务
+		public const int SUB_GP_QUERY_OR_UPDATE_SAWAD_INFO = 6; //看广告信息 CMD_GP_QueryOrUpdateSawADInfo, answer CMD_GP_QueryOrUpdateSawADInfoResult
+		public const int SUB_GP_USER_AWARD = 7; //领取奖励 CMD_GP_UserAward, answer CMD_GP_UserAwardResult
 
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser

@@ -23,5 +23,6 @@ namespace GameNet
 		public byte cbDailySawADCount; //每天看广告的次数
 		public systemtime tLastSawADDate; //最后观看广告的时间
 		public UInt32 dwMaxADWatchNumPerDay; //每天最多看广告的次数 (渠道设置)
+		public UInt32 dwCompleteTask; //完成的任务 (按位)
 	}
 }

@@ -2,7 +2,8 @@
 // (GameNet.CSocketMission.Pack/ReadPacket), structs (CMD_Plaza.cs) and ids (GameNet.PlazaCmd).
 //   plaza: the version check answers Equal for the current version, AdviceUpdate for an older one and MustUpdate
 //          below the required one; account login by game ID and MD5 password, visitor login (a new user); the
-//          plaza closes the link after a login's answer.
+//          plaza closes the link after a login's answer, which follows the special offers; the user service link
+//          (ad views, awards) stays open.
 //   lobby: the lobby login (sub 233) binds the link to its user (friends and chat come later).
 using System;
 using System.Collections.Generic;
@@ -92,6 +93,8 @@ namespace Servers
 
         bool Plaza(Stream stream, int main, int sub, byte[] data)
         {
+            if (main == PlazaCmd.MDM_GP_USER_SERVICE)
+                return UserService(stream, sub, data);
             if (main != PlazaCmd.MDM_GP_LOGON)
                 return true;
             switch (sub)
@@ -139,6 +142,63 @@ namespace Servers
             return true;
         }
 
+        bool UserService(Stream stream, int sub, byte[] data)
+        {
+            if (sub == PlazaCmd.SUB_GP_QUERY_OR_UPDATE_SAWAD_INFO)
+            {
+                CMD_GP_QueryOrUpdateSawADInfo kNetInfo = (CMD_GP_QueryOrUpdateSawADInfo)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_QueryOrUpdateSawADInfo));
+                CMD_GP_QueryOrUpdateSawADInfoResult kResult = new CMD_GP_QueryOrUpdateSawADInfoResult();
+                lock (m_Data)
+                {
+                    ServerData.User user = m_Data.Users.Find(u => u.UserID == kNetInfo.dwUserID);
+                    if (user == null)
+                        return true;
+                    if (user.LastSawAD.Date != DateTime.Now.Date)
+                        user.DailySawADCount = 0;
+                    if (kNetInfo.cbJustSawAD != 0)
+                    {
+                        user.DailySawADCount++;
+                        user.LastSawAD = DateTime.Now;
+                    }
+                    kResult.cbDailySawADCount = user.DailySawADCount;
+                    kResult.tLastSawADDate = SystemTime(user.LastSawAD);
+                }
+                Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
+            }
+            else if (sub == PlazaCmd.SUB_GP_USER_AWARD)
+            {
+                CMD_GP_UserAward kNetInfo = (CMD_GP_UserAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_UserAward));
+                CMD_GP_UserAwardResult kResult = new CMD_GP_UserAwardResult();
+                kResult.cbAwardId = kNetInfo.cbAwardId;
+                lock (m_Data)
+                {
+                    ServerData.User user = m_Data.Users.Find(u => u.UserID == kNetInfo.dwUserID);
+                    long gold = kNetInfo.cbAwardId == (byte)UserAwardId.Advertise && kNetInfo.nParam >= 0 && kNetInfo.nParam < m_Data.AdvertiseAwardGold.Count ? m_Data.AdvertiseAwardGold[kNetInfo.nParam] : -1;
+                    if (user == null || gold < 0)
+                    {
+                        kResult.lResultCode = 1;
+                        kResult.szDescribeString = Gbk("奖励领取失败", 128);
+                    }
+                    else
+                    {
+                        user.Score += gold;
+                        kResult.lUserScore = user.Score;
+                        kResult.lUserInsure = user.Insure;
+                        kResult.szDescribeString = Gbk("获得金币x" + gold, 128);
+                    }
+                }
+                Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
+            }
+            return true;
+        }
+
+        static systemtime SystemTime(DateTime t)
+        {
+            if (t == default(DateTime))
+                return new systemtime();
+            return new systemtime { wYear = (ushort)t.Year, wMonth = (ushort)t.Month, wDayOfWeek = (ushort)t.DayOfWeek, wDay = (ushort)t.Day, wHour = (ushort)t.Hour, wMinute = (ushort)t.Minute, wSecond = (ushort)t.Second };
+        }
+
         bool Lobby(Stream stream, int main, int sub, byte[] data)
         {
             if (main == PlazaCmd.MDM_GL_LOBBY && sub == PlazaCmd.SUB_GL_LOGIN_USER)
@@ -151,8 +211,12 @@ namespace Servers
             return true;
         }
 
-        static void LogonSuccess(Stream stream, ServerData.User user)
+        void LogonSuccess(Stream stream, ServerData.User user)
         {
+            List<byte> offers = new List<byte>();
+            foreach (ServerData.Offer o in m_Data.SpecialFavorable)
+                offers.AddRange(StructConverterByteArray.StructToBytes(new serverSpecialFavorableInfo { Diamond = o.Diamond, Gold = o.Gold, EggCoin = o.EggCoin }));
+            Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_SPECIAL_FAVORABLE, offers.ToArray());
             CMD_GP_LogonSuccess kNetInfo = new CMD_GP_LogonSuccess();
             kNetInfo.dwUserID = user.UserID;
             kNetInfo.dwGameID = user.GameID;
@@ -162,6 +226,8 @@ namespace Servers
             kNetInfo.cbGender = user.Gender;
             kNetInfo.szNickName = Gbk(user.NickName, 22);
             kNetInfo.wHeadPicIdx = user.HeadPicIdx;
+            kNetInfo.cbDailySawADCount = user.DailySawADCount;
+            kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

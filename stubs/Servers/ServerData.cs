@@ -16,6 +16,19 @@ namespace Servers
 
         public List<User> Users = new List<User>();
 
+        /// <summary>The special offers (diamonds, gold, egg coins) the plaza sends with each logon.</summary>
+        public List<Offer> SpecialFavorable = new List<Offer>();
+
+        /// <summary>The gold of the advertisement award, by its parameter (0 a view, 1 after a death, 2 the day's first view).</summary>
+        public List<long> AdvertiseAwardGold = new List<long>();
+
+        public class Offer
+        {
+            public uint Diamond;
+            public uint Gold;
+            public uint EggCoin;
+        }
+
         public class User
         {
             public uint UserID;
@@ -27,6 +40,8 @@ namespace Servers
             public ushort HeadPicIdx;
             public long Score; // gold
             public long Insure; // diamonds
+            public byte DailySawADCount;
+            public System.DateTime LastSawAD;
         }
 
         public static ServerData Load(string file)

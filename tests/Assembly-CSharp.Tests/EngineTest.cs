@@ -28,6 +28,18 @@ namespace Tests
 
         protected static void Frame() { EngineHost.Tick(0.02f); }
 
+        /// <summary>Runs frames in real time (threads answer meanwhile) until done, at most the given seconds.</summary>
+        protected static void RunUntil(Func<bool> done, float seconds = 20f)
+        {
+            System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && sw.Elapsed.TotalSeconds < seconds)
+            {
+                Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(done(), "timed out");
+        }
+
         public virtual void Dispose()
         {
             EngineHost.Reset();

@@ -67,16 +67,6 @@ namespace Tests
             return login;
         }
 
-        static void RunUntil(Func<bool> done)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.Elapsed.TotalSeconds < 10)
-            {
-                Frame();
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done(), "timed out");
-        }
 
         [Theory]
         [InlineData("", "", PlazaVersionCheckResul.Equal)]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -39,17 +40,6 @@ namespace Tests
 
     public class HotUpdateTests : EngineTest
     {
-        static void RunUntil(Func<bool> done, float seconds = 30f)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.Elapsed.TotalSeconds < seconds)
-            {
-                EngineHost.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(done(), "timed out");
-        }
-
         static void Update()
         {
             GameObject go = new GameObject("HotFix", typeof(HotFix));
@@ -98,6 +88,112 @@ namespace Tests
             Assert.Equal(new Color32(255, 215, 0, 255), (Color32)HNGameManager.listPersonalityColors[1].NickNameColor);
             Assert.Equal(6, HNGameManager.Activities.FirstRechargeList[0].RechargeValue);
             Assert.Equal(2, HNGameManager.listTaggerAction.Count);
+        }
+    }
+}
+
+namespace Tests
+{
+    using GameNet;
+    using HotUpdate;
+    using UnityEngine.UI;
+
+    public class NetworkTimeTests : EngineTest
+    {
+        [Fact]
+        public void ReadsTheServedTimeIntoItsFields()
+        {
+            TestHttp.Start();
+            CheckTimeFromNet.year = 0;
+            new GameObject("Loom", typeof(Loom));
+            new GameObject("CheckTimeFromNet", typeof(CheckTimeFromNet));
+            RunUntil(() => CheckTimeFromNet.year != 0);
+            DateTime now = DateTime.Now;
+            Assert.Equal(now.Year, CheckTimeFromNet.year);
+            Assert.Equal(now.Day, CheckTimeFromNet.day);
+            Assert.True(Math.Abs((now - CheckTimeFromNet.NetTime).TotalSeconds) < 5);
+            Assert.Equal(CheckTimeFromNet.NetTime, CheckTimeFromNet.LoginTime);
+            Assert.Equal(new DateTime(CheckTimeFromNet.year, CheckTimeFromNet.mouth, CheckTimeFromNet.day, CheckTimeFromNet.hour, CheckTimeFromNet.min, CheckTimeFromNet.sec), CheckTimeFromNet.NetTime);
+        }
+    }
+
+    public class SpecialFavorableTests : EngineTest
+    {
+        static SpecialFavorable Offer()
+        {
+            SpecialFavorable.Destroy();
+            SpecialFavorable offer = new GameObject("SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>();
+            List<serverSpecialFavorableInfo> list = GlobalUserInfo.GetInstance().m_SpecialFavorableDetailInfoList;
+            list.Clear();
+            list.Add(new serverSpecialFavorableInfo { Diamond = 0, Gold = 5000, EggCoin = 2 });
+            CheckTimeFromNet.day = 18;
+            CheckTimeFromNet.LoginTime = new DateTime(2026, 12, 18, 10, 20, 0);
+            CheckTimeFromNet.LocalTime = DateTime.Now.AddMinutes(-5);
+            return offer;
+        }
+
+        [Fact]
+        public void CountsDownTheHourFromTheDaysFirstLogin()
+        {
+            PlayerPrefs.SetInt("DaySpecialFavorable", 18);
+            PlayerPrefs.SetString("FirstLoginOfToday", new DateTime(2026, 12, 18, 10, 0, 0).ToString());
+            SpecialFavorable offer = Offer();
+            offer.ShowSpecialFavorable();
+            Frame();
+            Assert.True(offer.SpecialFavorableButton.activeSelf);
+            Assert.StartsWith("00:3", offer.SpecialFavorableButton.transform.Find("RemainTime").GetComponent<Text>().text);
+            Assert.InRange(int.Parse(offer.SpecialFavorableButton.transform.Find("RemainTime").GetComponent<Text>().text.Substring(3, 2)), 34, 35);
+            Transform content = offer.SpecialFavorableWindows.transform.Find("Content");
+            Assert.False(content.Find("DiamondObj").gameObject.activeSelf);
+            Assert.Equal("x5000", content.Find("GoldObj/ObjImage/Var").GetComponent<Text>().text);
+            Assert.Equal(0, content.Find("GoldObj").GetSiblingIndex());
+            Assert.Equal(2, content.Find("EggObj").GetSiblingIndex());
+        }
+
+        [Fact]
+        public void ANewDayStartsTheHourAndABoughtOfferStaysHidden()
+        {
+            PlayerPrefs.SetInt("DaySpecialFavorable", 17);
+            PlayerPrefs.SetInt("isBuy", 1);
+            SpecialFavorable offer = Offer();
+            offer.ShowSpecialFavorable();
+            Frame();
+            Assert.Equal(18, PlayerPrefs.GetInt("DaySpecialFavorable"));
+            Assert.StartsWith("00:5", offer.SpecialFavorableButton.transform.Find("RemainTime").GetComponent<Text>().text);
+
+            offer.HideSpecialFavorable();
+            SpecialFavorable again = Offer();
+            again.SpecialFavorableButton.SetActive(false);
+            again.ShowSpecialFavorable();
+            Frame();
+            Assert.False(again.SpecialFavorableButton.activeSelf);
+        }
+    }
+
+    public class VersionCheckTests : EngineTest
+    {
+        [Theory]
+        [InlineData(PlazaVersionCheckResul.Equal, true)]
+        [InlineData(PlazaVersionCheckResul.AdviceUpdate, true)]
+        [InlineData(PlazaVersionCheckResul.MustUpdate, false)]
+        public void ShowsLoginOrTheUpdateWindow(PlazaVersionCheckResul result, bool login)
+        {
+            HotFix.State = HotFix.HotFixState.UpdateComplete;
+            HNGameManager.s_ePlazaVersionCheckResult = PlazaVersionCheckResul.NotAvailable;
+            new GameObject("GameManager", typeof(HNGameManager));
+            new GameObject("EventHandle", typeof(EventHandle));
+            VersionCheck version = new GameObject("Version", typeof(Text), typeof(VersionCheck)).GetComponent<VersionCheck>();
+            Run(0.5f);
+            Assert.Equal("1.0.3.1", version.GetComponent<Text>().text);
+            Assert.False(version.LoginButton.activeSelf);
+            Assert.Equal(134, VersionCheck.ThisChannel.Code);
+            Assert.Equal(5u, GlobalUserInfo.GetInstance().GetGlobalUserData().dwMaxADWatchNumPerDay);
+
+            HNGameManager.s_ePlazaVersionCheckResult = result;
+            Run(0.5f);
+            Assert.Equal(login, version.LoginButton.activeSelf);
+            Assert.Equal(!login, version.UpdateWindow.activeSelf);
+            Assert.False(version.YouKeLoginButton.activeSelf);
         }
     }
 }

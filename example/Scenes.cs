@@ -53,7 +53,7 @@ static class Scenes
     /// <summary>The game's manager, kept across scenes, with its menu's special offer (SpecialFavorable).</summary>
     static GameObject Manager()
     {
-        GameObject manager = Root("GameManager", typeof(HNGameManager));
+        GameObject manager = Root("GameManager", typeof(HNGameManager), typeof(AudioManager));
         manager.GetComponent<HNGameManager>().AdWaitingUI = Child(manager, "AdWaitingUI");
         manager.GetComponent<HNGameManager>().AdWaitingUI.SetActive(false);
         SpecialFavorable offer = Child(manager, "SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>();

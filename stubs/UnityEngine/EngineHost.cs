@@ -499,6 +499,8 @@ namespace UnityEngine
                 return BlankChild(owner, name, false).gameObject;
             if (typeof(Transform).IsAssignableFrom(type))
                 return BlankChild(owner, name, type == typeof(RectTransform) || owner.transform is RectTransform).transform;
+            if (type == typeof(Camera) && Camera.main != null)
+                return Camera.main;
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (IsBlankable(type))

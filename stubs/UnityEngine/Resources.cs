@@ -35,19 +35,30 @@ namespace UnityEngine
             if (s_Loaded.TryGetValue(key, out obj) && obj)
                 return obj;
             string file = FindFile(path);
-            if (systemTypeInstance == typeof(TextAsset) || (systemTypeInstance == typeof(Object) && file != null))
+            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : typeof(GameObject);
+            if (type == typeof(TextAsset))
             {
                 if (file == null)
                     return null;
                 obj = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
             }
             else
-            {
-                Type type = systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance;
                 obj = Blank(type, Path.GetFileName(path));
-            }
             s_Loaded[key] = obj;
             return obj;
+        }
+
+        /// <summary>The asset type of a file under Resources, by its extension (art files are blank placeholders).</summary>
+        static Type TypeOfFile(string file)
+        {
+            switch (Path.GetExtension(file).ToLowerInvariant())
+            {
+                case ".wav": case ".mp3": case ".ogg": return typeof(AudioClip);
+                case ".mat": return typeof(Material);
+                case ".png": case ".jpg": return typeof(Texture2D);
+                case ".prefab": return typeof(GameObject);
+                default: return typeof(TextAsset);
+            }
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }

@@ -65,4 +65,85 @@ namespace Tests
             Assert.Equal(match, canvas.GetComponent<CanvasScaler>().matchWidthOrHeight);
         }
     }
+
+    public class SceneHelperTests : EngineTest
+    {
+        [Fact]
+        public void BillboardFacesTheMainCameraAndInventoryRotateSpins()
+        {
+            GameObject cam = new GameObject("Main Camera", typeof(Camera));
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(10, 0, 0);
+            GameObject board = new GameObject("Board", typeof(Billboard));
+            InventoryRotate spin = new GameObject("Spin").AddComponent<InventoryRotate>();
+            spin._RotationSpeed = 10f;
+            Frame();
+            Frame();
+            Assert.Equal(90f, board.transform.eulerAngles.y, 2);
+            Assert.Equal(340f, spin.transform.eulerAngles.y, 2);
+        }
+
+        [Fact]
+        public void CameraAdaptationWidensNarrowScreensOnly()
+        {
+            Screen.width = 1024;
+            Screen.height = 768;
+            Camera ortho = new GameObject("Ortho", typeof(Camera)).GetComponent<Camera>();
+            ortho.orthographic = true;
+            ortho.orthographicSize = 1f;
+            ortho.gameObject.AddComponent<CameraAdaptation>();
+            Camera persp = new GameObject("Persp", typeof(Camera)).GetComponent<Camera>();
+            persp.fieldOfView = 60f;
+            persp.gameObject.AddComponent<CameraAdaptation>();
+            Frame();
+            Assert.Equal(1.2f, ortho.orthographicSize, 3);
+            Assert.Equal(16f / 9f * 40f / (4f / 3f), persp.fieldOfView, 2);
+
+            Screen.width = 2160;
+            Screen.height = 1080;
+            Camera wide = new GameObject("Wide", typeof(Camera)).GetComponent<Camera>();
+            wide.fieldOfView = 60f;
+            wide.gameObject.AddComponent<CameraAdaptation>();
+            Frame();
+            Assert.Equal(60f, wide.fieldOfView);
+        }
+
+        [Fact]
+        public void DeviceGenerationTellsPadsFromPhones()
+        {
+            Screen.width = 2048;
+            Screen.height = 1536;
+            DeviceGeneration.JudgeDevice();
+            Assert.True(DeviceGeneration.isPad);
+            Screen.width = 800;
+            Screen.height = 480;
+            DeviceGeneration.JudgeDevice();
+            Assert.False(DeviceGeneration.isPad);
+        }
+
+        [Fact]
+        public void AudioManagerPoolsEffectSourcesAndKeepsTheVolume()
+        {
+            AudioManager audio = new GameObject("Audio", typeof(AudioManager)).GetComponent<AudioManager>();
+            GameObject tagged = new GameObject("Tagged", typeof(AudioSource));
+            Frame();
+            tagged.AddComponent<AudioSourceTag>();
+            Assert.Equal(1f, tagged.GetComponent<AudioSource>().volume);
+            int pooled = audio.soundEffectList.Count;
+
+            audio.PlaySound(0);
+            audio.PlaySound(1);
+            Assert.Equal(pooled + 1, audio.soundEffectList.Count);
+            Frame();
+            audio.PlaySound(2);
+            Assert.Equal(pooled + 1, audio.soundEffectList.Count);
+
+            audio.ChangeSoundEffectVolume(0.3f);
+            Assert.Equal(0.3f, tagged.GetComponent<AudioSource>().volume);
+            Assert.Equal(0.3f, PlayerPrefs.GetFloat("SoundEffectVolume"));
+            UnityEngine.Object.Destroy(tagged);
+            Frame();
+            Assert.DoesNotContain(tagged.GetComponent<AudioSource>(), audio.soundEffectList);
+        }
+    }
 }

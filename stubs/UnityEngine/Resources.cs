@@ -11,6 +11,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        static Dictionary<string, Type> s_Placeholders;
 
         static string FindFile(string path)
         {
@@ -35,7 +36,7 @@ namespace UnityEngine
             if (s_Loaded.TryGetValue(key, out obj) && obj)
                 return obj;
             string file = FindFile(path);
-            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : typeof(GameObject);
+            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : PlaceholderType(path);
             if (type == typeof(TextAsset))
             {
                 if (file == null)
@@ -48,7 +49,7 @@ namespace UnityEngine
             return obj;
         }
 
-        /// <summary>The asset type of a file under Resources, by its extension (art files are blank placeholders).</summary>
+        /// <summary>The asset type of a file under Resources, by its extension.</summary>
         static Type TypeOfFile(string file)
         {
             switch (Path.GetExtension(file).ToLowerInvariant())
@@ -59,6 +60,26 @@ namespace UnityEngine
                 case ".prefab": return typeof(GameObject);
                 default: return typeof(TextAsset);
             }
+        }
+
+        /// <summary>The type of art the game ships at a path with no file here: Placeholders.txt lists it ("path TAB
+        /// type"); anything else is a prefab.</summary>
+        static Type PlaceholderType(string path)
+        {
+            if (s_Placeholders == null)
+            {
+                s_Placeholders = new Dictionary<string, Type>();
+                string list = Path.Combine(EngineHost.ResourcesPath, "Placeholders.txt");
+                if (File.Exists(list))
+                    foreach (string line in File.ReadAllLines(list))
+                    {
+                        string[] p = line.Split('\t');
+                        if (p.Length == 2 && !line.StartsWith("#"))
+                            s_Placeholders[p[0]] = typeof(Object).Assembly.GetType("UnityEngine." + p[1]);
+                    }
+            }
+            Type type;
+            return s_Placeholders.TryGetValue(path, out type) && type != null ? type : typeof(GameObject);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }

@@ -222,7 +222,7 @@ public class ExpressionAndConvenientDialog : MonoBehaviour
                 ConvenientDialogViews[1].SetActive(false);
                 dialogContent = ConvenientDialogViews[0].GetComponent<ScrollRect>().content.gameObject;
             }
-            else if (localhuman.TeamType == PlayerTeam.PlayerTeamType.Tagger)
+            else if (localhuman.TeamType == PlayerTeam.PlayerTeamType.TaggerTeam)
             {
                 ConvenientDialogList = HNGameManager.listTaggerConvenientDialog;
                 ConvenientDialogViews[0].SetActive(false);

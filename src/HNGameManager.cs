@@ -3,11 +3,13 @@
  * that ReadJsonFile fills from the "jsonfile" bundle (or from Resources when no bundle was downloaded),
  * and the plaza version-check result that the login flow sets.
  */
+using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using HotUpdate;
 using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class HNGameManager : MonoBehaviour
 {
@@ -42,6 +44,21 @@ public class HNGameManager : MonoBehaviour
     /// 等待广告加载的界面
     /// </summary>
     public GameObject AdWaitingUI;
+
+    /// <summary>
+    /// 加载界面 (shown while a room is joined)
+    /// </summary>
+    public GameObject LoadingUI;
+
+    /// <summary>
+    /// 再来一局 (the next match is a replay of the last one)
+    /// </summary>
+    public bool playAgain = false;
+
+    /// <summary>
+    /// 约战邀请的倒计时 (秒)
+    /// </summary>
+    private const int FRIEND_PLAY_TOGETHER_HANDLE_SECONDS = 10;
 
     //静态表
     public static List<Tagger> listTagger = new List<Tagger>();
@@ -115,6 +132,71 @@ public class HNGameManager : MonoBehaviour
     public void ShowHideAdWaitingUI(bool bShow)
     {
         AdWaitingUI.SetActive(bShow);
+    }
+
+    public void SetLoading(bool bShow)
+    {
+        LoadingUI.SetActive(bShow);
+    }
+
+    /// <summary>
+    /// 匹配公共房间, with the friend of a team-up: the match's room server is not in this repo yet, so the
+    /// join ends as with a room server that can't be reached.
+    /// </summary>
+    public void JoinPublic_MJ(uint dwFriendUserID)
+    {
+        Debug.LogError("HNGameManager:JoinPublic_MJ: no room server (friend " + dwFriendUserID + ")");
+        SetLoading(false);
+        GameSceneUIHandler.ShowLog("无法连接房间服务器", 3f);
+    }
+
+    /// <summary>
+    /// 加入房间 that a friend started a team-up in: as JoinPublic_MJ, there is no room server yet.
+    /// </summary>
+    public void JoinRoom(int iRoomNum, uint dwSendUserID)
+    {
+        Debug.LogError("HNGameManager:JoinRoom: no room server (room " + iRoomNum + " of " + dwSendUserID + ")");
+        SetLoading(false);
+        GameSceneUIHandler.ShowLog("无法连接房间服务器", 3f);
+    }
+
+    /// <summary>
+    /// 约战申请的等待: without an answer after iSeconds the request is cancelled. It runs on the friend
+    /// system, which stops it when the answer comes.
+    /// </summary>
+    public Coroutine FriendPlayTogetherRequestWait(int iSeconds, uint dwReceiveUserID)
+    {
+        LobbyFriendSystem friendSystem = FindObjectOfType<LobbyFriendSystem>();
+        return friendSystem.StartCoroutine(FriendPlayTogetherRequestTimeout(friendSystem, iSeconds, dwReceiveUserID));
+    }
+
+    private IEnumerator FriendPlayTogetherRequestTimeout(LobbyFriendSystem friendSystem, int iSeconds, uint dwReceiveUserID)
+    {
+        yield return new WaitForSeconds(iSeconds);
+        Debug.Log("HNGameManager: no answer from " + dwReceiveUserID + " to the team-up");
+        friendSystem.CancelFriendPlayTogether();
+    }
+
+    /// <summary>
+    /// 约战邀请的倒计时, shown in timeText: at 0 the invitation is refused and its window hidden. It runs on
+    /// the friend system, which stops it when the player answers.
+    /// </summary>
+    public Coroutine FriendPlayTogetherHandleWait(Text timeText, uint dwSendUserID)
+    {
+        LobbyFriendSystem friendSystem = FindObjectOfType<LobbyFriendSystem>();
+        return friendSystem.StartCoroutine(FriendPlayTogetherHandleCountdown(friendSystem, timeText, dwSendUserID));
+    }
+
+    private IEnumerator FriendPlayTogetherHandleCountdown(LobbyFriendSystem friendSystem, Text timeText, uint dwSendUserID)
+    {
+        for (int i = FRIEND_PLAY_TOGETHER_HANDLE_SECONDS; i > 0; i--)
+        {
+            timeText.text = i.ToString();
+            yield return new WaitForSeconds(1);
+        }
+        timeText.text = "0";
+        friendSystem.HideFriendInvite();
+        friendSystem.SendRefuseFriendPlayRequest(dwSendUserID);
     }
 
     public void PlaySoundEffect(AudioManager.Sound_Effect_Defines eSound)

@@ -130,6 +130,11 @@ public class LoginScene : MonoBehaviour
         userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
         userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
         Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
+        tagGameLobby kLobby;
+        if (CServerListData.shared().getGameLobbyByLobbyId(1, out kLobby))
+        {
+            CGPLobbyMission.CreateInstance(kLobby.szLobbyAddr, kLobby.wLobbyPort, kLobby.wLobbyID).ConnectToServer();
+        }
         SceneManager.LoadScene("GameHall");
     }
 

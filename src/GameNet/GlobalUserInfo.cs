@@ -42,6 +42,11 @@ namespace GameNet
 			return GBToUtf8(_instance.m_kUserData.szNickName);
 		}
 
+		public static int getHeadIndex()
+		{
+			return _instance.m_kUserData.wHeadPicIdx;
+		}
+
 		public static long getUserScore()
 		{
 			return _instance.m_kUserData.lUserScore;

@@ -211,6 +211,13 @@ namespace Servers
             return true;
         }
 
+        /// <summary>Whether a lobby link is bound to the user (by its lobby login, sub 233).</summary>
+        public bool IsLobbyUser(uint dwUserID)
+        {
+            lock (m_LobbyUsers)
+                return m_LobbyUsers.ContainsKey(dwUserID);
+        }
+
         void LogonSuccess(Stream stream, ServerData.User user)
         {
             List<byte> offers = new List<byte>();

@@ -20,6 +20,7 @@ namespace Tests
     static class TestPlaza
     {
         public static Servers.ServerData Data;
+        public static Servers.PlazaServer Server;
 
         public static void Start()
         {
@@ -38,7 +39,8 @@ namespace Tests
             string text = Regex.Replace(File.ReadAllText(settings), @"PlazaPort=\d+", "PlazaPort=" + plazaPort);
             File.WriteAllText(settings, Regex.Replace(text, @"LobbyPort=\d+", "LobbyPort=" + lobbyPort));
             EngineHost.ResourcesPath = dir;
-            new Servers.PlazaServer(Data).Start(IPAddress.Loopback, plazaPort, lobbyPort);
+            Server = new Servers.PlazaServer(Data);
+            Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
         }
 
         static int FreePort()

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace GameNet
+{
+	/// <summary>
+	/// 大厅表情 (world emote; the server sends it to every lobby user, the sender too).
+	/// Layout, little-endian: UInt32 dwUserID, UInt16 wHeadIndex, Byte cbCurLevel, Byte cbGender,
+	/// Byte[22] nickname (GBK), Byte cbExpressionIndex.
+	/// </summary>
+	public class CMD_GP_EXPRESSION
+	{
+		public UInt32 dwUserID; //用户 I D
+		public UInt16 wHeadIndex; //头像索引
+		public Byte cbCurLevel; //当前等级
+		public Byte cbGender; //用户性别
+		public string strNickName; //用户昵称
+		public Byte cbExpressionIndex; //表情索引
+
+		public byte[] PackToSend()
+		{
+			MemoryStream kStream = new MemoryStream();
+			BinaryWriter kWriter = new BinaryWriter(kStream);
+			kWriter.Write(dwUserID);
+			kWriter.Write(wHeadIndex);
+			kWriter.Write(cbCurLevel);
+			kWriter.Write(cbGender);
+			byte[] szNickName = new byte[22];
+			byte[] kName = Encoding.GetEncoding(936).GetBytes(strNickName ?? "");
+			Buffer.BlockCopy(kName, 0, szNickName, 0, Math.Min(kName.Length, szNickName.Length));
+			kWriter.Write(szNickName);
+			kWriter.Write(cbExpressionIndex);
+			return kStream.ToArray();
+		}
+
+		public void UnpackData(byte[] data, int size)
+		{
+			BinaryReader kReader = new BinaryReader(new MemoryStream(data, 0, size));
+			try
+			{
+				dwUserID = kReader.ReadUInt32();
+				wHeadIndex = kReader.ReadUInt16();
+				cbCurLevel = kReader.ReadByte();
+				cbGender = kReader.ReadByte();
+				strNickName = GlobalUserInfo.GBToUtf8(kReader.ReadBytes(22));
+				cbExpressionIndex = kReader.ReadByte();
+			}
+			catch (EndOfStreamException)
+			{
+			}
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using GameNet;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class LobbyTests : EngineTest
+    {
+        [Fact]
+        public void LoginConnectsTheLobbyWithTheUsersLobbyLogin()
+        {
+            TestPlaza.Start();
+            // The game makes its lobby connection once a run; this test's login is that run's first.
+            typeof(LoginScene).Assembly.GetType("GameNet.CGPLobbyMission").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            EngineHost.SceneBuilder = name => name == "GameHall";
+            new GameObject("Loom", typeof(Loom));
+            LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
+            Servers.ServerData.User user = TestPlaza.Data.Users[0];
+            login.AccountInput.text = user.GameID.ToString();
+            login.PasswordInput.text = user.Password;
+            login.Login();
+
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!TestPlaza.Server.IsLobbyUser(user.UserID) && sw.Elapsed.TotalSeconds < 10)
+            {
+                Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.Equal(user.UserID, GlobalUserInfo.getUserID());
+            Assert.True(TestPlaza.Server.IsLobbyUser(user.UserID));
+        }
+    }
+}

@@ -87,7 +87,7 @@ namespace MQTTNS
         private void MqttDisconected(object sender, EventArgs eventArgs)
         {
             Debug.Log("连接断开" + eventArgs.ToString());
-            Looms.QueueOnMainThread(()=>
+            Loom.QueueOnMainThread(()=>
             {
                 if( UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "GameHall")
                 {

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using SprotoType;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -69,6 +72,29 @@ namespace Tests
             Assert.Equal(new[] { "Li", "Wang" }, n.FNameList);
             Assert.Equal(new[] { "Bot" }, n.LNameListOfAI);
             Assert.Empty(n.MNameList);
+        }
+    }
+
+    public class TextGradientTests : EngineTest
+    {
+        [Fact]
+        public void ColoursEachGlyphQuadTopAndBottom()
+        {
+            TextVerticalGradientTwoColor gradient = new GameObject("Title").AddComponent<TextVerticalGradientTwoColor>();
+            Assert.NotNull(gradient.GetComponent<Text>());
+            VertexHelper vh = new VertexHelper();
+            vh.AddVert(new Vector3(0, 1), Color.white, Vector2.zero);
+            vh.AddVert(new Vector3(1, 1), Color.white, Vector2.zero);
+            vh.AddVert(new Vector3(1, 0), Color.white, Vector2.zero);
+            vh.AddVert(new Vector3(0, 0), Color.white, Vector2.zero);
+            vh.AddTriangle(0, 1, 2);
+            vh.AddTriangle(2, 3, 0);
+            gradient.ModifyMesh(vh);
+
+            List<UIVertex> stream = new List<UIVertex>();
+            vh.GetUIVertexStream(stream);
+            Color32 top = Color.red, bottom = Color.green;
+            Assert.Equal(new[] { top, top, bottom, bottom, bottom, top }, stream.ConvertAll(v => v.color).ToArray());
         }
     }
 }

@@ -146,4 +146,36 @@ namespace Tests
             Assert.DoesNotContain(tagged.GetComponent<AudioSource>(), audio.soundEffectList);
         }
     }
+
+    public class SceneCheckTests : EngineTest
+    {
+        [Fact]
+        public void ReportsMisnamedAndMisplacedFurniture()
+        {
+            List<string> errors = new List<string>();
+            Action<LogType, string> onLog = (type, text) => { if (type == LogType.Error) errors.Add(text); };
+            Debug.Logged += onLog;
+            try
+            {
+                GameObject parent = new GameObject("RandomFurniture");
+                GameObject good = new GameObject("Sofa_3");
+                good.transform.SetParent(parent.transform);
+                good.tag = "RandomFurniture";
+                GameObject misnamed = new GameObject("Sofa");
+                misnamed.transform.SetParent(parent.transform);
+                misnamed.tag = "RandomFurniture";
+                GameObject loose = new GameObject("Chair_1");
+                loose.tag = "RandomFurniture";
+                new GameObject("Check", typeof(SceneCheck));
+                Frame();
+            }
+            finally
+            {
+                Debug.Logged -= onLog;
+            }
+            Assert.Equal(2, errors.Count);
+            Assert.Contains(errors, e => e.EndsWith("Sofa"));
+            Assert.Contains(errors, e => e.EndsWith("Chair_1"));
+        }
+    }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 
 namespace GameNet
 {
@@ -24,10 +23,7 @@ namespace GameNet
 			kWriter.Write(dwUserID);
 			kWriter.Write(wHeadIndex);
 			kWriter.Write(dwToUserID);
-			byte[] szNickName = new byte[22];
-			byte[] kName = Encoding.GetEncoding(936).GetBytes(strNickName ?? "");
-			Buffer.BlockCopy(kName, 0, szNickName, 0, Math.Min(kName.Length, szNickName.Length));
-			kWriter.Write(szNickName);
+			kWriter.Write(GlobalUserInfo.Utf8ToGB(strNickName, 22));
 			kWriter.Write(cbExpressionIndex);
 			kWriter.Write((Byte)0);
 			return kStream.ToArray();

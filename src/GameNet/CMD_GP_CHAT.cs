@@ -26,10 +26,7 @@ namespace GameNet
 			kWriter.Write(wHeadIndex);
 			kWriter.Write(cbCurLevel);
 			kWriter.Write(cbGender);
-			byte[] szNickName = new byte[22];
-			byte[] kName = Encoding.GetEncoding(936).GetBytes(strNickName ?? "");
-			Buffer.BlockCopy(kName, 0, szNickName, 0, Math.Min(kName.Length, szNickName.Length));
-			kWriter.Write(szNickName);
+			kWriter.Write(GlobalUserInfo.Utf8ToGB(strNickName, 22));
 			byte[] kText = Encoding.GetEncoding(936).GetBytes(strChatData ?? "");
 			kWriter.Write((UInt16)kText.Length);
 			kWriter.Write(kText);

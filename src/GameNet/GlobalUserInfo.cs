@@ -58,6 +58,17 @@ namespace GameNet
 		}
 
 		/// <summary>
+		/// UTF8 转 GBK, as a fixed-size field of a message (cut to the size, padded with NULs)
+		/// </summary>
+		public static byte[] Utf8ToGB(string strText, int size)
+		{
+			byte[] szText = new byte[size];
+			byte[] kText = Encoding.GetEncoding(936).GetBytes(strText ?? "");
+			Buffer.BlockCopy(kText, 0, szText, 0, Math.Min(kText.Length, size));
+			return szText;
+		}
+
+		/// <summary>
 		/// GBK 转 UTF8, up to the first NUL
 		/// </summary>
 		public static string GBToUtf8(byte[] szText)

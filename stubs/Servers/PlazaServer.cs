@@ -177,14 +177,14 @@ namespace Servers
                     if (user == null || gold < 0)
                     {
                         kResult.lResultCode = 1;
-                        kResult.szDescribeString = Gbk("奖励领取失败", 128);
+                        kResult.szDescribeString = GlobalUserInfo.Utf8ToGB("奖励领取失败", 128);
                     }
                     else
                     {
                         user.Score += gold;
                         kResult.lUserScore = user.Score;
                         kResult.lUserInsure = user.Insure;
-                        kResult.szDescribeString = Gbk("获得金币x" + gold, 128);
+                        kResult.szDescribeString = GlobalUserInfo.Utf8ToGB("获得金币x" + gold, 128);
                     }
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
@@ -231,7 +231,7 @@ namespace Servers
             kNetInfo.lUserScore = user.Score;
             kNetInfo.lUserInsure = user.Insure;
             kNetInfo.cbGender = user.Gender;
-            kNetInfo.szNickName = Gbk(user.NickName, 22);
+            kNetInfo.szNickName = GlobalUserInfo.Utf8ToGB(user.NickName, 22);
             kNetInfo.wHeadPicIdx = user.HeadPicIdx;
             kNetInfo.cbDailySawADCount = user.DailySawADCount;
             kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
@@ -242,7 +242,7 @@ namespace Servers
         {
             CMD_GP_OperateFailure kNetInfo = new CMD_GP_OperateFailure();
             kNetInfo.lResultCode = 1;
-            kNetInfo.szDescribeString = Gbk(text, 128);
+            kNetInfo.szDescribeString = GlobalUserInfo.Utf8ToGB(text, 128);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_OPERATE_FAILURE, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 
@@ -251,14 +251,6 @@ namespace Servers
             byte[] packet = CSocketMission.Pack(main, sub, data, data.Length);
             lock (stream)
                 stream.Write(packet, 0, packet.Length);
-        }
-
-        /// <summary>Text as the fixed-size GBK field of a struct.</summary>
-        static byte[] Gbk(string text, int size)
-        {
-            byte[] bytes = new byte[size];
-            Encoding.GetEncoding(936).GetBytes(text, 0, text.Length, bytes, 0);
-            return bytes;
         }
 
         /// <summary>"1.0.3.1" as the game packs it (main &lt;&lt; 24 | sub &lt;&lt; 16 | develop &lt;&lt; 8 | extension).</summary>

@@ -17,6 +17,7 @@ static class Scenes
                 Camera();
                 GameObject canvas = Canvas();
                 Manager();
+                AwardWindow();
                 Root("Loom", typeof(Loom));
                 Root("EventHandle", typeof(EventHandle));
                 StartScreen(canvas, Login());
@@ -28,6 +29,7 @@ static class Scenes
                     Child(hall, "CreateOrJoinRoom/SpecialFavorableButton", typeof(Button));
                 Root("CheckTimeFromNet", typeof(CheckTimeFromNet));
                 Root("AdvertisementManager", typeof(AdvertisementManager));
+                LeaderboardAndMailbox(hall);
                 return true;
         }
         return false;
@@ -64,6 +66,52 @@ static class Scenes
         offer.SpecialFavorableButton.GetComponent<Button>().onClick.AddListener(() => offer.SpecialFavorableWindows.SetActive(true));
         Child(offer.SpecialFavorableWindows, "PayButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(offer.ClickPay);
         return manager;
+    }
+
+    /// <summary>The manager's award window (HNGameManager.ShowAward), hidden until an award.</summary>
+    static void AwardWindow()
+    {
+        HNGameManager manager = UnityEngine.Object.FindObjectOfType<HNGameManager>();
+        manager.AwardUI = Child(manager.gameObject, "AwardUI", typeof(RectTransform));
+        manager.AwardUI.SetActive(false);
+    }
+
+    /// <summary>GameHall's leaderboard (MatchScore, its period and kind toggles) and mailbox (Mailbox), hidden until the
+    /// lobby's buttons open them; the mailbox's button also asks for the mails.</summary>
+    static void LeaderboardAndMailbox(GameObject hall)
+    {
+        MatchScore rank = Child(hall, "MatchScore", typeof(RectTransform), typeof(MatchScore)).GetComponent<MatchScore>();
+        ToggleGroup time = Child(rank.gameObject, "Time", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        ToggleGroup kind = Child(rank.gameObject, "Kind", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        Func<string, ToggleGroup, Toggle> toggle = (path, group) =>
+        {
+            Toggle t = Child(rank.gameObject, path, typeof(Toggle)).GetComponent<Toggle>();
+            t.group = group;
+            t.onValueChanged.AddListener(rank.ClickToggle);
+            return t;
+        };
+        rank.TimeDailyToggle = toggle("Time/Daily", time);
+        rank.TimeWeeklyToggle = toggle("Time/Weekly", time);
+        rank.TimeTotalToggle = toggle("Time/Total", time);
+        rank.TypeExpToggle = toggle("Kind/Exp", kind);
+        rank.TypeKillToggle = toggle("Kind/Kill", kind);
+        rank.TypeSurviveToggle = toggle("Kind/Survive", kind);
+        rank.TypeLoveLinessToggle = toggle("Kind/LoveLiness", kind);
+        rank.Type = Child(rank.gameObject, "Type", typeof(Text)).GetComponent<Text>();
+        Child(rank.gameObject, "Scroll View/Viewport/Content/Infos_C", typeof(RectTransform)).SetActive(false);
+        rank.gameObject.SetActive(false);
+        Child(hall, "CreateOrJoinRoom/RankButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => rank.gameObject.SetActive(true));
+
+        Mailbox mailbox = Child(hall, "Mailbox", typeof(RectTransform), typeof(Mailbox)).GetComponent<Mailbox>();
+        mailbox.MailContent = Child(mailbox.gameObject, "Window/Scroll View/Viewport/Content", typeof(RectTransform));
+        Child(mailbox.MailContent, "MailItem", typeof(Button), typeof(Image)).SetActive(false);
+        Child(mailbox.gameObject, "Window/DeleteAllButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(mailbox.DeleteAllMail);
+        mailbox.MailboxContentWindow = Child(mailbox.gameObject, "ContentWindow", typeof(RectTransform));
+        Child(mailbox.MailboxContentWindow, "Windows", typeof(RectTransform)).SetActive(false);
+        mailbox.gameObject.SetActive(false);
+        Button mailButton = Child(hall, "CreateOrJoinRoom/MailButton", typeof(Button)).GetComponent<Button>();
+        mailButton.onClick.AddListener(() => mailbox.gameObject.SetActive(true));
+        mailButton.onClick.AddListener(mailbox.RequestMail);
     }
 
     /// <summary>GameLand's start screen: the version text (VersionCheck), the hot update (HotFix) and its windows.</summary>

@@ -199,6 +199,30 @@ public class HNGameManager : MonoBehaviour
         friendSystem.SendRefuseFriendPlayRequest(dwSendUserID);
     }
 
+    /// <summary>
+    /// 奖励窗口 (children Gold, Diamond and EggCoin, each with its Text "Num")
+    /// </summary>
+    public GameObject AwardUI;
+
+    /// <summary>
+    /// 显示奖励: the gold, diamonds and egg coins received (those above 0). The award's own type and index and
+    /// its other award (type and index, -1 for none) are not shown: the mailbox, the one caller, gives none.
+    /// </summary>
+    public void ShowAward(int nAwardType, int nAwardIndex, int nGold, int nDiamond, int nEggCoin, int nOtherAwardType, int nOtherAwardIndex)
+    {
+        ShowAwardItem("Gold", nGold);
+        ShowAwardItem("Diamond", nDiamond);
+        ShowAwardItem("EggCoin", nEggCoin);
+        AwardUI.SetActive(true);
+    }
+
+    private void ShowAwardItem(string name, int nNum)
+    {
+        Transform item = AwardUI.transform.Find(name);
+        item.Find("Num").GetComponent<Text>().text = "x" + nNum;
+        item.gameObject.SetActive(nNum > 0);
+    }
+
     public void PlaySoundEffect(AudioManager.Sound_Effect_Defines eSound)
     {
         if (AudioManager.GetInstance != null)

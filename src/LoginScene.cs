@@ -129,6 +129,9 @@ public class LoginScene : MonoBehaviour
         userdata.cbOnOffFlag = kNetInfo.cbOnOffFlag;
         userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
         userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
+        // 排行数值, in MatchScore.RankBoardType's order
+        userdata.dwRankBoardValues = new uint[] { kNetInfo.dwExperience, kNetInfo.dwKillCount, kNetInfo.dwTodayKillCount, kNetInfo.dwThisWeekKillCount,
+            kNetInfo.dwSurviveTime, kNetInfo.dwTodaySurviveTime, kNetInfo.dwThisWeekSurviveTime, kNetInfo.dwLoveLiness, kNetInfo.dwTodayLoveLiness, kNetInfo.dwThisWeekLoveLiness };
         Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
         tagGameLobby kLobby;
         if (CServerListData.shared().getGameLobbyByLobbyId(1, out kLobby))

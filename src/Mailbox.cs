@@ -438,7 +438,7 @@ public class Mailbox : MonoBehaviour
 
                 //更新邮件详情窗口
                 systemtime sysTime = mailsList[findID].kCollectDate;
-                string strDate = sysTime.wYear + "/" + sysTime.wMonth + "/" + sysTime.wDay + "  " + sysTime.wHour + ":" + sysTime.wMinute;
+                string strDate = sysTime.wYear.ToString("0000") + "/" + sysTime.wMonth.ToString("00") + "/" + sysTime.wDay.ToString("00") + "  " + sysTime.wHour.ToString("00") + ":" + sysTime.wMinute.ToString("00");
                 ShowMailDetailWind(mailsList[findID], strDate);
 
                 RefreshMailboxInfo();

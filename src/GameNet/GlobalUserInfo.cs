@@ -57,6 +57,21 @@ namespace GameNet
 			return _instance.m_kUserData.lUserInsure;
 		}
 
+		public static void setUserScore(long lScore)
+		{
+			_instance.m_kUserData.lUserScore = lScore;
+		}
+
+		public static void setUserInsure(long lInsure)
+		{
+			_instance.m_kUserData.lUserInsure = lInsure;
+		}
+
+		public static void setUserCardPack(long lCardPack)
+		{
+			_instance.m_kUserData.lCardPack = lCardPack;
+		}
+
 		/// <summary>
 		/// UTF8 转 GBK, as a fixed-size field of a message (cut to the size, padded with NULs)
 		/// </summary>

@@ -17,6 +17,10 @@ namespace GameNet
 		public const int SUB_GP_QUERY_OR_UPDATE_SAWAD_INFO = 6; //看广告信息 CMD_GP_QueryOrUpdateSawADInfo, answer CMD_GP_QueryOrUpdateSawADInfoResult
 		public const int SUB_GP_USER_AWARD = 7; //领取奖励 CMD_GP_UserAward, answer CMD_GP_UserAwardResult
 
+		public const int SUB_GP_QUERY_TOP_PLAYERS_INFO = 40; //排行榜 CMD_GP_QueryTopPlayersInfo, answer CMD_GP_TopPlayersInfoResult
+		public const int SUB_GP_QUERY_MAIL = 41; //查询邮件 CMD_GP_QueryMail, answer CMD_GP_QueryMailResult
+		public const int SUB_GP_OPERATE_MAIL = 42; //邮件操作 CMD_GP_OperateMail; a Receive is answered with CMD_GP_ReceiveMailAttachmentResult
+
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 	}

@@ -47,6 +47,102 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_USER_AWARD, kNetInfo);
 		}
 
+		//------------------------------- 排行榜和邮箱 -----------------------------------//
+
+		/// <summary>
+		/// 排行榜窗口 (that the answer of queryTopPlayersInfo goes to)
+		/// </summary>
+		private MatchScore m_kMatchScore = null;
+
+		/// <summary>
+		/// 查询排行榜
+		/// </summary>
+		public void queryTopPlayersInfo(MatchScore kMatchScore, MatchScore.RankBoardType eRankBoardType)
+		{
+			m_kMatchScore = kMatchScore;
+			CMD_GP_QueryTopPlayersInfo kNetInfo = new CMD_GP_QueryTopPlayersInfo();
+			kNetInfo.cbRankBoardType = (byte)eRankBoardType;
+			sendUserService(PlazaCmd.SUB_GP_QUERY_TOP_PLAYERS_INFO, kNetInfo);
+		}
+
+		/// <summary>
+		/// 查询邮件
+		/// </summary>
+		public void reqMail()
+		{
+			CMD_GP_QueryMail kNetInfo = new CMD_GP_QueryMail();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			sendUserService(PlazaCmd.SUB_GP_QUERY_MAIL, kNetInfo);
+		}
+
+		/// <summary>
+		/// 邮件操作: 0 已读, 1 删除, 2 领取附件, 3 删除全部已读已领取邮件 (dwRecordID 为用户 I D)
+		/// </summary>
+		public void operateMail(uint dwRecordID, byte cbOperateType)
+		{
+			CMD_GP_OperateMail kNetInfo = new CMD_GP_OperateMail();
+			kNetInfo.dwRecordID = dwRecordID;
+			kNetInfo.cbOperateType = cbOperateType;
+			sendUserService(PlazaCmd.SUB_GP_OPERATE_MAIL, kNetInfo);
+		}
+
+		public uint getUserID()
+		{
+			return GlobalUserInfo.getUserID();
+		}
+
+		public string getUserNicName()
+		{
+			return GlobalUserInfo.getNickName();
+		}
+
+		public byte getLevel()
+		{
+			return GlobalUserInfo.GetInstance().GetGlobalUserData().cbCurLevel;
+		}
+
+		public int getHeadIndex()
+		{
+			return GlobalUserInfo.getHeadIndex();
+		}
+
+		public uint getExp() { return getRankBoardValue(MatchScore.RankBoardType.Exp); }
+		public uint getKillCount() { return getRankBoardValue(MatchScore.RankBoardType.Kill); }
+		public uint getTodayKillCount() { return getRankBoardValue(MatchScore.RankBoardType.DailyKill); }
+		public uint getThisWeekKillCount() { return getRankBoardValue(MatchScore.RankBoardType.WeeklyKill); }
+		public uint getSurviveTime() { return getRankBoardValue(MatchScore.RankBoardType.SurviveTime); }
+		public uint getTodaySurviveTime() { return getRankBoardValue(MatchScore.RankBoardType.DailySurviveTime); }
+		public uint getThisWeekSurviveTime() { return getRankBoardValue(MatchScore.RankBoardType.WeeklySurviveTime); }
+		public uint getLoveLiness() { return getRankBoardValue(MatchScore.RankBoardType.LoveLiness); }
+		public uint getTodayLoveLiness() { return getRankBoardValue(MatchScore.RankBoardType.DailyLoveLiness); }
+		public uint getThisWeekLoveLiness() { return getRankBoardValue(MatchScore.RankBoardType.WeeklyLoveLiness); }
+
+		private uint getRankBoardValue(MatchScore.RankBoardType eRankBoardType)
+		{
+			return GlobalUserInfo.GetInstance().GetGlobalUserData().dwRankBoardValues[(int)eRankBoardType];
+		}
+
+		/// <summary>
+		/// 排行榜结果: the user's own entry, if listed, brings the user's value and level up to date; then the
+		/// window shows the board.
+		/// </summary>
+		private void onTopPlayersInfoResult(CMD_GP_TopPlayersInfoResult kNetInfo)
+		{
+			tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+			foreach (TopPlayersInfoItem kItem in kNetInfo.TopPlayersInfoItems)
+			{
+				if (kItem.dwUserID == userdata.dwUserID && kNetInfo.cbRankBoardType < userdata.dwRankBoardValues.Length)
+				{
+					userdata.dwRankBoardValues[kNetInfo.cbRankBoardType] = (uint)kItem.iValue;
+					userdata.cbCurLevel = kItem.cbCurLevel;
+				}
+			}
+			if (m_kMatchScore != null)
+			{
+				m_kMatchScore.SaveTopPlayerInfo(kNetInfo);
+			}
+		}
+
 		private void sendUserService(int sub, object kNetInfo)
 		{
 			byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
@@ -88,6 +184,31 @@ namespace GameNet
 							userdata.lUserInsure = kNetInfo.lUserInsure;
 						}
 						GameSceneUIHandler.ShowLog(GlobalUserInfo.GBToUtf8(kNetInfo.szDescribeString), 3f);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_QUERY_TOP_PLAYERS_INFO:
+				{
+					CMD_GP_TopPlayersInfoResult kNetInfo = new CMD_GP_TopPlayersInfoResult();
+					kNetInfo.StreamValue(data, dataSize);
+					Loom.QueueOnMainThread(() => onTopPlayersInfoResult(kNetInfo));
+					return true;
+				}
+				case PlazaCmd.SUB_GP_QUERY_MAIL:
+				{
+					Loom.QueueOnMainThread(() =>
+					{
+						if (Mailbox.GetInstance() != null)
+							Mailbox.GetInstance().SaveMailInfo(data, dataSize);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_OPERATE_MAIL:
+				{
+					Loom.QueueOnMainThread(() =>
+					{
+						if (Mailbox.GetInstance() != null)
+							Mailbox.GetInstance().ReceiveMailAttachmentResult(data, dataSize);
 					});
 					return true;
 				}

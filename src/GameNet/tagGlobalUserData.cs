@@ -24,5 +24,7 @@ namespace GameNet
 		public systemtime tLastSawADDate; //最后观看广告的时间
 		public UInt32 dwMaxADWatchNumPerDay; //每天最多看广告的次数 (渠道设置)
 		public UInt32 dwCompleteTask; //完成的任务 (按位)
+		public UInt32[] dwRankBoardValues = new UInt32[(int)MatchScore.RankBoardType.MaxTypeNum]; //经验, 杀敌数, 存活时间, 魅力 (总, 今天, 本周), by MatchScore.RankBoardType
+		public bool bIsOpenTotalRankBoard; //总榜是否开放
 	}
 }

@@ -18,7 +18,7 @@ using HotUpdate;
 
 namespace Servers
 {
-    public class PlazaServer
+    public partial class PlazaServer
     {
         readonly ServerData m_Data;
         readonly List<TcpListener> m_Listeners = new List<TcpListener>();
@@ -189,6 +189,8 @@ namespace Servers
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
             }
+            else if (sub >= 40 && sub <= 49)
+                RankAndMail(stream, sub, data);
             return true;
         }
 
@@ -235,6 +237,8 @@ namespace Servers
             kNetInfo.wHeadPicIdx = user.HeadPicIdx;
             kNetInfo.cbDailySawADCount = user.DailySawADCount;
             kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
+            kNetInfo.lCardPack = user.CardPack;
+            FillRankBoardValues(ref kNetInfo, user.UserID);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

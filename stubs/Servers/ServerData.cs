@@ -22,6 +22,28 @@ namespace Servers
         /// <summary>The gold of the advertisement award, by its parameter (0 a view, 1 after a death, 2 the day's first view).</summary>
         public List<long> AdvertiseAwardGold = new List<long>();
 
+        /// <summary>Each user's statistics (by UserID), by the names of the game's MatchScore.RankBoardType ("Kill", "DailyKill", ...).</summary>
+        public Dictionary<uint, Dictionary<string, uint>> Stats = new Dictionary<uint, Dictionary<string, uint>>();
+
+        /// <summary>The mails of all users (each to its ToUserID).</summary>
+        public List<Mail> Mails = new List<Mail>();
+
+        public class Mail
+        {
+            public uint RecordID;
+            public uint FromUserID;
+            public string FromUserName = "";
+            public uint ToUserID;
+            public string Title = "";
+            public string Content = ""; // a line break is written "\\n", as the game shows it
+            public System.DateTime Date;
+            public bool IsRead;
+            public bool IsReceived; // the attachment taken
+            public int Gold;
+            public int Diamond;
+            public int EggCoin;
+        }
+
         public class Offer
         {
             public uint Diamond;
@@ -42,6 +64,7 @@ namespace Servers
             public long Insure; // diamonds
             public byte DailySawADCount;
             public System.DateTime LastSawAD;
+            public long CardPack; // egg coins
         }
 
         public static ServerData Load(string file)

@@ -28,6 +28,9 @@ static class Scenes
                     Child(hall, "CreateOrJoinRoom/SpecialFavorableButton", typeof(Button));
                 Root("CheckTimeFromNet", typeof(CheckTimeFromNet));
                 Root("AdvertisementManager", typeof(AdvertisementManager));
+                Root("EventHandle", typeof(EventHandle));
+                Shop(hall);
+                Awards(hall);
                 return true;
         }
         return false;
@@ -96,6 +99,70 @@ static class Scenes
         Child(root, "LoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.Login);
         Child(root, "YouKeLoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.YouKeLogin);
         return root;
+    }
+
+    /// <summary>GameHall's lobby texts and its shop: Store on Canvas/Window/StoreWindow (opened by the lobby's store
+    /// button, closed by its own), its tabs and views, and the confirm window.</summary>
+    internal static void Shop(GameObject hall)
+    {
+        CreateOrJoinRoom lobby = hall.transform.Find("CreateOrJoinRoom").GetComponent<CreateOrJoinRoom>();
+        lobby.NickNameText = Child(hall, "CreateOrJoinRoom/NickName", typeof(Text)).GetComponent<Text>();
+        lobby.GoldText = Child(hall, "CreateOrJoinRoom/Gold", typeof(Text)).GetComponent<Text>();
+        lobby.DiamondText = Child(hall, "CreateOrJoinRoom/Diamond", typeof(Text)).GetComponent<Text>();
+        Button open = Child(hall, "CreateOrJoinRoom/StoreButton", typeof(Button)).GetComponent<Button>();
+        lobby.StoreRedPoint = Child(hall, "CreateOrJoinRoom/StoreButton/RedPoint");
+
+        GameObject window = Child(hall, "Window/StoreWindow");
+        window.SetActive(false);
+        Store store = window.AddComponent<Store>();
+        store.m_Canvas = hall;
+        Child(window, "StoreCheckWindow").SetActive(false);
+        store.StoreToggles = Tabs(window, "Tabs", store, "RechargeView", "GlodView", "DiamondView", "SelfdomView", "EffectView");
+        store.StoreViews = Array.ConvertAll(store.StoreToggles, t => Child(window, t.name));
+        store.SelfdomsToggles = Tabs(window, "SelfdomView/Tabs", store, "NameView", "GhostView", "HiderThrowObjectView");
+        store.SelfdomsViews = Array.ConvertAll(store.SelfdomsToggles, t => Child(window, "SelfdomView/" + t.name));
+        store.SelfdomsToggles[0].SetIsOnWithoutNotify(true);
+        open.onClick.AddListener(() => { window.SetActive(true); store.ShowWinForModel(); });
+        Child(window, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => { store.ClickCloseStore(); window.SetActive(false); });
+        // The item prefabs' hidden discount badge holds a number (Store sorts the items by it).
+        foreach (string item in new[] { "Purchase", "NameColorItem", "HiderThrowObjectItem", "GhostItem", "Effect" })
+            for (int i = 0; i < Store.MaxColumnNum; i++)
+                Resources.Load<GameObject>("UI/Store/Prefabs/" + item + i).transform.Find("Discount/Num").GetComponent<Text>().text = "10.0";
+    }
+
+    /// <summary>One toggle a view (named after it) in a group, each calling the shop's ToggleValueChange.</summary>
+    static Toggle[] Tabs(GameObject window, string path, Store store, params string[] views)
+    {
+        GameObject tabs = Child(window, path, typeof(ToggleGroup));
+        return Array.ConvertAll(views, v =>
+        {
+            Toggle t = Child(tabs, v, typeof(Toggle)).GetComponent<Toggle>();
+            t.group = tabs.GetComponent<ToggleGroup>();
+            t.onValueChanged.AddListener(store.ToggleValueChange);
+            return t;
+        });
+    }
+
+    /// <summary>GameHall's level-up, limited level-up and first-recharge award windows, each opened by a lobby button.</summary>
+    internal static void Awards(GameObject hall)
+    {
+        LeveLUpAward levelUp = AwardWindow(hall, "LevelUpWindow", typeof(LeveLUpAward)).GetComponent<LeveLUpAward>();
+        levelUp.Content = Child(levelUp.gameObject, "Content");
+        levelUp.BackGround = Child(levelUp.gameObject, "BackGround");
+        LimitToLevelUpAward limit = AwardWindow(hall, "LimitToLevelUpWindow", typeof(LimitToLevelUpAward)).GetComponent<LimitToLevelUpAward>();
+        limit.Content = Child(limit.gameObject, "Content");
+        limit.LimitTime = Child(limit.gameObject, "LimitTime");
+        FirstRechargeAward recharge = AwardWindow(hall, "FirstRechargeWindow", typeof(FirstRechargeAward)).GetComponent<FirstRechargeAward>();
+        recharge.Content = Child(recharge.gameObject, "Content");
+    }
+
+    static GameObject AwardWindow(GameObject hall, string name, Type script)
+    {
+        GameObject window = Child(hall, "Window/" + name);
+        window.SetActive(false);
+        window.AddComponent(script);
+        Child(hall, "CreateOrJoinRoom/" + name.Replace("Window", "Button"), typeof(Button)).GetComponent<Button>().onClick.AddListener(() => window.SetActive(true));
+        return window;
     }
 
     /// <summary>A new object at the path under the parent (the path's missing parents are made too).</summary>

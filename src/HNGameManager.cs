@@ -121,6 +121,9 @@ public class HNGameManager : MonoBehaviour
             ChannelInfo = items.ChannelInfo;
             SystemParameterList = items.SystemParameterList;
             Activities = items.Activities;
+            GameNet.GlobalUserInfo.GetInstance().m_GoldItemInfoList = items.ShopItemList.FindAll(s => s.Type == (int)Store.StoreGoodsType.Gold);
+            GameNet.GlobalUserInfo.GetInstance().m_DiamondItemInfoList = items.ShopItemList.FindAll(s => s.Type == (int)Store.StoreGoodsType.Diamond);
+            GameNet.GlobalUserInfo.GetInstance().m_DiamondCardInfoDetailList = items.DiamondCardDetailInfo;
             foreach (HSParameter p in items.HSParameterList)
             {
                 GameNet.GlobalUserInfo.GetInstance().m_fHSParameters[p.Index] = p.Value;

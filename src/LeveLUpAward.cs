@@ -1,7 +1,4 @@
-using GameUtil;
-using GameDefine;
 using GameNet;
-using PelsaVia;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -45,18 +42,18 @@ public class LeveLUpAward : MonoBehaviour
             if (level != Data.cbCurLevel)
             {
                 level = Data.cbCurLevel;
-                for (int i = 0; i < PelsaViaManager.Activities.LevelUpList.Count; i++)
+                for (int i = 0; i < HNGameManager.Activities.LevelUpList.Count; i++)
                 {
                     //如果玩家等级大于列表的等级则已完成
-                    if (Data.cbCurLevel >= PelsaViaManager.Activities.LevelUpList[i].Level)
+                    if (Data.cbCurLevel >= HNGameManager.Activities.LevelUpList[i].Level)
                     {
                         Data.dwCompleteLevelUp |= 1u << i;//服务器传过来的数值从左往右第i位是否为1，1表示完成，0表示未完成
                     }
                 }
-                for (int i = 0; i < PelsaViaManager.Activities.LimitToLevelUpList.Count; i++)
+                for (int i = 0; i < HNGameManager.Activities.LimitToLevelUpList.Count; i++)
                 {
                     //如果玩家等级大于列表的等级则已完成
-                    if (Data.cbCurLevel >= PelsaViaManager.Activities.LimitToLevelUpList[i].Level)
+                    if (Data.cbCurLevel >= HNGameManager.Activities.LimitToLevelUpList[i].Level)
                     {
                         Data.dwCompleteLimitLevelUp |= 1u << i;//服务器传过来的数值从左往右第i位是否为1，1表示完成，0表示未完成
                     }
@@ -83,9 +80,9 @@ public class LeveLUpAward : MonoBehaviour
         GameObject obj = null;
         float originalLength = LevelUpObj.transform.Find("BackGround").rectTransform().rect.width;//背景图原始长度
         float originalHeight = LevelUpObj.transform.Find("BackGround").rectTransform().rect.height * 0.8f;//背景图原始高度
-        Content.GetComponent<RectTransform>().sizeDelta = new Vector2(PelsaViaManager.Activities.LevelUpList.Count * (500 + 10), 0);//根据列表的长度设置容器的长度
-        //PelsaViaManager.Activities.LevelUpList.Count表示列表的长度
-        for (int i = 0; i < PelsaViaManager.Activities.LevelUpList.Count; i++)
+        Content.GetComponent<RectTransform>().sizeDelta = new Vector2(HNGameManager.Activities.LevelUpList.Count * (500 + 10), 0);//根据列表的长度设置容器的长度
+        //HNGameManager.Activities.LevelUpList.Count表示列表的长度
+        for (int i = 0; i < HNGameManager.Activities.LevelUpList.Count; i++)
         {
             if (Content.transform.Find(i + string.Empty) == null)
             {
@@ -100,11 +97,11 @@ public class LeveLUpAward : MonoBehaviour
             obj.transform.localPosition = new Vector3(LevelUpObj.transform.localPosition.x + (500 * i), LevelUpObj.transform.localPosition.y + i % 2 * originalHeight, 0);//设置位置
 
             Text Level = obj.transform.Find("BackGround/StoneTablet/Text").GetComponent<Text>();//石碑等级
-            Level.text = "Lv." + PelsaViaManager.Activities.LevelUpList[i].Level;
+            Level.text = "Lv." + HNGameManager.Activities.LevelUpList[i].Level;
             Text AwardGold = obj.transform.Find("BackGround/Tip/AwardGold").GetComponent<Text>();//奖励金币数量
-            AwardGold.text = PelsaViaManager.Activities.LevelUpList[i].AwardGold + "金币";
+            AwardGold.text = HNGameManager.Activities.LevelUpList[i].AwardGold + "金币";
             Text AwardCard = obj.transform.Find("BackGround/Tip/AwardCard").GetComponent<Text>();//奖励扭蛋币数量
-            AwardCard.text = PelsaViaManager.Activities.LevelUpList[i].AwardCard + "枚扭蛋币";
+            AwardCard.text = HNGameManager.Activities.LevelUpList[i].AwardCard + "枚扭蛋币";
 
             int index = i;
 
@@ -124,7 +121,7 @@ public class LeveLUpAward : MonoBehaviour
 
             }
             //到了该等级可领取宝箱，加监听事件
-            else if (Data.cbCurLevel >= PelsaViaManager.Activities.LevelUpList[i].Level)
+            else if (Data.cbCurLevel >= HNGameManager.Activities.LevelUpList[i].Level)
             {
                 Background.interactable = true;
                 Background.transform.Find("BackImage").GetComponent<Image>().color = new Color(1, 1, 1, 1);

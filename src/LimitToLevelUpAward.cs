@@ -1,5 +1,3 @@
-using GameUtil;
-using GameDefine;
 using UnityEngine;
 using UnityEngine.UI;
 using GameNet;
@@ -108,8 +106,8 @@ public class LimitToLevelUpAward : MonoBehaviour
         float originalLength = LevelUpObj.transform.Find("BackGround").rectTransform().rect.width;//背景图原始长度
         float originalHeight = LevelUpObj.transform.Find("BackGround").rectTransform().rect.height;//背景图原始高度
 
-        Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, PelsaViaManager.Activities.LimitToLevelUpList.Count * (originalHeight + 20) + 20);//根据列表的长度设置容器的长度
-        //PelsaViaManager.Activities.LimitToLevelUpList.Count表示列表的长度
+        Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, HNGameManager.Activities.LimitToLevelUpList.Count * (originalHeight + 20) + 20);//根据列表的长度设置容器的长度
+        //HNGameManager.Activities.LimitToLevelUpList.Count表示列表的长度
 
         //包含宝箱，获得钻石奖励数量，等级，进度
         Text Level = null;
@@ -124,7 +122,7 @@ public class LimitToLevelUpAward : MonoBehaviour
         GameObject noComplete = null;
         GameObject complete = null;
 
-        for (int i = 0; i < PelsaViaManager.Activities.LimitToLevelUpList.Count; i++)
+        for (int i = 0; i < HNGameManager.Activities.LimitToLevelUpList.Count; i++)
         {
             if (Content.transform.Find(i + string.Empty) == null)
             {
@@ -139,13 +137,13 @@ public class LimitToLevelUpAward : MonoBehaviour
 
             //等级
             Level = obj.transform.Find("BackGround/Level").GetComponent<Text>();//石碑等级
-            Level.text = PelsaViaManager.Activities.LimitToLevelUpList[i].Level + "级";//通过列表序号获取第i层的等级
+            Level.text = HNGameManager.Activities.LimitToLevelUpList[i].Level + "级";//通过列表序号获取第i层的等级
 
             //获取奖励
             Gold = obj.transform.Find("BackGround/Award/goldObj/Text").GetComponent<Text>();
-            if (PelsaViaManager.Activities.LimitToLevelUpList[i].AwardGold != 0)
+            if (HNGameManager.Activities.LimitToLevelUpList[i].AwardGold != 0)
             {
-                Gold.text = "x" + PelsaViaManager.Activities.LimitToLevelUpList[i].AwardGold + string.Empty;//通过列表序号获取第i层的金币(判断是否有该奖励，是否显示活动按键)
+                Gold.text = "x" + HNGameManager.Activities.LimitToLevelUpList[i].AwardGold + string.Empty;//通过列表序号获取第i层的金币(判断是否有该奖励，是否显示活动按键)
                 Gold.transform.parent.gameObject.SetActive(true);
             }
             else
@@ -154,9 +152,9 @@ public class LimitToLevelUpAward : MonoBehaviour
             }
 
             Card = obj.transform.Find("BackGround/Award/cardObj/Text").GetComponent<Text>();
-            if (PelsaViaManager.Activities.LimitToLevelUpList[i].AwardCard != 0)
+            if (HNGameManager.Activities.LimitToLevelUpList[i].AwardCard != 0)
             {
-                Card.text = "x" + PelsaViaManager.Activities.LimitToLevelUpList[i].AwardCard + string.Empty; //通过列表序号获取第i层的扭蛋币(判断是否有该奖励，是否显示活动按键)
+                Card.text = "x" + HNGameManager.Activities.LimitToLevelUpList[i].AwardCard + string.Empty; //通过列表序号获取第i层的扭蛋币(判断是否有该奖励，是否显示活动按键)
                 Card.transform.parent.gameObject.SetActive(true);
             }
             else
@@ -165,9 +163,9 @@ public class LimitToLevelUpAward : MonoBehaviour
             }
 
             Diamond = obj.transform.Find("BackGround/Award/diamondObj/Text").GetComponent<Text>();
-            if (PelsaViaManager.Activities.LimitToLevelUpList[i].AwardDiamond != 0)
+            if (HNGameManager.Activities.LimitToLevelUpList[i].AwardDiamond != 0)
             {
-                Diamond.text = "x" + PelsaViaManager.Activities.LimitToLevelUpList[i].AwardDiamond + string.Empty; //通过列表序号获取第i层的钻石(判断是否有该奖励，是否显示活动按键)
+                Diamond.text = "x" + HNGameManager.Activities.LimitToLevelUpList[i].AwardDiamond + string.Empty; //通过列表序号获取第i层的钻石(判断是否有该奖励，是否显示活动按键)
                 Diamond.transform.parent.gameObject.SetActive(true);
             }
             else
@@ -178,7 +176,7 @@ public class LimitToLevelUpAward : MonoBehaviour
             //进度
             completeDegree = obj.transform.Find("BackGround/CompleteDegree").GetComponent<Text>();
 
-            completeDegree.text = Data.cbCurLevel + "/" + PelsaViaManager.Activities.LimitToLevelUpList[i].Level;
+            completeDegree.text = Data.cbCurLevel + "/" + HNGameManager.Activities.LimitToLevelUpList[i].Level;
 
             int index = i;
 
@@ -195,7 +193,7 @@ public class LimitToLevelUpAward : MonoBehaviour
                 receiveBtn.interactable = false;
 
             }
-            else if (Data.cbCurLevel >= PelsaViaManager.Activities.LimitToLevelUpList[i].Level)
+            else if (Data.cbCurLevel >= HNGameManager.Activities.LimitToLevelUpList[i].Level)
             {
                 receiveBtn.gameObject.SetActive(true);
                 noComplete.SetActive(false);

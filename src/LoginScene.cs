@@ -129,6 +129,12 @@ public class LoginScene : MonoBehaviour
         userdata.cbOnOffFlag = kNetInfo.cbOnOffFlag;
         userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
         userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
+        userdata.wSelectModelIndex = kNetInfo.wSelectModelIndex;
+        userdata.isBuyWeekCard = kNetInfo.cbIsBuyWeekCard != 0;
+        userdata.isBuyMonthCard = kNetInfo.cbIsBuyMonthCard != 0;
+        userdata.lAmount = kNetInfo.lAmount;
+        userdata.ActivityEndTime = kNetInfo.ActivityEndTime;
+        userdata.IsGetUserServerStoreItem = new bool[5]; // the shop asks this user's items again
         Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
         tagGameLobby kLobby;
         if (CServerListData.shared().getGameLobbyByLobbyId(1, out kLobby))

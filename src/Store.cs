@@ -1065,15 +1065,15 @@ public class Store : MonoBehaviour {
 				ShopItemStatus itemStatus = obj.AddComponent<ShopItemStatus>();
 				itemStatus.Type = StoreGoodsType.Gold;
 				itemStatus.PayType = Store.PayType.Diamond;
-				itemStatus.GoodsName = tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemNum + "金币";
+				itemStatus.GoodsName = tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Num + "金币";
 				Transform GlodPrice = obj.transform.Find("Glods/GlodCount");
 				if(GlodPrice != null){
-					GlodPrice.GetComponent<Text>().text = "X" + (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemPrice * 100);
+					GlodPrice.GetComponent<Text>().text = "X" + (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Price * 100);
 				}
 				Transform SendGlod = obj.transform.Find("Glods/Add");
 				if(SendGlod != null){
-					SendGlod.GetComponent<Text>().text = "再送" + (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemNum - tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemPrice * 100) + "金币";
-					if(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemNum == tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemPrice * 100){
+					SendGlod.GetComponent<Text>().text = "再送" + (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Num - tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Price * 100) + "金币";
+					if(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Num == tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Price * 100){
 						SendGlod.gameObject.SetActive(false);
 					}else{
 						SendGlod.gameObject.SetActive(true);
@@ -1087,12 +1087,12 @@ public class Store : MonoBehaviour {
 				}
 				Transform Price = obj.transform.Find("MakeSure/Diamond/Count");
 				if(Price != null){
-					Price.GetComponent<Text>().text = ((int)(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemPrice * (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemDiscount / 100.0f))).ToString();
-					itemStatus.Number = (int)(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemPrice * (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemDiscount / 100.0f));
+					Price.GetComponent<Text>().text = ((int)(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Price * (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Discount / 100.0f))).ToString();
+					itemStatus.Number = (int)(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Price * (tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Discount / 100.0f));
 				}
 				Transform Discount = obj.transform.Find("Discount");
-				if(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemDiscount != 100){
-					Discount.Find ("Num").GetComponent<Text> ().text = ((float)tagGlobalUserInfoPointer.m_GoldItemInfoList[i].ItemDiscount / 10.0f).ToString("F1");
+				if(tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Discount != 100){
+					Discount.Find ("Num").GetComponent<Text> ().text = ((float)tagGlobalUserInfoPointer.m_GoldItemInfoList[i].Discount / 10.0f).ToString("F1");
 					Discount.gameObject.SetActive(true);
 				}else{
 					Discount.gameObject.SetActive(false);
@@ -1138,7 +1138,7 @@ public class Store : MonoBehaviour {
 				bgcan.transform.Find("Date").GetComponent<Text>().text = string.Format("<color=#87C855FF>时效：</color><color=#FFFFFFFF>{0}天</color>", day);
 				bgcan.transform.Find("Notice").GetComponent<Text>().text = string.Format("<color=#87C855FF>备注：</color><color=red>在拥有期间不可重复购买</color>");
 			});
-			WeekCardsPrefabs[i].transform.Find("Back/Button/DiamondCount").GetComponent<Text>().text = "￥" + tagGlobalUserInfoPointer.m_DiamondCardInfoDetailList[i].ItemPrice;
+			WeekCardsPrefabs[i].transform.Find("Back/Button/DiamondCount").GetComponent<Text>().text = "￥" + tagGlobalUserInfoPointer.m_DiamondCardInfoDetailList[i].Price;
 			int index = i;
 			WeekCardsPrefabs[i].transform.Find("Back/Button").GetComponent<Button>().onClick.AddListener(()=>{
 				buyDiamondCard(index);
@@ -1178,12 +1178,12 @@ public class Store : MonoBehaviour {
 			}
 			Transform DiamondCount = obj.transform.Find("Back/Title");
 			if(DiamondCount != null){
-				DiamondCount.GetComponent<Text>().text = tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].ItemPrice * 10 + "钻";
+				DiamondCount.GetComponent<Text>().text = tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].Price * 10 + "钻";
 			}
 			Transform SendDiamond = obj.transform.Find("Back/Add");
 			if(SendDiamond != null){
-				SendDiamond.GetComponent<Text>().text = "再送" + (tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].ItemNum - tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].ItemPrice * 10) + "钻";
-				if(tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].ItemNum == tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].ItemPrice * 10){
+				SendDiamond.GetComponent<Text>().text = "再送" + (tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].Num - tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].Price * 10) + "钻";
+				if(tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].Num == tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].Price * 10){
 					SendDiamond.gameObject.SetActive(false);
 				}else{
 					SendDiamond.gameObject.SetActive(true);
@@ -1191,7 +1191,7 @@ public class Store : MonoBehaviour {
 			}
 			Transform DiamondPrice = obj.transform.Find("Back/Button/DiamondCount");
 			if(DiamondPrice != null){
-				DiamondPrice.GetComponent<Text>().text = "￥" + tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].ItemPrice;
+				DiamondPrice.GetComponent<Text>().text = "￥" + tagGlobalUserInfoPointer.m_DiamondItemInfoList[i].Price;
 			}
 			Transform DiamondImage = obj.transform.Find("Back/Image");
 			if(DiamondImage != null){

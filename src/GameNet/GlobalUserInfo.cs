@@ -22,6 +22,13 @@ namespace GameNet
 		/// </summary>
 		public List<serverSpecialFavorableInfo> m_SpecialFavorableDetailInfoList = new List<serverSpecialFavorableInfo>();
 
+		/// <summary>
+		/// 商城的金币, 钻石和钻石卡 (the config table's ShopItemList by type, and DiamondCardDetailInfo)
+		/// </summary>
+		public List<ShopItem> m_GoldItemInfoList = new List<ShopItem>();
+		public List<ShopItem> m_DiamondItemInfoList = new List<ShopItem>();
+		public List<DiamondCardDetail> m_DiamondCardInfoDetailList = new List<DiamondCardDetail>();
+
 		public static GlobalUserInfo GetInstance()
 		{
 			return _instance;
@@ -55,6 +62,11 @@ namespace GameNet
 		public static long getUserInsure()
 		{
 			return _instance.m_kUserData.lUserInsure;
+		}
+
+		public static byte getGender()
+		{
+			return _instance.m_kUserData.cbGender;
 		}
 
 		/// <summary>

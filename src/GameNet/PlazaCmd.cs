@@ -17,6 +17,13 @@ namespace GameNet
 		public const int SUB_GP_QUERY_OR_UPDATE_SAWAD_INFO = 6; //看广告信息 CMD_GP_QueryOrUpdateSawADInfo, answer CMD_GP_QueryOrUpdateSawADInfoResult
 		public const int SUB_GP_USER_AWARD = 7; //领取奖励 CMD_GP_UserAward, answer CMD_GP_UserAwardResult
 
+		//商城和活动奖励 (10-29)
+		public const int SUB_GP_QUERY_USER_STORE_ITEM = 10; //收藏查询 CMD_GP_QUERY_USER_STORE_ITEM, answer CMD_GP_QueryUserStoreItemResult
+		public const int SUB_GP_SAVE_STORE_SELECT_ITEMS = 11; //保存选择 CMD_GP_SaveStoreSelectItems, no answer
+		public const int SUB_GP_BUY_STORE_ITEM = 12; //购买道具 CMD_GP_BuyStoreItem, answer CMD_GP_BuyStoreItemResult
+		public const int SUB_GP_QUERY_COMPLETE_DEGREE = 13; //完成度查询 CMD_GP_QueryCompleteDegree, answer CMD_GP_UserCompleteDegreeResult
+		public const int SUB_GP_RECEIVE_LEVELUP_AWARD = 14; //升级和充值奖励 CMD_GP_UserAward (award type, row), answer CMD_GP_ReceiveLevelUpAward
+
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 	}

@@ -47,6 +47,94 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_USER_AWARD, kNetInfo);
 		}
 
+		/// <summary>
+		/// 收藏查询: the owned items of one kind (Store.StoreGoodsType)
+		/// </summary>
+		public void QueryUserStoreItem(byte cbQueryStoreItemType)
+		{
+			CMD_GP_QUERY_USER_STORE_ITEM kNetInfo = new CMD_GP_QUERY_USER_STORE_ITEM();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbQueryStoreItemType = cbQueryStoreItemType;
+			sendUserService(PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM, kNetInfo);
+		}
+
+		/// <summary>
+		/// 保存选择的角色, 昵称颜色, 特效, 投掷物和幽灵
+		/// </summary>
+		public void SaveStoreSelectItems()
+		{
+			tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+			CMD_GP_SaveStoreSelectItems kNetInfo = new CMD_GP_SaveStoreSelectItems();
+			kNetInfo.dwUserID = userdata.dwUserID;
+			kNetInfo.wSelectModelIndex = userdata.wSelectModelIndex;
+			kNetInfo.wSelectColorIndex = userdata.wSelectColorIndex;
+			kNetInfo.wSelectEffectIndex = userdata.wSelectEffectIndex;
+			kNetInfo.wSelectHiderThrowObjectIndex = userdata.wSelectHiderThrowIndex;
+			kNetInfo.wSelectGhostIndex = userdata.wSelectGhostIndex;
+			sendUserService(PlazaCmd.SUB_GP_SAVE_STORE_SELECT_ITEMS, kNetInfo);
+		}
+
+		/// <summary>
+		/// 购买道具 with gold or diamonds (gold is bought with diamonds)
+		/// </summary>
+		public void BuyStoreItem(Store.StoreGoodsType eGoodsType, int nGoodsIndex, Store.PayType ePayType)
+		{
+			CMD_GP_BuyStoreItem kNetInfo = new CMD_GP_BuyStoreItem();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbGoodsType = (byte)eGoodsType;
+			kNetInfo.wGoodsIndex = (ushort)nGoodsIndex;
+			kNetInfo.cbPayType = (byte)ePayType;
+			sendUserService(PlazaCmd.SUB_GP_BUY_STORE_ITEM, kNetInfo);
+		}
+
+		/// <summary>
+		/// 完成度查询: 0 每日任务, 1 升级奖励, 3 充值奖励
+		/// </summary>
+		public void QueryCompleteDegree(byte cbQueryType)
+		{
+			CMD_GP_QueryCompleteDegree kNetInfo = new CMD_GP_QueryCompleteDegree();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbQueryType = cbQueryType;
+			sendUserService(PlazaCmd.SUB_GP_QUERY_COMPLETE_DEGREE, kNetInfo);
+		}
+
+		/// <summary>
+		/// 领取升级, 限时升级或充值奖励 (the row of its activity table)
+		/// </summary>
+		public void ReceiveLevelUpAward(UserAwardId eAwardId, byte cbIndex)
+		{
+			CMD_GP_UserAward kNetInfo = new CMD_GP_UserAward();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbAwardId = (byte)eAwardId;
+			kNetInfo.nParam = cbIndex;
+			sendUserService(PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD, kNetInfo);
+		}
+
+		/// <summary>
+		/// The owned-item words of a shop kind (Store.StoreGoodsType), null for the others
+		/// </summary>
+		private static uint[] getStoreItemIndexs(tagGlobalUserData userdata, int type)
+		{
+			switch ((Store.StoreGoodsType)type)
+			{
+				case Store.StoreGoodsType.TaggerModel: return userdata.dwTaggerModelIndexs;
+				case Store.StoreGoodsType.NameColor: return userdata.dwColorIndexs;
+				case Store.StoreGoodsType.Effect: return userdata.dwEffectIndexs;
+				case Store.StoreGoodsType.HiderThrowObject: return userdata.dwHiderThrowIndexs;
+				case Store.StoreGoodsType.Ghost: return userdata.dwGhostIndexs;
+			}
+			return null;
+		}
+
+		private static void setStoreItemOwned(tagGlobalUserData userdata, int type, long index)
+		{
+			uint[] items = getStoreItemIndexs(userdata, type);
+			if (items != null && index >= 0 && index / 32 < items.Length)
+			{
+				items[index / 32] |= 1u << (int)(index % 32);
+			}
+		}
+
 		private void sendUserService(int sub, object kNetInfo)
 		{
 			byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
@@ -73,6 +161,115 @@ namespace GameNet
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
 						userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
 						userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM:
+				{
+					CMD_GP_QueryUserStoreItemResult kNetInfo = (CMD_GP_QueryUserStoreItemResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_QueryUserStoreItemResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						uint[] items = getStoreItemIndexs(userdata, kNetInfo.cbQueryStoreItemType);
+						if (items == null)
+							return;
+						Array.Copy(kNetInfo.dwItemIndexs, items, Math.Min(items.Length, kNetInfo.dwItemIndexs.Length));
+						switch ((Store.StoreGoodsType)kNetInfo.cbQueryStoreItemType)
+						{
+							case Store.StoreGoodsType.TaggerModel: userdata.wSelectModelIndex = kNetInfo.wSelectIndex; break;
+							case Store.StoreGoodsType.NameColor: userdata.wSelectColorIndex = kNetInfo.wSelectIndex; break;
+							case Store.StoreGoodsType.Effect: userdata.wSelectEffectIndex = kNetInfo.wSelectIndex; break;
+							case Store.StoreGoodsType.HiderThrowObject: userdata.wSelectHiderThrowIndex = kNetInfo.wSelectIndex; break;
+							case Store.StoreGoodsType.Ghost: userdata.wSelectGhostIndex = kNetInfo.wSelectIndex; break;
+						}
+						Store.OnQueryServerUserStoreItem(kNetInfo.cbQueryStoreItemType);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_BUY_STORE_ITEM:
+				{
+					CMD_GP_BuyStoreItemResult kNetInfo = (CMD_GP_BuyStoreItemResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_BuyStoreItemResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						if (kNetInfo.lResultCode == 0)
+						{
+							userdata.lUserScore = kNetInfo.lUserScore;
+							userdata.lUserInsure = kNetInfo.lUserInsure;
+							if (kNetInfo.cbGoodsType != (byte)Store.StoreGoodsType.Gold)
+							{
+								setStoreItemOwned(userdata, kNetInfo.cbGoodsType, kNetInfo.wGoodsIndex);
+								Store.OnBought((Store.StoreGoodsType)kNetInfo.cbGoodsType, kNetInfo.wGoodsIndex);
+							}
+							if (CreateOrJoinRoom.GetInstance != null)
+								CreateOrJoinRoom.GetInstance.UpdateInfo();
+						}
+						GameSceneUIHandler.ShowLog(GlobalUserInfo.GBToUtf8(kNetInfo.szDescribeString), 3f);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_QUERY_COMPLETE_DEGREE:
+				{
+					CMD_GP_UserCompleteDegreeResult kNetInfo = (CMD_GP_UserCompleteDegreeResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_UserCompleteDegreeResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.bSuccessed == 0)
+							return;
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						switch (kNetInfo.cbQueryType)
+						{
+							case 1:
+								userdata.dwReceiveLevelUp = kNetInfo.dwReceiveResult;
+								userdata.LevelUpQuerySuccess = true;
+								if (LeveLUpAward.GetInstance() != null)
+									LeveLUpAward.GetInstance().ContentInit();
+								break;
+							case 3:
+								userdata.dwReceiveFirstRecharge = kNetInfo.dwReceiveResult;
+								userdata.FirstRechargeQuerySuccess = true;
+								if (FirstRechargeAward.GetInstance() != null)
+									FirstRechargeAward.GetInstance().ContentInit();
+								break;
+						}
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD:
+				{
+					CMD_GP_ReceiveLevelUpAward kNetInfo = (CMD_GP_ReceiveLevelUpAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ReceiveLevelUpAward));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.lResultCode != 0)
+						{
+							GameSceneUIHandler.ShowLog("奖励领取失败", 3f);
+							return;
+						}
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						userdata.lUserScore = kNetInfo.lUserScore;
+						userdata.lUserInsure = kNetInfo.lUserInsure;
+						userdata.lCardPack = kNetInfo.lUserCardPack;
+						setStoreItemOwned(userdata, kNetInfo.cbOtherAwardType, kNetInfo.dwOtherAwardIndex);
+						uint bit = 1u << kNetInfo.cbAwardIndex;
+						switch ((UserAwardId)kNetInfo.cbAwardType)
+						{
+							case UserAwardId.LevelUp:
+								userdata.dwReceiveLevelUp |= bit;
+								if (LeveLUpAward.GetInstance() != null)
+									LeveLUpAward.GetInstance().ContentInit();
+								break;
+							case UserAwardId.FirstRecharge:
+								userdata.dwReceiveFirstRecharge |= bit;
+								if (FirstRechargeAward.GetInstance() != null)
+									FirstRechargeAward.GetInstance().ContentInit();
+								break;
+							case UserAwardId.LimitToLevelUp:
+								userdata.dwReceiveLimitLevelUp |= bit;
+								if (LimitToLevelUpAward.GetInstance() != null)
+									LimitToLevelUpAward.GetInstance().ContentInit();
+								break;
+						}
+						if (CreateOrJoinRoom.GetInstance != null)
+							CreateOrJoinRoom.GetInstance.UpdateInfo();
 					});
 					return true;
 				}

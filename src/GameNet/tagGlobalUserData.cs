@@ -24,5 +24,34 @@ namespace GameNet
 		public systemtime tLastSawADDate; //最后观看广告的时间
 		public UInt32 dwMaxADWatchNumPerDay; //每天最多看广告的次数 (渠道设置)
 		public UInt32 dwCompleteTask; //完成的任务 (按位)
+
+		//商城 (the shop): the owned items of each kind (按位, bit k of word k/32 is item k), whether they were
+		//queried, and the chosen ones
+		public bool[] IsGetUserServerStoreItem = new bool[5]; //0 角色 1 昵称颜色 2 特效 3 投掷物 4 幽灵
+		public uint[] dwTaggerModelIndexs = new uint[8];
+		public uint[] dwColorIndexs = new uint[8];
+		public uint[] dwEffectIndexs = new uint[8];
+		public uint[] dwHiderThrowIndexs = new uint[8];
+		public uint[] dwGhostIndexs = new uint[8];
+		public UInt16 wSelectModelIndex;
+		public UInt16 wSelectColorIndex;
+		public UInt16 wSelectEffectIndex;
+		public UInt16 wSelectHiderThrowIndex;
+		public UInt16 wSelectGhostIndex;
+		public bool isBuyWeekCard; //是否购买周卡
+		public bool isBuyMonthCard; //是否购买月卡
+
+		//升级和充值奖励 (按位: bit i is row i of the activity's table)
+		public Int64 lAmount; //充值总额
+		public bool bIsOpenAllRechargeActivity; //显示全部充值档位
+		public bool FirstRechargeQuerySuccess;
+		public UInt32 dwCompleteFirstRecharge;
+		public UInt32 dwReceiveFirstRecharge;
+		public bool LevelUpQuerySuccess;
+		public UInt32 dwCompleteLevelUp;
+		public UInt32 dwReceiveLevelUp;
+		public UInt32 dwCompleteLimitLevelUp;
+		public UInt32 dwReceiveLimitLevelUp;
+		public systemtime ActivityEndTime; //限时升级活动结束时间
 	}
 }

@@ -3,7 +3,7 @@
 //   plaza: the version check answers Equal for the current version, AdviceUpdate for an older one and MustUpdate
 //          below the required one; account login by game ID and MD5 password, visitor login (a new user); the
 //          plaza closes the link after a login's answer, which follows the special offers; the user service link
-//          (ad views, awards) stays open.
+//          (ad views, awards, the shop: StoreServer.cs) stays open.
 //   lobby: the lobby login (sub 233) binds the link to its user (friends and chat come later).
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ using HotUpdate;
 
 namespace Servers
 {
-    public class PlazaServer
+    public partial class PlazaServer
     {
         readonly ServerData m_Data;
         readonly List<TcpListener> m_Listeners = new List<TcpListener>();
@@ -165,6 +165,8 @@ namespace Servers
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
             }
+            else if (sub >= PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM && sub <= PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD)
+                StoreService(stream, sub, data);
             else if (sub == PlazaCmd.SUB_GP_USER_AWARD)
             {
                 CMD_GP_UserAward kNetInfo = (CMD_GP_UserAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_UserAward));
@@ -235,6 +237,7 @@ namespace Servers
             kNetInfo.wHeadPicIdx = user.HeadPicIdx;
             kNetInfo.cbDailySawADCount = user.DailySawADCount;
             kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
+            StoreLogon(user, ref kNetInfo);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

@@ -22,6 +22,21 @@ namespace Servers
         /// <summary>The gold of the advertisement award, by its parameter (0 a view, 1 after a death, 2 the day's first view).</summary>
         public List<long> AdvertiseAwardGold = new List<long>();
 
+        /// <summary>The shop and the awards of each user, by UserID (a user with none starts empty).</summary>
+        public Dictionary<uint, StoreUser> Store = new Dictionary<uint, StoreUser>();
+
+        /// <summary>The end of the limited level-up activity (sent with the logon).</summary>
+        public System.DateTime ActivityEndTime;
+
+        public class StoreUser
+        {
+            public Dictionary<byte, List<int>> Owned = new Dictionary<byte, List<int>>(); // by Store.StoreGoodsType: the items' Index
+            public Dictionary<byte, ushort> Selected = new Dictionary<byte, ushort>(); // by Store.StoreGoodsType
+            public long Amount; // recharged, in yuan
+            public long CardPack; // egg coins
+            public Dictionary<byte, uint> Received = new Dictionary<byte, uint>(); // by UserAwardId: bit i for row i
+        }
+
         public class Offer
         {
             public uint Diamond;

@@ -31,12 +31,13 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string key = systemTypeInstance.FullName + ":" + path;
+            string file = FindFile(path);
+            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : PlaceholderType(path);
+            // One asset a path and type, however it is asked for (Load(path) and Load<T>(path) alike).
+            string key = type.FullName + ":" + path;
             Object obj;
             if (s_Loaded.TryGetValue(key, out obj) && obj)
                 return obj;
-            string file = FindFile(path);
-            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : PlaceholderType(path);
             if (type == typeof(TextAsset))
             {
                 if (file == null)

@@ -1130,6 +1130,7 @@ public class Store : MonoBehaviour {
 
 			Vector2 vector2 = WeekCardsPrefabs[i].transform.rectTransform().anchoredPosition;
 			int day = i == 0 ? 7 : (i == 1 ? 30 : 0);
+			WeekCardsPrefabs[i].transform.Find("Back/Image").GetComponent<Button>().onClick.RemoveAllListeners();
 			WeekCardsPrefabs[i].transform.Find("Back/Image").GetComponent<Button>().onClick.AddListener(()=>{
 				GameObject bgcan = StoreObj.transform.Find("DiamondView/DiamondCardTip/CardWindow").gameObject;
 				bgcan.transform.parent.gameObject.SetActive(true);
@@ -1140,6 +1141,7 @@ public class Store : MonoBehaviour {
 			});
 			WeekCardsPrefabs[i].transform.Find("Back/Button/DiamondCount").GetComponent<Text>().text = "￥" + tagGlobalUserInfoPointer.m_DiamondCardInfoDetailList[i].Price;
 			int index = i;
+			WeekCardsPrefabs[i].transform.Find("Back/Button").GetComponent<Button>().onClick.RemoveAllListeners();
 			WeekCardsPrefabs[i].transform.Find("Back/Button").GetComponent<Button>().onClick.AddListener(()=>{
 				buyDiamondCard(index);
 			});

@@ -155,10 +155,15 @@ namespace Tests
             ShowTab("DiamondView");
             Assert.Equal("￥6", TextOf(string.Format(Content, "DiamondView", "Diamond0") + "/Back/Button/DiamondCount"));
             Click(string.Format(Content, "DiamondView", "Diamond0") + "/Back/Button");
+            // the tab shown again: a card's button still pays once
+            ShowTab("GlodView");
+            ShowTab("DiamondView");
+            Click(string.Format(Content, "DiamondView", "WeekCard") + "/Back/Button");
             new GameObject("SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>().ClickPay();
             Run(0.5f);
             Assert.Contains("EventHandle: pay Diamond 0: not paid", log);
             Assert.Contains("EventHandle: pay SpecialFavorable 0: not paid", log);
+            Assert.Single(log, "EventHandle: pay DiamondCard 0: not paid");
             Assert.Equal(100, GlobalUserInfo.getUserInsure());
             Assert.Equal(100, m_User.Insure);
         }

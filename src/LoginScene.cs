@@ -132,6 +132,12 @@ public class LoginScene : MonoBehaviour
         // 排行数值, in MatchScore.RankBoardType's order
         userdata.dwRankBoardValues = new uint[] { kNetInfo.dwExperience, kNetInfo.dwKillCount, kNetInfo.dwTodayKillCount, kNetInfo.dwThisWeekKillCount,
             kNetInfo.dwSurviveTime, kNetInfo.dwTodaySurviveTime, kNetInfo.dwThisWeekSurviveTime, kNetInfo.dwLoveLiness, kNetInfo.dwTodayLoveLiness, kNetInfo.dwThisWeekLoveLiness };
+        userdata.wSelectModelIndex = kNetInfo.wSelectModelIndex;
+        userdata.isBuyWeekCard = kNetInfo.cbIsBuyWeekCard != 0;
+        userdata.isBuyMonthCard = kNetInfo.cbIsBuyMonthCard != 0;
+        userdata.lAmount = kNetInfo.lAmount;
+        userdata.ActivityEndTime = kNetInfo.ActivityEndTime;
+        userdata.IsGetUserServerStoreItem = new bool[5]; // the shop asks this user's items again
         Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
         tagGameLobby kLobby;
         if (CServerListData.shared().getGameLobbyByLobbyId(1, out kLobby))

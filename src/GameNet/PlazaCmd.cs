@@ -20,6 +20,12 @@ namespace GameNet
 		public const int SUB_GP_QUERY_TOP_PLAYERS_INFO = 40; //排行榜 CMD_GP_QueryTopPlayersInfo, answer CMD_GP_TopPlayersInfoResult
 		public const int SUB_GP_QUERY_MAIL = 41; //查询邮件 CMD_GP_QueryMail, answer CMD_GP_QueryMailResult
 		public const int SUB_GP_OPERATE_MAIL = 42; //邮件操作 CMD_GP_OperateMail; a Receive is answered with CMD_GP_ReceiveMailAttachmentResult
+		//商城和活动奖励 (10-29)
+		public const int SUB_GP_QUERY_USER_STORE_ITEM = 10; //收藏查询 CMD_GP_QUERY_USER_STORE_ITEM, answer CMD_GP_QueryUserStoreItemResult
+		public const int SUB_GP_SAVE_STORE_SELECT_ITEMS = 11; //保存选择 CMD_GP_SaveStoreSelectItems, no answer
+		public const int SUB_GP_BUY_STORE_ITEM = 12; //购买道具 CMD_GP_BuyStoreItem, answer CMD_GP_BuyStoreItemResult
+		public const int SUB_GP_QUERY_COMPLETE_DEGREE = 13; //完成度查询 CMD_GP_QueryCompleteDegree, answer CMD_GP_UserCompleteDegreeResult
+		public const int SUB_GP_RECEIVE_LEVELUP_AWARD = 14; //升级和充值奖励 CMD_GP_UserAward (award type, row), answer CMD_GP_ReceiveLevelUpAward
 
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser

@@ -22,6 +22,10 @@ static class Program
         Console.OutputEncoding = Encoding.UTF8;
         EngineHost.SceneNames = Scenes.Names;
         EngineHost.SceneBuilder = Scenes.Build;
+        // Two games against one servers stand-in each keep their own PlayerPrefs and downloads.
+        string dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+        if (!string.IsNullOrEmpty(dataPath))
+            Application.persistentDataPath = dataPath;
         EngineHost.QuitRequested += () => s_Quit = true;
         EngineHost.Boot(args.Length > 0 ? args[0] : "GameLand");
 

@@ -1,5 +1,5 @@
 /*
- * The in-game UI's static helpers; ShowLog shows a short message (a toast) for some seconds.
+ * The in-game UI's static helpers; ShowLog shows a short message (a toast) for some seconds, from any thread.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +11,12 @@ public class GameSceneUIHandler : MonoBehaviour
     /// </summary>
     public static void ShowLog(string msg, float seconds)
     {
+        // The lobby's answers show their texts from the network thread.
+        if (!Loom.IsMainThread)
+        {
+            Loom.QueueOnMainThread(() => ShowLog(msg, seconds));
+            return;
+        }
         Debug.Log("ShowLog: " + msg);
         GameObject log = GameObject.Find("Canvas/LogText");
         log.GetComponent<Text>().text = msg;

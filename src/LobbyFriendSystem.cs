@@ -31,6 +31,10 @@ public class LobbyFriendSystem : MonoBehaviour {
         m_dwPreChoosedFriendUserID = 0;
         m_dwCurChoosedFriendUserID = 0;
         m_fTimeSinceSendGetFriendShip = 0.0f;
+        if (GameNet.CGPLobbyMission.GetInstance() != null)
+        {
+            GameNet.CGPLobbyMission.GetInstance().setLobbyFriendSystem(this);
+        }
     }
 
     private Coroutine m_friendPlayTogetherRequestWaitCoroutine = null;

@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 public class Loom : MonoBehaviour
@@ -17,6 +18,7 @@ public class Loom : MonoBehaviour
     private static readonly List<Action> _actions = new List<Action>();
     private static readonly List<DelayedItem> _delayed = new List<DelayedItem>();
     private static Loom _current;
+    private static Thread _mainThread;
 
     void Awake()
     {
@@ -26,7 +28,16 @@ public class Loom : MonoBehaviour
             return;
         }
         _current = this;
+        _mainThread = Thread.CurrentThread;
         DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Whether the caller is on the main thread (the Loom's; any thread is while there is no Loom to queue on).
+    /// </summary>
+    public static bool IsMainThread
+    {
+        get { return _current == null || Thread.CurrentThread == _mainThread; }
     }
 
     public static void QueueOnMainThread(Action action)

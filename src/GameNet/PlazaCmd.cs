@@ -19,5 +19,30 @@ namespace GameNet
 
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
+
+		// 大厅好友与聊天 (issue 11)
+		public const int SUB_GL_CHAT = 232; //大厅聊天 CMD_GP_CHAT, to every lobby user
+		public const int SUB_GL_FRIEND_ADD_REQUEST = 234; //加好友申请 CMD_GL_FriendAddRequest
+		public const int SUB_GL_FRIEND_ADD_REQUEST_RESULT = 235; //CMD_GL_FriendAddRequestResult, to both users
+		public const int SUB_GL_GET_FRIEND_ADD_REQUEST = 236; //收到的申请 CMD_GL_GetFriendAddRequestInfo
+		public const int SUB_GL_GET_FRIEND_ADD_REQUEST_RESULT = 237; //CMD_GP_GetFriendAddRequestInfoResult
+		public const int SUB_GL_HANDLE_FRIEND_ADD_REQUEST = 238; //处理申请 CMD_GL_HandleFriendAddRequest
+		public const int SUB_GL_HANDLE_FRIEND_ADD_REQUEST_RESULT = 239; //CMD_GL_HandleFriendAddRequestResult, to both users
+		public const int SUB_GL_GET_FRIEND_SHIP = 240; //好友列表 CMD_GL_GetFriendShipInfo
+		public const int SUB_GL_GET_FRIEND_SHIP_RESULT = 241; //CMD_GL_GetFriendShipInfoResult
+		public const int SUB_GL_FRIEND_CHAT = 242; //好友聊天 CMD_GL_FriendChat, to the friend and back
+		public const int SUB_GL_FRIEND_PLAY_TOGETHER = 243; //约战申请 CMD_GL_FriendPlayTogetherRequest, to dwReceiveUserID
+		public const int SUB_GL_HANDLE_FRIEND_PLAY_TOGETHER = 244; //处理约战 CMD_GL_HandleFriendPlayTogetherRequest, to dwSendUserID
+		public const int SUB_GL_START_FRIEND_PLAY_TOGETHER = 245; //开始约战 CMD_GL_StartFriendPlayTogether, to dwReceiveUserID
+		public const int SUB_GL_DIANZAN_FRIEND = 246; //好友点赞 CMD_GL_DianZanFriend
+		public const int SUB_GL_DIANZAN_FRIEND_RESULT = 247; //CMD_GL_DianZanFriendResult
+		public const int SUB_GL_REMOVE_FRIEND = 248; //删除好友 CMD_GL_RemoveFriend
+		public const int SUB_GL_REMOVE_FRIEND_RESULT = 249; //CMD_GL_RemoveFriendResult, to both users
+		public const int SUB_GL_USER_STATE = 250; //用户状态 CMD_GL_UserState
+		public const int SUB_GL_SEARCH_USER_BY_ID = 251; //CMD_GL_SearchUserByID
+		public const int SUB_GL_SEARCH_USER_BY_NICKNAME = 252; //CMD_GL_SearchUserByNickName
+		public const int SUB_GL_SEARCH_USER_RESULT = 253; //CMD_GL_SearchUserResult
+		public const int SUB_GL_EXPRESSION = 254; //大厅表情 CMD_GP_EXPRESSION, to every lobby user
+		public const int SUB_GL_FRIEND_EXPRESSION = 255; //好友表情 CMD_GL_FriendChatExpression, to the friend and back
 	}
 }

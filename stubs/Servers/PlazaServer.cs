@@ -4,7 +4,7 @@
 //          below the required one; account login by game ID and MD5 password, visitor login (a new user); the
 //          plaza closes the link after a login's answer, which follows the special offers; the user service link
 //          (ad views, awards) stays open.
-//   lobby: the lobby login (sub 233) binds the link to its user (friends and chat come later).
+//   lobby: the lobby login (sub 233) binds the link to its user; friends and chat are in LobbyServer.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,7 @@ using HotUpdate;
 
 namespace Servers
 {
-    public class PlazaServer
+    public partial class PlazaServer
     {
         readonly ServerData m_Data;
         readonly List<TcpListener> m_Listeners = new List<TcpListener>();
@@ -208,6 +208,8 @@ namespace Servers
                     m_LobbyUsers[kNetInfo.dwUserID] = stream;
                 Console.WriteLine("Lobby: user " + kNetInfo.dwUserID + " logged in");
             }
+            else if (main == PlazaCmd.MDM_GL_LOBBY)
+                LobbyService(stream, sub, data); // LobbyServer.cs
             return true;
         }
 

@@ -22,6 +22,19 @@ namespace Servers
         /// <summary>The gold of the advertisement award, by its parameter (0 a view, 1 after a death, 2 the day's first view).</summary>
         public List<long> AdvertiseAwardGold = new List<long>();
 
+        // The lobby's friends (issue 11), by user ID.
+        /// <summary>Each user's friends (a friendship is listed on both sides).</summary>
+        public Dictionary<uint, List<uint>> Friends = new Dictionary<uint, List<uint>>();
+
+        /// <summary>The friend requests waiting for each user's answer: their senders.</summary>
+        public Dictionary<uint, List<uint>> FriendRequests = new Dictionary<uint, List<uint>>();
+
+        /// <summary>Each user's popularity (人气): the likes it got.</summary>
+        public Dictionary<uint, uint> LoveLiness = new Dictionary<uint, uint>();
+
+        /// <summary>The friends each user likes now (a like can be taken back).</summary>
+        public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
+
         public class Offer
         {
             public uint Diamond;

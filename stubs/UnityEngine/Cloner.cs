@@ -112,8 +112,8 @@ namespace UnityEngine
                     copy.Add(Remap(item, map));
                 return copy;
             }
-            if (value is Events.UnityEventBase)
-                return Activator.CreateInstance(value.GetType());
+            if (value is Events.UnityEventBase e)
+                return e.CopyPersistent(o => (Object)Remap(o, map));
             return value;
         }
     }

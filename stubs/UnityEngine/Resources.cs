@@ -82,7 +82,17 @@ namespace UnityEngine
             return s_Placeholders.TryGetValue(path, out type) && type != null ? type : typeof(GameObject);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        /// <summary>The placeholders that Placeholders.txt lists under the path (a folder, or a sheet of sprites), in
+        /// its order.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            PlaceholderType(path);
+            List<T> all = new List<T>();
+            foreach (KeyValuePair<string, Type> p in s_Placeholders)
+                if (p.Key.StartsWith(path + "/") && p.Value != null && typeof(T).IsAssignableFrom(p.Value))
+                    all.Add((T)Load(p.Key, p.Value));
+            return all.ToArray();
+        }
 
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 

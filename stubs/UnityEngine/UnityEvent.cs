@@ -13,7 +13,23 @@ namespace UnityEngine.Events
     {
         protected readonly List<Delegate> m_Calls = new List<Delegate>();
 
-        public int GetPersistentEventCount() { return 0; }
+        /// <summary>Calls wired in a scene or prefab, with an object argument: Instantiate points them at the copies.</summary>
+        protected readonly List<KeyValuePair<Delegate, Object>> m_Persistent = new List<KeyValuePair<Delegate, Object>>();
+
+        public int GetPersistentEventCount() { return m_Persistent.Count; }
+
+        /// <summary>The persistent calls with their target and argument mapped (Instantiate's copy of the event).</summary>
+        internal UnityEventBase CopyPersistent(Func<Object, Object> map)
+        {
+            UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
+            foreach (KeyValuePair<Delegate, Object> p in m_Persistent)
+            {
+                Object target = p.Key.Target as Object;
+                Delegate call = target == null ? p.Key : Delegate.CreateDelegate(p.Key.GetType(), map(target), p.Key.Method);
+                copy.m_Persistent.Add(new KeyValuePair<Delegate, Object>(call, map(p.Value)));
+            }
+            return copy;
+        }
 
         public void RemoveAllListeners() { m_Calls.Clear(); }
 
@@ -28,8 +44,16 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 
+        /// <summary>Wires a call with an object argument as the editor does (UnityEventTools.AddObjectPersistentListener).</summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument) where T : Object
+        {
+            m_Persistent.Add(new KeyValuePair<Delegate, Object>(call, argument));
+        }
+
         public void Invoke()
         {
+            foreach (KeyValuePair<Delegate, Object> p in m_Persistent.ToArray())
+                p.Key.DynamicInvoke(new object[] { p.Value });
             foreach (Delegate d in Calls)
                 ((UnityAction)d)();
         }

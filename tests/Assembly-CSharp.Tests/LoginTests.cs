@@ -21,6 +21,7 @@ namespace Tests
     {
         public static Servers.ServerData Data;
         public static Servers.PlazaServer Server;
+        public static int LobbyPort;
 
         public static void Start()
         {
@@ -41,6 +42,7 @@ namespace Tests
             EngineHost.ResourcesPath = dir;
             Server = new Servers.PlazaServer(Data);
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
+            LobbyPort = lobbyPort;
         }
 
         static int FreePort()

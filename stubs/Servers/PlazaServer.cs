@@ -3,8 +3,8 @@
 //   plaza: the version check answers Equal for the current version, AdviceUpdate for an older one and MustUpdate
 //          below the required one; account login by game ID and MD5 password, visitor login (a new user); the
 //          plaza closes the link after a login's answer, which follows the special offers; the user service link
-//          (ad views, awards, the shop: StoreServer.cs) stays open.
-//   lobby: the lobby login (sub 233) binds the link to its user (friends and chat come later).
+//          (ad views, awards, the shop: StoreServer.cs, the leaderboard and mails: RankAndMail.cs) stays open.
+//   lobby: the lobby login (sub 233) binds the link to its user; friends and chat are in LobbyServer.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -212,6 +212,8 @@ namespace Servers
                     m_LobbyUsers[kNetInfo.dwUserID] = stream;
                 Console.WriteLine("Lobby: user " + kNetInfo.dwUserID + " logged in");
             }
+            else if (main == PlazaCmd.MDM_GL_LOBBY)
+                LobbyService(stream, sub, data); // LobbyServer.cs
             return true;
         }
 

@@ -57,6 +57,15 @@ namespace Servers
             public long Amount; // recharged, in yuan
             public Dictionary<byte, uint> Received = new Dictionary<byte, uint>(); // by UserAwardId: bit i for row i
         }
+        // The lobby's friends (issue 11), by user ID.
+        /// <summary>Each user's friends (a friendship is listed on both sides).</summary>
+        public Dictionary<uint, List<uint>> Friends = new Dictionary<uint, List<uint>>();
+
+        /// <summary>The friend requests waiting for each user's answer: their senders.</summary>
+        public Dictionary<uint, List<uint>> FriendRequests = new Dictionary<uint, List<uint>>();
+
+        /// <summary>The friends each user likes now (a like can be taken back).</summary>
+        public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
 
         public class Offer
         {

@@ -82,8 +82,9 @@ static class Program
                 case "input": Input(rest); break;
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
+                case "swipe": Swipe(Array.ConvertAll(rest.Split(' '), v => float.Parse(v, CultureInfo.InvariantCulture))); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | wait SECONDS | show [PATH] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | wait SECONDS | show [PATH] | swipe X Y [X2 Y2] | quit"); break;
             }
         }
         catch (Exception e)
@@ -98,6 +99,23 @@ static class Program
         double end = s_Clock.Elapsed.TotalSeconds + seconds;
         while (!s_Quit && s_Clock.Elapsed.TotalSeconds < end)
             Frame();
+    }
+
+    /// <summary>One finger on the screen: down at (X, Y), moved in ten frames to (X2, Y2) if given, then up (a tap
+    /// when not moved).</summary>
+    static void Swipe(float[] p)
+    {
+        Vector2 from = new Vector2(p[0], p[1]), to = p.Length > 3 ? new Vector2(p[2], p[3]) : from;
+        UnityEngine.Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+        for (int i = 1; i <= 10 && to != from; i++)
+        {
+            Frame();
+            UnityEngine.Input.SetTouches(new Touch { position = Vector2.Lerp(from, to, i / 10f), phase = TouchPhase.Moved });
+        }
+        Frame();
+        UnityEngine.Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
+        Frame();
+        UnityEngine.Input.SetTouches();
     }
 
     static GameObject Require(string path)

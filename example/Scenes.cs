@@ -36,6 +36,7 @@ static class Scenes
                 Awards(hall);
                 Friends(hall);
                 LobbyChat(hall);
+                EggAndCollection(hall);
                 return true;
         }
         return false;
@@ -293,6 +294,56 @@ static class Scenes
         dialog.DialogPrefabs = Hidden(Child(panel, "DialogPrefab", typeof(Image), typeof(Button)));
         dialog.ExpressionPrefabs = Hidden(Child(panel, "ExpressionPrefab", typeof(Image), typeof(Button)));
         dialog.ExpressionContent = Child(panel, "Views/Expression/Viewport/Content");
+    }
+
+    /// <summary>GameHall's collection (Collection: its own camera and 3D cards, the map list, the rarity toggles and the
+    /// fuse panel; the lobby's button shows the owned models) and the puzzle exchange (CollectPuzzleWindow), each opened
+    /// by a lobby button.</summary>
+    internal static void EggAndCollection(GameObject hall)
+    {
+        GameObject window = Hidden(Child(hall, "CollectionWindow"));
+        GameObject camera = Hidden(Root("CollectionCamera", typeof(Camera)));
+        camera.transform.position = new Vector3(0, 0, -15);
+        Collection collection = Root("Collection", typeof(Collection)).GetComponent<Collection>();
+        collection.CollectionCamera = camera.GetComponent<Camera>();
+        collection.Columns = 3;
+        collection.HorizontalOffset = 2.5f;
+        collection.VerticallOffset = 3f;
+        collection.originalHideVector3 = new Vector3(-2.5f, 1.5f, 0);
+        collection.CollectionCanvas = hall.GetComponent<Canvas>();
+        collection.CollectionScrollView = Child(window, "Scroll View", typeof(RectTransform), typeof(ScrollRect)).GetComponent<ScrollRect>();
+        collection.CollectionScrollView.GetComponent<RectTransform>().sizeDelta = new Vector2(1600, 900);
+        collection.Content = Child(window, "Scroll View/Viewport/Content", typeof(RectTransform));
+        collection.MapToggleContent = Child(window, "Maps/Viewport/Content", typeof(RectTransform)).transform;
+        collection.MapTogglePrefabs = Hidden(Child(window, "Maps/MapToggle", typeof(Toggle)));
+        ToggleGroup rarity = Child(window, "Rarity", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        collection.RarityToggles = Array.ConvertAll(new[] { "All", "Normal", "Unusual", "Epic", "Legend" }, name =>
+        {
+            Toggle t = Child(window, "Rarity/" + name, typeof(Toggle)).GetComponent<Toggle>();
+            t.group = rarity;
+            t.onValueChanged.AddListener(collection.OnMapToggleValueChange);
+            return t;
+        });
+        collection.RarityToggles[0].SetIsOnWithoutNotify(true);
+        collection.RarityCollectNumText = Array.ConvertAll(new[] { "Normal", "Unusual", "Epic", "Legend" }, name => Child(window, "Rarity/" + name + "/Num", typeof(Text)).GetComponent<Text>());
+        collection.CollectNumText = Child(window, "CollectNum", typeof(Text)).GetComponent<Text>();
+        collection.MapImage = Child(window, "MapImage", typeof(Image));
+        collection.Wait = Hidden(Child(window, "Wait"));
+        collection.HeadTip = Hidden(Child(window, "HeadTip"));
+        collection.Fuse = Hidden(Child(window, "Fuse"));
+        OnClick(collection.Fuse, "Background", collection.ResetModelPos);
+        // the card prefab's collider, named by the model's index, is what a tap on the collection picks
+        Resources.Load<GameObject>("Collection/Point").AddComponent<BoxCollider>().size = new Vector3(2, 2.5f, 1);
+        OnClick(hall, "CreateOrJoinRoom/CollectionButton", () => { window.SetActive(true); camera.SetActive(true); collection.ResetHideModelItemsOfOwned(); });
+        OnClick(window, "CloseButton", () => { window.SetActive(false); camera.SetActive(false); });
+
+        GameObject puzzle = Hidden(Child(hall, "Window/CollectPuzzleWindow"));
+        CollectPuzzleWindow exchange = puzzle.AddComponent<CollectPuzzleWindow>();
+        exchange.Content = Child(puzzle, "Scroll View/Viewport/Content", typeof(RectTransform));
+        EngineHost.NoBlankChildren(exchange.Content);
+        exchange.Prefab = Hidden(Child(puzzle, "PuzzleItem", typeof(RectTransform)));
+        OnClick(hall, "CreateOrJoinRoom/PuzzleButton", () => puzzle.SetActive(true));
+        OnClick(puzzle, "CloseButton", () => puzzle.SetActive(false));
     }
 
     /// <summary>Two toggles of one group under the path, the first on.</summary>

@@ -486,7 +486,7 @@ public class Collection : MonoBehaviour {
             hideModel.Point.SetActive(true);
         }
 
-        for (int i = 0; i < HNGameManager.listItem[MapID].SchemeItem.ModelNameList.Count; i++) {
+        for (int i = 0; i < _collectHideModelList.Count; i++) {
             row = i / Columns;
             columns = i % Columns;
 

@@ -3,10 +3,10 @@ using UnityEngine;
 public static class RectTransformExtension
 {
     /// <summary>
-    /// The UI transform of a UI object (transform.rectTransform())
+    /// The UI transform of a UI object (transform.rectTransform(), scrollRect.rectTransform())
     /// </summary>
-    public static RectTransform rectTransform(this Transform transform)
+    public static RectTransform rectTransform(this Component component)
     {
-        return transform.GetComponent<RectTransform>();
+        return component.GetComponent<RectTransform>();
     }
 }

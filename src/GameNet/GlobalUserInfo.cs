@@ -79,6 +79,21 @@ namespace GameNet
 			_instance.m_kUserData.lCardPack = lCardPack;
 		}
 
+		public static long getUserCardPack()
+		{
+			return _instance.m_kUserData.lCardPack;
+		}
+
+		public static uint getUserCarbon()
+		{
+			return _instance.m_kUserData.dwCarbon;
+		}
+
+		public static void setUserCarbon(uint dwCarbon)
+		{
+			_instance.m_kUserData.dwCarbon = dwCarbon;
+		}
+
 		public static byte getGender()
 		{
 			return _instance.m_kUserData.cbGender;

@@ -26,6 +26,11 @@ namespace GameNet
 		public const int SUB_GP_BUY_STORE_ITEM = 12; //购买道具 CMD_GP_BuyStoreItem, answer CMD_GP_BuyStoreItemResult
 		public const int SUB_GP_QUERY_COMPLETE_DEGREE = 13; //完成度查询 CMD_GP_QueryCompleteDegree, answer CMD_GP_UserCompleteDegreeResult
 		public const int SUB_GP_RECEIVE_LEVELUP_AWARD = 14; //升级和充值奖励 CMD_GP_UserAward (award type, row), answer CMD_GP_ReceiveLevelUpAward
+		//扭蛋, 图鉴和拼图兑换 (30-39)
+		public const int SUB_GP_QUERY_USER_HIDE_MODEL = 30; //图鉴查询 CMD_GP_QUERY_USER_HIDE_MODEL, answer CMD_GP_QueryUserHideModelResult
+		public const int SUB_GP_FUSE = 31; //合成 CMD_GP_Fuse, answer CMD_GP_FuseResult
+		public const int SUB_GP_OPEN_PACK = 32; //扭蛋 CMD_GP_RequestOpenPack, answer CMD_GP_RequestOpenPackResult
+		public const int SUB_GP_EXCHANGE_BY_PUZZLE = 33; //拼图兑换 CMD_GP_ExchangScoreInfo (cbItemID: the row of CollectPuzzleList), answer CMD_GP_ExchangeByPuzzleResult
 
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser

@@ -206,6 +206,55 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD, kNetInfo);
 		}
 
+		//------------------------------- 扭蛋, 图鉴和拼图兑换 -----------------------------------//
+
+		/// <summary>
+		/// 查询一张地图拥有的躲藏模型 (the answer goes to Collection)
+		/// </summary>
+		public void QueryUserHideModel(byte cbMapID)
+		{
+			CMD_GP_QUERY_USER_HIDE_MODEL kNetInfo = new CMD_GP_QUERY_USER_HIDE_MODEL();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbMapID = cbMapID;
+			sendUserService(PlazaCmd.SUB_GP_QUERY_USER_HIDE_MODEL, kNetInfo);
+		}
+
+		/// <summary>
+		/// 用魔块合成模型
+		/// </summary>
+		public void Fuse(byte cbMapId, byte cbModelIndex)
+		{
+			CMD_GP_Fuse kNetInfo = new CMD_GP_Fuse();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbMapId = cbMapId;
+			kNetInfo.cbModelIndex = cbModelIndex;
+			sendUserService(PlazaCmd.SUB_GP_FUSE, kNetInfo);
+		}
+
+		/// <summary>
+		/// 扭蛋: cbEggType 0 金币扭蛋 1 钻石扭蛋 (the answer goes to Lottery)
+		/// </summary>
+		public void OpenPack(byte cbOpenPackNum, byte cbEggType)
+		{
+			CMD_GP_RequestOpenPack kNetInfo = new CMD_GP_RequestOpenPack();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbOpenPackNum = cbOpenPackNum;
+			kNetInfo.cbEggType = cbEggType;
+			sendUserService(PlazaCmd.SUB_GP_OPEN_PACK, kNetInfo);
+		}
+
+		/// <summary>
+		/// 拼图兑换 (the row of HNGameManager.Activities.CollectPuzzleList)
+		/// </summary>
+		public void PuzzleExchange(byte cbIndex)
+		{
+			CMD_GP_ExchangScoreInfo kNetInfo = new CMD_GP_ExchangScoreInfo();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbItemID = cbIndex;
+			kNetInfo.cbExchangeType = (byte)Store.StoreGoodsType.Puzzle;
+			sendUserService(PlazaCmd.SUB_GP_EXCHANGE_BY_PUZZLE, kNetInfo);
+		}
+
 		/// <summary>
 		/// The owned-item words of a shop kind (Store.StoreGoodsType), null for the others
 		/// </summary>
@@ -406,6 +455,63 @@ namespace GameNet
 					{
 						if (Mailbox.GetInstance() != null)
 							Mailbox.GetInstance().ReceiveMailAttachmentResult(data, dataSize);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_QUERY_USER_HIDE_MODEL:
+				{
+					CMD_GP_QueryUserHideModelResult kNetInfo = (CMD_GP_QueryUserHideModelResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_QueryUserHideModelResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						if (kNetInfo.cbMapID >= userdata.LHideModelIndexs.Length)
+							return;
+						userdata.LHideModelIndexs[kNetInfo.cbMapID] = kNetInfo.ModelIndex;
+						userdata.IsGetUserHideModel[kNetInfo.cbMapID] = true;
+						if (Collection.GetInstance() != null)
+							Collection.GetInstance().ResetHideModelItemsOfOwned();
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_FUSE:
+				{
+					CMD_GP_FuseResult kNetInfo = (CMD_GP_FuseResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_FuseResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						GlobalUserInfo.setUserCarbon(kNetInfo.dwCarbon);
+						if (kNetInfo.cbResultCode == 0)
+							GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[kNetInfo.cbMapId] = kNetInfo.lModelIndex;
+						if (Collection.GetInstance() == null)
+							return;
+						if (kNetInfo.cbResultCode == 0)
+							Collection.GetInstance().FuseModelResult(kNetInfo.cbMapId, kNetInfo.cbModleIndex);
+						else
+							Collection.GetInstance().FreeFuse();
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_EXCHANGE_BY_PUZZLE:
+				{
+					CMD_GP_ExchangeByPuzzleResult kNetInfo = (CMD_GP_ExchangeByPuzzleResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ExchangeByPuzzleResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						userdata.dwPuzzle = kNetInfo.dwPuzzle;
+						if (kNetInfo.cbResultCode == 0)
+						{
+							// the award: gold, diamonds and egg coins come as the new total, an item as its index
+							switch ((Store.StoreGoodsType)kNetInfo.cbAwardType)
+							{
+								case Store.StoreGoodsType.Gold: userdata.lUserScore = kNetInfo.lAwardResult; break;
+								case Store.StoreGoodsType.Diamond: userdata.lUserInsure = kNetInfo.lAwardResult; break;
+								case Store.StoreGoodsType.EggCoin: userdata.lCardPack = kNetInfo.lAwardResult; break;
+								default: setStoreItemOwned(userdata, kNetInfo.cbAwardType, kNetInfo.lAwardResult); break;
+							}
+							if (CreateOrJoinRoom.GetInstance != null)
+								CreateOrJoinRoom.GetInstance.UpdateInfo();
+						}
+						if (CollectPuzzleWindow.Instance != null)
+							CollectPuzzleWindow.Instance.ContentInit();
 					});
 					return true;
 				}

@@ -55,5 +55,10 @@ namespace GameNet
 		public UInt32 dwCompleteLimitLevelUp;
 		public UInt32 dwReceiveLimitLevelUp;
 		public systemtime ActivityEndTime; //限时升级活动结束时间
+
+		//扭蛋和图鉴 (the hide models: bit j of LHideModelIndexs[i] is model j of map i, as the store's kind 0 holds 16 maps)
+		public Int64[] LHideModelIndexs = new Int64[16];
+		public bool[] IsGetUserHideModel = new bool[16]; //a map's models were queried
+		public bool bGPIsForAppleReview; //苹果审核版
 	}
 }

@@ -193,6 +193,8 @@ namespace Servers
             }
             else if (sub >= 40 && sub <= 49)
                 RankAndMail(stream, sub, data);
+            else if (sub >= 30 && sub <= 39)
+                CollectService(stream, sub, data);
             return true;
         }
 
@@ -244,6 +246,7 @@ namespace Servers
             kNetInfo.lCardPack = user.CardPack;
             FillRankBoardValues(ref kNetInfo, user.UserID);
             StoreLogon(user, ref kNetInfo);
+            CollectLogon(user, ref kNetInfo);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

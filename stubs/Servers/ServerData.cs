@@ -67,6 +67,17 @@ namespace Servers
         /// <summary>The friends each user likes now (a like can be taken back).</summary>
         public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
 
+        // The egg gacha, collection and puzzle exchange (issue 9): a user's hide models are the shop's kind 0 (Store), the
+        // egg coins the User's CardPack.
+        /// <summary>Each user's carbon (魔块, from duplicate draws, paid for a fuse) and puzzle pieces, by UserID.</summary>
+        public Dictionary<uint, CollectUser> Collect = new Dictionary<uint, CollectUser>();
+
+        public class CollectUser
+        {
+            public uint Carbon;
+            public uint Puzzle;
+        }
+
         public class Offer
         {
             public uint Diamond;

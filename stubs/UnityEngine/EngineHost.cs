@@ -103,6 +103,10 @@ namespace UnityEngine
         /// <summary>The root objects of every loaded scene (DontDestroyOnLoad included), for the host.</summary>
         public static GameObject[] RootObjects() { return new List<GameObject>(SceneRoots()).ToArray(); }
 
+        /// <summary>The scene holds no children under the object (a list that the scripts fill): Transform.Find makes none
+        /// there, as Unity finds none.</summary>
+        public static void NoBlankChildren(GameObject parent) { parent.m_NoBlankChildren = true; }
+
         /// <summary>The object at a path (root name, then child names) if it exists; makes nothing.</summary>
         public static GameObject FindExisting(string path)
         {

@@ -11,6 +11,7 @@ namespace UnityEngine
         internal readonly List<Component> Components = new List<Component>();
         internal Scene m_Scene;
         internal bool m_IsAsset;
+        internal bool m_NoBlankChildren;
         bool m_ActiveSelf = true;
         string m_Tag = "Untagged";
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (no renderer, physics, sound or scene files): Physics, Ray, RaycastHit, colliders,
-// Rigidbody, Collision. There is no physics solver: a raycast hits nothing, bodies don't move by themselves and
-// no collision or trigger message is sent.
+// Rigidbody, Collision. There is no physics solver: a raycast hits the nearest collider's bounds, bodies don't move by
+// themselves and no collision or trigger message is sent.
 namespace UnityEngine
 {
     public struct Ray
@@ -43,11 +43,41 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>No physics solver: nothing is hit.</summary>
+        /// <summary>No physics solver: the ray meets the bounds of the active colliders, the nearest within the distance is hit.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            foreach (GameObject go in EngineHost.AllObjects())
+                if (go.activeInHierarchy)
+                    foreach (Collider c in go.GetComponents<Collider>())
+                    {
+                        float d = Enter(c.bounds, ray);
+                        if (c.enabled && d >= 0f && d <= maxDistance && (hitInfo.collider == null || d < hitInfo.distance))
+                            hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d };
+                    }
+            return hitInfo.collider != null;
+        }
+
+        /// <summary>How far along the ray it enters the box (0 from inside), or -1 if it misses.</summary>
+        static float Enter(Bounds b, Ray ray)
+        {
+            float near = 0f, far = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i];
+                if (System.Math.Abs(d) < 1e-6f)
+                {
+                    if (o < b.min[i] || o > b.max[i])
+                        return -1f;
+                    continue;
+                }
+                float t1 = (b.min[i] - o) / d, t2 = (b.max[i] - o) / d;
+                near = System.Math.Max(near, System.Math.Min(t1, t2));
+                far = System.Math.Min(far, System.Math.Max(t1, t2));
+                if (near > far)
+                    return -1f;
+            }
+            return near;
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (no renderer, physics, sound or scene files): Transform and RectTransform.
-// Transform.Find makes a blank child where a scene would hold one.
+// Transform.Find makes a blank child where a scene would hold one (not under a list the scripts fill).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -146,6 +146,8 @@ namespace UnityEngine
                 if (part.Length == 0)
                     continue;
                 Transform next = t.FindExisting(part);
+                if (next == null && t.gameObject.m_NoBlankChildren)
+                    return null;
                 if (next == null)
                 {
                     bool asset = EngineHost.s_CreatingAsset;

@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using GameNet;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The lobby's egg gacha, collection and puzzle exchange, as the example's GameHall builds them, against the
+    /// servers stand-in.</summary>
+    public class EggAndCollectionTests : EngineTest
+    {
+        const string Egg = "Canvas/Window/LotteryWindow/";
+        const string Coll = "Canvas/CollectionWindow/";
+        static uint s_NextUser = 900;
+
+        Servers.ServerData.User m_User;
+
+        /// <summary>A new user (egg coins, diamonds, owned hide models as 64 * map + model, carbon, puzzle pieces), logged in
+        /// by LoginScene, in GameHall.</summary>
+        void Login(long eggCoins, long diamonds, int[] models, uint carbon = 0, uint puzzle = 0)
+        {
+            TestPlaza.Start();
+            m_User = new Servers.ServerData.User { UserID = ++s_NextUser, GameID = 100000 + s_NextUser, Password = "pw", NickName = "蛋蛋", Level = 1, Score = 1000, Insure = diamonds, CardPack = eggCoins };
+            lock (TestPlaza.Data)
+            {
+                TestPlaza.Data.Users.Add(m_User);
+                TestPlaza.Data.Store[m_User.UserID] = new Servers.ServerData.StoreUser { Owned = { [0] = new List<int>(models) } };
+                TestPlaza.Data.Collect[m_User.UserID] = new Servers.ServerData.CollectUser { Carbon = carbon, Puzzle = puzzle };
+            }
+            EngineHost.SceneBuilder = name =>
+            {
+                GameObject cam = new GameObject("Main Camera", typeof(Camera));
+                cam.tag = "MainCamera";
+                GameObject hall = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
+                new GameObject("CreateOrJoinRoom", typeof(CreateOrJoinRoom)).transform.SetParent(hall.transform, false);
+                Scenes.Shop(hall);
+                Scenes.EggAndCollection(hall);
+                return name == "GameHall";
+            };
+            new GameObject("GameManager", typeof(HNGameManager)).GetComponent<HNGameManager>().ReadJsonFile();
+            new GameObject("Loom", typeof(Loom));
+            LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
+            login.AccountInput.text = m_User.GameID.ToString();
+            login.PasswordInput.text = m_User.Password;
+            login.Login();
+            RunUntil(() => SceneManager.GetActiveScene().name == "GameHall");
+            Frame();
+            // not the last test's user's models and taggers
+            tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+            userdata.LHideModelIndexs = new long[16];
+            userdata.IsGetUserHideModel = new bool[16];
+            userdata.dwTaggerModelIndexs = new uint[8];
+        }
+
+        static GameObject Find(string path) { return EngineHost.FindExisting(path); }
+
+        static void Click(string path) { Find(path).GetComponent<Button>().onClick.Invoke(); }
+
+        static string TextOf(string path) { return Find(path).GetComponent<Text>().text; }
+
+        /// <summary>A finger down and up (a tap) or moved up the screen in ten frames.</summary>
+        static void Touch(Vector2 at, float up = 0)
+        {
+            Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+            for (int i = 1; i <= 10 && up > 0; i++)
+            {
+                Frame();
+                Input.SetTouches(new Touch { position = at + new Vector2(0, up * i / 10), phase = TouchPhase.Moved });
+            }
+            Frame();
+            Input.SetTouches(new Touch { position = at + new Vector2(0, up), phase = TouchPhase.Ended });
+            Frame();
+            Input.SetTouches();
+            Frame();
+        }
+
+        /// <summary>Opens the collection and waits for its cards.</summary>
+        static void OpenCollection()
+        {
+            Click("Canvas/CreateOrJoinRoom/CollectionButton");
+            RunUntil(() => !Find(Coll + "Wait").activeSelf && Find("Collection/0") != null && Find("Collection/0").activeSelf);
+        }
+
+        static string CardName(int index) { return Find("Collection/" + index + "/Card/Name").GetComponent<TextMesh>().text; }
+
+        [Fact]
+        public void CollectionListsTheOwnedModelsByMapAndRarity()
+        {
+            // a new model of map 1 (64 + 1) marks that map's toggle until the map is shown
+            System.IO.File.WriteAllText(System.IO.Path.Combine(DataPath, (s_NextUser + 1) + "NewHiderObject.txt"), "65 ");
+            Login(0, 0, new[] { 0, 3, 64 + 2 });
+            OpenCollection();
+            Assert.Equal("已搜集：2/5", TextOf(Coll + "CollectNum"));
+            Assert.Equal(new[] { "1/2", "0/1", "1/1", "0/1" }, System.Array.ConvertAll(new[] { "Normal", "Unusual", "Epic", "Legend" }, r => TextOf(Coll + "Rarity/" + r + "/Num")));
+            Assert.Equal("椅子", CardName(0));
+            Assert.Equal("钢琴", CardName(3));
+            Assert.Equal("??", CardName(4));
+            Assert.True(Find(Coll + "Maps/Viewport/Content/Toggle1/Background/New").activeSelf);
+            Assert.False(Find(Coll + "Maps/Viewport/Content/Toggle0/Background/New").activeSelf);
+
+            Find(Coll + "Rarity/Epic").GetComponent<Toggle>().isOn = true;
+            RunUntil(() => !Find("Collection/0").activeSelf && Find(Coll + "Rarity/Epic").GetComponent<Toggle>().interactable);
+            Assert.True(Find("Collection/3").activeSelf);
+            // one card, one row's background
+            Assert.True(Find("Collection/PointCardBg_0").activeSelf);
+            Assert.False(Find("Collection/PointCardBg_1").activeSelf);
+
+            Find(Coll + "Rarity/All").GetComponent<Toggle>().isOn = true;
+            RunUntil(() => Find(Coll + "Rarity/All").GetComponent<Toggle>().interactable);
+            Run(0.1f);
+            Find(Coll + "Maps/Viewport/Content/Toggle1").GetComponent<Toggle>().isOn = true;
+            RunUntil(() => TextOf(Coll + "CollectNum") == "已搜集：1/3" && Find(Coll + "Rarity/All").GetComponent<Toggle>().interactable);
+            Run(0.1f);
+            Assert.Equal("地球仪", CardName(2));
+            Assert.Equal("??", CardName(1));
+            Assert.True(Find("Collection/1/New").activeSelf);
+            Assert.Equal(0b100, GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[1]);
+            Assert.Equal("", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, m_User.UserID + "NewHiderObject.txt")));
+        }
+
+        /// <summary>Taps the collection's card of the model.</summary>
+        static void TapCard(int index)
+        {
+            Camera cam = Find("CollectionCamera").GetComponent<Camera>();
+            Run(0.6f);
+            Touch(cam.WorldToScreenPoint(Find("Collection/" + index).transform.position));
+        }
+
+        [Fact]
+        public void FuseMakesAnUnownedModelOwnedForItsCarbon()
+        {
+            Login(0, 0, new[] { 0, 1 }, carbon: 30);
+            OpenCollection();
+            TapCard(4); // 雕像, legendary: 80 carbon
+            Assert.True(Find(Coll + "Fuse").activeSelf);
+            Assert.Equal("-80", TextOf(Coll + "Fuse/Cost/Num"));
+            Click(Coll + "Fuse/Fuse");
+            Assert.Equal("您的魔块不足", TextOf("Canvas/LogText"));
+            Click(Coll + "Fuse/Background");
+            Run(0.1f);
+            Assert.False(Find(Coll + "Fuse").activeSelf);
+
+            TapCard(2); // 沙发, rare: 20 carbon
+            Assert.Equal("??", TextOf(Coll + "Fuse/ModelName"));
+            Assert.Equal("-20", TextOf(Coll + "Fuse/Cost/Num"));
+            Click(Coll + "Fuse/Fuse");
+            RunUntil(() => GlobalUserInfo.getUserCarbon() == 10);
+            Run(3f);
+            Assert.Equal("沙发", TextOf(Coll + "Fuse/ModelName"));
+            Assert.Equal("沙发", CardName(2));
+            Assert.Equal("已搜集：3/5", TextOf(Coll + "CollectNum"));
+            Assert.True(Find(Coll + "Fuse/Background").GetComponent<Button>().interactable);
+            Assert.Equal(10u, TestPlaza.Data.Collect[m_User.UserID].Carbon);
+            Assert.Contains(2, TestPlaza.Data.Store[m_User.UserID].Owned[0]);
+        }
+
+        [Fact]
+        public void PuzzleExchangeTradesAFullSetForItsAward()
+        {
+            Login(0, 0, new int[0], puzzle: 40);
+            Click("Canvas/CreateOrJoinRoom/PuzzleButton");
+            Frame();
+            const string row = "Canvas/Window/CollectPuzzleWindow/Scroll View/Viewport/Content/{0}/ExchangeButton";
+            Assert.Equal("拥有   :40", TextOf("Canvas/Window/CollectPuzzleWindow/ActivityIntroduction/PuzzleCount"));
+            Assert.Equal("兑换", TextOf(string.Format(row, 3) + "/Text"));
+            Assert.Equal("30", TextOf("Canvas/Window/CollectPuzzleWindow/Scroll View/Viewport/Content/3/Puzzle/Text"));
+            Assert.Equal("忍者", TextOf("Canvas/Window/CollectPuzzleWindow/Scroll View/Viewport/Content/3/BackGround/TaggerModelObj/Text"));
+
+            // the tagger of row 3 for 30 pieces, then row 0's 500 gold for 10
+            Click(string.Format(row, 3));
+            RunUntil(() => TextOf(string.Format(row, 3) + "/Text") == "已拥有");
+            Assert.Equal(4u, GlobalUserInfo.GetInstance().GetGlobalUserData().dwTaggerModelIndexs[0] & 4u);
+            Assert.Equal("碎片不足", TextOf(string.Format(row, 1) + "/Text"));
+            Assert.False(Find(string.Format(row, 1)).GetComponent<Button>().enabled);
+            Click(string.Format(row, 0));
+            RunUntil(() => GlobalUserInfo.getUserScore() == 1500);
+            Assert.Equal("拥有   :0", TextOf("Canvas/Window/CollectPuzzleWindow/ActivityIntroduction/PuzzleCount"));
+            Assert.Equal("1500", TextOf("Canvas/CreateOrJoinRoom/Gold"));
+            Assert.Equal(0u, TestPlaza.Data.Collect[m_User.UserID].Puzzle);
+            Assert.Equal(1500, m_User.Score);
+            Assert.Contains(2, TestPlaza.Data.Store[m_User.UserID].Owned[3]);
+        }
+    }
+}

@@ -96,9 +96,24 @@ static class Program
             Frame();
     }
 
+    /// <summary>The object at the path; "name#2" is the second child of that name (clones share theirs).</summary>
     static GameObject Require(string path)
     {
-        GameObject go = EngineHost.FindExisting(path);
+        string[] parts = path.Trim('/').Split('/');
+        GameObject go = EngineHost.FindExisting(parts[0]);
+        for (int i = 1; go != null && i < parts.Length; i++)
+        {
+            string[] p = parts[i].Split('#');
+            int n = p.Length > 1 ? int.Parse(p[1]) : 1;
+            Transform next = null;
+            foreach (Transform child in go.transform)
+                if (child.name == p[0] && --n == 0)
+                {
+                    next = child;
+                    break;
+                }
+            go = next != null ? next.gameObject : null;
+        }
         if (go == null)
             throw new ArgumentException("no object at " + path);
         return go;

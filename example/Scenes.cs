@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 static class Scenes
 {
-    public static readonly List<string> Names = new List<string> { "GameLand", "GameHall" };
+    public static readonly List<string> Names = new List<string> { "GameLand", "GameHall", "Hall" };
 
     public static bool Build(string name)
     {
@@ -28,6 +28,10 @@ static class Scenes
                     Child(hall, "CreateOrJoinRoom/SpecialFavorableButton", typeof(Button));
                 Root("CheckTimeFromNet", typeof(CheckTimeFromNet));
                 Root("AdvertisementManager", typeof(AdvertisementManager));
+                ClawEntry(hall);
+                return true;
+            case "Hall":
+                ClawHall();
                 return true;
         }
         return false;
@@ -96,6 +100,64 @@ static class Scenes
         Child(root, "LoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.Login);
         Child(root, "YouKeLoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.YouKeLogin);
         return root;
+    }
+
+    /// <summary>GameHall's claw machine button (CreateOrJoinRoom.EnterWawaji).</summary>
+    static void ClawEntry(GameObject hall)
+    {
+        Child(hall, "CreateOrJoinRoom/WawajiButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(hall.GetComponentInChildren<CreateOrJoinRoom>().EnterWawaji);
+    }
+
+    /// <summary>The claw hall (HallUIHandler): its sub-windows (closed), the category tabs beside the notice button, the
+    /// contact panel's button, the activity banner (AnimEnd), the scrolling notice (RollText_wawaji) and the area
+    /// picker's three columns (AreaSelectControl, each a Content of one Text row in a vertical layout).</summary>
+    static void ClawHall()
+    {
+        GameObject canvas = Canvas();
+        HallUIHandler hall = UI(canvas, "HallUIHandler", typeof(HallUIHandler)).GetComponent<HallUIHandler>();
+        hall.SubWindow = UI(canvas, "SubWindow");
+        hall.TipsButton = UI(canvas, "Top/TipsButton", typeof(Button));
+        hall.TipsButton.GetComponent<Button>().onClick.AddListener(hall.ShowNotices);
+        string[] tabs = { "All", "Hot", "New", "Sale" };
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            int type = i;
+            UI(canvas, "Top/Background/" + tabs[i], typeof(Button)).GetComponent<Button>().onClick.AddListener(() => hall.GetRoomsInfo(type));
+        }
+        foreach (string window in new[] { "Set", "Set/AddresWindows/NewAddres", "Qiandao", "Tips", "Tips/Messages", "MyDolly", "DollySend", "Contact us" })
+            UI(hall.SubWindow, window).SetActive(false);
+        foreach (string window in new[] { "BackPack", "Rank" })
+            UI(canvas, window).SetActive(false);
+        UI(canvas, "Top/ContactButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
+        {
+            hall.SubWindow.transform.Find("Contact us").gameObject.SetActive(true);
+            hall.GetContactInfos();
+        });
+        hall.AdTransform = UI(canvas, "Activity/AdTransform", typeof(AnimEnd)).transform;
+        RollText_wawaji notice = UI(hall.gameObject, "Notice", typeof(Text), typeof(RollText_wawaji)).GetComponent<RollText_wawaji>();
+        notice.start = UI(hall.gameObject, "NoticeStart").transform;
+        notice.end = UI(hall.gameObject, "NoticeEnd").transform;
+        notice.start.localPosition = new Vector3(-300, 0, 0);
+        notice.end.localPosition = new Vector3(300, 0, 0);
+        notice.speed = -100;
+        hall.CurrentGameobj = UI(canvas, "AreaSelect");
+        UI(hall.CurrentGameobj, "AddressSelectWindow/Select/HighlightTarget");
+        string[] columns = { "State", "City", "Country" };
+        for (int i = 0; i < columns.Length; i++)
+        {
+            UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i], typeof(AreaSelectControl)).GetComponent<AreaSelectControl>()._itemType = (AreaSelectControl.ItemType)i;
+            UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i] + "/Content", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>().childAlignment = TextAnchor.MiddleCenter;
+            UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i] + "/Content/Item", typeof(Text)).GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
+        }
+        hall.CurrentGameobj.transform.Find("AddressSelectWindow").gameObject.SetActive(false);
+    }
+
+    /// <summary>A UI object (with a RectTransform, as the objects under a canvas have) at the path under the parent.</summary>
+    static GameObject UI(GameObject parent, string path, params Type[] components)
+    {
+        List<Type> types = new List<Type>(components);
+        types.Insert(0, typeof(RectTransform));
+        return Child(parent, path, types.ToArray());
     }
 
     /// <summary>A new object at the path under the parent (the path's missing parents are made too).</summary>

@@ -107,4 +107,39 @@ public class CreateOrJoinRoom : MonoBehaviour
             AudioManager.GetInstance.PlaySound(index);
         }
     }
+
+    #region 娃娃机
+
+    /// <summary>
+    /// 进入娃娃机大厅: the first entry makes the persistent "MqttSingleton" object (MqttSingleton, Hall and the
+    /// music's AudioSource); it connects to the gate of Resources/ServerSettings, then Hall loads scene "Hall".
+    /// </summary>
+    public void EnterWawaji()
+    {
+        StartCoroutine(EnterWawajiHall());
+    }
+
+    private System.Collections.IEnumerator EnterWawajiHall()
+    {
+        if (MQTTNS.MqttSingleton.Instance() == null)
+        {
+            GameObject mqtt = new GameObject("MqttSingleton", typeof(AudioSource), typeof(MQTTNS.MqttSingleton), typeof(Hall));
+            mqtt.GetComponent<MQTTNS.MqttSingleton>().BGSound = mqtt.GetComponent<AudioSource>();
+            yield return null; // Hall's Start registers the gate's pushes before the connection
+        }
+        MQTTNS.MqttSingleton.Instance().GetComponent<AudioSource>().enabled = true;
+        System.Collections.Generic.Dictionary<string, string> kSettings = new System.Collections.Generic.Dictionary<string, string>();
+        foreach (string line in Resources.Load<TextAsset>("ServerSettings").text.Split('\n'))
+        {
+            string[] kv = line.Split('=');
+            if (kv.Length == 2)
+                kSettings[kv[0].Trim()] = kv[1].Trim();
+        }
+        if (MQTTNS.MqttSingleton.Instance().ConnectServer(kSettings["WawajiAddress"], int.Parse(kSettings["WawajiPort"])))
+        {
+            MQTTNS.MqttSingleton.Instance().GetComponent<Hall>().LoadHall();
+        }
+    }
+
+    #endregion
 }

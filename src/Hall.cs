@@ -123,7 +123,8 @@ public class Hall : MonoBehaviour
     }
 
     private void pubchange(string topic, string jsonData) {
-        Looms.QueueOnMainThread(() => {
+        GlobalUserInfo_wawaji.GetInstance().PublicNotice = jsonData;
+        Loom.QueueOnMainThread(() => {
             HallUIHandler handler = GameObject.FindObjectOfType<HallUIHandler>();
             if (handler!=null)
             {
@@ -166,7 +167,7 @@ public class Hall : MonoBehaviour
             Debug.Log("activesInfo info : "+jsonData);
             GlobalUserInfo_wawaji.GetInstance().AllActives = JsonReader.Deserialize<SCActivesInfo>(jsonData);
 
-            Looms.QueueOnMainThread(() => {
+            Loom.QueueOnMainThread(() => {
                 HallUIHandler handler = GameObject.FindObjectOfType<HallUIHandler>();
                 if (handler!=null) {
                     handler.UpdateActivities();
@@ -200,7 +201,7 @@ public class Hall : MonoBehaviour
         if (errorStr.Equals(string.Empty))
         {
             SCCheckInCount checkIn = JsonReader.Deserialize<SCCheckInCount>(jsonData);
-            Looms.QueueOnMainThread(()=> {
+            Loom.QueueOnMainThread(()=> {
                 checkInUpdate(checkIn);
             });
         }
@@ -245,7 +246,7 @@ public class Hall : MonoBehaviour
         if (errorStr.Equals(string.Empty))
         {
             GlobalUserInfo_wawaji.GetInstance().AllMails = JsonReader.Deserialize<SCAllMainInfo>(jsonData);
-            Looms.QueueOnMainThread(CheckAndShowNewTips);
+            Loom.QueueOnMainThread(CheckAndShowNewTips);
         }else{
             Debug.Log("获取邮件列表失败" + errorStr);
         }
@@ -391,7 +392,7 @@ public class Hall : MonoBehaviour
                 Debug.Log("获取房间信息成功" + (CurRoomInfo.tables!=null ? CurRoomInfo.tables.Length : 0));
                 if (CurRoomInfo.tables != null)
                 {
-                    Looms.QueueOnMainThread(()=> {
+                    Loom.QueueOnMainThread(()=> {
                         updateRoomUI(CurRoomInfo.tables);      
                     });
                 }
@@ -424,7 +425,7 @@ public class Hall : MonoBehaviour
                         }
                     }
 
-                    Looms.QueueOnMainThread(()=> { 
+                    Loom.QueueOnMainThread(()=> { 
                         CheckAndShowNewTips();
 
                         HallUIHandler handler = GameObject.FindObjectOfType<HallUIHandler>();

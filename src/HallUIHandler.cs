@@ -10,7 +10,7 @@ using DG.Tweening.Plugins.Core.PathCore;
 using System;
 using UnityEngine.Networking;
 using MQTTNS;
-using Game;
+using static Game;
 
 
 public class HallUIHandler : MonoBehaviour
@@ -341,9 +341,9 @@ public class HallUIHandler : MonoBehaviour
     public void ShowSetUI()
     {
         setWindow.SetActive(true);
-        int musicEnable = PlayerPrefs.GetInt("Music", 1);
+        int musicEnable = PlayerPrefs.GetInt("BGMusic", 1);
         EnableMusic(musicEnable == 1);
-        int effectEnable = PlayerPrefs.GetInt("Effect", 1);
+        int effectEnable = PlayerPrefs.GetInt("PlayEffect", 1);
         EnableEffect(effectEnable == 1);
     }
 

@@ -24,5 +24,8 @@ namespace GameNet
 		public systemtime tLastSawADDate; //最后观看广告的时间
 		public UInt32 dwMaxADWatchNumPerDay; //每天最多看广告的次数 (渠道设置)
 		public UInt32 dwCompleteTask; //完成的任务 (按位)
+
+		// the lobby's scrolling notice (RollText), empty when there is none
+		public string szPublicNotice = ""; //公告
 	}
 }

@@ -24,6 +24,9 @@ namespace Servers
         readonly List<TcpListener> m_Listeners = new List<TcpListener>();
         readonly Dictionary<uint, Stream> m_LobbyUsers = new Dictionary<uint, Stream>();
 
+        /// <summary>A user has logged on over the plaza link (the claw gate binds that game's connections to the user).</summary>
+        public event Action<Socket, uint> LoggedOn;
+
         public PlazaServer(ServerData data)
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
@@ -235,6 +238,7 @@ namespace Servers
             kNetInfo.wHeadPicIdx = user.HeadPicIdx;
             kNetInfo.cbDailySawADCount = user.DailySawADCount;
             kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
+            LoggedOn?.Invoke(((NetworkStream)stream).Socket, user.UserID);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

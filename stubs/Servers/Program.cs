@@ -1,6 +1,7 @@
 // A plain stand-in of the game's servers: one program that serves them all on 127.0.0.1 until stopped.
 // HTTP: the hot-update files and the network time (through http_proxy=http://127.0.0.1:8091); plaza and lobby
-// TCP on the ports of the game's Resources/ServerSettings.txt, with the users of ServerData.json.
+// TCP and the claw machine's MQTT gate on the ports of the game's Resources/ServerSettings.txt, with the users of
+// ServerData.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,9 +33,15 @@ namespace Servers
                 if (kv.Length == 2)
                     settings[kv[0].Trim()] = kv[1].Trim();
             }
-            PlazaServer plaza = new PlazaServer(ServerData.Load(Path.Combine(baseDir, "ServerData.json")));
+            ServerData data = ServerData.Load(Path.Combine(baseDir, "ServerData.json"));
+            PlazaServer plaza = new PlazaServer(data);
             plaza.Start(IPAddress.Loopback, int.Parse(settings["PlazaPort"]), int.Parse(settings["LobbyPort"]));
             Console.WriteLine("Servers: plaza on 127.0.0.1:" + settings["PlazaPort"] + ", lobby on 127.0.0.1:" + settings["LobbyPort"]);
+            ClawGate gate = new ClawGate();
+            new ClawHall(data, gate);
+            plaza.LoggedOn += gate.LoggedOn;
+            gate.Start(IPAddress.Loopback, int.Parse(settings["WawajiPort"]));
+            Console.WriteLine("Servers: claw machine gate (MQTT) on 127.0.0.1:" + settings["WawajiPort"]);
 
             // Ctrl-C and SIGTERM end the program.
             ManualResetEvent stop = new ManualResetEvent(false);
@@ -46,6 +53,7 @@ namespace Servers
             }
             http.Stop();
             plaza.Stop();
+            gate.Stop();
             Console.WriteLine("Servers: stopped");
             return 0;
         }

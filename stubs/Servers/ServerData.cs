@@ -22,6 +22,9 @@ namespace Servers
         /// <summary>The gold of the advertisement award, by its parameter (0 a view, 1 after a death, 2 the day's first view).</summary>
         public List<long> AdvertiseAwardGold = new List<long>();
 
+        /// <summary>The claw machine's gate: its hall and machines, and each user's claw account (ClawHall.cs).</summary>
+        public ClawData Claw = new ClawData();
+
         public class Offer
         {
             public uint Diamond;

@@ -163,6 +163,11 @@ namespace UnityEngine
         {
             if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type))
                 return false;
+            return IsEngineType(type);
+        }
+
+        static bool IsEngineType(Type type)
+        {
             string asm = type.Assembly.GetName().Name;
             return asm == "UnityEngine" || asm == "Plugins";
         }
@@ -332,6 +337,12 @@ namespace UnityEngine
         internal static void QueueDestroy(Object obj, float delay)
         {
             s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+        }
+
+        /// <summary>Whether the object is to be destroyed at the end of this frame.</summary>
+        internal static bool IsDestroyQueued(Object obj)
+        {
+            return s_DestroyQueue.Exists(d => ReferenceEquals(d.Key, obj) && d.Value <= Time.time);
         }
 
         static void RunDestroys()
@@ -515,7 +526,7 @@ namespace UnityEngine
                 }
                 return null;
             }
-            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
+            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && IsEngineType(type))
                 return Resources.Blank(type, name);
             if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(type);

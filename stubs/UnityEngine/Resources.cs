@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine (no renderer, physics, sound or scene files): Resources and the asset types.
-// Data (TextAsset) comes from the files under src/Resources; art is a blank placeholder named after its path;
-// a prefab is a blank object made on first look-up.
+// Data (TextAsset, or a ScriptableObject's fields as JSON) comes from the files under src/Resources; art is a blank
+// placeholder named after its path; a prefab is a blank object made on first look-up.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -42,6 +43,12 @@ namespace UnityEngine
                 if (file == null)
                     return null;
                 obj = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+            }
+            else if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                // A data asset of the game: its public fields, as JSON.
+                obj = (Object)JsonSerializer.Deserialize(File.ReadAllText(file), type, new JsonSerializerOptions { IncludeFields = true });
+                obj.name = Path.GetFileNameWithoutExtension(file);
             }
             else
                 obj = Blank(type, Path.GetFileName(path));

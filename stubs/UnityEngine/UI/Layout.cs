@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (no renderer, physics, sound or scene files): the layout components. They keep
-// their settings for scripts to read; no layout pass runs, so children keep the positions and sizes they are given.
+// their settings for scripts to read; only VerticalLayoutGroup places its children (their positions, not sizes).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -67,6 +67,30 @@ namespace UnityEngine.UI
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
         protected VerticalLayoutGroup() { }
+
+        /// <summary>The layout pass, each frame before the coroutines run: the active children that are not being
+        /// destroyed, one under the other, spacing apart, in the row of the rectangle that the alignment names.</summary>
+        void Update()
+        {
+            System.Collections.Generic.List<RectTransform> children = new System.Collections.Generic.List<RectTransform>();
+            float total = -spacing;
+            foreach (Transform t in transform)
+            {
+                RectTransform r = t as RectTransform;
+                if (r != null && t.gameObject.activeSelf && !EngineHost.IsDestroyQueued(t.gameObject))
+                {
+                    children.Add(r);
+                    total += r.sizeDelta.y + spacing;
+                }
+            }
+            Rect area = ((RectTransform)transform).rect;
+            float y = area.yMax - (area.height - total) * ((int)childAlignment / 3) / 2f;
+            foreach (RectTransform r in children)
+            {
+                r.anchoredPosition = new Vector2(r.anchoredPosition.x, y - r.sizeDelta.y * (1f - r.pivot.y));
+                y -= r.sizeDelta.y + spacing;
+            }
+        }
     }
 
     public class GridLayoutGroup : LayoutGroup

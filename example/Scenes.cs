@@ -126,6 +126,7 @@ static class Scenes
         }
         foreach (string window in new[] { "Set", "Set/AddresWindows/NewAddres", "Qiandao", "Tips", "Tips/Messages", "MyDolly", "DollySend", "Contact us" })
             UI(hall.SubWindow, window).SetActive(false);
+        UI(hall.SubWindow, "Qiandao/Button", typeof(Button)).GetComponent<Button>().onClick.AddListener(hall.SignIn);
         foreach (string window in new[] { "BackPack", "Rank" })
             UI(canvas, window).SetActive(false);
         UI(canvas, "Top/ContactButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>

@@ -66,18 +66,22 @@ namespace Servers
             {
                 MqttConnectPacket connect = (MqttConnectPacket)s_ConnectPacket.GetValue(e);
                 connect.ClientId += "#" + Interlocked.Increment(ref m_Connections);
-                return System.Threading.Tasks.Task.CompletedTask;
-            };
-            m_Server.ClientConnectedAsync += e =>
-            {
                 uint user;
-                Client client = new Client { Id = e.ClientId };
+                Client client = new Client { Id = connect.ClientId };
                 lock (m_Logons)
                     client.UserID = m_Logons.TryGetValue(ProcessOf(e.RemoteEndPoint as IPEndPoint, m_Port), out user) ? user : 0;
                 lock (m_Clients)
                     m_Clients[client.Id] = client;
                 Console.WriteLine("Gate: " + client.Id + " connected, user " + client.UserID);
-                Connected?.Invoke(client);
+                return System.Threading.Tasks.Task.CompletedTask;
+            };
+            m_Server.ClientConnectedAsync += e =>
+            {
+                Client client;
+                lock (m_Clients)
+                    m_Clients.TryGetValue(e.ClientId, out client);
+                if (client != null)
+                    Connected?.Invoke(client);
                 return System.Threading.Tasks.Task.CompletedTask;
             };
             m_Server.ClientDisconnectedAsync += e =>

@@ -50,12 +50,12 @@ namespace Servers
     public class ClawHall
     {
         readonly ServerData m_Data;
-        readonly ClawData m_Claw;
+
+        ClawData m_Claw { get { return m_Data.Claw; } }
 
         public ClawHall(ServerData data, ClawGate gate)
         {
             m_Data = data;
-            m_Claw = data.Claw;
             gate.Connected += c =>
             {
                 if (m_Claw.Notice.Length > 0)

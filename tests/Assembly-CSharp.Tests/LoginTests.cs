@@ -21,6 +21,8 @@ namespace Tests
     {
         public static Servers.ServerData Data;
         public static Servers.PlazaServer Server;
+        public static readonly Servers.ClawGate Gate = new Servers.ClawGate();
+        public static int GatePort;
 
         public static void Start()
         {
@@ -37,10 +39,14 @@ namespace Tests
             }
             string settings = Path.Combine(dir, "ServerSettings.txt");
             string text = Regex.Replace(File.ReadAllText(settings), @"PlazaPort=\d+", "PlazaPort=" + plazaPort);
+            text = Regex.Replace(text, @"WawajiPort=\d+", "WawajiPort=" + (GatePort = FreePort()));
             File.WriteAllText(settings, Regex.Replace(text, @"LobbyPort=\d+", "LobbyPort=" + lobbyPort));
             EngineHost.ResourcesPath = dir;
             Server = new Servers.PlazaServer(Data);
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
+            new Servers.ClawHall(Data, Gate);
+            Server.LoggedOn += Gate.LoggedOn;
+            Gate.Start(IPAddress.Loopback, GatePort);
         }
 
         static int FreePort()

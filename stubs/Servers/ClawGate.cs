@@ -155,9 +155,10 @@ namespace Servers
             {
                 error = r.Message;
             }
-            catch (Exception ex) when (ex is JsonException || ex is FormatException)
+            catch (Exception ex)
             {
                 error = "bad request";
+                Console.WriteLine("Gate: " + topic + ": " + ex.Message);
             }
             Console.WriteLine("Gate: " + client.Id + " " + topic + " " + body + " -> " + (error.Length > 0 ? error : result));
             if (reply)
@@ -171,12 +172,13 @@ namespace Servers
                 return 0;
             string local = ":" + client.Port.ToString("X4"), remote = ":" + serverPort.ToString("X4");
             string inode = null;
-            foreach (string line in File.ReadLines("/proc/net/tcp"))
-            {
-                string[] f = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if (f.Length > 9 && f[1].EndsWith(local) && f[2].EndsWith(remote))
-                    inode = "socket:[" + f[9] + "]";
-            }
+            foreach (string table in new[] { "/proc/net/tcp", "/proc/net/tcp6" })
+                foreach (string line in File.ReadLines(table))
+                {
+                    string[] f = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (f.Length > 9 && f[1].EndsWith(local) && f[2].EndsWith(remote))
+                        inode = "socket:[" + f[9] + "]";
+                }
             if (inode == null)
                 return 0;
             foreach (string dir in Directory.GetDirectories("/proc"))

@@ -116,8 +116,8 @@ namespace Servers
             });
         }
 
-        /// <summary>Answers the topic for the client's claw account (made from the game's user on first use), as JSON
-        /// unless the answer is text already; the state is locked meanwhile.</summary>
+        /// <summary>Answers the topic for the client's claw account, as JSON unless the answer is text already; the
+        /// state is locked meanwhile.</summary>
         void Handle(ClawGate gate, string topic, Func<ClawData.User, string, object> handler)
         {
             gate.Handle(topic, (client, body) =>
@@ -130,7 +130,9 @@ namespace Servers
             });
         }
 
-        ClawData.User Account(ClawGate.Client client)
+        /// <summary>The claw account of the client's user, made from the game's user on first use; the caller holds the
+        /// lock on the server data.</summary>
+        public ClawData.User Account(ClawGate.Client client)
         {
             ServerData.User user = m_Data.Users.Find(x => x.UserID == client.UserID);
             if (user == null)

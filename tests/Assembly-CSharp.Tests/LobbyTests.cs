@@ -24,7 +24,7 @@ namespace Tests
             login.Login();
 
             Stopwatch sw = Stopwatch.StartNew();
-            while (!TestPlaza.Server.IsLobbyUser(user.UserID) && sw.Elapsed.TotalSeconds < 10)
+            while (!(TestPlaza.Server.IsLobbyUser(user.UserID) && GlobalUserInfo.getUserID() == user.UserID) && sw.Elapsed.TotalSeconds < 10)
             {
                 Frame();
                 System.Threading.Thread.Sleep(5);

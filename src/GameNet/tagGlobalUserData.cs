@@ -55,5 +55,8 @@ namespace GameNet
 		public UInt32 dwCompleteLimitLevelUp;
 		public UInt32 dwReceiveLimitLevelUp;
 		public systemtime ActivityEndTime; //限时升级活动结束时间
+
+		// the lobby's scrolling notice (RollText), empty when there is none
+		public string szPublicNotice = ""; //公告
 	}
 }

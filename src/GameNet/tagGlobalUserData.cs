@@ -60,5 +60,8 @@ namespace GameNet
 		public Int64[] LHideModelIndexs = new Int64[16];
 		public bool[] IsGetUserHideModel = new bool[16]; //a map's models were queried
 		public bool bGPIsForAppleReview; //苹果审核版
+
+		// the lobby's scrolling notice (RollText), empty when there is none
+		public string szPublicNotice = ""; //公告
 	}
 }

@@ -30,6 +30,11 @@ static class Scenes
                 Root("AdvertisementManager", typeof(AdvertisementManager));
                 return true;
         }
+        if (HNGameManager.listItem.Exists(map => map.SceneFileName == name))
+        {
+            Match();
+            return true;
+        }
         return false;
     }
 
@@ -63,7 +68,42 @@ static class Scenes
         offer.SpecialFavorableWindows.SetActive(false);
         offer.SpecialFavorableButton.GetComponent<Button>().onClick.AddListener(() => offer.SpecialFavorableWindows.SetActive(true));
         Child(offer.SpecialFavorableWindows, "PayButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(offer.ClickPay);
+        MatchUI(manager.GetComponent<HNGameManager>());
         return manager;
+    }
+
+    /// <summary>The match's play HUD (ControlManager: the throw; the report button) and the report window, on the manager.</summary>
+    static void MatchUI(HNGameManager manager)
+    {
+        manager.gamePlayUI_HT = Child(manager.gameObject, "GamePlayUI_HT", typeof(RectTransform), typeof(ControlManager));
+        Child(manager.gamePlayUI_HT, "HiderThrowObjectButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(manager.gamePlayUI_HT.GetComponent<ControlManager>().ThrowObject);
+        Child(manager.gamePlayUI_HT, "ReportButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+        manager.gamePlayUI_HT.SetActive(false);
+        manager.Report = Child(manager.gameObject, "Report", typeof(RectTransform), typeof(Report));
+        Report report = manager.Report.GetComponent<Report>();
+        report.PlayerNameDropdown = Child(manager.Report, "PlayerNameDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportTypeDropdown = Child(manager.Report, "ReportTypeDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportContent = Child(manager.Report, "ReportContent", typeof(InputField)).GetComponent<InputField>();
+        Child(manager.Report, "SendButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.SendReport);
+        Child(manager.Report, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.HideThisWindows);
+        manager.Report.SetActive(false);
+    }
+
+    /// <summary>A match on a map of the map table: its manager and team chat, the ground, the lights, the loading
+    /// overlay and the ping.</summary>
+    static void Match()
+    {
+        Camera();
+        Root("Match", typeof(GameManager), typeof(ChatSystem));
+        BoxCollider ground = Root("Ground", typeof(BoxCollider)).GetComponent<BoxCollider>();
+        ground.center = new Vector3(0, -0.5f, 0);
+        ground.size = new Vector3(100, 1, 100);
+        Root("LightControl", typeof(LightControl)).GetComponent<LightControl>().ObjectToController = new[] { Root("Lights") };
+        GameObject canvas = Canvas();
+        Child(canvas, "Loading", typeof(Loading)).GetComponent<Loading>().AnimTime = 2;
+        PingDisplay ping = Child(canvas, "Ping", typeof(Text), typeof(PingDisplay)).GetComponent<PingDisplay>();
+        ping.Signal = ping.GetComponent<Text>();
+        Child(canvas, "LogText", typeof(Text)).SetActive(false);
     }
 
     /// <summary>GameLand's start screen: the version text (VersionCheck), the hot update (HotFix) and its windows.</summary>

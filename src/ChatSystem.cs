@@ -1,7 +1,8 @@
 /*
- * The match's team chat, one instance in the match (GetInstance). Its phrases and emotes go over the match's
- * room server, which this repo does not have yet: a send says so.
+ * The match's team chat, one instance in the match (GetInstance): its phrases and emotes go over the room
+ * connection to the players of the team, and theirs come back here (the sender's too).
  */
+using GameNet;
 using UnityEngine;
 
 public class ChatSystem : MonoBehaviour
@@ -20,11 +21,21 @@ public class ChatSystem : MonoBehaviour
 
     public void SendChatData(string chatText)
     {
-        Debug.LogError("ChatSystem:SendChatData: no room server for \"" + chatText + "\"");
+        CGRRoomMission.GetInstance().sendTeamChat(chatText);
     }
 
     public void SendExpressionChat(byte cbExpressionIndex)
     {
-        Debug.LogError("ChatSystem:SendExpressionChat: no room server for emote " + cbExpressionIndex);
+        CGRRoomMission.GetInstance().sendTeamExpression(cbExpressionIndex);
+    }
+
+    public void OnTeamChat(CMD_GP_CHAT pNetInfo)
+    {
+        Debug.Log("ChatSystem: " + pNetInfo.strNickName + ": " + pNetInfo.strChatData);
+    }
+
+    public void OnTeamExpression(CMD_GP_EXPRESSION pNetInfo)
+    {
+        Debug.Log("ChatSystem: " + pNetInfo.strNickName + ": emote " + pNetInfo.cbExpressionIndex);
     }
 }

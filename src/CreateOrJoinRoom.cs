@@ -1,7 +1,7 @@
 /*
  * The lobby's create/join room screen in GameHall: one instance (GetInstance) that other windows reach
  * for its buttons, the user's texts, the shop's red point, the previewed model and effect, and the shared
- * confirmation window.
+ * confirmation window; its buttons start a match: the public match and the single game against the AI.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -98,6 +98,25 @@ public class CreateOrJoinRoom : MonoBehaviour
         }
         GameObject shown = Instantiate(Resources.Load<GameObject>(path), stand, false);
         shown.name = path;
+    }
+
+    /// <summary>
+    /// 自由匹配: a room of the public match
+    /// </summary>
+    public void OnJoinPublic_MJ()
+    {
+        HNGameManager.GetInstance.SetLoading(true);
+        HNGameManager.GetInstance.playAgain = false;
+        HNGameManager.GetInstance.JoinPublic_MJ(0);
+    }
+
+    /// <summary>
+    /// 人机模式: a single game on a map of the map table
+    /// </summary>
+    public void CreateSingleGame()
+    {
+        HNGameManager.m_iLocalChairID = 0;
+        HNGameManager.GetInstance.LoadGameScene(GameSingleMultiType.SingleGame, Random.Range(0, HNGameManager.listItem.Count));
     }
 
     public void PlaySound(int index)

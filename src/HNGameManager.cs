@@ -1,7 +1,8 @@
 /*
  * The start scene's manager, kept across scenes: one instance (GetInstance), the static config tables
  * that ReadJsonFile fills from the "jsonfile" bundle (or from Resources when no bundle was downloaded),
- * and the plaza version-check result that the login flow sets.
+ * the plaza version-check result that the login flow sets, and the way into a match (a room of the room
+ * server, or a single game, then the map's scene).
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -54,6 +55,18 @@ public class HNGameManager : MonoBehaviour
     /// 再来一局 (the next match is a replay of the last one)
     /// </summary>
     public bool playAgain = false;
+
+    //比赛 (the match)
+    /// <summary>
+    /// 本地玩家的椅子号
+    /// </summary>
+    public static int m_iLocalChairID = 0;
+
+    /// <summary>
+    /// 游戏界面 (the match's play HUD, shown when the match's loading ends) and the report window
+    /// </summary>
+    public GameObject gamePlayUI_HT;
+    public GameObject Report;
 
     /// <summary>
     /// 约战邀请的倒计时 (秒)
@@ -140,24 +153,20 @@ public class HNGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 匹配公共房间, with the friend of a team-up: the match's room server is not in this repo yet, so the
-    /// join ends as with a room server that can't be reached.
+    /// 匹配公共房间, or with a friend the room of a team-up (the lobby hands the friend its number): the room
+    /// server gives the room, then the match loads (EnterRoom)
     /// </summary>
     public void JoinPublic_MJ(uint dwFriendUserID)
     {
-        Debug.LogError("HNGameManager:JoinPublic_MJ: no room server (friend " + dwFriendUserID + ")");
-        SetLoading(false);
-        GameSceneUIHandler.ShowLog("无法连接房间服务器", 3f);
+        GameNet.CGRRoomMission.GetInstance().sendCreatePrivate(dwFriendUserID);
     }
 
     /// <summary>
-    /// 加入房间 that a friend started a team-up in: as JoinPublic_MJ, there is no room server yet.
+    /// 加入房间 that a friend started a team-up in
     /// </summary>
     public void JoinRoom(int iRoomNum, uint dwSendUserID)
     {
-        Debug.LogError("HNGameManager:JoinRoom: no room server (room " + iRoomNum + " of " + dwSendUserID + ")");
-        SetLoading(false);
-        GameSceneUIHandler.ShowLog("无法连接房间服务器", 3f);
+        GameNet.CGRRoomMission.GetInstance().sendJoinPrivate((uint)iRoomNum, dwSendUserID);
     }
 
     /// <summary>
@@ -197,6 +206,34 @@ public class HNGameManager : MonoBehaviour
         timeText.text = "0";
         friendSystem.HideFriendInvite();
         friendSystem.SendRefuseFriendPlayRequest(dwSendUserID);
+    }
+
+    /// <summary>
+    /// 进入房间 (the room server's answer): the match on the room's map, as a multi game
+    /// </summary>
+    public void EnterRoom(uint dwRoomNum, int iChairID)
+    {
+        m_iLocalChairID = iChairID;
+        LoadGameScene(GameSingleMultiType.MultiGame, (int)(dwRoomNum % listItem.Count));
+    }
+
+    /// <summary>
+    /// 进入房间失败: the room server's text
+    /// </summary>
+    public void OnRoomError(string strError)
+    {
+        SetLoading(false);
+        GameSceneUIHandler.ShowLog(strError, 3f);
+    }
+
+    /// <summary>
+    /// 进入比赛: the map's scene (listItem)
+    /// </summary>
+    public void LoadGameScene(GameSingleMultiType eType, int iMapIndex)
+    {
+        GameManager.s_gameSingleMultiType = eType;
+        SetLoading(false);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(listItem[iMapIndex].SceneFileName);
     }
 
     public void PlaySoundEffect(AudioManager.Sound_Effect_Defines eSound)

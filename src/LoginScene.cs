@@ -1,6 +1,6 @@
 /*
  * The start scene's login: the plaza connection (its address from Resources/ServerSettings, which also names
- * the lobby), the plaza version check, account login (game ID and password) and visitor login. A logon success
+ * the lobby and the match's room server), the plaza version check, account login (game ID and password) and visitor login. A logon success
  * fills GlobalUserInfo and loads "GameHall"; an operate failure shows its text.
  */
 using System;
@@ -33,6 +33,8 @@ public class LoginScene : MonoBehaviour
         }
         DF.shared().m_szPlazaAddr = Encoding.ASCII.GetBytes(kSettings["PlazaAddress"]);
         DF.shared().m_wPlazaPort = int.Parse(kSettings["PlazaPort"]);
+        DF.shared().m_szRoomAddr = Encoding.ASCII.GetBytes(kSettings["RoomAddress"]);
+        DF.shared().m_wRoomPort = int.Parse(kSettings["RoomPort"]);
         m_mission = new CGPLoginMission(this, DF.shared().m_szPlazaAddr, DF.shared().m_wPlazaPort);
         tagGameLobby kLobby = new tagGameLobby();
         kLobby.wLobbyID = ushort.Parse(kSettings["LobbyID"]);

@@ -1,12 +1,65 @@
 /*
- * A player of the match, the local human or an AI (the match comes with its own issue).
+ * A player of the match, the local human or an AI: its team, its chair (an AI's is the chair that hosts it), its
+ * name, and its model (the child "Model", with the animator that plays its actions).
  */
 using UnityEngine;
 
 public class PlayerBase : MonoBehaviour
 {
     /// <summary>
+    /// 动作 (the Index of HNGameManager.listTaggerAction)
+    /// </summary>
+    public enum PlayerAnimKind
+    {
+        Wave = 0, //挥手
+        Dance = 1 //跳舞
+    }
+
+    /// <summary>
     /// 所在队伍
     /// </summary>
     public PlayerTeam.PlayerTeamType TeamType;
+
+    /// <summary>
+    /// 椅子号 (an AI: the chair that hosts it), AI 编号, 用户 I D (0 for an AI)
+    /// </summary>
+    public int ChairID;
+    public byte AIId;
+    public uint UserID;
+
+    public string NickName;
+
+    /// <summary>
+    /// 是否在跳跃
+    /// </summary>
+    public bool m_Jumping = false;
+
+    public bool IsLocalHuman()
+    {
+        return this == GameObjectsManager.GetInstance().GetLocalHuman();
+    }
+
+    public string GetNickName()
+    {
+        return NickName;
+    }
+
+    /// <summary>
+    /// 显示或隐藏模型
+    /// </summary>
+    public void SetGameObjRenderVisible(bool bVisible)
+    {
+        foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+        {
+            r.enabled = bVisible;
+        }
+    }
+
+    /// <summary>
+    /// 播放动作: the model's animator plays it ("Animation_int")
+    /// </summary>
+    public void StartPlayPeopleAnimAnim(PlayerAnimKind eAnimKind)
+    {
+        transform.Find("Model").GetComponent<Animator>().SetInteger("Animation_int", (int)eAnimKind);
+    }
 }

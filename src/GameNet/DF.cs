@@ -11,6 +11,8 @@ namespace GameNet
 
 		public byte[] m_szPlazaAddr; //广场地址 (from the server settings)
 		public int m_wPlazaPort; //广场端口
+		public byte[] m_szRoomAddr; //房间服务器地址 (the match's, from the server settings)
+		public int m_wRoomPort; //房间服务器端口
 
 		public static DF shared()
 		{

@@ -47,6 +47,19 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_USER_AWARD, kNetInfo);
 		}
 
+		/// <summary>
+		/// 举报 a player (0: none) or send feedback; the text goes as GBK
+		/// </summary>
+		public void uploadReport(string strContent, uint dwBeingReportedUserID, byte cbReportType)
+		{
+			CMD_GP_UploadReport kNetInfo = new CMD_GP_UploadReport();
+			kNetInfo.dwReporterUserID = GlobalUserInfo.getUserID();
+			kNetInfo.dwBeingReportedUserID = dwBeingReportedUserID;
+			kNetInfo.cbReportType = cbReportType;
+			kNetInfo.szReportContent = GlobalUserInfo.Utf8ToGB(strContent, 256);
+			sendUserService(PlazaCmd.SUB_GP_UPLOAD_REPORT, kNetInfo);
+		}
+
 		private void sendUserService(int sub, object kNetInfo)
 		{
 			byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);

@@ -18,7 +18,7 @@ using HotUpdate;
 
 namespace Servers
 {
-    public class PlazaServer
+    public partial class PlazaServer
     {
         readonly ServerData m_Data;
         readonly List<TcpListener> m_Listeners = new List<TcpListener>();
@@ -165,6 +165,8 @@ namespace Servers
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
             }
+            else if (sub == PlazaCmd.SUB_GP_UPLOAD_REPORT)
+                UploadReport(data);
             else if (sub == PlazaCmd.SUB_GP_USER_AWARD)
             {
                 CMD_GP_UserAward kNetInfo = (CMD_GP_UserAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_UserAward));
@@ -208,6 +210,8 @@ namespace Servers
                     m_LobbyUsers[kNetInfo.dwUserID] = stream;
                 Console.WriteLine("Lobby: user " + kNetInfo.dwUserID + " logged in");
             }
+            else if (main == PlazaCmd.MDM_GL_LOBBY && sub == 245)
+                StartFriendPlayTogether(data);
             return true;
         }
 

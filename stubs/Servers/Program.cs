@@ -1,6 +1,7 @@
 // A plain stand-in of the game's servers: one program that serves them all on 127.0.0.1 until stopped.
 // HTTP: the hot-update files and the network time (through http_proxy=http://127.0.0.1:8091); plaza and lobby
-// TCP on the ports of the game's Resources/ServerSettings.txt, with the users of ServerData.json.
+// TCP and the match's room server on the ports of the game's Resources/ServerSettings.txt, with the users of
+// ServerData.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,6 +36,9 @@ namespace Servers
             PlazaServer plaza = new PlazaServer(ServerData.Load(Path.Combine(baseDir, "ServerData.json")));
             plaza.Start(IPAddress.Loopback, int.Parse(settings["PlazaPort"]), int.Parse(settings["LobbyPort"]));
             Console.WriteLine("Servers: plaza on 127.0.0.1:" + settings["PlazaPort"] + ", lobby on 127.0.0.1:" + settings["LobbyPort"]);
+            RoomServer room = new RoomServer();
+            room.Start(IPAddress.Loopback, int.Parse(settings["RoomPort"]));
+            Console.WriteLine("Servers: room server on 127.0.0.1:" + settings["RoomPort"]);
 
             // Ctrl-C and SIGTERM end the program.
             ManualResetEvent stop = new ManualResetEvent(false);
@@ -46,6 +50,7 @@ namespace Servers
             }
             http.Stop();
             plaza.Stop();
+            room.Stop();
             Console.WriteLine("Servers: stopped");
             return 0;
         }

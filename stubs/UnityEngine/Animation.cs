@@ -39,6 +39,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
 
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -58,6 +59,14 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
+
+        public int GetInteger(string name)
+        {
+            int v;
+            return m_Ints.TryGetValue(name, out v) ? v : 0;
+        }
+
+        public void SetInteger(string name, int value) { m_Ints[name] = value; }
     }
 
     public struct Keyframe

@@ -74,12 +74,13 @@ namespace UnityEngine
             ProcessSceneLoad();
         }
 
-        /// <summary>One frame: scene load, Start, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
+        /// <summary>One frame: scene load, Start, physics, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Tick(float deltaTime)
         {
             Time.Advance(deltaTime);
             ProcessSceneLoad();
             RunStarts();
+            Physics.Step(deltaTime);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.isActiveAndEnabled)
                     Send(mb, "Update");

@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine (no renderer, physics, sound or scene files): Physics, Ray, RaycastHit, colliders,
-// Rigidbody, Collision. There is no physics solver: a raycast hits nothing, bodies don't move by themselves and
-// no collision or trigger message is sent.
+// Rigidbody, Collision. There is no physics solver: a raycast hits nothing and no trigger message is sent. Each frame
+// an awake, non-kinematic body falls and moves with its velocity, and its entering another object's collider sends
+// OnCollisionEnter to the body's scripts; bodies don't bounce, rest or push.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public struct Ray
@@ -43,6 +46,45 @@ namespace UnityEngine
 
     public static class Physics
     {
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+        static readonly HashSet<KeyValuePair<Rigidbody, Collider>> s_Contacts = new HashSet<KeyValuePair<Rigidbody, Collider>>();
+
+        /// <summary>The frame's bodies: moved, then OnCollisionEnter for each collider a body has come into.</summary>
+        internal static void Step(float deltaTime)
+        {
+            List<Collider> colliders = new List<Collider>();
+            List<Rigidbody> bodies = new List<Rigidbody>();
+            foreach (GameObject go in EngineHost.AllObjects())
+            {
+                if (!go.activeInHierarchy)
+                    continue;
+                foreach (Component c in go.Components.ToArray())
+                {
+                    if (c is Collider col && col.enabled && !col.isTrigger && !c.m_Destroyed)
+                        colliders.Add(col);
+                    else if (c is Rigidbody rb && !rb.isKinematic && !rb.IsSleeping() && !c.m_Destroyed)
+                        bodies.Add(rb);
+                }
+            }
+            foreach (Rigidbody body in bodies)
+            {
+                if (body.useGravity)
+                    body.velocity += gravity * deltaTime;
+                body.position += body.velocity * deltaTime;
+                Collider own;
+                Bounds bounds = body.TryGetComponent(out own) ? own.bounds : new Bounds(body.position, Vector3.zero);
+                foreach (Collider other in colliders)
+                {
+                    KeyValuePair<Rigidbody, Collider> contact = new KeyValuePair<Rigidbody, Collider>(body, other);
+                    if (other.transform.IsChildOf(body.transform) || !bounds.Intersects(other.bounds))
+                        s_Contacts.Remove(contact);
+                    else if (s_Contacts.Add(contact))
+                        body.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = other }, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+
         /// <summary>No physics solver: nothing is hit.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {

@@ -83,6 +83,7 @@ static class Scenes
         Report report = manager.Report.GetComponent<Report>();
         report.PlayerNameDropdown = Child(manager.Report, "PlayerNameDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
         report.ReportTypeDropdown = Child(manager.Report, "ReportTypeDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportTypeDropdown.onValueChanged.AddListener(report.OnReportTypeSelectChange);
         report.ReportContent = Child(manager.Report, "ReportContent", typeof(InputField)).GetComponent<InputField>();
         Child(manager.Report, "SendButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.SendReport);
         Child(manager.Report, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.HideThisWindows);

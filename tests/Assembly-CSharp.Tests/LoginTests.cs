@@ -21,13 +21,14 @@ namespace Tests
     {
         public static Servers.ServerData Data;
         public static Servers.PlazaServer Server;
+        public static int LobbyPort, RoomPort;
 
         public static void Start()
         {
             if (Data != null)
                 return;
             Data = Servers.ServerData.Load(Path.Combine(AppContext.BaseDirectory, "ServerData.json"));
-            int plazaPort = FreePort(), lobbyPort = FreePort();
+            int plazaPort = FreePort(), lobbyPort = LobbyPort = FreePort(), roomPort = RoomPort = FreePort();
             string dir = Path.Combine(Path.GetTempPath(), "test-resources-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(EngineHost.ResourcesPath, "*", SearchOption.AllDirectories))
             {
@@ -37,10 +38,12 @@ namespace Tests
             }
             string settings = Path.Combine(dir, "ServerSettings.txt");
             string text = Regex.Replace(File.ReadAllText(settings), @"PlazaPort=\d+", "PlazaPort=" + plazaPort);
+            text = Regex.Replace(text, @"RoomPort=\d+", "RoomPort=" + roomPort);
             File.WriteAllText(settings, Regex.Replace(text, @"LobbyPort=\d+", "LobbyPort=" + lobbyPort));
             EngineHost.ResourcesPath = dir;
             Server = new Servers.PlazaServer(Data);
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
+            new Servers.RoomServer().Start(IPAddress.Loopback, roomPort);
         }
 
         static int FreePort()

@@ -191,6 +191,8 @@ namespace Servers
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
             }
+            else if (sub >= 40 && sub <= 49)
+                RankAndMail(stream, sub, data);
             return true;
         }
 
@@ -239,6 +241,8 @@ namespace Servers
             kNetInfo.wHeadPicIdx = user.HeadPicIdx;
             kNetInfo.cbDailySawADCount = user.DailySawADCount;
             kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
+            kNetInfo.lCardPack = user.CardPack;
+            FillRankBoardValues(ref kNetInfo, user.UserID);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

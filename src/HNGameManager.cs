@@ -69,6 +69,11 @@ public class HNGameManager : MonoBehaviour
     public GameObject Report;
 
     /// <summary>
+    /// 商城和扭蛋的相机 (it carries the UI camera)
+    /// </summary>
+    public GameObject m_cameraStoreAndEgg;
+
+    /// <summary>
     /// 约战邀请的倒计时 (秒)
     /// </summary>
     private const int FRIEND_PLAY_TOGETHER_HANDLE_SECONDS = 10;

@@ -30,6 +30,7 @@ static class Scenes
                 Root("CheckTimeFromNet", typeof(CheckTimeFromNet));
                 Root("AdvertisementManager", typeof(AdvertisementManager));
                 LeaderboardAndMailbox(hall);
+                HallFeedback(hall);
                 return true;
         }
         if (HNGameManager.listItem.Exists(map => map.SceneFileName == name))
@@ -90,6 +91,13 @@ static class Scenes
         Child(manager.Report, "SendButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.SendReport);
         Child(manager.Report, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.HideThisWindows);
         manager.Report.SetActive(false);
+    }
+
+    /// <summary>GameHall's feedback button: it opens the manager's report window (Report.SendReportInHall presets it).</summary>
+    static void HallFeedback(GameObject hall)
+    {
+        HNGameManager manager = UnityEngine.Object.FindObjectOfType<HNGameManager>();
+        Child(hall, "CreateOrJoinRoom/FeedbackButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
     }
 
     /// <summary>A match on a map of the map table: its manager and team chat, the ground, the lights, the loading

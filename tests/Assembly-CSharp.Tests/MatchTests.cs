@@ -147,14 +147,9 @@ namespace Tests
             return GameObject.Find("Canvas/LogText").GetComponent<Text>().text;
         }
 
-        [Fact]
-        public void TheReportWantsAPlayerForAnAbuseAndTenToAHundredCharactersThenUploadsIt()
+        /// <summary>The report window, opened (its Start has run).</summary>
+        static Report ReportWindow()
         {
-            TestPlaza.Start();
-            Servers.ServerData.User user = TestPlaza.Data.Users[0];
-            Hall(user);
-            CreateOrJoinRoom.GetInstance.CreateSingleGame();
-            RunUntilMatch();
             GameObject window = new GameObject("Report");
             window.SetActive(false);
             Report report = window.AddComponent<Report>();
@@ -164,6 +159,18 @@ namespace Tests
             report.ReportContent = new GameObject("ReportContent", typeof(InputField)).GetComponent<InputField>();
             window.SetActive(true);
             Frame();
+            return report;
+        }
+
+        [Fact]
+        public void TheReportWantsAPlayerForAnAbuseAndTenToAHundredCharactersThenUploadsIt()
+        {
+            TestPlaza.Start();
+            Servers.ServerData.User user = TestPlaza.Data.Users[0];
+            Hall(user);
+            CreateOrJoinRoom.GetInstance.CreateSingleGame();
+            RunUntilMatch();
+            Report report = ReportWindow();
 
             // The other players (the four AI) and "无".
             Assert.Equal(new[] { "电脑1", "电脑2", "电脑3", "电脑4", "无" }, report.PlayerNameDropdown.options.ConvertAll(o => o.text));
@@ -192,6 +199,22 @@ namespace Tests
             Assert.Equal(0u, upload.dwBeingReportedUserID);
             Assert.Equal(0, upload.cbReportType);
             Assert.Equal("一直在骂人骂人骂人骂", GlobalUserInfo.GBToUtf8(upload.szReportContent));
+        }
+
+        [Fact]
+        public void TheHallsFeedbackListsNoPlayerAndNeedsNone()
+        {
+            TestPlaza.Start();
+            Hall(TestPlaza.Data.Users[0]);
+            Report report = ReportWindow();
+            report.SendReportInHall();
+            Assert.Equal(new[] { "无" }, report.PlayerNameDropdown.options.ConvertAll(o => o.text));
+            int sent = TestPlaza.Server.Reports.Count;
+            report.ReportContent.text = "大厅的按钮有点小，希望调大";
+            report.SendReport();
+            RunUntil(() => TestPlaza.Server.Reports.Count > sent);
+            Assert.Equal(5, TestPlaza.Server.Reports[sent].cbReportType);
+            Assert.Equal(0u, TestPlaza.Server.Reports[sent].dwBeingReportedUserID);
         }
 
         /// <summary>A raw link of the servers stand-in (another player's game).</summary>

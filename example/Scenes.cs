@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 static class Scenes
@@ -30,6 +31,11 @@ static class Scenes
                 Root("CheckTimeFromNet", typeof(CheckTimeFromNet));
                 Root("AdvertisementManager", typeof(AdvertisementManager));
                 LeaderboardAndMailbox(hall);
+                Root("EventHandle", typeof(EventHandle));
+                Shop(hall);
+                Awards(hall);
+                Friends(hall);
+                LobbyChat(hall);
                 HallFeedback(hall);
                 return true;
         }
@@ -193,6 +199,171 @@ static class Scenes
         Child(root, "LoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.Login);
         Child(root, "YouKeLoginButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(login.YouKeLogin);
         return root;
+    }
+
+    /// <summary>GameHall's lobby texts and its shop: Store on Canvas/Window/StoreWindow (opened by the lobby's store
+    /// button, closed by its own), its tabs and views, and the confirm window.</summary>
+    internal static void Shop(GameObject hall)
+    {
+        CreateOrJoinRoom lobby = hall.transform.Find("CreateOrJoinRoom").GetComponent<CreateOrJoinRoom>();
+        lobby.NickNameText = Child(hall, "CreateOrJoinRoom/NickName", typeof(Text)).GetComponent<Text>();
+        lobby.GoldText = Child(hall, "CreateOrJoinRoom/Gold", typeof(Text)).GetComponent<Text>();
+        lobby.DiamondText = Child(hall, "CreateOrJoinRoom/Diamond", typeof(Text)).GetComponent<Text>();
+        Button open = Child(hall, "CreateOrJoinRoom/StoreButton", typeof(Button)).GetComponent<Button>();
+        lobby.StoreRedPoint = Child(hall, "CreateOrJoinRoom/StoreButton/RedPoint");
+
+        GameObject window = Child(hall, "Window/StoreWindow");
+        window.SetActive(false);
+        Store store = window.AddComponent<Store>();
+        store.m_Canvas = hall;
+        Child(window, "StoreCheckWindow").SetActive(false);
+        store.StoreToggles = Tabs(window, "Tabs", store, "RechargeView", "GlodView", "DiamondView", "SelfdomView", "EffectView");
+        store.StoreViews = Array.ConvertAll(store.StoreToggles, t => Child(window, t.name));
+        store.SelfdomsToggles = Tabs(window, "SelfdomView/Tabs", store, "NameView", "GhostView", "HiderThrowObjectView");
+        store.SelfdomsViews = Array.ConvertAll(store.SelfdomsToggles, t => Child(window, "SelfdomView/" + t.name));
+        store.SelfdomsToggles[0].SetIsOnWithoutNotify(true);
+        open.onClick.AddListener(() => { window.SetActive(true); store.ShowWinForModel(); });
+        Child(window, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => { store.ClickCloseStore(); window.SetActive(false); });
+        // The item prefabs' hidden discount badge holds a number (Store sorts the items by it).
+        foreach (string item in new[] { "Purchase", "NameColorItem", "HiderThrowObjectItem", "GhostItem", "Effect" })
+            for (int i = 0; i < Store.MaxColumnNum; i++)
+                Resources.Load<GameObject>("UI/Store/Prefabs/" + item + i).transform.Find("Discount/Num").GetComponent<Text>().text = "10.0";
+    }
+
+    /// <summary>One toggle a view (named after it) in a group, each calling the shop's ToggleValueChange.</summary>
+    static Toggle[] Tabs(GameObject window, string path, Store store, params string[] views)
+    {
+        GameObject tabs = Child(window, path, typeof(ToggleGroup));
+        return Array.ConvertAll(views, v =>
+        {
+            Toggle t = Child(tabs, v, typeof(Toggle)).GetComponent<Toggle>();
+            t.group = tabs.GetComponent<ToggleGroup>();
+            t.onValueChanged.AddListener(store.ToggleValueChange);
+            return t;
+        });
+    }
+
+    /// <summary>GameHall's level-up, limited level-up and first-recharge award windows, each opened by a lobby button.</summary>
+    internal static void Awards(GameObject hall)
+    {
+        LeveLUpAward levelUp = AwardWindow(hall, "LevelUpWindow", typeof(LeveLUpAward)).GetComponent<LeveLUpAward>();
+        levelUp.Content = Child(levelUp.gameObject, "Content");
+        levelUp.BackGround = Child(levelUp.gameObject, "BackGround");
+        LimitToLevelUpAward limit = AwardWindow(hall, "LimitToLevelUpWindow", typeof(LimitToLevelUpAward)).GetComponent<LimitToLevelUpAward>();
+        limit.Content = Child(limit.gameObject, "Content");
+        limit.LimitTime = Child(limit.gameObject, "LimitTime");
+        FirstRechargeAward recharge = AwardWindow(hall, "FirstRechargeWindow", typeof(FirstRechargeAward)).GetComponent<FirstRechargeAward>();
+        recharge.Content = Child(recharge.gameObject, "Content");
+    }
+
+    static GameObject AwardWindow(GameObject hall, string name, Type script)
+    {
+        GameObject window = Child(hall, "Window/" + name);
+        window.SetActive(false);
+        window.AddComponent(script);
+        Child(hall, "CreateOrJoinRoom/" + name.Replace("Window", "Button"), typeof(Button)).GetComponent<Button>().onClick.AddListener(() => window.SetActive(true));
+        return window;
+    }
+
+    /// <summary>GameHall's friends (LobbyFriendSystem): the friend window with its list, chat and search, the request,
+    /// search-result, friend-info and play-together windows, and the hall's button that opens the friend window. Row
+    /// templates are hidden; their buttons pass the row's own ID text or object, as the prefab wires them.</summary>
+    static void Friends(GameObject hall)
+    {
+        LobbyFriendSystem friend = Child(hall, "LobbyFriendSystem", typeof(LobbyFriendSystem)).GetComponent<LobbyFriendSystem>();
+        GameObject window = friend.FriendWindow = Hidden(Child(hall, "FriendWindow"));
+        OnClick(hall, "FriendButton", () => window.SetActive(true));
+        friend.RedPointOfFriendBtnInHall = Hidden(Child(hall, "FriendButton/RedPoint"));
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+        Child(window, "Friends/FriendList", typeof(Toggle)).GetComponent<Toggle>().onValueChanged.AddListener(friend.SendGetFriendShipInfo);
+        GameObject requests = friend.FriendRequestWindows = Hidden(Child(hall, "FriendRequestWindows"));
+        OnClick(window, "Friends/FriendApply", () => { requests.SetActive(true); friend.SendGetFriendAddRequestList(); });
+        Hidden(Child(window, "Friends/FriendApply/InfoNum"));
+        Text search = Child(window, "Friends/Search", typeof(InputField)).GetComponent<InputField>().textComponent;
+        OnClick(window, "Friends/SearchButton", () => friend.SendSearchUser(search));
+        friend.m_chatInputField = Child(window, "FriendChatBox/InputField", typeof(InputField));
+        OnClick(window, "FriendChatBox/SendButton", friend.SendFriendChatData);
+        Hidden(Child(window, "Scroll View/Viewport/Message"));
+        friend.MyUser = Child(window, "MyUser");
+        friend.User = Child(window, "User");
+
+        friend.FriendBackImage = Child(window, "FriendBackImage");
+        GameObject row = Hidden(Child(friend.FriendBackImage, "Scroll View/Viewport/Content/UserItem1", typeof(Button)));
+        Text id = Child(row, "UserInfo/UserID", typeof(Text)).GetComponent<Text>();
+        row.GetComponent<Button>().onClick.AddPersistentListener(friend.ClickFriendItemButton, row);
+        Child(row, "UserMask", typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(friend.ClickFriendHeadButton, row);
+        Child(row, "PlayTogetherRequest", typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(friend.SendFriendPlayTogetherRequest, id);
+
+        row = Hidden(Child(requests, "Scroll View/Viewport/Content/UserBackImage1"));
+        id = Child(row, "User/UserInfo/UserID", typeof(Text)).GetComponent<Text>();
+        Child(row, "User/AgreeButton", typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(friend.SendAgreeFriendAddRequest, id);
+        Child(row, "User/RefuseButton", typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(friend.SendRefuseFriendAddRequest, id);
+        OnClick(requests, "CloseButton", () => { friend.CloseFriendAddRequestListWin(); requests.SetActive(false); });
+
+        GameObject results = friend.SearchListWin = Hidden(Child(hall, "SearchListWin"));
+        row = Hidden(Child(results, "Scroll View/Viewport/Content/UserItem1"));
+        id = Child(row, "UserInfo/UserID", typeof(Text)).GetComponent<Text>();
+        Child(row, "AddButton", typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(friend.SendFriendAddRequest, id);
+        OnClick(results, "CloseButton", () => { friend.CloseSearchUserResultWin(); results.SetActive(false); });
+
+        GameObject info = friend.UserInfoWindow = Hidden(Child(hall, "UserInfoWindow"));
+        Text friendID = Child(info, "ID", typeof(Text)).GetComponent<Text>();
+        OnClick(info, "LikeButton", () => friend.SendDianZanFriendUp(friendID));
+        OnClick(info, "UnlikeButton", () => friend.SendDianZanFriendDown(friendID));
+        OnClick(info, "RemoveButton", () => { friend.SendRemvoeFriend(friendID); info.SetActive(false); });
+        OnClick(info, "CloseButton", () => info.SetActive(false));
+
+        friend.FriendPlayInfoWin = Hidden(Child(hall, "FriendPlayInfoWin"));
+        friend.FriendPlayInviteWin = Hidden(Child(hall, "FriendPlayInviteWin"));
+        Text inviterID = Child(friend.FriendPlayInviteWin, "Windows/UserItem1/UserInfo/UserID", typeof(Text)).GetComponent<Text>();
+        OnClick(friend.FriendPlayInviteWin, "Windows/UserItem1/YesBtn", () => friend.SendAgreeFriendPlayTogetherRequest(inviterID));
+        OnClick(friend.FriendPlayInviteWin, "Windows/UserItem1/RefuseBtn", () => friend.SendRefuseFriendPlayTogetherRequest(inviterID));
+    }
+
+    /// <summary>GameHall's lobby chat (LobbyChatSystem: world and friend tabs, the bubble template) and its button that
+    /// opens the quick-chat panel (ExpressionAndConvenientDialog: phrases of the hall or of friends, and emotes).</summary>
+    static void LobbyChat(GameObject hall)
+    {
+        GameObject chat = Child(hall, "LobbyChat", typeof(LobbyChatSystem));
+        Tabs(chat, "Toggle", "WorldToggle", "FriendToggle");
+        Hidden(Child(chat, "Scroll View/Viewport/Message"));
+
+        GameObject panel = Hidden(Child(hall, "ConvenientDialog"));
+        ExpressionAndConvenientDialog dialog = panel.AddComponent<ExpressionAndConvenientDialog>();
+        OnClick(chat, "ExpressionButton", () => panel.SetActive(true));
+        dialog.ViewToggles = Tabs(panel, "ViewToggles", "Dialog", "Expression");
+        dialog.Views = new GameObject[] { Child(panel, "Views/Dialog"), Child(panel, "Views/Expression") };
+        dialog.ConvenientDialogToggles = Tabs(panel, "Views/Dialog/Toggles", "Hall", "Friend");
+        dialog.ConvenientDialogViews = new GameObject[] { Child(panel, "Views/Dialog/Hall", typeof(ScrollRect)), Child(panel, "Views/Dialog/Friend", typeof(ScrollRect)) };
+        foreach (Toggle t in dialog.ViewToggles)
+            t.onValueChanged.AddListener(dialog.OnToggleValueChange);
+        foreach (Toggle t in dialog.ConvenientDialogToggles)
+            t.onValueChanged.AddListener(dialog.OnToggleValueChange);
+        dialog.DialogPrefabs = Hidden(Child(panel, "DialogPrefab", typeof(Image), typeof(Button)));
+        dialog.ExpressionPrefabs = Hidden(Child(panel, "ExpressionPrefab", typeof(Image), typeof(Button)));
+        dialog.ExpressionContent = Child(panel, "Views/Expression/Viewport/Content");
+    }
+
+    /// <summary>Two toggles of one group under the path, the first on.</summary>
+    static Toggle[] Tabs(GameObject parent, string path, string first, string second)
+    {
+        ToggleGroup group = Child(parent, path, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        Toggle[] tabs = { Child(parent, path + "/" + first, typeof(Toggle)).GetComponent<Toggle>(), Child(parent, path + "/" + second, typeof(Toggle)).GetComponent<Toggle>() };
+        foreach (Toggle t in tabs)
+            t.group = group;
+        tabs[0].isOn = true;
+        return tabs;
+    }
+
+    static void OnClick(GameObject parent, string path, UnityAction call)
+    {
+        Child(parent, path, typeof(Button)).GetComponent<Button>().onClick.AddListener(call);
+    }
+
+    static GameObject Hidden(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
     }
 
     /// <summary>A new object at the path under the parent (the path's missing parents are made too).</summary>

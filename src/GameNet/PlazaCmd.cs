@@ -20,11 +20,42 @@ namespace GameNet
 		public const int SUB_GP_QUERY_TOP_PLAYERS_INFO = 40; //排行榜 CMD_GP_QueryTopPlayersInfo, answer CMD_GP_TopPlayersInfoResult
 		public const int SUB_GP_QUERY_MAIL = 41; //查询邮件 CMD_GP_QueryMail, answer CMD_GP_QueryMailResult
 		public const int SUB_GP_OPERATE_MAIL = 42; //邮件操作 CMD_GP_OperateMail; a Receive is answered with CMD_GP_ReceiveMailAttachmentResult
+		//商城和活动奖励 (10-29)
+		public const int SUB_GP_QUERY_USER_STORE_ITEM = 10; //收藏查询 CMD_GP_QUERY_USER_STORE_ITEM, answer CMD_GP_QueryUserStoreItemResult
+		public const int SUB_GP_SAVE_STORE_SELECT_ITEMS = 11; //保存选择 CMD_GP_SaveStoreSelectItems, no answer
+		public const int SUB_GP_BUY_STORE_ITEM = 12; //购买道具 CMD_GP_BuyStoreItem, answer CMD_GP_BuyStoreItemResult
+		public const int SUB_GP_QUERY_COMPLETE_DEGREE = 13; //完成度查询 CMD_GP_QueryCompleteDegree, answer CMD_GP_UserCompleteDegreeResult
+		public const int SUB_GP_RECEIVE_LEVELUP_AWARD = 14; //升级和充值奖励 CMD_GP_UserAward (award type, row), answer CMD_GP_ReceiveLevelUpAward
 
 		//举报
 		public const int SUB_GP_UPLOAD_REPORT = 70; //举报 CMD_GP_UploadReport, no answer
 
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
+
+		// 大厅好友与聊天 (issue 11)
+		public const int SUB_GL_CHAT = 232; //大厅聊天 CMD_GP_CHAT, to every lobby user
+		public const int SUB_GL_FRIEND_ADD_REQUEST = 234; //加好友申请 CMD_GL_FriendAddRequest
+		public const int SUB_GL_FRIEND_ADD_REQUEST_RESULT = 235; //CMD_GL_FriendAddRequestResult, to both users
+		public const int SUB_GL_GET_FRIEND_ADD_REQUEST = 236; //收到的申请 CMD_GL_GetFriendAddRequestInfo
+		public const int SUB_GL_GET_FRIEND_ADD_REQUEST_RESULT = 237; //CMD_GP_GetFriendAddRequestInfoResult
+		public const int SUB_GL_HANDLE_FRIEND_ADD_REQUEST = 238; //处理申请 CMD_GL_HandleFriendAddRequest
+		public const int SUB_GL_HANDLE_FRIEND_ADD_REQUEST_RESULT = 239; //CMD_GL_HandleFriendAddRequestResult, to both users
+		public const int SUB_GL_GET_FRIEND_SHIP = 240; //好友列表 CMD_GL_GetFriendShipInfo
+		public const int SUB_GL_GET_FRIEND_SHIP_RESULT = 241; //CMD_GL_GetFriendShipInfoResult
+		public const int SUB_GL_FRIEND_CHAT = 242; //好友聊天 CMD_GL_FriendChat, to the friend and back
+		public const int SUB_GL_FRIEND_PLAY_TOGETHER = 243; //约战申请 CMD_GL_FriendPlayTogetherRequest, to dwReceiveUserID
+		public const int SUB_GL_HANDLE_FRIEND_PLAY_TOGETHER = 244; //处理约战 CMD_GL_HandleFriendPlayTogetherRequest, to dwSendUserID
+		public const int SUB_GL_START_FRIEND_PLAY_TOGETHER = 245; //开始约战 CMD_GL_StartFriendPlayTogether, to dwReceiveUserID
+		public const int SUB_GL_DIANZAN_FRIEND = 246; //好友点赞 CMD_GL_DianZanFriend
+		public const int SUB_GL_DIANZAN_FRIEND_RESULT = 247; //CMD_GL_DianZanFriendResult
+		public const int SUB_GL_REMOVE_FRIEND = 248; //删除好友 CMD_GL_RemoveFriend
+		public const int SUB_GL_REMOVE_FRIEND_RESULT = 249; //CMD_GL_RemoveFriendResult, to both users
+		public const int SUB_GL_USER_STATE = 250; //用户状态 CMD_GL_UserState
+		public const int SUB_GL_SEARCH_USER_BY_ID = 251; //CMD_GL_SearchUserByID
+		public const int SUB_GL_SEARCH_USER_BY_NICKNAME = 252; //CMD_GL_SearchUserByNickName
+		public const int SUB_GL_SEARCH_USER_RESULT = 253; //CMD_GL_SearchUserResult
+		public const int SUB_GL_EXPRESSION = 254; //大厅表情 CMD_GP_EXPRESSION, to every lobby user
+		public const int SUB_GL_FRIEND_EXPRESSION = 255; //好友表情 CMD_GL_FriendChatExpression, to the friend and back
 	}
 }

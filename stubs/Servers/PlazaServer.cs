@@ -3,8 +3,8 @@
 //   plaza: the version check answers Equal for the current version, AdviceUpdate for an older one and MustUpdate
 //          below the required one; account login by game ID and MD5 password, visitor login (a new user); the
 //          plaza closes the link after a login's answer, which follows the special offers; the user service link
-//          (ad views, awards) stays open.
-//   lobby: the lobby login (sub 233) binds the link to its user (friends and chat come later).
+//          (ad views, awards, the shop: StoreServer.cs, the leaderboard and mails: RankAndMail.cs) stays open.
+//   lobby: the lobby login (sub 233) binds the link to its user; friends and chat are in LobbyServer.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -167,6 +167,8 @@ namespace Servers
             }
             else if (sub == PlazaCmd.SUB_GP_UPLOAD_REPORT)
                 UploadReport(data);
+            else if (sub >= PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM && sub <= PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD)
+                StoreService(stream, sub, data);
             else if (sub == PlazaCmd.SUB_GP_USER_AWARD)
             {
                 CMD_GP_UserAward kNetInfo = (CMD_GP_UserAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_UserAward));
@@ -212,8 +214,8 @@ namespace Servers
                     m_LobbyUsers[kNetInfo.dwUserID] = stream;
                 Console.WriteLine("Lobby: user " + kNetInfo.dwUserID + " logged in");
             }
-            else if (main == PlazaCmd.MDM_GL_LOBBY && sub == 245)
-                StartFriendPlayTogether(data);
+            else if (main == PlazaCmd.MDM_GL_LOBBY)
+                LobbyService(stream, sub, data); // LobbyServer.cs
             return true;
         }
 
@@ -243,6 +245,7 @@ namespace Servers
             kNetInfo.tLastSawADDate = SystemTime(user.LastSawAD);
             kNetInfo.lCardPack = user.CardPack;
             FillRankBoardValues(ref kNetInfo, user.UserID);
+            StoreLogon(user, ref kNetInfo);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

@@ -44,6 +44,29 @@ namespace Servers
             public int EggCoin;
         }
 
+        /// <summary>The shop and the awards of each user, by UserID (a user with none starts empty).</summary>
+        public Dictionary<uint, StoreUser> Store = new Dictionary<uint, StoreUser>();
+
+        /// <summary>The end of the limited level-up activity (sent with the logon).</summary>
+        public System.DateTime ActivityEndTime;
+
+        public class StoreUser
+        {
+            public Dictionary<byte, List<int>> Owned = new Dictionary<byte, List<int>>(); // by Store.StoreGoodsType: the items' Index
+            public Dictionary<byte, ushort> Selected = new Dictionary<byte, ushort>(); // by Store.StoreGoodsType
+            public long Amount; // recharged, in yuan
+            public Dictionary<byte, uint> Received = new Dictionary<byte, uint>(); // by UserAwardId: bit i for row i
+        }
+        // The lobby's friends (issue 11), by user ID.
+        /// <summary>Each user's friends (a friendship is listed on both sides).</summary>
+        public Dictionary<uint, List<uint>> Friends = new Dictionary<uint, List<uint>>();
+
+        /// <summary>The friend requests waiting for each user's answer: their senders.</summary>
+        public Dictionary<uint, List<uint>> FriendRequests = new Dictionary<uint, List<uint>>();
+
+        /// <summary>The friends each user likes now (a like can be taken back).</summary>
+        public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
+
         public class Offer
         {
             public uint Diamond;

@@ -31,12 +31,13 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string key = systemTypeInstance.FullName + ":" + path;
+            string file = FindFile(path);
+            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : PlaceholderType(path);
+            // One asset a path and type, however it is asked for (Load(path) and Load<T>(path) alike).
+            string key = type.FullName + ":" + path;
             Object obj;
             if (s_Loaded.TryGetValue(key, out obj) && obj)
                 return obj;
-            string file = FindFile(path);
-            Type type = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? TypeOfFile(file) : PlaceholderType(path);
             if (type == typeof(TextAsset))
             {
                 if (file == null)
@@ -82,7 +83,17 @@ namespace UnityEngine
             return s_Placeholders.TryGetValue(path, out type) && type != null ? type : typeof(GameObject);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        /// <summary>The placeholders that Placeholders.txt lists under the path (a folder, or a sheet of sprites), in
+        /// its order.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            PlaceholderType(path);
+            List<T> all = new List<T>();
+            foreach (KeyValuePair<string, Type> p in s_Placeholders)
+                if (p.Key.StartsWith(path + "/") && p.Value != null && typeof(T).IsAssignableFrom(p.Value))
+                    all.Add((T)Load(p.Key, p.Value));
+            return all.ToArray();
+        }
 
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 

@@ -28,7 +28,7 @@ namespace Tests
             if (Data != null)
                 return;
             Data = Servers.ServerData.Load(Path.Combine(AppContext.BaseDirectory, "ServerData.json"));
-            int plazaPort = FreePort(), lobbyPort = LobbyPort = FreePort(), roomPort = RoomPort = FreePort();
+            int plazaPort = FreePort(), lobbyPort = FreePort(), roomPort = RoomPort = FreePort();
             string dir = Path.Combine(Path.GetTempPath(), "test-resources-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(EngineHost.ResourcesPath, "*", SearchOption.AllDirectories))
             {
@@ -43,6 +43,7 @@ namespace Tests
             EngineHost.ResourcesPath = dir;
             Server = new Servers.PlazaServer(Data);
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
+            LobbyPort = lobbyPort;
             new Servers.RoomServer().Start(IPAddress.Loopback, roomPort);
         }
 

@@ -80,10 +80,11 @@ static class Program
                 case "click": Click(rest); break;
                 case "call": Call(rest); break;
                 case "input": Input(rest); break;
+                case "touch": Touch(rest); break;
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | wait SECONDS | show [PATH] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | wait SECONDS | show [PATH] | quit"); break;
             }
         }
         catch (Exception e)
@@ -137,6 +138,19 @@ static class Program
             throw new ArgumentException("no InputField at " + p[0]);
         field.text = p.Length > 1 ? p[1] : "";
         field.onEndEdit.Invoke(field.text);
+    }
+
+    /// <summary>Puts one finger (id 0) on the screen at X Y in the phase (Began, Moved, Stationary, Ended) for the frames
+    /// to come; "touch none" lifts it.</summary>
+    static void Touch(string rest)
+    {
+        string[] p = rest.Split(' ');
+        if (p[0] == "none")
+        {
+            UnityEngine.Input.SetTouches();
+            return;
+        }
+        UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), p[2]) });
     }
 
     /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>

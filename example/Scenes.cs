@@ -87,6 +87,7 @@ static class Scenes
         manager.gamePlayUI_HT = Child(manager.gameObject, "GamePlayUI_HT", typeof(RectTransform), typeof(ControlManager));
         Child(manager.gamePlayUI_HT, "HiderThrowObjectButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(manager.gamePlayUI_HT.GetComponent<ControlManager>().ThrowObject);
         Child(manager.gamePlayUI_HT, "ReportButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+        ActionRing(manager);
         manager.gamePlayUI_HT.SetActive(false);
         manager.Report = Child(manager.gameObject, "Report", typeof(RectTransform), typeof(Report));
         Report report = manager.Report.GetComponent<Report>();
@@ -97,6 +98,31 @@ static class Scenes
         Child(manager.Report, "SendButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.SendReport);
         Child(manager.Report, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.HideThisWindows);
         manager.Report.SetActive(false);
+    }
+
+    /// <summary>The tagger's action ring (ActionMenu), opened by the HUD's ActionButton while a finger holds it; the UI
+    /// camera (m_cameraStoreAndEgg) shows the HUD with a pixel a unit, the screen's centre at the origin.</summary>
+    static void ActionRing(HNGameManager manager)
+    {
+        manager.m_cameraStoreAndEgg = Child(manager.gameObject, "CameraStoreAndEgg", typeof(Camera));
+        Camera camera = manager.m_cameraStoreAndEgg.GetComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = Screen.height / 2;
+        camera.transform.position = new Vector3(0, 0, -10);
+        ActionMenu ring = Child(manager.gamePlayUI_HT, "ActionMenu", typeof(RectTransform), typeof(ActionMenu)).GetComponent<ActionMenu>();
+        ring.ActionButton = Child(manager.gamePlayUI_HT, "ActionButton", typeof(Button));
+        ring.ActionButton.transform.position = new Vector3(Screen.width / 2 - 200, 200 - Screen.height / 2, 0);
+        ring.ActionButton.GetComponent<Button>().onClick.AddListener(() => ring.gameObject.SetActive(true));
+        ring.TempContent = Child(ring.gameObject, "TempContent", typeof(RectTransform));
+        Child(ring.TempContent, "Close", typeof(Image));
+        ring.ItemPrefabs = Child(ring.gameObject, "ItemPrefabs", typeof(Image));
+        Child(ring.ItemPrefabs, "Icon", typeof(Image));
+        ring.CurrentActionIcon = Child(manager.gamePlayUI_HT, "CurrentActionIcon", typeof(Image)).transform;
+        Child(ring.CurrentActionIcon.gameObject, "Text", typeof(Text));
+        ring.TempContent.SetActive(false);
+        ring.ItemPrefabs.SetActive(false);
+        ring.CurrentActionIcon.gameObject.SetActive(false);
+        ring.gameObject.SetActive(false);
     }
 
     /// <summary>GameHall's feedback button: it opens the manager's report window (Report.SendReportInHall presets it).</summary>

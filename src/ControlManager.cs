@@ -1,6 +1,6 @@
 /*
  * The match's controls on the play HUD (HNGameManager.gamePlayUI_HT): the view (first or third person) and the
- * throw button, which throws the first (the base) throw object of HNGameManager.listHiderThrow from the local player.
+ * throw button, which throws the user's chosen throw object (HNGameManager.listHiderThrow) from the local player.
  */
 using UnityEngine;
 
@@ -21,7 +21,7 @@ public class ControlManager : MonoBehaviour
         {
             return;
         }
-        HiderThrow throwItem = HNGameManager.listHiderThrow[0];
+        HiderThrow throwItem = HNGameManager.listHiderThrow[GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData().wSelectHiderThrowIndex];
         GameObject obj = Instantiate(Resources.Load<GameObject>(throwItem.Path), human.transform.position + Vector3.up * 0.4f, human.transform.rotation);
         HiderThrowObject throwObject = obj.AddComponent<HiderThrowObject>();
         throwObject.type = (HiderThrowObject.HiderThrowObjectType)throwItem.Type;

@@ -21,7 +21,7 @@ public class GameManager : MonoBehaviour
     {
         GameObjectsManager manager = GameObjectsManager.GetInstance();
         manager.Clear();
-        Human human = NewPlayer<Human>("LocalHuman", PlayerTeam.PlayerTeamType.TaggerTeam, HNGameManager.listTagger[CreateOrJoinRoom.lastChooseModelIndex].Path);
+        Human human = NewPlayer<Human>("LocalHuman", PlayerTeam.PlayerTeamType.TaggerTeam, HNGameManager.listTagger[GlobalUserInfo.GetInstance().GetGlobalUserData().wSelectModelIndex].Path);
         human.tag = "LocalHuman";
         human.gameObject.AddComponent<BoxCollider>();
         human.UserID = GlobalUserInfo.getUserID();

@@ -12,7 +12,8 @@ public class PlayerBase : MonoBehaviour
     public enum PlayerAnimKind
     {
         Wave = 0, //挥手
-        Dance = 1 //跳舞
+        Dance = 1, //跳舞
+        Clap = 2 //鼓掌
     }
 
     /// <summary>

@@ -157,7 +157,7 @@ namespace GameNet
 		}
 
 		/// <summary>
-		/// 收藏查询: the owned items of one kind (Store.StoreGoodsType)
+		/// 收藏查询: the owned items of one kind (Store.StoreGoodsType; 1: the actions)
 		/// </summary>
 		public void QueryUserStoreItem(byte cbQueryStoreItemType)
 		{
@@ -235,6 +235,24 @@ namespace GameNet
 			return null;
 		}
 
+		/// <summary>
+		/// 动作的查询类型 (ActionMenu's QueryUserStoreItem)
+		/// </summary>
+		private const byte QUERY_ACTION_ITEM = 1;
+
+		/// <summary>
+		/// 动作: the owned actions arrive; the open action ring builds its slices
+		/// </summary>
+		private static void onActionIndexs(tagGlobalUserData userdata, uint[] dwItemIndexs)
+		{
+			Array.Copy(dwItemIndexs, userdata.dwActionIndexs, Math.Min(userdata.dwActionIndexs.Length, dwItemIndexs.Length));
+			userdata.bIsGetActionIndexs = true;
+			if (ActionMenu.GetInstance != null && ActionMenu.GetInstance.isActiveAndEnabled)
+			{
+				ActionMenu.GetInstance.InitAction();
+			}
+		}
+
 		private static void setStoreItemOwned(tagGlobalUserData userdata, int type, long index)
 		{
 			uint[] items = getStoreItemIndexs(userdata, type);
@@ -279,6 +297,11 @@ namespace GameNet
 					Loom.QueueOnMainThread(() =>
 					{
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						if (kNetInfo.cbQueryStoreItemType == QUERY_ACTION_ITEM)
+						{
+							onActionIndexs(userdata, kNetInfo.dwItemIndexs);
+							return;
+						}
 						uint[] items = getStoreItemIndexs(userdata, kNetInfo.cbQueryStoreItemType);
 						if (items == null)
 							return;

@@ -55,5 +55,9 @@ namespace GameNet
 		public UInt32 dwCompleteLimitLevelUp;
 		public UInt32 dwReceiveLimitLevelUp;
 		public systemtime ActivityEndTime; //限时升级活动结束时间
+
+		//动作 (ActionMenu): the owned actions (按位, bit k of word k/32 is action k), whether they were queried
+		public bool bIsGetActionIndexs;
+		public uint[] dwActionIndexs = new uint[8];
 	}
 }

@@ -52,7 +52,7 @@ namespace Servers
 
         public class StoreUser
         {
-            public Dictionary<byte, List<int>> Owned = new Dictionary<byte, List<int>>(); // by Store.StoreGoodsType: the items' Index
+            public Dictionary<byte, List<int>> Owned = new Dictionary<byte, List<int>>(); // by Store.StoreGoodsType (1: the actions of ActionMenu's query): the items' Index
             public Dictionary<byte, ushort> Selected = new Dictionary<byte, ushort>(); // by Store.StoreGoodsType
             public long Amount; // recharged, in yuan
             public Dictionary<byte, uint> Received = new Dictionary<byte, uint>(); // by UserAwardId: bit i for row i

@@ -38,7 +38,7 @@ namespace Tests
                 return m_Log.Contains(text);
         }
 
-        /// <summary>GameHall with CreateOrJoinRoom, and the game's manager with its tables; a map's scene is the match
+        /// <summary>GameHall with CreateOrJoinRoom, and the game's manager with its tables and sounds; a map's scene is the match
         /// (GameManager, the team chat, the ground). With a user, the login (with a fresh lobby link) loads GameHall.</summary>
         static HNGameManager Hall(Servers.ServerData.User user = null)
         {
@@ -58,7 +58,7 @@ namespace Tests
                 return true;
             };
             new GameObject("Loom", typeof(Loom));
-            HNGameManager manager = new GameObject("GameManager", typeof(HNGameManager)).GetComponent<HNGameManager>();
+            HNGameManager manager = new GameObject("GameManager", typeof(HNGameManager), typeof(AudioManager)).GetComponent<HNGameManager>();
             manager.ReadJsonFile();
             if (user != null)
             {
@@ -145,6 +145,47 @@ namespace Tests
         static string LogText()
         {
             return GameObject.Find("Canvas/LogText").GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void TheActionRingHoldsTheOwnedActionsAndTheLiftedSliceMakesTheLocalSeekerPlayIt()
+        {
+            TestPlaza.Start();
+            HNGameManager manager = Hall(TestPlaza.Data.Users[0]);
+            GlobalUserInfo.GetInstance().GetGlobalUserData().bIsGetActionIndexs = false;
+            CreateOrJoinRoom.GetInstance.CreateSingleGame();
+            RunUntilMatch();
+            manager.m_cameraStoreAndEgg = new GameObject("CameraStoreAndEgg", typeof(Camera));
+            GameObject window = new GameObject("ActionMenu");
+            window.SetActive(false);
+            ActionMenu ring = window.AddComponent<ActionMenu>();
+            ring.ActionButton = new GameObject("ActionButton");
+            ring.ActionButton.transform.position = new Vector3(1, -1, 5);
+            ring.TempContent = new GameObject("TempContent");
+            ring.ItemPrefabs = new GameObject("ItemPrefabs", typeof(Image));
+            ring.CurrentActionIcon = new GameObject("CurrentActionIcon", typeof(RectTransform), typeof(Image)).transform;
+            Vector2 button = manager.m_cameraStoreAndEgg.GetComponent<Camera>().WorldToScreenPoint(ring.ActionButton.transform.position);
+
+            // The finger on the button opens the ring, which asks for the owned actions: 2 (the servers' data) and 1.
+            Input.SetTouches(new Touch { fingerId = 3, position = button, phase = TouchPhase.Began });
+            window.SetActive(true);
+            RunUntil(() => ring.isInitSuccess);
+            Frame(); // the finger still on the button: the close area
+            Transform content = window.transform.GetChild(0);
+            Assert.Equal(new[] { "Close", "2", "1" }, new[] { content.GetChild(0).name, content.GetChild(1).name, content.GetChild(2).name });
+
+            // Down and left is the first slice (action 2), shown as it is reached; the finger lifts there.
+            Input.SetTouches(new Touch { fingerId = 3, position = button + new Vector2(-150, -150), phase = TouchPhase.Moved });
+            Frame();
+            Assert.Equal("鼓掌", ring.CurrentActionIcon.Find("Text").GetComponent<Text>().text);
+            Input.SetTouches(new Touch { fingerId = 3, position = button + new Vector2(-150, -150), phase = TouchPhase.Ended });
+            Frame();
+            Human human = GameObjectsManager.GetInstance().GetLocalHuman();
+            Assert.Equal(2, human.transform.Find("Model").GetComponent<Animator>().GetInteger("Animation_int"));
+            PlayerEventItem played = Assert.Single(GameObjectsManager.GetInstance().PlayerEventList);
+            Assert.Equal(2, played.nCustomData0);
+            Assert.Equal((byte)PlayerTeam.PlayerTeamType.TaggerTeam, played.cbTeamType);
+            Assert.False(window.activeSelf);
         }
 
         /// <summary>The report window, opened (its Start has run).</summary>

@@ -87,7 +87,7 @@ namespace Tests
             Assert.Contains(HNGameManager.ChannelInfo, c => c.Code == 134 && c.ChildCode == "default");
             Assert.Equal(new Color32(255, 215, 0, 255), (Color32)HNGameManager.listPersonalityColors[1].NickNameColor);
             Assert.Equal(6, HNGameManager.Activities.FirstRechargeList[0].RechargeValue);
-            Assert.Equal(2, HNGameManager.listTaggerAction.Count);
+            Assert.Equal(3, HNGameManager.listTaggerAction.Count);
         }
     }
 }

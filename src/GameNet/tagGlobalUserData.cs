@@ -56,6 +56,9 @@ namespace GameNet
 		public UInt32 dwReceiveLimitLevelUp;
 		public systemtime ActivityEndTime; //限时升级活动结束时间
 
+		// the lobby's scrolling notice (RollText), empty when there is none
+		public string szPublicNotice = ""; //公告
+
 		//动作 (ActionMenu): the owned actions (按位, bit k of word k/32 is action k), whether they were queried
 		public bool bIsGetActionIndexs;
 		public uint[] dwActionIndexs = new uint[8];

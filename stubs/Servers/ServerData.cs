@@ -66,6 +66,8 @@ namespace Servers
 
         /// <summary>The friends each user likes now (a like can be taken back).</summary>
         public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
+        /// <summary>The claw machine's gate: its hall and machines, and each user's claw account (ClawHall.cs).</summary>
+        public ClawData Claw = new ClawData();
 
         public class Offer
         {

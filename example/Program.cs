@@ -80,11 +80,11 @@ static class Program
                 case "click": Click(rest); break;
                 case "call": Call(rest); break;
                 case "input": Input(rest); break;
+                case "touch": Touch(rest); break;
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
-                case "swipe": Swipe(Array.ConvertAll(rest.Split(' '), v => float.Parse(v, CultureInfo.InvariantCulture))); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | wait SECONDS | show [PATH] | swipe X Y [X2 Y2] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | wait SECONDS | show [PATH] | quit"); break;
             }
         }
         catch (Exception e)
@@ -99,23 +99,6 @@ static class Program
         double end = s_Clock.Elapsed.TotalSeconds + seconds;
         while (!s_Quit && s_Clock.Elapsed.TotalSeconds < end)
             Frame();
-    }
-
-    /// <summary>One finger on the screen: down at (X, Y), moved in ten frames to (X2, Y2) if given, then up (a tap
-    /// when not moved).</summary>
-    static void Swipe(float[] p)
-    {
-        Vector2 from = new Vector2(p[0], p[1]), to = p.Length > 3 ? new Vector2(p[2], p[3]) : from;
-        UnityEngine.Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-        for (int i = 1; i <= 10 && to != from; i++)
-        {
-            Frame();
-            UnityEngine.Input.SetTouches(new Touch { position = Vector2.Lerp(from, to, i / 10f), phase = TouchPhase.Moved });
-        }
-        Frame();
-        UnityEngine.Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
-        Frame();
-        UnityEngine.Input.SetTouches();
     }
 
     /// <summary>The object at the path; "name#2" is the second child of that name (clones share theirs).</summary>
@@ -170,6 +153,19 @@ static class Program
             throw new ArgumentException("no InputField at " + p[0]);
         field.text = p.Length > 1 ? p[1] : "";
         field.onEndEdit.Invoke(field.text);
+    }
+
+    /// <summary>Puts one finger (id 0) on the screen at X Y in the phase (Began, Moved, Stationary, Ended) for the frames
+    /// to come; "touch none" lifts it.</summary>
+    static void Touch(string rest)
+    {
+        string[] p = rest.Split(' ');
+        if (p[0] == "none")
+        {
+            UnityEngine.Input.SetTouches();
+            return;
+        }
+        UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), p[2]) });
     }
 
     /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>

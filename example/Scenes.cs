@@ -37,11 +37,17 @@ static class Scenes
                 Friends(hall);
                 LobbyChat(hall);
                 EggAndCollection(hall);
+                HallFeedback(hall);
                 ClawEntry(hall);
                 return true;
             case "Hall":
                 ClawHall();
                 return true;
+        }
+        if (HNGameManager.listItem.Exists(map => map.SceneFileName == name))
+        {
+            Match();
+            return true;
         }
         return false;
     }
@@ -76,7 +82,76 @@ static class Scenes
         offer.SpecialFavorableWindows.SetActive(false);
         offer.SpecialFavorableButton.GetComponent<Button>().onClick.AddListener(() => offer.SpecialFavorableWindows.SetActive(true));
         Child(offer.SpecialFavorableWindows, "PayButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(offer.ClickPay);
+        MatchUI(manager.GetComponent<HNGameManager>());
         return manager;
+    }
+
+    /// <summary>The match's play HUD (ControlManager: the throw; the report button) and the report window, on the manager.</summary>
+    static void MatchUI(HNGameManager manager)
+    {
+        manager.gamePlayUI_HT = Child(manager.gameObject, "GamePlayUI_HT", typeof(RectTransform), typeof(ControlManager));
+        Child(manager.gamePlayUI_HT, "HiderThrowObjectButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(manager.gamePlayUI_HT.GetComponent<ControlManager>().ThrowObject);
+        Child(manager.gamePlayUI_HT, "ReportButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+        ActionRing(manager);
+        manager.gamePlayUI_HT.SetActive(false);
+        manager.Report = Child(manager.gameObject, "Report", typeof(RectTransform), typeof(Report));
+        Report report = manager.Report.GetComponent<Report>();
+        report.PlayerNameDropdown = Child(manager.Report, "PlayerNameDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportTypeDropdown = Child(manager.Report, "ReportTypeDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportTypeDropdown.onValueChanged.AddListener(report.OnReportTypeSelectChange);
+        report.ReportContent = Child(manager.Report, "ReportContent", typeof(InputField)).GetComponent<InputField>();
+        Child(manager.Report, "SendButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.SendReport);
+        Child(manager.Report, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.HideThisWindows);
+        manager.Report.SetActive(false);
+    }
+
+    /// <summary>The tagger's action ring (ActionMenu), opened by the HUD's ActionButton while a finger holds it; the UI
+    /// camera (m_cameraStoreAndEgg) shows the HUD with a pixel a unit, the screen's centre at the origin.</summary>
+    static void ActionRing(HNGameManager manager)
+    {
+        manager.m_cameraStoreAndEgg = Child(manager.gameObject, "CameraStoreAndEgg", typeof(Camera));
+        Camera camera = manager.m_cameraStoreAndEgg.GetComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = Screen.height / 2;
+        camera.transform.position = new Vector3(0, 0, -10);
+        ActionMenu ring = Child(manager.gamePlayUI_HT, "ActionMenu", typeof(RectTransform), typeof(ActionMenu)).GetComponent<ActionMenu>();
+        ring.ActionButton = Child(manager.gamePlayUI_HT, "ActionButton", typeof(Button));
+        ring.ActionButton.transform.position = new Vector3(Screen.width / 2 - 200, 200 - Screen.height / 2, 0);
+        ring.ActionButton.GetComponent<Button>().onClick.AddListener(() => ring.gameObject.SetActive(true));
+        ring.TempContent = Child(ring.gameObject, "TempContent", typeof(RectTransform));
+        Child(ring.TempContent, "Close", typeof(Image));
+        ring.ItemPrefabs = Child(ring.gameObject, "ItemPrefabs", typeof(Image));
+        Child(ring.ItemPrefabs, "Icon", typeof(Image));
+        ring.CurrentActionIcon = Child(manager.gamePlayUI_HT, "CurrentActionIcon", typeof(Image)).transform;
+        Child(ring.CurrentActionIcon.gameObject, "Text", typeof(Text));
+        ring.TempContent.SetActive(false);
+        ring.ItemPrefabs.SetActive(false);
+        ring.CurrentActionIcon.gameObject.SetActive(false);
+        ring.gameObject.SetActive(false);
+    }
+
+    /// <summary>GameHall's feedback button: it opens the manager's report window (Report.SendReportInHall presets it).</summary>
+    static void HallFeedback(GameObject hall)
+    {
+        HNGameManager manager = UnityEngine.Object.FindObjectOfType<HNGameManager>();
+        Child(hall, "CreateOrJoinRoom/FeedbackButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+    }
+
+    /// <summary>A match on a map of the map table: its manager and team chat, the ground, the lights, the loading
+    /// overlay and the ping.</summary>
+    static void Match()
+    {
+        Camera();
+        Root("Match", typeof(GameManager), typeof(ChatSystem));
+        BoxCollider ground = Root("Ground", typeof(BoxCollider)).GetComponent<BoxCollider>();
+        ground.center = new Vector3(0, -0.5f, 0);
+        ground.size = new Vector3(100, 1, 100);
+        Root("LightControl", typeof(LightControl)).GetComponent<LightControl>().ObjectToController = new[] { Root("Lights") };
+        GameObject canvas = Canvas();
+        Child(canvas, "Loading", typeof(Loading)).GetComponent<Loading>().AnimTime = 2;
+        PingDisplay ping = Child(canvas, "Ping", typeof(Text), typeof(PingDisplay)).GetComponent<PingDisplay>();
+        ping.Signal = ping.GetComponent<Text>();
+        Child(canvas, "LogText", typeof(Text)).SetActive(false);
     }
 
     /// <summary>The manager's award window (HNGameManager.ShowAward), hidden until an award.</summary>

@@ -32,6 +32,9 @@ namespace GameNet
 		public const int SUB_GP_OPEN_PACK = 32; //扭蛋 CMD_GP_RequestOpenPack, answer CMD_GP_RequestOpenPackResult
 		public const int SUB_GP_EXCHANGE_BY_PUZZLE = 33; //拼图兑换 CMD_GP_ExchangScoreInfo (cbItemID: the row of CollectPuzzleList), answer CMD_GP_ExchangeByPuzzleResult
 
+		//举报
+		public const int SUB_GP_UPLOAD_REPORT = 70; //举报 CMD_GP_UploadReport, no answer
+
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 

@@ -168,6 +168,8 @@ namespace Servers
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
             }
+            else if (sub == PlazaCmd.SUB_GP_UPLOAD_REPORT)
+                UploadReport(data);
             else if (sub >= PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM && sub <= PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD)
                 StoreService(stream, sub, data);
             else if (sub == PlazaCmd.SUB_GP_USER_AWARD)

@@ -21,7 +21,7 @@ namespace Tests
     {
         public static Servers.ServerData Data;
         public static Servers.PlazaServer Server;
-        public static int LobbyPort;
+        public static int LobbyPort, RoomPort;
         public static readonly Servers.ClawGate Gate = new Servers.ClawGate();
         public static int GatePort;
 
@@ -30,7 +30,7 @@ namespace Tests
             if (Data != null)
                 return;
             Data = Servers.ServerData.Load(Path.Combine(AppContext.BaseDirectory, "ServerData.json"));
-            int plazaPort = FreePort(), lobbyPort = FreePort();
+            int plazaPort = FreePort(), lobbyPort = FreePort(), roomPort = RoomPort = FreePort();
             string dir = Path.Combine(Path.GetTempPath(), "test-resources-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(EngineHost.ResourcesPath, "*", SearchOption.AllDirectories))
             {
@@ -40,12 +40,14 @@ namespace Tests
             }
             string settings = Path.Combine(dir, "ServerSettings.txt");
             string text = Regex.Replace(File.ReadAllText(settings), @"PlazaPort=\d+", "PlazaPort=" + plazaPort);
+            text = Regex.Replace(text, @"RoomPort=\d+", "RoomPort=" + roomPort);
             text = Regex.Replace(text, @"WawajiPort=\d+", "WawajiPort=" + (GatePort = FreePort()));
             File.WriteAllText(settings, Regex.Replace(text, @"LobbyPort=\d+", "LobbyPort=" + lobbyPort));
             EngineHost.ResourcesPath = dir;
             Server = new Servers.PlazaServer(Data);
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
             LobbyPort = lobbyPort;
+            new Servers.RoomServer().Start(IPAddress.Loopback, roomPort);
             new Servers.ClawHall(Data, Gate);
             Server.LoggedOn += Gate.LoggedOn;
             Gate.Start(IPAddress.Loopback, GatePort);

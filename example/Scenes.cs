@@ -69,10 +69,11 @@ static class Scenes
         return canvas;
     }
 
-    /// <summary>The game's manager, kept across scenes, with its menu's special offer (SpecialFavorable).</summary>
+    /// <summary>The game's manager, kept across scenes, with its menu's special offer (SpecialFavorable) and the new-player
+    /// guide (NewGuideMgr, that the egg window asks).</summary>
     static GameObject Manager()
     {
-        GameObject manager = Root("GameManager", typeof(HNGameManager), typeof(AudioManager));
+        GameObject manager = Root("GameManager", typeof(HNGameManager), typeof(AudioManager), typeof(NewGuideMgr));
         manager.GetComponent<HNGameManager>().AdWaitingUI = Child(manager, "AdWaitingUI");
         manager.GetComponent<HNGameManager>().AdWaitingUI.SetActive(false);
         SpecialFavorable offer = Child(manager, "SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>();
@@ -375,11 +376,42 @@ static class Scenes
         dialog.ExpressionContent = Child(panel, "Views/Expression/Viewport/Content");
     }
 
-    /// <summary>GameHall's collection (Collection: its own camera and 3D cards, the map list, the rarity toggles and the
-    /// fuse panel; the lobby's button shows the owned models) and the puzzle exchange (CollectPuzzleWindow), each opened
-    /// by a lobby button.</summary>
+    /// <summary>GameHall's egg gacha (Lottery: the gold and diamond egg toggles, the once and five-times buttons of each,
+    /// the failure window, the record's row templates, the 3D egg and the stand of the drawn model), the collection
+    /// (Collection: its own camera and 3D cards, the map list, the rarity toggles and the fuse panel; the lobby's button
+    /// shows the owned models) and the puzzle exchange (CollectPuzzleWindow), each opened by a lobby button.</summary>
     internal static void EggAndCollection(GameObject hall)
     {
+        GameObject egg = Hidden(Child(hall, "Window/LotteryWindow"));
+        Lottery lottery = egg.AddComponent<Lottery>();
+        OnClick(hall, "CreateOrJoinRoom/EggButton", () => egg.SetActive(true));
+        OnClick(egg, "CloseButton", () => egg.SetActive(false));
+        lottery.CardPackNum = Child(egg, "CardPackNum", typeof(Text)).GetComponent<Text>();
+        lottery.EggTypeToggles = Tabs(egg, "EggType", "GoldEgg", "DiamondEgg");
+        lottery.LotteryButton = Array.ConvertAll(new[] { "GoldOnce", "DiamondOnce", "GoldFive", "DiamondFive" }, name =>
+        {
+            Button b = Child(egg, name, typeof(Button)).GetComponent<Button>();
+            b.onClick.AddListener(() => lottery.OpenPack(name.EndsWith("Once") ? 1 : 5));
+            return b;
+        });
+        lottery.EggColor = new[] { Color.red, Color.yellow, Color.blue };
+        lottery.TipWindows = Hidden(Child(egg, "TipWindows"));
+        Child(lottery.TipWindows, "PromptText", typeof(Text));
+        foreach (string name in new[] { "ButtonOK", "ButtonYes", "ButtonNo" })
+            OnClick(lottery.TipWindows, name, () => lottery.TipWindows.SetActive(false));
+        lottery.LotteryRecordingContent = Child(egg, "Record/Viewport/Content", typeof(RectTransform));
+        OnClick(egg, "Record/ClearButton", lottery.ClearRecording);
+        lottery.LotteryRecordPrefabs = Hidden(Child(egg, "Record/RecordItem", typeof(RectTransform)));
+        lottery.LotteryDatePrefabs = Hidden(Child(egg, "Record/DateItem", typeof(RectTransform)));
+        lottery.ModelName = Hidden(Child(egg, "ModelName", typeof(Text))).GetComponent<Text>();
+        lottery.HeadTips = Hidden(Child(egg, "HeadTips", typeof(Text))).GetComponent<Text>();
+        lottery.EggTips = Child(egg, "EggTips", typeof(Text)).GetComponent<Text>();
+        lottery.ReturnScore = Hidden(Child(egg, "ReturnScore", typeof(Image)));
+        lottery.ContinueCheckObj = Hidden(Child(egg, "ContinueCheck"));
+        lottery.EggEffect = Hidden(Child(egg, "EggEffect", typeof(Image))).GetComponent<Image>();
+        lottery.WorldEgg = Hidden(Root("WorldEgg"));
+        lottery.HideModel = Root("EggHideModel");
+
         GameObject window = Hidden(Child(hall, "CollectionWindow"));
         GameObject camera = Hidden(Root("CollectionCamera", typeof(Camera)));
         camera.transform.position = new Vector3(0, 0, -15);

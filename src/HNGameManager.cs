@@ -245,6 +245,14 @@ public class HNGameManager : MonoBehaviour
     }
 
     /// <summary>
+    /// 新手引导的比赛: a single game on the first map (this object, with the guide's NewGuideMgr, stays)
+    /// </summary>
+    public void LoadNewGuideScene()
+    {
+        LoadGameScene(GameSingleMultiType.SingleGame, 0);
+    }
+
+    /// <summary>
     /// 奖励窗口 (children Gold, Diamond and EggCoin, each with its Text "Num")
     /// </summary>
     public GameObject AwardUI;

@@ -288,7 +288,7 @@ public class Lottery : MonoBehaviour
                 {
                     LotteryButton[i + 2].transform.localEulerAngles = new Vector3(0, 0, 0);
                     index = i;
-                    LotteryButton[i + 2].transform.DOLocalRotate(LotteryButton[i].transform.localEulerAngles + Vector3.back * 360, 0.5f, RotateMode.FastBeyond360)
+                    LotteryButton[i + 2].transform.DOLocalRotate(LotteryButton[i + 2].transform.localEulerAngles + Vector3.back * 360, 0.5f, RotateMode.FastBeyond360)
                         .OnComplete(() => { LotteryButton[index + 2].transform.localEulerAngles = new Vector3(0, 0, 0); });
                     if (HNGameManager.GetInstance != null)
                     {

@@ -526,6 +526,18 @@ namespace GameNet
 					});
 					return true;
 				}
+				case PlazaCmd.SUB_GP_OPEN_PACK:
+				{
+					CMD_GP_RequestOpenPackResult kNetInfo = new CMD_GP_RequestOpenPackResult();
+					kNetInfo.StreamValue(data, dataSize);
+					Loom.QueueOnMainThread(() =>
+					{
+						Lottery lottery = UnityEngine.Object.FindObjectOfType<Lottery>();
+						if (lottery != null)
+							lottery.OpenPackResult(kNetInfo);
+					});
+					return true;
+				}
 				case PlazaCmd.SUB_GP_EXCHANGE_BY_PUZZLE:
 				{
 					CMD_GP_ExchangeByPuzzleResult kNetInfo = (CMD_GP_ExchangeByPuzzleResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ExchangeByPuzzleResult));

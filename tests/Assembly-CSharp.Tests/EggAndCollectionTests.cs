@@ -39,7 +39,7 @@ namespace Tests
                 Scenes.EggAndCollection(hall);
                 return name == "GameHall";
             };
-            new GameObject("GameManager", typeof(HNGameManager)).GetComponent<HNGameManager>().ReadJsonFile();
+            new GameObject("GameManager", typeof(HNGameManager), typeof(NewGuideMgr)).GetComponent<HNGameManager>().ReadJsonFile();
             new GameObject("Loom", typeof(Loom));
             LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
             login.AccountInput.text = m_User.GameID.ToString();
@@ -74,6 +74,114 @@ namespace Tests
             Frame();
             Input.SetTouches();
             Frame();
+        }
+
+        static Model ModelOf(int item) { return HNGameManager.listItem[item / 64].SchemeItem.ModelNameList[item % 64]; }
+
+        /// <summary>Waits for the egg to come to the screen's centre, opens it with a swipe up and taps through its
+        /// prizes; each prize's shown name, then the egg's end.</summary>
+        static List<string> OpenTheEgg(int prizes)
+        {
+            List<string> shown = new List<string>();
+            Run(4f);
+            Touch(new Vector2(960, 300), 500);
+            for (int i = 0; i < prizes; i++)
+            {
+                Run(0.5f);
+                shown.Add(Find(Egg + "ModelName").activeSelf ? TextOf(Egg + "ModelName") : null);
+                Touch(new Vector2(960, 300));
+            }
+            Run(0.5f);
+            return shown;
+        }
+
+        [Fact]
+        public void OneGoldEggShowsTheDrawnModelAndTakesAnEggCoin()
+        {
+            Login(3, 0, new int[0]);
+            Click("Canvas/CreateOrJoinRoom/EggButton");
+            Frame();
+            Assert.Equal("3", TextOf(Egg + "CardPackNum"));
+            Click(Egg + "GoldOnce");
+            RunUntil(() => TextOf(Egg + "CardPackNum") == "2");
+            int item = Assert.Single(TestPlaza.Data.Store[m_User.UserID].Owned[0]);
+            Assert.Equal(2, GlobalUserInfo.getUserCardPack());
+            Assert.Equal(2, m_User.CardPack);
+            Transform record = Find(Egg + "Record/Viewport/Content").transform;
+            Assert.Equal(HNGameManager.listItem[item / 64].MapName, record.GetChild(0).Find("Map").GetComponent<Text>().text);
+            Assert.Equal(ModelOf(item).Name, record.GetChild(0).Find("ObjName").GetComponent<Text>().text);
+            Assert.EndsWith(" 金币扭蛋 扭1次", record.GetChild(1).Find("Date").GetComponent<Text>().text);
+            Assert.Contains(item, Collection.NewHiderObjectList);
+
+            Assert.Equal(new[] { " " + ModelOf(item).Name }, OpenTheEgg(1).ConvertAll(n => n.Substring(2)));
+            Assert.Equal(1L << (item % 64), GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[item / 64]);
+            Assert.False(Find(Egg + "ModelName").activeSelf);
+            Assert.False(Find("WorldEgg").activeSelf);
+        }
+
+        [Fact]
+        public void FiveDrawsOfOwnedModelsGiveBackCarbon()
+        {
+            int[] all = { 0, 1, 2, 3, 4, 64, 65, 66 };
+            Login(5, 0, all);
+            Click("Canvas/CreateOrJoinRoom/EggButton");
+            Frame();
+            Click(Egg + "GoldFive");
+            RunUntil(() => TextOf(Egg + "CardPackNum") == "0");
+            Assert.Equal(0, m_User.CardPack);
+            Transform record = Find(Egg + "Record/Viewport/Content").transform;
+            Assert.Equal(6, record.childCount);
+            Assert.EndsWith(" 金币扭蛋 扭5次", record.GetChild(5).Find("Date").GetComponent<Text>().text);
+            uint carbon = TestPlaza.Data.Collect[m_User.UserID].Carbon;
+            Assert.True(carbon >= 5 * 5, "half of the cheapest fuse price, five times");
+
+            List<string> shown = OpenTheEgg(5);
+            Assert.All(shown, Assert.NotNull);
+            // highest rarity first
+            List<string> sorted = new List<string>(shown);
+            sorted.Sort((a, b) => System.Array.IndexOf(new[] { "传说", "史诗", "稀有", "普通" }, a.Substring(0, 2)).CompareTo(System.Array.IndexOf(new[] { "传说", "史诗", "稀有", "普通" }, b.Substring(0, 2))));
+            Assert.Equal(sorted, shown);
+            Assert.Equal(carbon, GlobalUserInfo.getUserCarbon());
+            Assert.Equal(all, TestPlaza.Data.Store[m_User.UserID].Owned[0]);
+        }
+
+        [Fact]
+        public void DrawsBeyondTheEggCoinsOrDiamondsAreRefused()
+        {
+            Login(0, 20, new int[0]);
+            Click("Canvas/CreateOrJoinRoom/EggButton");
+            Frame();
+            Click(Egg + "GoldOnce");
+            RunUntil(() => Find(Egg + "TipWindows").activeSelf);
+            Assert.Equal("您的金币余额不足，是否前往充值？", TextOf(Egg + "TipWindows/PromptText"));
+            Assert.True(Find(Egg + "TipWindows/ButtonYes").activeSelf);
+            Assert.False(Find(Egg + "TipWindows/ButtonOK").activeSelf);
+            Click(Egg + "TipWindows/ButtonNo");
+
+            Find(Egg + "EggType/DiamondEgg").GetComponent<Toggle>().isOn = true;
+            Click(Egg + "DiamondOnce");
+            RunUntil(() => Find(Egg + "TipWindows").activeSelf);
+            Assert.Equal("您的钻石余额不足，是否前往充值？", TextOf(Egg + "TipWindows/PromptText"));
+            Assert.Equal(20, m_User.Insure);
+            Assert.Equal(20, GlobalUserInfo.getUserInsure());
+            Assert.Empty(TestPlaza.Data.Store[m_User.UserID].Owned[0]);
+            Assert.False(Object.FindObjectOfType<Lottery>().FrontImage.activeSelf);
+        }
+
+        [Theory]
+        [InlineData(1, "抱歉，您想抽取的包不存在！")]
+        [InlineData(2, "抱歉，您的用户信息不存在或者密码不正确！")]
+        [InlineData(5, "抱歉，扭蛋价格未设置！")]
+        [InlineData(9, "出现未知错误，请联系管理员！")]
+        public void FailureCodesShowTheirText(byte code, string text)
+        {
+            Login(0, 0, new int[0]);
+            Click("Canvas/CreateOrJoinRoom/EggButton");
+            Frame();
+            Object.FindObjectOfType<Lottery>().OpenPackResult(new CMD_GP_RequestOpenPackResult { bSuccessed = code });
+            Assert.Equal(text, TextOf(Egg + "TipWindows/PromptText"));
+            Assert.True(Find(Egg + "TipWindows/ButtonOK").activeSelf);
+            Assert.False(Find(Egg + "TipWindows/ButtonYes").activeSelf);
         }
 
         /// <summary>Opens the collection and waits for its cards.</summary>

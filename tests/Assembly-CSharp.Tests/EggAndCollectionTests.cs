@@ -60,17 +60,17 @@ namespace Tests
 
         static string TextOf(string path) { return Find(path).GetComponent<Text>().text; }
 
-        /// <summary>A finger down and up (a tap) or moved up the screen in ten frames.</summary>
-        static void Touch(Vector2 at, float up = 0)
+        /// <summary>A finger down and up (a tap) or moved across the screen in ten frames.</summary>
+        static void Touch(Vector2 at, Vector2 move = default(Vector2))
         {
             Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
-            for (int i = 1; i <= 10 && up > 0; i++)
+            for (int i = 1; i <= 10 && move != Vector2.zero; i++)
             {
                 Frame();
-                Input.SetTouches(new Touch { position = at + new Vector2(0, up * i / 10), phase = TouchPhase.Moved });
+                Input.SetTouches(new Touch { position = at + move * (i / 10f), phase = TouchPhase.Moved });
             }
             Frame();
-            Input.SetTouches(new Touch { position = at + new Vector2(0, up), phase = TouchPhase.Ended });
+            Input.SetTouches(new Touch { position = at + move, phase = TouchPhase.Ended });
             Frame();
             Input.SetTouches();
             Frame();
@@ -84,7 +84,7 @@ namespace Tests
         {
             List<string> shown = new List<string>();
             Run(4f);
-            Touch(new Vector2(960, 300), 500);
+            Touch(new Vector2(960, 300), new Vector2(0, 500));
             for (int i = 0; i < prizes; i++)
             {
                 Run(0.5f);
@@ -113,25 +113,36 @@ namespace Tests
             Assert.EndsWith(" 金币扭蛋 扭1次", record.GetChild(1).Find("Date").GetComponent<Text>().text);
             Assert.Contains(item, Collection.NewHiderObjectList);
 
-            Assert.Equal(new[] { " " + ModelOf(item).Name }, OpenTheEgg(1).ConvertAll(n => n.Substring(2)));
+            // opened by a swipe up; a swipe sideways turns the egg, a tap ends it
+            Run(4f);
+            Touch(new Vector2(960, 300), new Vector2(0, 500));
+            Run(0.5f);
+            Assert.Equal(" " + ModelOf(item).Name, TextOf(Egg + "ModelName").Substring(2));
+            Touch(new Vector2(600, 300), new Vector2(400, 0));
+            Run(1.1f);
+            Assert.NotEqual(0f, Find("WorldEgg").transform.localEulerAngles.y, 1);
+            Touch(new Vector2(960, 300));
+            Run(0.5f);
             Assert.Equal(1L << (item % 64), GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[item / 64]);
             Assert.False(Find(Egg + "ModelName").activeSelf);
             Assert.False(Find("WorldEgg").activeSelf);
         }
 
         [Fact]
-        public void FiveDrawsOfOwnedModelsGiveBackCarbon()
+        public void FiveDiamondDrawsOfOwnedModelsGiveBackCarbon()
         {
             int[] all = { 0, 1, 2, 3, 4, 64, 65, 66 };
-            Login(5, 0, all);
+            Login(0, 200, all);
             Click("Canvas/CreateOrJoinRoom/EggButton");
             Frame();
-            Click(Egg + "GoldFive");
-            RunUntil(() => TextOf(Egg + "CardPackNum") == "0");
-            Assert.Equal(0, m_User.CardPack);
+            Find(Egg + "EggType/DiamondEgg").GetComponent<Toggle>().isOn = true;
+            Click(Egg + "DiamondFive");
+            RunUntil(() => GlobalUserInfo.getUserInsure() == 65);
+            Assert.Equal("65", TextOf("Canvas/CreateOrJoinRoom/Diamond"));
+            Assert.Equal(65, m_User.Insure);
             Transform record = Find(Egg + "Record/Viewport/Content").transform;
             Assert.Equal(6, record.childCount);
-            Assert.EndsWith(" 金币扭蛋 扭5次", record.GetChild(5).Find("Date").GetComponent<Text>().text);
+            Assert.EndsWith(" 钻石扭蛋 扭5次", record.GetChild(5).Find("Date").GetComponent<Text>().text);
             uint carbon = TestPlaza.Data.Collect[m_User.UserID].Carbon;
             Assert.True(carbon >= 5 * 5, "half of the cheapest fuse price, five times");
 

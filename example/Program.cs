@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 static class Program
@@ -128,6 +129,10 @@ static class Program
         GameObject go = Require(path);
         if (!go.activeInHierarchy)
             throw new ArgumentException(path + " is not active");
+        // A press: pointer down and up (the control's event triggers), then the click.
+        PointerEventData pointer = new PointerEventData(null);
+        bool pressed = ExecuteEvents.Execute(go, pointer, ExecuteEvents.pointerDownHandler);
+        pressed |= ExecuteEvents.Execute(go, pointer, ExecuteEvents.pointerUpHandler);
         Toggle toggle;
         Button button;
         if (go.TryGetComponent(out toggle))
@@ -140,7 +145,7 @@ static class Program
             if (button.interactable)
                 button.onClick.Invoke();
         }
-        else
+        else if (!pressed)
             throw new ArgumentException("no Button or Toggle at " + path);
     }
 

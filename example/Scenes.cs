@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 static class Scenes
 {
-    public static readonly List<string> Names = new List<string> { "GameLand", "GameHall", "Hall" };
+    public static readonly List<string> Names = new List<string> { "GameLand", "GameHall", "Hall", "Game" };
 
     public static bool Build(string name)
     {
@@ -40,6 +40,10 @@ static class Scenes
                 return true;
             case "Hall":
                 ClawHall();
+                ClawShop(GameObject.Find("Canvas"));
+                return true;
+            case "Game":
+                ClawRoom();
                 return true;
         }
         return false;
@@ -370,6 +374,67 @@ static class Scenes
             UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i] + "/Content/Item", typeof(Text)).GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
         }
         hall.CurrentGameobj.transform.Find("AddressSelectWindow").gameObject.SetActive(false);
+    }
+
+    /// <summary>The claw hall's shop (Store_Wawaji, hidden until the hall's coin or diamond count opens it on its tab):
+    /// the claw coins tab, whose offers are paid with diamonds (ExChangeWawabi, with its confirm, too-few and done
+    /// windows) or with money, and the diamonds tab; the platform's billing (EventHandle).</summary>
+    internal static void ClawShop(GameObject canvas)
+    {
+        Root("EventHandle", typeof(EventHandle));
+        GameObject window = Hidden(UI(canvas, "Window/StoreWindow"));
+        Store_Wawaji store = window.AddComponent<Store_Wawaji>();
+        store.m_Canvas = canvas;
+        store.StoreToggles = Tabs(window, "Tabs", "WawabiView", "DiamondView");
+        store.StoreViews = Array.ConvertAll(store.StoreToggles, t => UI(window, t.name));
+        store.isInit = new bool[2];
+        store.WawabiView = store.StoreViews[0];
+        foreach (Toggle t in store.StoreToggles)
+            t.onValueChanged.AddListener(store.ToggleValueChange);
+        OnClick(canvas, "HallUIHandler/Window/Glod", () => { window.SetActive(true); store.ShowWinForWawabi(); });
+        OnClick(canvas, "HallUIHandler/Window/Stone", () => { window.SetActive(true); store.ShowWinForDiamond(); });
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+
+        ExChangeWawabi exchange = store.WawabiView.AddComponent<ExChangeWawabi>();
+        exchange.Content = UI(store.WawabiView, "Content");
+        string[][] offers = { new[] { "WeekCard", "0", "6", "60" }, new[] { "No5", "6", "30", "300" } }; // type, coins, diamonds
+        foreach (string[] offer in offers)
+        {
+            int type = int.Parse(offer[1]);
+            UI(exchange.Content, offer[0] + "/Back/Title", typeof(Text)).GetComponent<Text>().text = offer[2];
+            OnClick(exchange.Content, offer[0] + "/Back/Button", () => { exchange.ExChangeWawabiForDiam(type); exchange.SureExchangeWindow(); });
+            UI(exchange.Content, offer[0] + "/Back/Button/DiamondCount", typeof(Text)).GetComponent<Text>().text = offer[3];
+        }
+        OnClick(exchange.Content, "No1/Back/Button", () => store.buyWawabiProduct(1));
+        exchange.SureExChangeWindow = Hidden(UI(store.WawabiView, "SureExChangeWindow"));
+        OnClick(exchange.SureExChangeWindow, "MakeSure", exchange.EXChangeWawabiForDiam);
+        OnClick(exchange.SureExChangeWindow, "Close", exchange.CloseSureWindow);
+        exchange.NotEnoughDiamWindow = Hidden(UI(store.WawabiView, "NotEnoughDiamWindow"));
+        exchange.OverEXChangeWindow = Hidden(UI(store.WawabiView, "OverEXChangeWindow"));
+    }
+
+    /// <summary>The claw machine's room (WaWaCoinAndControl): the remote control beside the camera and the pay area
+    /// (its coin button pays, as do the result window's), the side list (same-model machines, recent winners,
+    /// description) three levels under its scroll view, the players, the countdown ("Tips"), the chat label, the
+    /// catch and result windows (hidden) and the way back to the hall.</summary>
+    internal static void ClawRoom()
+    {
+        GameObject canvas = Canvas();
+        WaWaCoinAndControl room = UI(canvas, "WaWaCoinAndControl", typeof(WaWaCoinAndControl)).GetComponent<WaWaCoinAndControl>();
+        room.ControllerPanel = UI(canvas, "Room/ControllerPanel");
+        Button coin = UI(canvas, "Room/Star/Coin", typeof(Image), typeof(Button)).GetComponent<Button>();
+        coin.image = coin.GetComponent<Image>();
+        coin.onClick.AddListener(room.PayCoin);
+        room.SameList = UI(canvas, "Side/Viewport/Content/SameList");
+        room.PlayUser = UI(canvas, "Room/PlayUser");
+        room.LastPlayers = UI(canvas, "Room/LastPlayers");
+        room.TalkLabel = UI(canvas, "Room/Talk/Label", typeof(Text)).GetComponent<Text>();
+        room.HoldGetResult = Hidden(UI(canvas, "Room/HoldGetResult"));
+        room.ResultTransform = Hidden(UI(canvas, "Room/Result")).transform;
+        OnClick(canvas, "Room/Result/Win/Effect/back_box/Continueto", room.PayCoin);
+        OnClick(canvas, "Room/Result/Lose/back_box/Continueto", room.PayCoin);
+        UI(canvas, "Room/Tips", typeof(Text));
+        OnClick(canvas, "Room/Back", room.LeaveRoom);
     }
 
     /// <summary>A UI object (with a RectTransform, as the objects under a canvas have) at the path under the parent.</summary>

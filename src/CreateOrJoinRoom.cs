@@ -111,8 +111,9 @@ public class CreateOrJoinRoom : MonoBehaviour
     #region 娃娃机
 
     /// <summary>
-    /// 进入娃娃机大厅: the first entry makes the persistent "MqttSingleton" object (MqttSingleton, Hall and the
-    /// music's AudioSource); it connects to the gate of Resources/ServerSettings, then Hall loads scene "Hall".
+    /// 进入娃娃机大厅: the first entry makes the persistent "MqttSingleton" object (MqttSingleton, Hall, the machine
+    /// room's Game and the command pump GameController, and the music's AudioSource); it connects to the gate of
+    /// Resources/ServerSettings, then Hall loads scene "Hall".
     /// </summary>
     public void EnterWawaji()
     {
@@ -123,8 +124,9 @@ public class CreateOrJoinRoom : MonoBehaviour
     {
         if (MQTTNS.MqttSingleton.Instance() == null)
         {
-            GameObject mqtt = new GameObject("MqttSingleton", typeof(AudioSource), typeof(MQTTNS.MqttSingleton), typeof(Hall));
+            GameObject mqtt = new GameObject("MqttSingleton", typeof(AudioSource), typeof(MQTTNS.MqttSingleton), typeof(Hall), typeof(Game), typeof(GameController));
             mqtt.GetComponent<MQTTNS.MqttSingleton>().BGSound = mqtt.GetComponent<AudioSource>();
+            mqtt.GetComponent<Game>().AudioEffect = new AudioClip[3]; // its lose, ten-second and win sounds (no art here)
             yield return null; // Hall's Start registers the gate's pushes before the connection
         }
         MQTTNS.MqttSingleton.Instance().GetComponent<AudioSource>().enabled = true;

@@ -202,7 +202,7 @@ public class Store_Wawaji : MonoBehaviour
                 });
             }
 
-            CardItem[m].transform.Find("Back/Button/DiamondCount").GetComponent<Text>().text = "￥" + info.m_DiamondCardInfoDetailList[m].ItemPrice;
+            CardItem[m].transform.Find("Back/Button/DiamondCount").GetComponent<Text>().text = "￥" + info.m_DiamondCardInfoDetailList[m].Price;
 
 
             int cardIdx = m;
@@ -258,14 +258,14 @@ public class Store_Wawaji : MonoBehaviour
             Transform Title = objDiamondItem.transform.Find("Back/Title");
             if (Title != null)
             {
-                Title.GetComponent<Text>().text = (info.m_DiamondItemInfoList[i].ItemPrice * 10) + "钻";
+                Title.GetComponent<Text>().text = (info.m_DiamondItemInfoList[i].Price * 10) + "钻";
             }
 
             Transform trAdd = objDiamondItem.transform.Find("Back/Add");
             if (trAdd != null)
             {
-                trAdd.GetComponent<Text>().text = "再送" + (info.m_DiamondItemInfoList[i].ItemNum - (info.m_DiamondItemInfoList[i].ItemPrice * 10)) + "钻";
-                if (info.m_DiamondItemInfoList[i].ItemNum == (info.m_DiamondItemInfoList[i].ItemPrice * 10))
+                trAdd.GetComponent<Text>().text = "再送" + (info.m_DiamondItemInfoList[i].Num - (info.m_DiamondItemInfoList[i].Price * 10)) + "钻";
+                if (info.m_DiamondItemInfoList[i].Num == (info.m_DiamondItemInfoList[i].Price * 10))
                 {
                     trAdd.gameObject.SetActive(false);
                 }
@@ -278,7 +278,7 @@ public class Store_Wawaji : MonoBehaviour
             Transform DiamondCount = objDiamondItem.transform.Find("Back/Button/DiamondCount");
             if (DiamondCount != null)
             {
-                DiamondCount.GetComponent<Text>().text = "￥" + info.m_DiamondItemInfoList[i].ItemPrice;
+                DiamondCount.GetComponent<Text>().text = "￥" + info.m_DiamondItemInfoList[i].Price;
                 
             }
 

@@ -282,7 +282,7 @@ public class WaWaCoinAndControl : MonoBehaviour
 
         if (userInfo.id!= BrileZo.GlobalUserInfo_wawaji.getUserID())
         {
-            LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text = string.Format("{0} 人", ++(BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num) + 4);
+            LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text = string.Format("{0} 人", ++(BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num) + 3);
 
             Debug.Log(LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text+"       "+ BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num);
             var head_1 = LastPlayers.transform.Find("Frame_1/Head_1").GetComponent<Image>();
@@ -307,7 +307,7 @@ public class WaWaCoinAndControl : MonoBehaviour
     public void UserLeave(string userID)
     {
         Debug.Log("userleave");
-        LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text = string.Format("{0} 人", --(BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num) + 4);
+        LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text = string.Format("{0} 人", --(BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num) + 3);
         Debug.Log(BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num );
           Debug.Log("leaveok"+LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text);
     }

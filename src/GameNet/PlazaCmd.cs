@@ -27,6 +27,9 @@ namespace GameNet
 		public const int SUB_GP_QUERY_COMPLETE_DEGREE = 13; //完成度查询 CMD_GP_QueryCompleteDegree, answer CMD_GP_UserCompleteDegreeResult
 		public const int SUB_GP_RECEIVE_LEVELUP_AWARD = 14; //升级和充值奖励 CMD_GP_UserAward (award type, row), answer CMD_GP_ReceiveLevelUpAward
 
+		//娃娃币 (60-69)
+		public const int SUB_GP_EXCHANGE_WAWABI = 60; //钻石兑换娃娃币 CMD_GP_ExchangeWaWaBi, answer CMD_GP_ExchangeWaWaBiFinalResult
+
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 

@@ -207,6 +207,18 @@ namespace GameNet
 		}
 
 		/// <summary>
+		/// 兑换娃娃币: gold and diamonds for the claw machine's coins (the server's rate)
+		/// </summary>
+		public void requestExchangeWaWaBi(int gold, uint diamond)
+		{
+			CMD_GP_ExchangeWaWaBi kNetInfo = new CMD_GP_ExchangeWaWaBi();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.dwGold = (uint)gold;
+			kNetInfo.dwDiamond = diamond;
+			sendUserService(PlazaCmd.SUB_GP_EXCHANGE_WAWABI, kNetInfo);
+		}
+
+		/// <summary>
 		/// The owned-item words of a shop kind (Store.StoreGoodsType), null for the others
 		/// </summary>
 		private static uint[] getStoreItemIndexs(tagGlobalUserData userdata, int type)
@@ -381,6 +393,20 @@ namespace GameNet
 							userdata.lUserInsure = kNetInfo.lUserInsure;
 						}
 						GameSceneUIHandler.ShowLog(GlobalUserInfo.GBToUtf8(kNetInfo.szDescribeString), 3f);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_EXCHANGE_WAWABI:
+				{
+					CMD_GP_ExchangeWaWaBiFinalResult kNetInfo = (CMD_GP_ExchangeWaWaBiFinalResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ExchangeWaWaBiFinalResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.cbSuccess != 0)
+						{
+							GlobalUserInfo.GetInstance().GetGlobalUserData().lUserInsure = kNetInfo.dwDiamond;
+							// the claw hall logs into its lobby again for the new coins
+							Gloabl.isExForRmb = true;
+						}
 					});
 					return true;
 				}

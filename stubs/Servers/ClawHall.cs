@@ -19,6 +19,8 @@ namespace Servers
         public List<Hall.SCTableInfoRet> Tables = new List<Hall.SCTableInfoRet>();
         public int CheckInGold = 1;   // a day's sign-in
         public int DeliveryCost = 6;  // a single doll's postage; two or more go free
+        public int PlaySeconds = 30;  // a coin's time to play (ClawRoom.cs)
+        public int DiamondsPerCoin = 10;  // the plaza's exchange of diamonds for claw coins
         public List<User> Users = new List<User>();
 
         /// <summary>A game user's claw account, by the game's UserID.</summary>
@@ -137,12 +139,18 @@ namespace Servers
             ServerData.User user = m_Data.Users.Find(x => x.UserID == client.UserID);
             if (user == null)
                 throw new ClawGate.Refused("请先登录游戏");
-            ClawData.User account = m_Claw.Users.Find(x => x.UserID == user.UserID);
+            return Account(m_Data, user);
+        }
+
+        /// <summary>The claw account of a game user, made on first use; the caller holds the lock on the data.</summary>
+        public static ClawData.User Account(ServerData data, ServerData.User user)
+        {
+            ClawData.User account = data.Claw.Users.Find(x => x.UserID == user.UserID);
             if (account == null)
             {
                 account = new ClawData.User { UserID = user.UserID };
                 account.Info = new Hall.SCUserInfoRet { id = user.UserID, nick = user.NickName, head = user.HeadPicIdx.ToString(), sex = user.Gender == 1 };
-                m_Claw.Users.Add(account);
+                data.Claw.Users.Add(account);
             }
             return account;
         }

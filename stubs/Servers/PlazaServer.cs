@@ -196,6 +196,8 @@ namespace Servers
             }
             else if (sub >= 40 && sub <= 49)
                 RankAndMail(stream, sub, data);
+            else if (sub == PlazaCmd.SUB_GP_EXCHANGE_WAWABI)
+                ExchangeWaWaBi(stream, data);
             return true;
         }
 

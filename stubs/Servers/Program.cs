@@ -38,7 +38,7 @@ namespace Servers
             plaza.Start(IPAddress.Loopback, int.Parse(settings["PlazaPort"]), int.Parse(settings["LobbyPort"]));
             Console.WriteLine("Servers: plaza on 127.0.0.1:" + settings["PlazaPort"] + ", lobby on 127.0.0.1:" + settings["LobbyPort"]);
             ClawGate gate = new ClawGate();
-            new ClawHall(data, gate);
+            new ClawRoom(data, gate, new ClawHall(data, gate));
             plaza.LoggedOn += gate.LoggedOn;
             gate.Start(IPAddress.Loopback, int.Parse(settings["WawajiPort"]));
             Console.WriteLine("Servers: claw machine gate (MQTT) on 127.0.0.1:" + settings["WawajiPort"]);

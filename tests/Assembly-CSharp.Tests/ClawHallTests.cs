@@ -16,7 +16,7 @@ namespace Tests
 {
     /// <summary>The claw hall's jobs through the game's own code (GameHall's entry, MqttSingleton, Hall, HallUIHandler)
     /// against the servers stand-in's MQTT gate, back to the hall's texts; and the gate's wire rules.</summary>
-    public class ClawHallTests : EngineTest
+    public partial class ClawHallTests : EngineTest
     {
         readonly ConcurrentQueue<string> m_Log = new ConcurrentQueue<string>();
 

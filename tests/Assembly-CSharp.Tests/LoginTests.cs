@@ -46,7 +46,7 @@ namespace Tests
             Server = new Servers.PlazaServer(Data);
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
             LobbyPort = lobbyPort;
-            new Servers.ClawHall(Data, Gate);
+            new Servers.ClawRoom(Data, Gate, new Servers.ClawHall(Data, Gate));
             Server.LoggedOn += Gate.LoggedOn;
             Gate.Start(IPAddress.Loopback, GatePort);
         }

@@ -32,6 +32,9 @@ namespace GameNet
 		public const int SUB_GP_OPEN_PACK = 32; //扭蛋 CMD_GP_RequestOpenPack, answer CMD_GP_RequestOpenPackResult
 		public const int SUB_GP_EXCHANGE_BY_PUZZLE = 33; //拼图兑换 CMD_GP_ExchangScoreInfo (cbItemID: the row of CollectPuzzleList), answer CMD_GP_ExchangeByPuzzleResult
 
+		//娃娃币 (60-69)
+		public const int SUB_GP_EXCHANGE_WAWABI = 60; //钻石兑换娃娃币 CMD_GP_ExchangeWaWaBi, answer CMD_GP_ExchangeWaWaBiFinalResult
+
 		//举报
 		public const int SUB_GP_UPLOAD_REPORT = 70; //举报 CMD_GP_UploadReport, no answer
 

@@ -200,6 +200,8 @@ namespace Servers
                 RankAndMail(stream, sub, data);
             else if (sub >= 30 && sub <= 39)
                 CollectService(stream, sub, data);
+            else if (sub == PlazaCmd.SUB_GP_EXCHANGE_WAWABI)
+                ExchangeWaWaBi(stream, data);
             return true;
         }
 

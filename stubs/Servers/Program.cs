@@ -41,7 +41,7 @@ namespace Servers
             room.Start(IPAddress.Loopback, int.Parse(settings["RoomPort"]));
             Console.WriteLine("Servers: room server on 127.0.0.1:" + settings["RoomPort"]);
             ClawGate gate = new ClawGate();
-            new ClawHall(data, gate);
+            new ClawRoom(data, gate, new ClawHall(data, gate));
             plaza.LoggedOn += gate.LoggedOn;
             gate.Start(IPAddress.Loopback, int.Parse(settings["WawajiPort"]));
             Console.WriteLine("Servers: claw machine gate (MQTT) on 127.0.0.1:" + settings["WawajiPort"]);

@@ -48,7 +48,7 @@ namespace Tests
             Server.Start(IPAddress.Loopback, plazaPort, lobbyPort);
             LobbyPort = lobbyPort;
             new Servers.RoomServer().Start(IPAddress.Loopback, roomPort);
-            new Servers.ClawHall(Data, Gate);
+            new Servers.ClawRoom(Data, Gate, new Servers.ClawHall(Data, Gate));
             Server.LoggedOn += Gate.LoggedOn;
             Gate.Start(IPAddress.Loopback, GatePort);
         }

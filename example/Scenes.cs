@@ -36,6 +36,7 @@ static class Scenes
                 Awards(hall);
                 Friends(hall);
                 LobbyChat(hall);
+                EggAndCollection(hall);
                 HallFeedback(hall);
                 ClawEntry(hall);
                 return true;
@@ -72,10 +73,11 @@ static class Scenes
         return canvas;
     }
 
-    /// <summary>The game's manager, kept across scenes, with its menu's special offer (SpecialFavorable).</summary>
+    /// <summary>The game's manager, kept across scenes, with its menu's special offer (SpecialFavorable) and the new-player
+    /// guide (NewGuideMgr, that the egg window asks).</summary>
     static GameObject Manager()
     {
-        GameObject manager = Root("GameManager", typeof(HNGameManager), typeof(AudioManager));
+        GameObject manager = Root("GameManager", typeof(HNGameManager), typeof(AudioManager), typeof(NewGuideMgr));
         manager.GetComponent<HNGameManager>().AdWaitingUI = Child(manager, "AdWaitingUI");
         manager.GetComponent<HNGameManager>().AdWaitingUI.SetActive(false);
         SpecialFavorable offer = Child(manager, "SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>();
@@ -376,6 +378,87 @@ static class Scenes
         dialog.DialogPrefabs = Hidden(Child(panel, "DialogPrefab", typeof(Image), typeof(Button)));
         dialog.ExpressionPrefabs = Hidden(Child(panel, "ExpressionPrefab", typeof(Image), typeof(Button)));
         dialog.ExpressionContent = Child(panel, "Views/Expression/Viewport/Content");
+    }
+
+    /// <summary>GameHall's egg gacha (Lottery: the gold and diamond egg toggles, the once and five-times buttons of each,
+    /// the failure window, the record's row templates, the 3D egg and the stand of the drawn model), the collection
+    /// (Collection: its own camera and 3D cards, the map list, the rarity toggles and the fuse panel; the lobby's button
+    /// shows the owned models) and the puzzle exchange (CollectPuzzleWindow), each opened by a lobby button.</summary>
+    internal static void EggAndCollection(GameObject hall)
+    {
+        GameObject egg = Hidden(Child(hall, "Window/LotteryWindow"));
+        Lottery lottery = egg.AddComponent<Lottery>();
+        OnClick(hall, "CreateOrJoinRoom/EggButton", () => egg.SetActive(true));
+        OnClick(egg, "CloseButton", () => egg.SetActive(false));
+        lottery.CardPackNum = Child(egg, "CardPackNum", typeof(Text)).GetComponent<Text>();
+        lottery.EggTypeToggles = Tabs(egg, "EggType", "GoldEgg", "DiamondEgg");
+        lottery.LotteryButton = Array.ConvertAll(new[] { "GoldOnce", "DiamondOnce", "GoldFive", "DiamondFive" }, name =>
+        {
+            Button b = Child(egg, name, typeof(Button)).GetComponent<Button>();
+            b.onClick.AddListener(() => lottery.OpenPack(name.EndsWith("Once") ? 1 : 5));
+            return b;
+        });
+        lottery.EggColor = new[] { Color.red, Color.yellow, Color.blue };
+        lottery.TipWindows = Hidden(Child(egg, "TipWindows"));
+        Child(lottery.TipWindows, "PromptText", typeof(Text));
+        foreach (string name in new[] { "ButtonOK", "ButtonYes", "ButtonNo" })
+            OnClick(lottery.TipWindows, name, () => lottery.TipWindows.SetActive(false));
+        lottery.LotteryRecordingContent = Child(egg, "Record/Viewport/Content", typeof(RectTransform));
+        OnClick(egg, "Record/ClearButton", lottery.ClearRecording);
+        lottery.LotteryRecordPrefabs = Hidden(Child(egg, "Record/RecordItem", typeof(RectTransform)));
+        lottery.LotteryDatePrefabs = Hidden(Child(egg, "Record/DateItem", typeof(RectTransform)));
+        lottery.ModelName = Hidden(Child(egg, "ModelName", typeof(Text))).GetComponent<Text>();
+        lottery.HeadTips = Hidden(Child(egg, "HeadTips", typeof(Text))).GetComponent<Text>();
+        lottery.EggTips = Child(egg, "EggTips", typeof(Text)).GetComponent<Text>();
+        lottery.ReturnScore = Hidden(Child(egg, "ReturnScore", typeof(Image)));
+        lottery.ContinueCheckObj = Hidden(Child(egg, "ContinueCheck"));
+        lottery.EggEffect = Hidden(Child(egg, "EggEffect", typeof(Image))).GetComponent<Image>();
+        lottery.WorldEgg = Hidden(Root("WorldEgg"));
+        lottery.HideModel = Root("EggHideModel");
+
+        GameObject window = Hidden(Child(hall, "CollectionWindow"));
+        GameObject camera = Hidden(Root("CollectionCamera", typeof(Camera)));
+        camera.transform.position = new Vector3(0, 0, -15);
+        Collection collection = Root("Collection", typeof(Collection)).GetComponent<Collection>();
+        collection.CollectionCamera = camera.GetComponent<Camera>();
+        collection.Columns = 3;
+        collection.HorizontalOffset = 2.5f;
+        collection.VerticallOffset = 3f;
+        collection.originalHideVector3 = new Vector3(-2.5f, 1.5f, 0);
+        collection.CollectionCanvas = hall.GetComponent<Canvas>();
+        collection.CollectionScrollView = Child(window, "Scroll View", typeof(RectTransform), typeof(ScrollRect)).GetComponent<ScrollRect>();
+        collection.CollectionScrollView.GetComponent<RectTransform>().sizeDelta = new Vector2(1600, 900);
+        collection.Content = Child(window, "Scroll View/Viewport/Content", typeof(RectTransform));
+        collection.MapToggleContent = Child(window, "Maps/Viewport/Content", typeof(RectTransform)).transform;
+        collection.MapTogglePrefabs = Hidden(Child(window, "Maps/MapToggle", typeof(Toggle)));
+        ToggleGroup rarity = Child(window, "Rarity", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        collection.RarityToggles = Array.ConvertAll(new[] { "All", "Normal", "Unusual", "Epic", "Legend" }, name =>
+        {
+            Toggle t = Child(window, "Rarity/" + name, typeof(Toggle)).GetComponent<Toggle>();
+            t.group = rarity;
+            t.onValueChanged.AddListener(collection.OnMapToggleValueChange);
+            return t;
+        });
+        collection.RarityToggles[0].SetIsOnWithoutNotify(true);
+        collection.RarityCollectNumText = Array.ConvertAll(new[] { "Normal", "Unusual", "Epic", "Legend" }, name => Child(window, "Rarity/" + name + "/Num", typeof(Text)).GetComponent<Text>());
+        collection.CollectNumText = Child(window, "CollectNum", typeof(Text)).GetComponent<Text>();
+        collection.MapImage = Child(window, "MapImage", typeof(Image));
+        collection.Wait = Hidden(Child(window, "Wait"));
+        collection.HeadTip = Hidden(Child(window, "HeadTip"));
+        collection.Fuse = Hidden(Child(window, "Fuse"));
+        OnClick(collection.Fuse, "Background", collection.ResetModelPos);
+        // the card prefab's collider, named by the model's index, is what a tap on the collection picks
+        Resources.Load<GameObject>("Collection/Point").AddComponent<BoxCollider>().size = new Vector3(2, 2.5f, 1);
+        OnClick(hall, "CreateOrJoinRoom/CollectionButton", () => { window.SetActive(true); camera.SetActive(true); collection.ResetHideModelItemsOfOwned(); });
+        OnClick(window, "CloseButton", () => { window.SetActive(false); camera.SetActive(false); });
+
+        GameObject puzzle = Hidden(Child(hall, "Window/CollectPuzzleWindow"));
+        CollectPuzzleWindow exchange = puzzle.AddComponent<CollectPuzzleWindow>();
+        exchange.Content = Child(puzzle, "Scroll View/Viewport/Content", typeof(RectTransform));
+        EngineHost.NoBlankChildren(exchange.Content);
+        exchange.Prefab = Hidden(Child(puzzle, "PuzzleItem", typeof(RectTransform)));
+        OnClick(hall, "CreateOrJoinRoom/PuzzleButton", () => puzzle.SetActive(true));
+        OnClick(puzzle, "CloseButton", () => puzzle.SetActive(false));
     }
 
     /// <summary>Two toggles of one group under the path, the first on.</summary>

@@ -133,8 +133,14 @@ static class Program
     {
         string[] p = rest.Split(new[] { ' ' }, 2);
         InputField field;
+        Slider slider;
+        if (Require(p[0]).TryGetComponent(out slider))
+        {
+            slider.value = float.Parse(p[1], CultureInfo.InvariantCulture);
+            return;
+        }
         if (!Require(p[0]).TryGetComponent(out field))
-            throw new ArgumentException("no InputField at " + p[0]);
+            throw new ArgumentException("no InputField or Slider at " + p[0]);
         field.text = p.Length > 1 ? p[1] : "";
         field.onEndEdit.Invoke(field.text);
     }
@@ -173,7 +179,7 @@ static class Program
         throw new ArgumentException("no script " + script + " in the loaded scenes");
     }
 
-    /// <summary>Prints the active objects under the path (all roots when none) with their texts.</summary>
+    /// <summary>Prints the active objects under the path (all roots when none) with their texts and values.</summary>
     static void Show(string path)
     {
         if (path.Length > 0)
@@ -191,17 +197,20 @@ static class Program
         Text text;
         InputField field;
         Toggle toggle;
+        Slider slider;
         Image image;
         if (go.TryGetComponent(out text))
             sb.Append(" \"").Append(text.text).Append('"');
         if (go.TryGetComponent(out field))
             sb.Append(" [input \"").Append(field.text).Append("\"]");
+        if (go.TryGetComponent(out slider))
+            sb.Append(" [slider ").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(']');
         if (go.TryGetComponent(out toggle))
             sb.Append(toggle.isOn ? " [on]" : " [off]");
         else if (go.TryGetComponent(out Button _))
             sb.Append(" [button]");
-        if (go.TryGetComponent(out image) && image.sprite != null)
-            sb.Append(" <").Append(image.sprite.name).Append('>');
+        if (go.TryGetComponent(out image) && image.overrideSprite != null)
+            sb.Append(" <").Append(image.overrideSprite.name).Append('>');
         Console.WriteLine(sb.ToString());
         foreach (Transform child in go.transform)
             Print(child.gameObject, depth + 1);

@@ -36,6 +36,9 @@ static class Scenes
                 Awards(hall);
                 Friends(hall);
                 LobbyChat(hall);
+                PlayerPanel(hall);
+                DailyTasks(hall);
+                HelpAndSettings(hall);
                 return true;
         }
         return false;
@@ -293,6 +296,72 @@ static class Scenes
         dialog.DialogPrefabs = Hidden(Child(panel, "DialogPrefab", typeof(Image), typeof(Button)));
         dialog.ExpressionPrefabs = Hidden(Child(panel, "ExpressionPrefab", typeof(Image), typeof(Button)));
         dialog.ExpressionContent = Child(panel, "Views/Expression/Viewport/Content");
+    }
+
+    /// <summary>GameHall's player panel (UserInfoWin and Head: the user's values, the head and the grid of heads to choose
+    /// from), opened by the lobby's head button and closed by its own.</summary>
+    internal static void PlayerPanel(GameObject hall)
+    {
+        CreateOrJoinRoom lobby = hall.transform.Find("CreateOrJoinRoom").GetComponent<CreateOrJoinRoom>();
+        lobby.HeadImage = Child(hall, "CreateOrJoinRoom/UserInfoButton", typeof(Button), typeof(Image)).GetComponent<Image>();
+        lobby.HeadFrame = Child(hall, "CreateOrJoinRoom/UserInfoButton/Frame", typeof(Image)).GetComponent<Image>();
+        GameObject panel = Hidden(Child(hall, "UserInfoWin", typeof(RectTransform)));
+        lobby.HeadImage.GetComponent<Button>().onClick.AddListener(() => panel.SetActive(true));
+        Head head = panel.AddComponent<Head>();
+        head.HeadPicContent = Child(panel, "HeadPicContent", typeof(RectTransform), typeof(ToggleGroup));
+        head.HeadPicPrefabs = Hidden(Child(panel, "HeadPicPrefab", typeof(RectTransform), typeof(Toggle)));
+        head.HeadPicPrefabs.GetComponent<Toggle>().group = head.HeadPicContent.GetComponent<ToggleGroup>();
+        OnClick(panel, "CloseButton", panel.AddComponent<UserInfoWin>().CloseWindow);
+    }
+
+    /// <summary>GameHall's activity window (MovableWindow: the daily tasks and the degree's boxes), opened by a lobby button.</summary>
+    internal static void DailyTasks(GameObject hall)
+    {
+        GameObject window = Hidden(Child(hall, "Window/MovableWindow", typeof(RectTransform)));
+        OnClick(hall, "CreateOrJoinRoom/TaskButton", () => window.SetActive(true));
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+        MovableWindow tasks = window.AddComponent<MovableWindow>();
+        tasks.MovableToggles = Array.ConvertAll(new[] { "Daily", "Sign", "LevelUp", "NewGift", "FirstRecharge" }, t => Child(window, "Toggles/" + t, typeof(Toggle)).GetComponent<Toggle>());
+        tasks.ActivitySlider = Child(window, "Tasks/ActivitySlider", typeof(Slider)).GetComponent<Slider>();
+        tasks.ActivitySlider.maxValue = 150;
+        tasks.ActivitySlider.onValueChanged.AddListener(tasks.OnSliderValueChange);
+        tasks.TaskContent = Child(window, "Tasks/Scroll View/Viewport/Content", typeof(RectTransform));
+        tasks.TaskObject = Hidden(Child(window, "Tasks/TaskObject", typeof(RectTransform)));
+        for (int i = 0; i < 5; i++)
+        {
+            int box = i;
+            OnClick(window, "Tasks/ProgressBarVar/" + (i + 1) * 30 + "Var/ActivityButton", () => tasks.ClickActivityButton(box));
+        }
+    }
+
+    /// <summary>GameHall's help window (its money page's ad button), settings (SetupWindows: the music and effect
+    /// volumes of the AudioManager) and share window (Share), each opened by a lobby button.</summary>
+    internal static void HelpAndSettings(GameObject hall)
+    {
+        GameObject help = Hidden(Child(hall, "CreateOrJoinRoom/HelpWindow", typeof(RectTransform)));
+        LittleFunction little = help.AddComponent<LittleFunction>();
+        OnClick(hall, "CreateOrJoinRoom/HelpButton", little.ToggleActive);
+        OnClick(help, "CloseButton", little.ToggleActive);
+        OnClick(help, "FAQButton", little.openHelp);
+        OnClick(help, "Money/Scroll View/Viewport/Content/Unit6", () => AdvertisementManager.Instance.ShowRewardAdvertisement(0));
+
+        SetupWindows setup = Hidden(Child(hall, "SetupWindows", typeof(RectTransform))).AddComponent<SetupWindows>();
+        OnClick(hall, "CreateOrJoinRoom/SetupButton", () => setup.gameObject.SetActive(true));
+        OnClick(setup.gameObject, "CloseButton", () => setup.gameObject.SetActive(false));
+        setup.backGroundSlider = Child(setup.gameObject, "Music", typeof(Slider)).GetComponent<Slider>();
+        setup.backGroundSlider.onValueChanged.AddListener(v => AudioManager.GetInstance.ChangeBackGroundVolume(v));
+        setup.soundEffectSlider = Child(setup.gameObject, "Effect", typeof(Slider)).GetComponent<Slider>();
+        setup.soundEffectSlider.onValueChanged.AddListener(v => AudioManager.GetInstance.ChangeSoundEffectVolume(v));
+
+        GameObject window = Hidden(Child(hall, "ShareWindow", typeof(RectTransform)));
+        Share share = window.AddComponent<Share>();
+        OnClick(hall, "CreateOrJoinRoom/ShareButton", () => window.SetActive(true));
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+        share.HallCanvas = hall.GetComponent<Canvas>();
+        share.Panel = Child(window, "Panel", typeof(RectTransform));
+        share.Panel.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 400);
+        OnClick(window, "Buttons/WXBtnBackGround", () => share.ShareGame(0));
+        OnClick(window, "Buttons/PYQBtnBackGround", () => share.ShareImage(1));
     }
 
     /// <summary>Two toggles of one group under the path, the first on.</summary>

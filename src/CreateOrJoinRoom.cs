@@ -34,6 +34,12 @@ public class CreateOrJoinRoom : MonoBehaviour
     public Text DiamondText;
 
     /// <summary>
+    /// 头像和头像框 (on the button of the player panel)
+    /// </summary>
+    public Image HeadImage;
+    public Image HeadFrame;
+
+    /// <summary>
     /// 商城按钮的红点
     /// </summary>
     public GameObject StoreRedPoint;
@@ -67,6 +73,8 @@ public class CreateOrJoinRoom : MonoBehaviour
         NickNameText.text = GameNet.GlobalUserInfo.getNickName();
         GoldText.text = GameNet.GlobalUserInfo.getUserScore().ToString();
         DiamondText.text = GameNet.GlobalUserInfo.getUserInsure().ToString();
+        HeadImage.overrideSprite = UserInfoWin.GetHeadPic(GameNet.GlobalUserInfo.getHeadIndex());
+        HeadFrame.overrideSprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(GameNet.GlobalUserInfo.getHeadIndex()));
     }
 
     public void SetRedPointVisible(bool bVisible)

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Text;
 using HotUpdate;
 using Pathfinding.Serialization.JsonFx;
+using cn.sharesdk.unity3d;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -224,6 +225,48 @@ public class HNGameManager : MonoBehaviour
         Transform item = AwardUI.transform.Find(name);
         item.Find("Num").GetComponent<Text>().text = "x" + nNum;
         item.gameObject.SetActive(nNum > 0);
+    }
+
+    //------------------------------- 分享 -----------------------------------//
+
+    /// <summary>
+    /// 分享的每日任务 (MovableWindow's TaskDetail.Share): a share gives its award, once a day
+    /// </summary>
+    private const int SHARE_TASK_INDEX = 3;
+
+    /// <summary>
+    /// 分享游戏 (the channel's download page)
+    /// </summary>
+    public static void Share(Platform p)
+    {
+        ShareContent(p, "躲猫猫 " + VersionCheck.ThisChannel.UpdateUrl);
+    }
+
+    /// <summary>
+    /// 分享截图 (the screen's rectangle at origin, of size)
+    /// </summary>
+    public static void ShareImage(Platform p, Vector2 origin, Vector2 size)
+    {
+        ShareContent(p, "screenshot " + new Rect(origin, size));
+    }
+
+    private static void ShareContent(Platform p, string content)
+    {
+        ShareSDK ssdk = GetInstance.GetComponent<ShareSDK>();
+        if (ssdk == null)
+        {
+            ssdk = GetInstance.gameObject.AddComponent<ShareSDK>();
+        }
+        ssdk.shareHandler = OnShareResult;
+        ssdk.ShareContent(p, content);
+    }
+
+    private static void OnShareResult(Platform p, bool bSuccess)
+    {
+        if (bSuccess)
+        {
+            GameNet.UserInfo.getInstance().PerformUserAward(GameNet.UserAwardId.Task, SHARE_TASK_INDEX);
+        }
     }
 
     public void PlaySoundEffect(AudioManager.Sound_Effect_Defines eSound)

@@ -5,7 +5,6 @@
  * choice in the static headIdx and updates the profile picture and frame. Rare avatars are
  * identified by a packed 16-bit index that holds their rarity, map and item position.
  */
-using GameMessage;
 using GameNet;
 using UnityEngine;
 using UnityEngine.UI;

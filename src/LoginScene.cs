@@ -138,6 +138,7 @@ public class LoginScene : MonoBehaviour
         userdata.lAmount = kNetInfo.lAmount;
         userdata.ActivityEndTime = kNetInfo.ActivityEndTime;
         userdata.IsGetUserServerStoreItem = new bool[5]; // the shop asks this user's items again
+        userdata.IsGetUserHideModel = new bool[userdata.IsGetUserHideModel.Length]; // and the avatar picker this user's hidden models
         Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
         tagGameLobby kLobby;
         if (CServerListData.shared().getGameLobbyByLobbyId(1, out kLobby))

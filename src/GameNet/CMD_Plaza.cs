@@ -527,6 +527,8 @@ namespace GameNet
 		public System.Byte bSuccessed; //成功标志
 		public System.Byte cbQueryType;
 		public System.UInt32 dwReceiveResult; //查询结果
+		public System.UInt32 dwCompleteResult; //每日任务 (查询类型 0): 完成的任务和宝箱
+		public System.Byte cbCompleteDegree; //每日任务 (查询类型 0): 活跃度
 	};
 
 

@@ -85,6 +85,14 @@ namespace GameNet
 		}
 
 		/// <summary>
+		/// 今天是否已签到
+		/// </summary>
+		public static bool ISTodayCheckedOfSignIn()
+		{
+			return _instance.m_kUserData.bTodayCheckedOfSignIn;
+		}
+
+		/// <summary>
 		/// UTF8 转 GBK, as a fixed-size field of a message (cut to the size, padded with NULs)
 		/// </summary>
 		public static byte[] Utf8ToGB(string strText, int size)

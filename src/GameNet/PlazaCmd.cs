@@ -26,6 +26,9 @@ namespace GameNet
 		public const int SUB_GP_BUY_STORE_ITEM = 12; //购买道具 CMD_GP_BuyStoreItem, answer CMD_GP_BuyStoreItemResult
 		public const int SUB_GP_QUERY_COMPLETE_DEGREE = 13; //完成度查询 CMD_GP_QueryCompleteDegree, answer CMD_GP_UserCompleteDegreeResult
 		public const int SUB_GP_RECEIVE_LEVELUP_AWARD = 14; //升级和充值奖励 CMD_GP_UserAward (award type, row), answer CMD_GP_ReceiveLevelUpAward
+		//头像和每日任务 (50-59)
+		public const int SUB_GP_RECEIVE_TASK_AWARD = 50; //领取任务或活跃度宝箱奖励 CMD_GP_UserAward (UserAwardId.Task, row of listTask), answer CMD_GP_ReceiveTaskAward
+		public const int SUB_GP_MODIFY_HEAD_PIC = 51; //更换头像 CMD_GP_ModifyHeadPic, answered with the user's head now
 
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser

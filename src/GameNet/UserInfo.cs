@@ -206,6 +206,31 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD, kNetInfo);
 		}
 
+		//------------------------------- 头像和每日任务 -----------------------------------//
+
+		/// <summary>
+		/// 领取每日任务或活跃度宝箱的奖励 (the row of listTask)
+		/// </summary>
+		public void ReceiveTaskAward(UserAwardId eAwardId, byte cbIndex)
+		{
+			CMD_GP_UserAward kNetInfo = new CMD_GP_UserAward();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbAwardId = (byte)eAwardId;
+			kNetInfo.nParam = cbIndex;
+			sendUserService(PlazaCmd.SUB_GP_RECEIVE_TASK_AWARD, kNetInfo);
+		}
+
+		/// <summary>
+		/// 更换头像
+		/// </summary>
+		public void ModifyHeadPic(ushort wHeadPicIdx)
+		{
+			CMD_GP_ModifyHeadPic kNetInfo = new CMD_GP_ModifyHeadPic();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.wHeadPicIdx = wHeadPicIdx;
+			sendUserService(PlazaCmd.SUB_GP_MODIFY_HEAD_PIC, kNetInfo);
+		}
+
 		/// <summary>
 		/// The owned-item words of a shop kind (Store.StoreGoodsType), null for the others
 		/// </summary>
@@ -266,6 +291,18 @@ namespace GameNet
 					Loom.QueueOnMainThread(() =>
 					{
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						if (kNetInfo.cbQueryStoreItemType == 0)
+						{
+							// 头像: each map's hidden models, two words a map
+							for (int i = 0; i < userdata.LHideModelIndexs.Length; i++)
+							{
+								userdata.LHideModelIndexs[i] = (long)((ulong)kNetInfo.dwItemIndexs[2 * i + 1] << 32 | kNetInfo.dwItemIndexs[2 * i]);
+								userdata.IsGetUserHideModel[i] = true;
+							}
+							if (Head.GetInstance != null)
+								Head.GetInstance.ResetHeadImg();
+							return;
+						}
 						uint[] items = getStoreItemIndexs(userdata, kNetInfo.cbQueryStoreItemType);
 						if (items == null)
 							return;
@@ -314,6 +351,14 @@ namespace GameNet
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
 						switch (kNetInfo.cbQueryType)
 						{
+							case 0:
+								userdata.dwCompleteTask = kNetInfo.dwCompleteResult;
+								userdata.dwReceiveTask = kNetInfo.dwReceiveResult;
+								userdata.cbCompleteDegree = kNetInfo.cbCompleteDegree;
+								// an open window shows them now, a closed one when it opens
+								if (MovableWindow.GetInstance() != null && MovableWindow.GetInstance().isActiveAndEnabled)
+									MovableWindow.GetInstance().Refresh();
+								break;
 							case 1:
 								userdata.dwReceiveLevelUp = kNetInfo.dwReceiveResult;
 								userdata.LevelUpQuerySuccess = true;
@@ -379,8 +424,49 @@ namespace GameNet
 							tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
 							userdata.lUserScore = kNetInfo.lUserScore;
 							userdata.lUserInsure = kNetInfo.lUserInsure;
+							if (CreateOrJoinRoom.GetInstance != null)
+								CreateOrJoinRoom.GetInstance.UpdateInfo();
+							// a task's award (the share's) changes the daily tasks
+							if (kNetInfo.cbAwardId == (byte)UserAwardId.Task)
+								QueryCompleteDegree(0);
 						}
 						GameSceneUIHandler.ShowLog(GlobalUserInfo.GBToUtf8(kNetInfo.szDescribeString), 3f);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_RECEIVE_TASK_AWARD:
+				{
+					CMD_GP_ReceiveTaskAward kNetInfo = (CMD_GP_ReceiveTaskAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ReceiveTaskAward));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.lResultCode != 0)
+						{
+							GameSceneUIHandler.ShowLog("奖励领取失败", 3f);
+							return;
+						}
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						userdata.lUserScore = kNetInfo.lUserScore;
+						userdata.lUserInsure = kNetInfo.lUserInsure;
+						userdata.lCardPack = kNetInfo.lUserCardPack;
+						userdata.dwRankBoardValues[(int)MatchScore.RankBoardType.Exp] = (uint)kNetInfo.lUserExp;
+						userdata.cbCurLevel = kNetInfo.cbLevel;
+						userdata.cbCompleteDegree = kNetInfo.cbUserDegree;
+						userdata.dwReceiveTask |= 1u << kNetInfo.cbTaskIndex;
+						if (MovableWindow.GetInstance() != null)
+							MovableWindow.GetInstance().RefreshActivityAwardReceivedUIs();
+						if (CreateOrJoinRoom.GetInstance != null)
+							CreateOrJoinRoom.GetInstance.UpdateInfo();
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_MODIFY_HEAD_PIC:
+				{
+					CMD_GP_ModifyHeadPic kNetInfo = (CMD_GP_ModifyHeadPic)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ModifyHeadPic));
+					Loom.QueueOnMainThread(() =>
+					{
+						GlobalUserInfo.GetInstance().GetGlobalUserData().wHeadPicIdx = kNetInfo.wHeadPicIdx;
+						if (CreateOrJoinRoom.GetInstance != null)
+							CreateOrJoinRoom.GetInstance.UpdateInfo();
 					});
 					return true;
 				}

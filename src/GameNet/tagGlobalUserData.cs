@@ -55,5 +55,17 @@ namespace GameNet
 		public UInt32 dwCompleteLimitLevelUp;
 		public UInt32 dwReceiveLimitLevelUp;
 		public systemtime ActivityEndTime; //限时升级活动结束时间
+
+		//头像和每日任务 (the avatar picker and the daily tasks)
+		public bool[] IsGetUserHideModel = new bool[16]; //每张地图的隐藏模型是否已查询
+		public Int64[] LHideModelIndexs = new Int64[16]; //每张地图拥有的隐藏模型 (按位)
+		public UInt32 dwReceiveTask; //领取的任务和活跃度宝箱 (按位, as dwCompleteTask)
+		public Byte cbCompleteDegree; //活跃度
+		public UInt32 dwNumOfBecomeMvpToday; //今天成为MVP的次数
+		public UInt32 ClassicGame; //今天完成的经典模式局数
+		public UInt32 TeamWorkWin; //今天组队胜利的局数
+		public bool bTodayCheckedOfSignIn; //今天已签到
+		public UInt32 dwTodayKillCount { get { return dwRankBoardValues[(int)MatchScore.RankBoardType.DailyKill]; } }
+		public UInt32 dwTodaySuriviveTime { get { return dwRankBoardValues[(int)MatchScore.RankBoardType.DailySurviveTime]; } }
 	}
 }

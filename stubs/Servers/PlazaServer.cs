@@ -175,7 +175,8 @@ namespace Servers
                 lock (m_Data)
                 {
                     ServerData.User user = m_Data.Users.Find(u => u.UserID == kNetInfo.dwUserID);
-                    long gold = kNetInfo.cbAwardId == (byte)UserAwardId.Advertise && kNetInfo.nParam >= 0 && kNetInfo.nParam < m_Data.AdvertiseAwardGold.Count ? m_Data.AdvertiseAwardGold[kNetInfo.nParam] : -1;
+                    long gold = kNetInfo.cbAwardId == (byte)UserAwardId.Task ? ShareAward(user, kNetInfo.nParam) // DailyTaskServer.cs
+                        : kNetInfo.cbAwardId == (byte)UserAwardId.Advertise && kNetInfo.nParam >= 0 && kNetInfo.nParam < m_Data.AdvertiseAwardGold.Count ? m_Data.AdvertiseAwardGold[kNetInfo.nParam] : -1;
                     if (user == null || gold < 0)
                     {
                         kResult.lResultCode = 1;
@@ -193,6 +194,8 @@ namespace Servers
             }
             else if (sub >= 40 && sub <= 49)
                 RankAndMail(stream, sub, data);
+            else if (sub >= 50 && sub <= 59)
+                TaskService(stream, sub, data); // DailyTaskServer.cs
             return true;
         }
 

@@ -67,6 +67,17 @@ namespace Servers
         /// <summary>The friends each user likes now (a like can be taken back).</summary>
         public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
 
+        // The head choice and the daily tasks (issue 12), by user ID.
+        /// <summary>Each user's tasks of the day (rows of the game's TaskList); an entry without a Day is today's.</summary>
+        public Dictionary<uint, TaskUser> Tasks = new Dictionary<uint, TaskUser>();
+
+        public class TaskUser
+        {
+            public System.DateTime Day;
+            public List<int> Finished = new List<int>(); // finished by a match or a share (the login, ad and box rows follow the day's state)
+            public uint Received; // bit k: row k's award taken
+        }
+
         public class Offer
         {
             public uint Diamond;

@@ -98,6 +98,8 @@ namespace Servers
                             StoreUser(kNetInfo.dwUserID).Received.TryGetValue((byte)kinds[kNetInfo.cbQueryType - 1], out kResult.dwReceiveResult);
                         kResult.bSuccessed = 1;
                     }
+                    else if (kNetInfo.cbQueryType == 0)
+                        DailyTasks(kNetInfo.dwUserID, ref kResult); // DailyTaskServer.cs
                     Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
                     break;
                 }

@@ -25,10 +25,16 @@ namespace GameNet
 		}
 
 		/// <summary>
+		/// 上次的看广告请求 (a hall's view, 1, is counted by the ad's own code: its answer brings the date only)
+		/// </summary>
+		private byte m_cbJustSawAD = 0;
+
+		/// <summary>
 		/// 查询和更新看广告信息: 0 查询, 1 大厅看了广告, 2 转盘看了广告
 		/// </summary>
 		public void QueryOrUpdateSawADInfo(byte cbJustSawAD)
 		{
+			m_cbJustSawAD = cbJustSawAD;
 			CMD_GP_QueryOrUpdateSawADInfo kNetInfo = new CMD_GP_QueryOrUpdateSawADInfo();
 			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
 			kNetInfo.cbJustSawAD = cbJustSawAD;
@@ -280,7 +286,8 @@ namespace GameNet
 					Loom.QueueOnMainThread(() =>
 					{
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
-						userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
+						if (m_cbJustSawAD != 1)
+							userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
 						userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
 					});
 					return true;

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 static class Program
@@ -80,10 +81,11 @@ static class Program
                 case "click": Click(rest); break;
                 case "call": Call(rest); break;
                 case "input": Input(rest); break;
+                case "touch": Touch(rest); break;
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | wait SECONDS | show [PATH] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | wait SECONDS | show [PATH] | quit"); break;
             }
         }
         catch (Exception e)
@@ -100,9 +102,24 @@ static class Program
             Frame();
     }
 
+    /// <summary>The object at the path; "name#2" is the second child of that name (clones share theirs).</summary>
     static GameObject Require(string path)
     {
-        GameObject go = EngineHost.FindExisting(path);
+        string[] parts = path.Trim('/').Split('/');
+        GameObject go = EngineHost.FindExisting(parts[0]);
+        for (int i = 1; go != null && i < parts.Length; i++)
+        {
+            string[] p = parts[i].Split('#');
+            int n = p.Length > 1 ? int.Parse(p[1]) : 1;
+            Transform next = null;
+            foreach (Transform child in go.transform)
+                if (child.name == p[0] && --n == 0)
+                {
+                    next = child;
+                    break;
+                }
+            go = next != null ? next.gameObject : null;
+        }
         if (go == null)
             throw new ArgumentException("no object at " + path);
         return go;
@@ -113,6 +130,10 @@ static class Program
         GameObject go = Require(path);
         if (!go.activeInHierarchy)
             throw new ArgumentException(path + " is not active");
+        // A press: pointer down and up (the control's event triggers), then the click.
+        PointerEventData pointer = new PointerEventData(null);
+        bool pressed = ExecuteEvents.Execute(go, pointer, ExecuteEvents.pointerDownHandler);
+        pressed |= ExecuteEvents.Execute(go, pointer, ExecuteEvents.pointerUpHandler);
         Toggle toggle;
         Button button;
         if (go.TryGetComponent(out toggle))
@@ -125,7 +146,7 @@ static class Program
             if (button.interactable)
                 button.onClick.Invoke();
         }
-        else
+        else if (!pressed)
             throw new ArgumentException("no Button or Toggle at " + path);
     }
 
@@ -143,6 +164,19 @@ static class Program
             throw new ArgumentException("no InputField or Slider at " + p[0]);
         field.text = p.Length > 1 ? p[1] : "";
         field.onEndEdit.Invoke(field.text);
+    }
+
+    /// <summary>Puts one finger (id 0) on the screen at X Y in the phase (Began, Moved, Stationary, Ended) for the frames
+    /// to come; "touch none" lifts it.</summary>
+    static void Touch(string rest)
+    {
+        string[] p = rest.Split(' ');
+        if (p[0] == "none")
+        {
+            UnityEngine.Input.SetTouches();
+            return;
+        }
+        UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), p[2]) });
     }
 
     /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>

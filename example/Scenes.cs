@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 static class Scenes
 {
-    public static readonly List<string> Names = new List<string> { "GameLand", "GameHall" };
+    public static readonly List<string> Names = new List<string> { "GameLand", "GameHall", "Hall", "Game" };
 
     public static bool Build(string name)
     {
@@ -39,7 +39,21 @@ static class Scenes
                 PlayerPanel(hall);
                 DailyTasks(hall);
                 HelpAndSettings(hall);
+                HallFeedback(hall);
+                ClawEntry(hall);
                 return true;
+            case "Hall":
+                ClawHall();
+                ClawShop(GameObject.Find("Canvas"));
+                return true;
+            case "Game":
+                ClawRoom();
+                return true;
+        }
+        if (HNGameManager.listItem.Exists(map => map.SceneFileName == name))
+        {
+            Match();
+            return true;
         }
         return false;
     }
@@ -74,7 +88,76 @@ static class Scenes
         offer.SpecialFavorableWindows.SetActive(false);
         offer.SpecialFavorableButton.GetComponent<Button>().onClick.AddListener(() => offer.SpecialFavorableWindows.SetActive(true));
         Child(offer.SpecialFavorableWindows, "PayButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(offer.ClickPay);
+        MatchUI(manager.GetComponent<HNGameManager>());
         return manager;
+    }
+
+    /// <summary>The match's play HUD (ControlManager: the throw; the report button) and the report window, on the manager.</summary>
+    static void MatchUI(HNGameManager manager)
+    {
+        manager.gamePlayUI_HT = Child(manager.gameObject, "GamePlayUI_HT", typeof(RectTransform), typeof(ControlManager));
+        Child(manager.gamePlayUI_HT, "HiderThrowObjectButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(manager.gamePlayUI_HT.GetComponent<ControlManager>().ThrowObject);
+        Child(manager.gamePlayUI_HT, "ReportButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+        ActionRing(manager);
+        manager.gamePlayUI_HT.SetActive(false);
+        manager.Report = Child(manager.gameObject, "Report", typeof(RectTransform), typeof(Report));
+        Report report = manager.Report.GetComponent<Report>();
+        report.PlayerNameDropdown = Child(manager.Report, "PlayerNameDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportTypeDropdown = Child(manager.Report, "ReportTypeDropdown", typeof(Dropdown)).GetComponent<Dropdown>();
+        report.ReportTypeDropdown.onValueChanged.AddListener(report.OnReportTypeSelectChange);
+        report.ReportContent = Child(manager.Report, "ReportContent", typeof(InputField)).GetComponent<InputField>();
+        Child(manager.Report, "SendButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.SendReport);
+        Child(manager.Report, "CloseButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(report.HideThisWindows);
+        manager.Report.SetActive(false);
+    }
+
+    /// <summary>The tagger's action ring (ActionMenu), opened by the HUD's ActionButton while a finger holds it; the UI
+    /// camera (m_cameraStoreAndEgg) shows the HUD with a pixel a unit, the screen's centre at the origin.</summary>
+    static void ActionRing(HNGameManager manager)
+    {
+        manager.m_cameraStoreAndEgg = Child(manager.gameObject, "CameraStoreAndEgg", typeof(Camera));
+        Camera camera = manager.m_cameraStoreAndEgg.GetComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = Screen.height / 2;
+        camera.transform.position = new Vector3(0, 0, -10);
+        ActionMenu ring = Child(manager.gamePlayUI_HT, "ActionMenu", typeof(RectTransform), typeof(ActionMenu)).GetComponent<ActionMenu>();
+        ring.ActionButton = Child(manager.gamePlayUI_HT, "ActionButton", typeof(Button));
+        ring.ActionButton.transform.position = new Vector3(Screen.width / 2 - 200, 200 - Screen.height / 2, 0);
+        ring.ActionButton.GetComponent<Button>().onClick.AddListener(() => ring.gameObject.SetActive(true));
+        ring.TempContent = Child(ring.gameObject, "TempContent", typeof(RectTransform));
+        Child(ring.TempContent, "Close", typeof(Image));
+        ring.ItemPrefabs = Child(ring.gameObject, "ItemPrefabs", typeof(Image));
+        Child(ring.ItemPrefabs, "Icon", typeof(Image));
+        ring.CurrentActionIcon = Child(manager.gamePlayUI_HT, "CurrentActionIcon", typeof(Image)).transform;
+        Child(ring.CurrentActionIcon.gameObject, "Text", typeof(Text));
+        ring.TempContent.SetActive(false);
+        ring.ItemPrefabs.SetActive(false);
+        ring.CurrentActionIcon.gameObject.SetActive(false);
+        ring.gameObject.SetActive(false);
+    }
+
+    /// <summary>GameHall's feedback button: it opens the manager's report window (Report.SendReportInHall presets it).</summary>
+    static void HallFeedback(GameObject hall)
+    {
+        HNGameManager manager = UnityEngine.Object.FindObjectOfType<HNGameManager>();
+        Child(hall, "CreateOrJoinRoom/FeedbackButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+    }
+
+    /// <summary>A match on a map of the map table: its manager and team chat, the ground, the lights, the loading
+    /// overlay and the ping.</summary>
+    static void Match()
+    {
+        Camera();
+        Root("Match", typeof(GameManager), typeof(ChatSystem));
+        BoxCollider ground = Root("Ground", typeof(BoxCollider)).GetComponent<BoxCollider>();
+        ground.center = new Vector3(0, -0.5f, 0);
+        ground.size = new Vector3(100, 1, 100);
+        Root("LightControl", typeof(LightControl)).GetComponent<LightControl>().ObjectToController = new[] { Root("Lights") };
+        GameObject canvas = Canvas();
+        Child(canvas, "Loading", typeof(Loading)).GetComponent<Loading>().AnimTime = 2;
+        PingDisplay ping = Child(canvas, "Ping", typeof(Text), typeof(PingDisplay)).GetComponent<PingDisplay>();
+        ping.Signal = ping.GetComponent<Text>();
+        Child(canvas, "LogText", typeof(Text)).SetActive(false);
     }
 
     /// <summary>The manager's award window (HNGameManager.ShowAward), hidden until an award.</summary>
@@ -384,6 +467,126 @@ static class Scenes
     {
         go.SetActive(false);
         return go;
+    }
+
+    /// <summary>GameHall's claw machine button (CreateOrJoinRoom.EnterWawaji).</summary>
+    static void ClawEntry(GameObject hall)
+    {
+        Child(hall, "CreateOrJoinRoom/WawajiButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(hall.GetComponentInChildren<CreateOrJoinRoom>().EnterWawaji);
+    }
+
+    /// <summary>The claw hall (HallUIHandler): its sub-windows (closed), the category tabs beside the notice button, the
+    /// contact panel's button, the activity banner (AnimEnd), the scrolling notice (RollText_wawaji) and the area
+    /// picker's three columns (AreaSelectControl, each a Content of one Text row in a vertical layout).</summary>
+    static void ClawHall()
+    {
+        GameObject canvas = Canvas();
+        HallUIHandler hall = UI(canvas, "HallUIHandler", typeof(HallUIHandler)).GetComponent<HallUIHandler>();
+        hall.SubWindow = UI(canvas, "SubWindow");
+        hall.TipsButton = UI(canvas, "Top/TipsButton", typeof(Button));
+        hall.TipsButton.GetComponent<Button>().onClick.AddListener(hall.ShowNotices);
+        string[] tabs = { "All", "Hot", "New", "Sale" };
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            int type = i;
+            UI(canvas, "Top/Background/" + tabs[i], typeof(Button)).GetComponent<Button>().onClick.AddListener(() => hall.GetRoomsInfo(type));
+        }
+        foreach (string window in new[] { "Set", "Set/AddresWindows/NewAddres", "Qiandao", "Tips", "Tips/Messages", "MyDolly", "DollySend", "Contact us" })
+            UI(hall.SubWindow, window).SetActive(false);
+        UI(hall.SubWindow, "Qiandao/Button", typeof(Button)).GetComponent<Button>().onClick.AddListener(hall.SignIn);
+        foreach (string window in new[] { "BackPack", "Rank" })
+            UI(canvas, window).SetActive(false);
+        UI(canvas, "Top/ContactButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
+        {
+            hall.SubWindow.transform.Find("Contact us").gameObject.SetActive(true);
+            hall.GetContactInfos();
+        });
+        hall.AdTransform = UI(canvas, "Activity/AdTransform", typeof(AnimEnd)).transform;
+        RollText_wawaji notice = UI(hall.gameObject, "Notice", typeof(Text), typeof(RollText_wawaji)).GetComponent<RollText_wawaji>();
+        notice.start = UI(hall.gameObject, "NoticeStart").transform;
+        notice.end = UI(hall.gameObject, "NoticeEnd").transform;
+        notice.start.localPosition = new Vector3(-300, 0, 0);
+        notice.end.localPosition = new Vector3(300, 0, 0);
+        notice.speed = -100;
+        hall.CurrentGameobj = UI(canvas, "AreaSelect");
+        UI(hall.CurrentGameobj, "AddressSelectWindow/Select/HighlightTarget");
+        string[] columns = { "State", "City", "Country" };
+        for (int i = 0; i < columns.Length; i++)
+        {
+            UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i], typeof(AreaSelectControl)).GetComponent<AreaSelectControl>()._itemType = (AreaSelectControl.ItemType)i;
+            UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i] + "/Content", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>().childAlignment = TextAnchor.MiddleCenter;
+            UI(hall.CurrentGameobj, "AddressSelectWindow/Select/" + columns[i] + "/Content/Item", typeof(Text)).GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
+        }
+        hall.CurrentGameobj.transform.Find("AddressSelectWindow").gameObject.SetActive(false);
+    }
+
+    /// <summary>The claw hall's shop (Store_Wawaji, hidden until the hall's coin or diamond count opens it on its tab):
+    /// the claw coins tab, whose offers are paid with diamonds (ExChangeWawabi, with its confirm, too-few and done
+    /// windows) or with money, and the diamonds tab; the platform's billing (EventHandle).</summary>
+    internal static void ClawShop(GameObject canvas)
+    {
+        Root("EventHandle", typeof(EventHandle));
+        GameObject window = Hidden(UI(canvas, "Window/StoreWindow"));
+        Store_Wawaji store = window.AddComponent<Store_Wawaji>();
+        store.m_Canvas = canvas;
+        store.StoreToggles = Tabs(window, "Tabs", "WawabiView", "DiamondView");
+        store.StoreViews = Array.ConvertAll(store.StoreToggles, t => UI(window, t.name));
+        store.isInit = new bool[2];
+        store.WawabiView = store.StoreViews[0];
+        foreach (Toggle t in store.StoreToggles)
+            t.onValueChanged.AddListener(store.ToggleValueChange);
+        OnClick(canvas, "HallUIHandler/Window/Glod", () => { window.SetActive(true); store.ShowWinForWawabi(); });
+        OnClick(canvas, "HallUIHandler/Window/Stone", () => { window.SetActive(true); store.ShowWinForDiamond(); });
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+
+        ExChangeWawabi exchange = store.WawabiView.AddComponent<ExChangeWawabi>();
+        exchange.Content = UI(store.WawabiView, "Content");
+        string[][] offers = { new[] { "WeekCard", "0", "6", "60" }, new[] { "No5", "6", "30", "300" } }; // type, coins, diamonds
+        foreach (string[] offer in offers)
+        {
+            int type = int.Parse(offer[1]);
+            UI(exchange.Content, offer[0] + "/Back/Title", typeof(Text)).GetComponent<Text>().text = offer[2];
+            OnClick(exchange.Content, offer[0] + "/Back/Button", () => { exchange.ExChangeWawabiForDiam(type); exchange.SureExchangeWindow(); });
+            UI(exchange.Content, offer[0] + "/Back/Button/DiamondCount", typeof(Text)).GetComponent<Text>().text = offer[3];
+        }
+        OnClick(exchange.Content, "No1/Back/Button", () => store.buyWawabiProduct(1));
+        exchange.SureExChangeWindow = Hidden(UI(store.WawabiView, "SureExChangeWindow"));
+        OnClick(exchange.SureExChangeWindow, "MakeSure", exchange.EXChangeWawabiForDiam);
+        OnClick(exchange.SureExChangeWindow, "Close", exchange.CloseSureWindow);
+        exchange.NotEnoughDiamWindow = Hidden(UI(store.WawabiView, "NotEnoughDiamWindow"));
+        exchange.OverEXChangeWindow = Hidden(UI(store.WawabiView, "OverEXChangeWindow"));
+    }
+
+    /// <summary>The claw machine's room (WaWaCoinAndControl): the remote control beside the camera and the pay area
+    /// (its coin button pays, as do the result window's), the side list (same-model machines, recent winners,
+    /// description) three levels under its scroll view, the players, the countdown ("Tips"), the chat label, the
+    /// catch and result windows (hidden) and the way back to the hall.</summary>
+    internal static void ClawRoom()
+    {
+        GameObject canvas = Canvas();
+        WaWaCoinAndControl room = UI(canvas, "WaWaCoinAndControl", typeof(WaWaCoinAndControl)).GetComponent<WaWaCoinAndControl>();
+        room.ControllerPanel = UI(canvas, "Room/ControllerPanel");
+        Button coin = UI(canvas, "Room/Star/Coin", typeof(Image), typeof(Button)).GetComponent<Button>();
+        coin.image = coin.GetComponent<Image>();
+        coin.onClick.AddListener(room.PayCoin);
+        room.SameList = UI(canvas, "Side/Viewport/Content/SameList");
+        room.PlayUser = UI(canvas, "Room/PlayUser");
+        room.LastPlayers = UI(canvas, "Room/LastPlayers");
+        room.TalkLabel = UI(canvas, "Room/Talk/Label", typeof(Text)).GetComponent<Text>();
+        room.HoldGetResult = Hidden(UI(canvas, "Room/HoldGetResult"));
+        room.ResultTransform = Hidden(UI(canvas, "Room/Result")).transform;
+        OnClick(canvas, "Room/Result/Win/Effect/back_box/Continueto", room.PayCoin);
+        OnClick(canvas, "Room/Result/Lose/back_box/Continueto", room.PayCoin);
+        UI(canvas, "Room/Tips", typeof(Text));
+        OnClick(canvas, "Room/Back", room.LeaveRoom);
+    }
+
+    /// <summary>A UI object (with a RectTransform, as the objects under a canvas have) at the path under the parent.</summary>
+    static GameObject UI(GameObject parent, string path, params Type[] components)
+    {
+        List<Type> types = new List<Type>(components);
+        types.Insert(0, typeof(RectTransform));
+        return Child(parent, path, types.ToArray());
     }
 
     /// <summary>A new object at the path under the parent (the path's missing parents are made too).</summary>

@@ -1,7 +1,7 @@
 /*
  * The lobby's create/join room screen in GameHall: one instance (GetInstance) that other windows reach
  * for its buttons, the user's texts, the shop's red point, the previewed model and effect, and the shared
- * confirmation window.
+ * confirmation window; its buttons start a match: the public match and the single game against the AI.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -108,6 +108,25 @@ public class CreateOrJoinRoom : MonoBehaviour
         shown.name = path;
     }
 
+    /// <summary>
+    /// 自由匹配: a room of the public match
+    /// </summary>
+    public void OnJoinPublic_MJ()
+    {
+        HNGameManager.GetInstance.SetLoading(true);
+        HNGameManager.GetInstance.playAgain = false;
+        HNGameManager.GetInstance.JoinPublic_MJ(0);
+    }
+
+    /// <summary>
+    /// 人机模式: a single game on a map of the map table
+    /// </summary>
+    public void CreateSingleGame()
+    {
+        HNGameManager.m_iLocalChairID = 0;
+        HNGameManager.GetInstance.LoadGameScene(GameSingleMultiType.SingleGame, Random.Range(0, HNGameManager.listItem.Count));
+    }
+
     public void PlaySound(int index)
     {
         if (AudioManager.GetInstance != null)
@@ -115,4 +134,41 @@ public class CreateOrJoinRoom : MonoBehaviour
             AudioManager.GetInstance.PlaySound(index);
         }
     }
+
+    #region 娃娃机
+
+    /// <summary>
+    /// 进入娃娃机大厅: the first entry makes the persistent "MqttSingleton" object (MqttSingleton, Hall, the machine
+    /// room's Game and the command pump GameController, and the music's AudioSource); it connects to the gate of
+    /// Resources/ServerSettings, then Hall loads scene "Hall".
+    /// </summary>
+    public void EnterWawaji()
+    {
+        StartCoroutine(EnterWawajiHall());
+    }
+
+    private System.Collections.IEnumerator EnterWawajiHall()
+    {
+        if (MQTTNS.MqttSingleton.Instance() == null)
+        {
+            GameObject mqtt = new GameObject("MqttSingleton", typeof(AudioSource), typeof(MQTTNS.MqttSingleton), typeof(Hall), typeof(Game), typeof(GameController));
+            mqtt.GetComponent<MQTTNS.MqttSingleton>().BGSound = mqtt.GetComponent<AudioSource>();
+            mqtt.GetComponent<Game>().AudioEffect = new AudioClip[3]; // its lose, ten-second and win sounds (no art here)
+            yield return null; // Hall's Start registers the gate's pushes before the connection
+        }
+        MQTTNS.MqttSingleton.Instance().GetComponent<AudioSource>().enabled = true;
+        System.Collections.Generic.Dictionary<string, string> kSettings = new System.Collections.Generic.Dictionary<string, string>();
+        foreach (string line in Resources.Load<TextAsset>("ServerSettings").text.Split('\n'))
+        {
+            string[] kv = line.Split('=');
+            if (kv.Length == 2)
+                kSettings[kv[0].Trim()] = kv[1].Trim();
+        }
+        if (MQTTNS.MqttSingleton.Instance().ConnectServer(kSettings["WawajiAddress"], int.Parse(kSettings["WawajiPort"])))
+        {
+            MQTTNS.MqttSingleton.Instance().GetComponent<Hall>().LoadHall();
+        }
+    }
+
+    #endregion
 }

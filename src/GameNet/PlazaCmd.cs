@@ -30,6 +30,12 @@ namespace GameNet
 		public const int SUB_GP_RECEIVE_TASK_AWARD = 50; //领取任务或活跃度宝箱奖励 CMD_GP_UserAward (UserAwardId.Task, row of listTask), answer CMD_GP_ReceiveTaskAward
 		public const int SUB_GP_MODIFY_HEAD_PIC = 51; //更换头像 CMD_GP_ModifyHeadPic, answered with the user's head now
 
+		//娃娃币 (60-69)
+		public const int SUB_GP_EXCHANGE_WAWABI = 60; //钻石兑换娃娃币 CMD_GP_ExchangeWaWaBi, answer CMD_GP_ExchangeWaWaBiFinalResult
+
+		//举报
+		public const int SUB_GP_UPLOAD_REPORT = 70; //举报 CMD_GP_UploadReport, no answer
+
 		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 

@@ -53,6 +53,19 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_USER_AWARD, kNetInfo);
 		}
 
+		/// <summary>
+		/// 举报 a player (0: none) or send feedback; the text goes as GBK
+		/// </summary>
+		public void uploadReport(string strContent, uint dwBeingReportedUserID, byte cbReportType)
+		{
+			CMD_GP_UploadReport kNetInfo = new CMD_GP_UploadReport();
+			kNetInfo.dwReporterUserID = GlobalUserInfo.getUserID();
+			kNetInfo.dwBeingReportedUserID = dwBeingReportedUserID;
+			kNetInfo.cbReportType = cbReportType;
+			kNetInfo.szReportContent = GlobalUserInfo.Utf8ToGB(strContent, 256);
+			sendUserService(PlazaCmd.SUB_GP_UPLOAD_REPORT, kNetInfo);
+		}
+
 		//------------------------------- 排行榜和邮箱 -----------------------------------//
 
 		/// <summary>
@@ -150,7 +163,7 @@ namespace GameNet
 		}
 
 		/// <summary>
-		/// 收藏查询: the owned items of one kind (Store.StoreGoodsType)
+		/// 收藏查询: the owned items of one kind (Store.StoreGoodsType; 1: the actions)
 		/// </summary>
 		public void QueryUserStoreItem(byte cbQueryStoreItemType)
 		{
@@ -238,6 +251,18 @@ namespace GameNet
 		}
 
 		/// <summary>
+		/// 兑换娃娃币: gold and diamonds for the claw machine's coins (the server's rate)
+		/// </summary>
+		public void requestExchangeWaWaBi(int gold, uint diamond)
+		{
+			CMD_GP_ExchangeWaWaBi kNetInfo = new CMD_GP_ExchangeWaWaBi();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.dwGold = (uint)gold;
+			kNetInfo.dwDiamond = diamond;
+			sendUserService(PlazaCmd.SUB_GP_EXCHANGE_WAWABI, kNetInfo);
+		}
+
+		/// <summary>
 		/// The owned-item words of a shop kind (Store.StoreGoodsType), null for the others
 		/// </summary>
 		private static uint[] getStoreItemIndexs(tagGlobalUserData userdata, int type)
@@ -251,6 +276,24 @@ namespace GameNet
 				case Store.StoreGoodsType.Ghost: return userdata.dwGhostIndexs;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// 动作的查询类型 (ActionMenu's QueryUserStoreItem)
+		/// </summary>
+		private const byte QUERY_ACTION_ITEM = 1;
+
+		/// <summary>
+		/// 动作: the owned actions arrive; the open action ring builds its slices
+		/// </summary>
+		private static void onActionIndexs(tagGlobalUserData userdata, uint[] dwItemIndexs)
+		{
+			Array.Copy(dwItemIndexs, userdata.dwActionIndexs, Math.Min(userdata.dwActionIndexs.Length, dwItemIndexs.Length));
+			userdata.bIsGetActionIndexs = true;
+			if (ActionMenu.GetInstance != null && ActionMenu.GetInstance.isActiveAndEnabled)
+			{
+				ActionMenu.GetInstance.InitAction();
+			}
 		}
 
 		private static void setStoreItemOwned(tagGlobalUserData userdata, int type, long index)
@@ -308,6 +351,11 @@ namespace GameNet
 							}
 							if (Head.GetInstance != null)
 								Head.GetInstance.ResetHeadImg();
+							return;
+						}
+						if (kNetInfo.cbQueryStoreItemType == QUERY_ACTION_ITEM)
+						{
+							onActionIndexs(userdata, kNetInfo.dwItemIndexs);
 							return;
 						}
 						uint[] items = getStoreItemIndexs(userdata, kNetInfo.cbQueryStoreItemType);
@@ -474,6 +522,20 @@ namespace GameNet
 						GlobalUserInfo.GetInstance().GetGlobalUserData().wHeadPicIdx = kNetInfo.wHeadPicIdx;
 						if (CreateOrJoinRoom.GetInstance != null)
 							CreateOrJoinRoom.GetInstance.UpdateInfo();
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_EXCHANGE_WAWABI:
+				{
+					CMD_GP_ExchangeWaWaBiFinalResult kNetInfo = (CMD_GP_ExchangeWaWaBiFinalResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ExchangeWaWaBiFinalResult));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.cbSuccess != 0)
+						{
+							GlobalUserInfo.GetInstance().GetGlobalUserData().lUserInsure = kNetInfo.dwDiamond;
+							// the claw hall logs into its lobby again for the new coins
+							Gloabl.isExForRmb = true;
+						}
 					});
 					return true;
 				}

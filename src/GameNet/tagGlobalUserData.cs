@@ -56,6 +56,13 @@ namespace GameNet
 		public UInt32 dwReceiveLimitLevelUp;
 		public systemtime ActivityEndTime; //限时升级活动结束时间
 
+		// the lobby's scrolling notice (RollText), empty when there is none
+		public string szPublicNotice = ""; //公告
+
+		//动作 (ActionMenu): the owned actions (按位, bit k of word k/32 is action k), whether they were queried
+		public bool bIsGetActionIndexs;
+		public uint[] dwActionIndexs = new uint[8];
+
 		//头像和每日任务 (the avatar picker and the daily tasks)
 		public bool[] IsGetUserHideModel = new bool[16]; //每张地图的隐藏模型是否已查询
 		public Int64[] LHideModelIndexs = new Int64[16]; //每张地图拥有的隐藏模型 (按位)

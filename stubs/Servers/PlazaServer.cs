@@ -24,6 +24,9 @@ namespace Servers
         readonly List<TcpListener> m_Listeners = new List<TcpListener>();
         readonly Dictionary<uint, Stream> m_LobbyUsers = new Dictionary<uint, Stream>();
 
+        /// <summary>A user has logged on over the plaza link (the claw gate binds that game's connections to the user).</summary>
+        public event Action<Socket, uint> LoggedOn;
+
         public PlazaServer(ServerData data)
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
@@ -165,6 +168,8 @@ namespace Servers
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
             }
+            else if (sub == PlazaCmd.SUB_GP_UPLOAD_REPORT)
+                UploadReport(data);
             else if (sub >= PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM && sub <= PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD)
                 StoreService(stream, sub, data);
             else if (sub == PlazaCmd.SUB_GP_USER_AWARD)
@@ -196,6 +201,8 @@ namespace Servers
                 RankAndMail(stream, sub, data);
             else if (sub >= 50 && sub <= 59)
                 TaskService(stream, sub, data); // DailyTaskServer.cs
+            else if (sub == PlazaCmd.SUB_GP_EXCHANGE_WAWABI)
+                ExchangeWaWaBi(stream, data);
             return true;
         }
 
@@ -247,6 +254,7 @@ namespace Servers
             kNetInfo.lCardPack = user.CardPack;
             FillRankBoardValues(ref kNetInfo, user.UserID);
             StoreLogon(user, ref kNetInfo);
+            LoggedOn?.Invoke(((NetworkStream)stream).Socket, user.UserID);
             Send(stream, PlazaCmd.MDM_GP_LOGON, PlazaCmd.SUB_GP_LOGON_SUCCESS, StructConverterByteArray.StructToBytes(kNetInfo));
         }
 

@@ -52,7 +52,7 @@ namespace Servers
 
         public class StoreUser
         {
-            public Dictionary<byte, List<int>> Owned = new Dictionary<byte, List<int>>(); // by Store.StoreGoodsType: the items' Index
+            public Dictionary<byte, List<int>> Owned = new Dictionary<byte, List<int>>(); // by Store.StoreGoodsType (1: the actions of ActionMenu's query): the items' Index
             public Dictionary<byte, ushort> Selected = new Dictionary<byte, ushort>(); // by Store.StoreGoodsType
             public long Amount; // recharged, in yuan
             public Dictionary<byte, uint> Received = new Dictionary<byte, uint>(); // by UserAwardId: bit i for row i
@@ -66,6 +66,8 @@ namespace Servers
 
         /// <summary>The friends each user likes now (a like can be taken back).</summary>
         public Dictionary<uint, List<uint>> Likes = new Dictionary<uint, List<uint>>();
+        /// <summary>The claw machine's gate: its hall and machines, and each user's claw account (ClawHall.cs).</summary>
+        public ClawData Claw = new ClawData();
 
         // The head choice and the daily tasks (issue 12), by user ID.
         /// <summary>Each user's tasks of the day (rows of the game's TaskList); an entry without a Day is today's.</summary>

@@ -74,12 +74,13 @@ namespace UnityEngine
             ProcessSceneLoad();
         }
 
-        /// <summary>One frame: scene load, Start, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
+        /// <summary>One frame: scene load, Start, physics, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Tick(float deltaTime)
         {
             Time.Advance(deltaTime);
             ProcessSceneLoad();
             RunStarts();
+            Physics.Step(deltaTime);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.isActiveAndEnabled)
                     Send(mb, "Update");
@@ -163,6 +164,11 @@ namespace UnityEngine
         {
             if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type))
                 return false;
+            return IsEngineType(type);
+        }
+
+        static bool IsEngineType(Type type)
+        {
             string asm = type.Assembly.GetName().Name;
             return asm == "UnityEngine" || asm == "Plugins";
         }
@@ -332,6 +338,12 @@ namespace UnityEngine
         internal static void QueueDestroy(Object obj, float delay)
         {
             s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+        }
+
+        /// <summary>Whether the object is to be destroyed at the end of this frame.</summary>
+        internal static bool IsDestroyQueued(Object obj)
+        {
+            return s_DestroyQueue.Exists(d => ReferenceEquals(d.Key, obj) && d.Value <= Time.time);
         }
 
         static void RunDestroys()
@@ -515,7 +527,7 @@ namespace UnityEngine
                 }
                 return null;
             }
-            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
+            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && IsEngineType(type))
                 return Resources.Blank(type, name);
             if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(type);

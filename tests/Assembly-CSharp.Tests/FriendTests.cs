@@ -100,7 +100,7 @@ namespace Tests
                 return true;
             };
             new GameObject("Loom", typeof(Loom));
-            new GameObject("GameManager", typeof(HNGameManager));
+            new GameObject("GameManager", typeof(HNGameManager)).GetComponent<HNGameManager>().ReadJsonFile();
             LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
             login.AccountInput.text = "100001";
             login.PasswordInput.text = "123456";
@@ -306,7 +306,11 @@ namespace Tests
 
             m_Peer.Send(PlazaCmd.SUB_GL_HANDLE_FRIEND_PLAY_TOGETHER, Bytes(w => { w.Write(1u); w.Write(2u); w.Write((byte)1); }));
             RunUntil(() => Shown(m_Friend.FriendWindow, "Text").Contains("<color=red>消息:</color> 玩家 小兔子 同意了约战"));
-            RunUntil(() => Log() == "无法连接房间服务器"); // the match's room server is not here yet
+            // The inviter's room, from the room server, goes to the friend (sub 245); then the inviter's match loads.
+            RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "GameHall");
+            byte[] start = m_Peer.Receive(PlazaCmd.SUB_GL_START_FRIEND_PLAY_TOGETHER);
+            Assert.Equal(1u, BitConverter.ToUInt32(start, 0));
+            Assert.Equal(2u, BitConverter.ToUInt32(start, 4));
         }
     }
 }

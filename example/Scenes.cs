@@ -417,16 +417,50 @@ static class Scenes
         }
     }
 
-    /// <summary>GameHall's help window (its money page's ad button), settings (SetupWindows: the music and effect
-    /// volumes of the AudioManager) and share window (Share), each opened by a lobby button.</summary>
+    /// <summary>GameHall's help window (HelpSystem: the help pages of each category with their arrows and dots, the
+    /// match shortcuts on the lobby's tips window; the money page's ad button), the first guide (Guidance), settings
+    /// (SetupWindows: the music and effect volumes of the AudioManager) and share window (Share), each opened by a
+    /// lobby button.</summary>
     internal static void HelpAndSettings(GameObject hall)
     {
+        CreateOrJoinRoom lobby = hall.transform.Find("CreateOrJoinRoom").GetComponent<CreateOrJoinRoom>();
+        lobby.UserDefineTipsWindow = Hidden(Child(hall, "UserDefineTipsWindow"));
+        Child(lobby.UserDefineTipsWindow, "Text", typeof(Text));
+        Child(lobby.UserDefineTipsWindow, "MakeSure", typeof(Button));
+        OnClick(lobby.UserDefineTipsWindow, "CloseButton", () => lobby.UserDefineTipsWindow.SetActive(false));
         GameObject help = Hidden(Child(hall, "CreateOrJoinRoom/HelpWindow", typeof(RectTransform)));
         LittleFunction little = help.AddComponent<LittleFunction>();
         OnClick(hall, "CreateOrJoinRoom/HelpButton", little.ToggleActive);
         OnClick(help, "CloseButton", little.ToggleActive);
         OnClick(help, "FAQButton", little.openHelp);
+        Child(hall, "CreateOrJoinRoom/HaoYouKuaiBao", typeof(Button), typeof(HaoYouKuaiBao)); // shown for child channel 1000 only
         OnClick(help, "Money/Scroll View/Viewport/Content/Unit6", () => AdvertisementManager.Instance.ShowRewardAdvertisement(0));
+        HelpSystem system = help.AddComponent<HelpSystem>();
+        system.HelpContent = Hidden(Child(help, "HelpContent", typeof(RectTransform)));
+        Child(system.HelpContent, "Content_Unit/Image", typeof(Image));
+        for (int i = 0; i < 5; i++)
+            Child(system.HelpContent, "Content_Unit/Circles/" + i, typeof(Image));
+        OnClick(system.HelpContent, "Content_Unit/LeftBtn", system.OnClickLeftButton);
+        OnClick(system.HelpContent, "Content_Unit/RightBtn", system.OnClickRightButton);
+        OnClick(help, "Tabs/Group", system.GoToGroupOperation);
+        OnClick(help, "Tabs/Game", system.GoToGameOperation);
+        OnClick(help, "Tabs/Egg", system.GoToEggOperation);
+        OnClick(help, "Tabs/MVP", system.GoToMVPOperation);
+        OnClick(help, "Tabs/Skill", system.GoToSkillOperation);
+        OnClick(help, "Tabs/Ball", system.GoToBallOperation);
+        OnClick(help, "FreeMatch", system.GoToFreeMatch);
+        OnClick(help, "SingleMatch", system.GoToSingleMatch);
+
+        Guidance guide = Hidden(Child(hall, "Guidance", typeof(RectTransform))).AddComponent<Guidance>();
+        OnClick(hall, "CreateOrJoinRoom/GuidanceButton", () => guide.gameObject.SetActive(true));
+        guide.GuidanceImageCount = 4;
+        guide.GuidanceImage = Child(guide.gameObject, "Image", typeof(Image)).GetComponent<Image>();
+        guide.Left = Child(guide.gameObject, "Left", typeof(Button));
+        guide.Left.GetComponent<Button>().onClick.AddListener(() => guide.changeGuidanceImage(0));
+        guide.Right = Child(guide.gameObject, "Right", typeof(Button));
+        guide.Right.GetComponent<Button>().onClick.AddListener(() => guide.changeGuidanceImage(1));
+        guide.TipWindows = Hidden(Child(guide.gameObject, "TipWindows"));
+        OnClick(guide.TipWindows, "MakeSure", guide.LoadGuidanceScene);
 
         SetupWindows setup = Hidden(Child(hall, "SetupWindows", typeof(RectTransform))).AddComponent<SetupWindows>();
         OnClick(hall, "CreateOrJoinRoom/SetupButton", () => setup.gameObject.SetActive(true));

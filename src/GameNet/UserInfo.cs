@@ -506,6 +506,7 @@ namespace GameNet
 						userdata.dwRankBoardValues[(int)MatchScore.RankBoardType.Exp] = (uint)kNetInfo.lUserExp;
 						userdata.cbCurLevel = kNetInfo.cbLevel;
 						userdata.cbCompleteDegree = kNetInfo.cbUserDegree;
+						userdata.dwCompleteTask |= 1u << kNetInfo.cbTaskIndex; // a box's too
 						userdata.dwReceiveTask |= 1u << kNetInfo.cbTaskIndex;
 						if (MovableWindow.GetInstance() != null)
 							MovableWindow.GetInstance().RefreshActivityAwardReceivedUIs();

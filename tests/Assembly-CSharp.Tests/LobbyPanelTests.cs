@@ -139,8 +139,8 @@ namespace Tests
             Assert.Equal(450u, UserInfo.getInstance().getExp());
             Assert.Equal(1300, m_User.Score);
 
-            // taken again, or a task not finished (the ads): refused, nothing given
-            foreach (int task in new[] { 1, 2 })
+            // taken again, a task not finished (the ads) or a box not reached (degree 30): refused, nothing given
+            foreach (int task in new[] { 1, 2, 14 })
             {
                 Text log = Log();
                 UserInfo.getInstance().ReceiveTaskAward(UserAwardId.Task, (byte)task);

@@ -37,6 +37,9 @@ static class Scenes
                 Friends(hall);
                 LobbyChat(hall);
                 EggAndCollection(hall);
+                PlayerPanel(hall);
+                DailyTasks(hall);
+                HelpAndSettings(hall);
                 HallFeedback(hall);
                 ClawEntry(hall);
                 return true;
@@ -459,6 +462,106 @@ static class Scenes
         exchange.Prefab = Hidden(Child(puzzle, "PuzzleItem", typeof(RectTransform)));
         OnClick(hall, "CreateOrJoinRoom/PuzzleButton", () => puzzle.SetActive(true));
         OnClick(puzzle, "CloseButton", () => puzzle.SetActive(false));
+    }
+
+    /// <summary>GameHall's player panel (UserInfoWin and Head: the user's values, the head and the grid of heads to choose
+    /// from), opened by the lobby's head button and closed by its own.</summary>
+    internal static void PlayerPanel(GameObject hall)
+    {
+        CreateOrJoinRoom lobby = hall.transform.Find("CreateOrJoinRoom").GetComponent<CreateOrJoinRoom>();
+        lobby.HeadImage = Child(hall, "CreateOrJoinRoom/UserInfoButton", typeof(Button), typeof(Image)).GetComponent<Image>();
+        lobby.HeadFrame = Child(hall, "CreateOrJoinRoom/UserInfoButton/Frame", typeof(Image)).GetComponent<Image>();
+        GameObject panel = Hidden(Child(hall, "UserInfoWin", typeof(RectTransform)));
+        lobby.HeadImage.GetComponent<Button>().onClick.AddListener(() => panel.SetActive(true));
+        Head head = panel.AddComponent<Head>();
+        head.HeadPicContent = Child(panel, "HeadPicContent", typeof(RectTransform), typeof(ToggleGroup));
+        head.HeadPicPrefabs = Hidden(Child(panel, "HeadPicPrefab", typeof(RectTransform), typeof(Toggle)));
+        head.HeadPicPrefabs.GetComponent<Toggle>().group = head.HeadPicContent.GetComponent<ToggleGroup>();
+        OnClick(panel, "CloseButton", panel.AddComponent<UserInfoWin>().CloseWindow);
+    }
+
+    /// <summary>GameHall's activity window (MovableWindow: the daily tasks and the degree's boxes), opened by a lobby button.</summary>
+    internal static void DailyTasks(GameObject hall)
+    {
+        GameObject window = Hidden(Child(hall, "Window/MovableWindow", typeof(RectTransform)));
+        OnClick(hall, "CreateOrJoinRoom/TaskButton", () => window.SetActive(true));
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+        MovableWindow tasks = window.AddComponent<MovableWindow>();
+        tasks.MovableToggles = Array.ConvertAll(new[] { "Daily", "Sign", "LevelUp", "NewGift", "FirstRecharge" }, t => Child(window, "Toggles/" + t, typeof(Toggle)).GetComponent<Toggle>());
+        tasks.ActivitySlider = Child(window, "Tasks/ActivitySlider", typeof(Slider)).GetComponent<Slider>();
+        tasks.ActivitySlider.maxValue = 150;
+        tasks.ActivitySlider.onValueChanged.AddListener(tasks.OnSliderValueChange);
+        tasks.TaskContent = Child(window, "Tasks/Scroll View/Viewport/Content", typeof(RectTransform));
+        tasks.TaskObject = Hidden(Child(window, "Tasks/TaskObject", typeof(RectTransform)));
+        for (int i = 0; i < 5; i++)
+        {
+            int box = i;
+            OnClick(window, "Tasks/ProgressBarVar/" + (i + 1) * 30 + "Var/ActivityButton", () => tasks.ClickActivityButton(box));
+        }
+    }
+
+    /// <summary>GameHall's help window (HelpSystem: the help pages of each category with their arrows and dots, the
+    /// match shortcuts on the lobby's tips window; the money page's ad button), the first guide (Guidance), settings
+    /// (SetupWindows: the music and effect volumes of the AudioManager) and share window (Share), each opened by a
+    /// lobby button.</summary>
+    internal static void HelpAndSettings(GameObject hall)
+    {
+        CreateOrJoinRoom lobby = hall.transform.Find("CreateOrJoinRoom").GetComponent<CreateOrJoinRoom>();
+        lobby.UserDefineTipsWindow = Hidden(Child(hall, "UserDefineTipsWindow"));
+        Child(lobby.UserDefineTipsWindow, "Text", typeof(Text));
+        Child(lobby.UserDefineTipsWindow, "MakeSure", typeof(Button));
+        OnClick(lobby.UserDefineTipsWindow, "CloseButton", () => lobby.UserDefineTipsWindow.SetActive(false));
+        GameObject help = Hidden(Child(hall, "CreateOrJoinRoom/HelpWindow", typeof(RectTransform)));
+        LittleFunction little = help.AddComponent<LittleFunction>();
+        OnClick(hall, "CreateOrJoinRoom/HelpButton", little.ToggleActive);
+        OnClick(help, "CloseButton", little.ToggleActive);
+        OnClick(help, "FAQButton", little.openHelp);
+        Child(hall, "CreateOrJoinRoom/HaoYouKuaiBao", typeof(Button), typeof(HaoYouKuaiBao)); // shown for child channel 1000 only
+        OnClick(help, "Money/Scroll View/Viewport/Content/Unit6", () => AdvertisementManager.Instance.ShowRewardAdvertisement(0));
+        HelpSystem system = help.AddComponent<HelpSystem>();
+        system.HelpContent = Hidden(Child(help, "HelpContent", typeof(RectTransform)));
+        Child(system.HelpContent, "Content_Unit/Image", typeof(Image));
+        for (int i = 0; i < 5; i++)
+            Child(system.HelpContent, "Content_Unit/Circles/" + i, typeof(Image));
+        OnClick(system.HelpContent, "Content_Unit/LeftBtn", system.OnClickLeftButton);
+        OnClick(system.HelpContent, "Content_Unit/RightBtn", system.OnClickRightButton);
+        OnClick(help, "Tabs/Group", system.GoToGroupOperation);
+        OnClick(help, "Tabs/Game", system.GoToGameOperation);
+        OnClick(help, "Tabs/Egg", system.GoToEggOperation);
+        OnClick(help, "Tabs/MVP", system.GoToMVPOperation);
+        OnClick(help, "Tabs/Skill", system.GoToSkillOperation);
+        OnClick(help, "Tabs/Ball", system.GoToBallOperation);
+        OnClick(help, "FreeMatch", system.GoToFreeMatch);
+        OnClick(help, "SingleMatch", system.GoToSingleMatch);
+
+        Guidance guide = Hidden(Child(hall, "Guidance", typeof(RectTransform))).AddComponent<Guidance>();
+        OnClick(hall, "CreateOrJoinRoom/GuidanceButton", () => guide.gameObject.SetActive(true));
+        guide.GuidanceImageCount = 4;
+        guide.GuidanceImage = Child(guide.gameObject, "Image", typeof(Image)).GetComponent<Image>();
+        guide.Left = Child(guide.gameObject, "Left", typeof(Button));
+        guide.Left.GetComponent<Button>().onClick.AddListener(() => guide.changeGuidanceImage(0));
+        guide.Right = Child(guide.gameObject, "Right", typeof(Button));
+        guide.Right.GetComponent<Button>().onClick.AddListener(() => guide.changeGuidanceImage(1));
+        guide.TipWindows = Hidden(Child(guide.gameObject, "TipWindows"));
+        OnClick(guide.TipWindows, "MakeSure", guide.LoadGuidanceScene);
+
+        SetupWindows setup = Hidden(Child(hall, "SetupWindows", typeof(RectTransform))).AddComponent<SetupWindows>();
+        OnClick(hall, "CreateOrJoinRoom/SetupButton", () => setup.gameObject.SetActive(true));
+        OnClick(setup.gameObject, "CloseButton", () => setup.gameObject.SetActive(false));
+        setup.backGroundSlider = Child(setup.gameObject, "Music", typeof(Slider)).GetComponent<Slider>();
+        setup.backGroundSlider.onValueChanged.AddListener(v => AudioManager.GetInstance.ChangeBackGroundVolume(v));
+        setup.soundEffectSlider = Child(setup.gameObject, "Effect", typeof(Slider)).GetComponent<Slider>();
+        setup.soundEffectSlider.onValueChanged.AddListener(v => AudioManager.GetInstance.ChangeSoundEffectVolume(v));
+
+        GameObject window = Hidden(Child(hall, "ShareWindow", typeof(RectTransform)));
+        Share share = window.AddComponent<Share>();
+        OnClick(hall, "CreateOrJoinRoom/ShareButton", () => window.SetActive(true));
+        OnClick(window, "CloseButton", () => window.SetActive(false));
+        share.HallCanvas = hall.GetComponent<Canvas>();
+        share.Panel = Child(window, "Panel", typeof(RectTransform));
+        share.Panel.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 400);
+        OnClick(window, "Buttons/WXBtnBackGround", () => share.ShareGame(0));
+        OnClick(window, "Buttons/PYQBtnBackGround", () => share.ShareImage(1));
     }
 
     /// <summary>Two toggles of one group under the path, the first on.</summary>

@@ -31,6 +31,9 @@ namespace GameNet
 		public const int SUB_GP_FUSE = 31; //合成 CMD_GP_Fuse, answer CMD_GP_FuseResult
 		public const int SUB_GP_OPEN_PACK = 32; //扭蛋 CMD_GP_RequestOpenPack, answer CMD_GP_RequestOpenPackResult
 		public const int SUB_GP_EXCHANGE_BY_PUZZLE = 33; //拼图兑换 CMD_GP_ExchangScoreInfo (cbItemID: the row of CollectPuzzleList), answer CMD_GP_ExchangeByPuzzleResult
+		//头像和每日任务 (50-59)
+		public const int SUB_GP_RECEIVE_TASK_AWARD = 50; //领取任务或活跃度宝箱奖励 CMD_GP_UserAward (UserAwardId.Task, row of listTask), answer CMD_GP_ReceiveTaskAward
+		public const int SUB_GP_MODIFY_HEAD_PIC = 51; //更换头像 CMD_GP_ModifyHeadPic, answered with the user's head now
 
 		//娃娃币 (60-69)
 		public const int SUB_GP_EXCHANGE_WAWABI = 60; //钻石兑换娃娃币 CMD_GP_ExchangeWaWaBi, answer CMD_GP_ExchangeWaWaBiFinalResult

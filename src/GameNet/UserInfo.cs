@@ -25,10 +25,16 @@ namespace GameNet
 		}
 
 		/// <summary>
+		/// 上次的看广告请求 (a hall's view, 1, is counted by the ad's own code: its answer brings the date only)
+		/// </summary>
+		private byte m_cbJustSawAD = 0;
+
+		/// <summary>
 		/// 查询和更新看广告信息: 0 查询, 1 大厅看了广告, 2 转盘看了广告
 		/// </summary>
 		public void QueryOrUpdateSawADInfo(byte cbJustSawAD)
 		{
+			m_cbJustSawAD = cbJustSawAD;
 			CMD_GP_QueryOrUpdateSawADInfo kNetInfo = new CMD_GP_QueryOrUpdateSawADInfo();
 			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
 			kNetInfo.cbJustSawAD = cbJustSawAD;
@@ -268,6 +274,31 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_EXCHANGE_BY_PUZZLE, kNetInfo);
 		}
 
+		//------------------------------- 头像和每日任务 -----------------------------------//
+
+		/// <summary>
+		/// 领取每日任务或活跃度宝箱的奖励 (the row of listTask)
+		/// </summary>
+		public void ReceiveTaskAward(UserAwardId eAwardId, byte cbIndex)
+		{
+			CMD_GP_UserAward kNetInfo = new CMD_GP_UserAward();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.cbAwardId = (byte)eAwardId;
+			kNetInfo.nParam = cbIndex;
+			sendUserService(PlazaCmd.SUB_GP_RECEIVE_TASK_AWARD, kNetInfo);
+		}
+
+		/// <summary>
+		/// 更换头像
+		/// </summary>
+		public void ModifyHeadPic(ushort wHeadPicIdx)
+		{
+			CMD_GP_ModifyHeadPic kNetInfo = new CMD_GP_ModifyHeadPic();
+			kNetInfo.dwUserID = GlobalUserInfo.getUserID();
+			kNetInfo.wHeadPicIdx = wHeadPicIdx;
+			sendUserService(PlazaCmd.SUB_GP_MODIFY_HEAD_PIC, kNetInfo);
+		}
+
 		/// <summary>
 		/// 兑换娃娃币: gold and diamonds for the claw machine's coins (the server's rate)
 		/// </summary>
@@ -347,7 +378,8 @@ namespace GameNet
 					Loom.QueueOnMainThread(() =>
 					{
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
-						userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
+						if (m_cbJustSawAD != 1)
+							userdata.cbDailySawADCount = kNetInfo.cbDailySawADCount;
 						userdata.tLastSawADDate = kNetInfo.tLastSawADDate;
 					});
 					return true;
@@ -358,6 +390,18 @@ namespace GameNet
 					Loom.QueueOnMainThread(() =>
 					{
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						if (kNetInfo.cbQueryStoreItemType == 0)
+						{
+							// 头像: each map's hidden models, two words a map
+							for (int i = 0; i < userdata.LHideModelIndexs.Length; i++)
+							{
+								userdata.LHideModelIndexs[i] = (long)((ulong)kNetInfo.dwItemIndexs[2 * i + 1] << 32 | kNetInfo.dwItemIndexs[2 * i]);
+								userdata.IsGetUserHideModel[i] = true;
+							}
+							if (Head.GetInstance != null)
+								Head.GetInstance.ResetHeadImg();
+							return;
+						}
 						if (kNetInfo.cbQueryStoreItemType == QUERY_ACTION_ITEM)
 						{
 							onActionIndexs(userdata, kNetInfo.dwItemIndexs);
@@ -411,6 +455,14 @@ namespace GameNet
 						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
 						switch (kNetInfo.cbQueryType)
 						{
+							case 0:
+								userdata.dwCompleteTask = kNetInfo.dwCompleteResult;
+								userdata.dwReceiveTask = kNetInfo.dwReceiveResult;
+								userdata.cbCompleteDegree = kNetInfo.cbCompleteDegree;
+								// an open window shows them now, a closed one when it opens
+								if (MovableWindow.GetInstance() != null && MovableWindow.GetInstance().isActiveAndEnabled)
+									MovableWindow.GetInstance().Refresh();
+								break;
 							case 1:
 								userdata.dwReceiveLevelUp = kNetInfo.dwReceiveResult;
 								userdata.LevelUpQuerySuccess = true;
@@ -476,8 +528,50 @@ namespace GameNet
 							tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
 							userdata.lUserScore = kNetInfo.lUserScore;
 							userdata.lUserInsure = kNetInfo.lUserInsure;
+							if (CreateOrJoinRoom.GetInstance != null)
+								CreateOrJoinRoom.GetInstance.UpdateInfo();
+							// a task's award (the share's) changes the daily tasks
+							if (kNetInfo.cbAwardId == (byte)UserAwardId.Task)
+								QueryCompleteDegree(0);
 						}
 						GameSceneUIHandler.ShowLog(GlobalUserInfo.GBToUtf8(kNetInfo.szDescribeString), 3f);
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_RECEIVE_TASK_AWARD:
+				{
+					CMD_GP_ReceiveTaskAward kNetInfo = (CMD_GP_ReceiveTaskAward)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ReceiveTaskAward));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.lResultCode != 0)
+						{
+							GameSceneUIHandler.ShowLog("奖励领取失败", 3f);
+							return;
+						}
+						tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
+						userdata.lUserScore = kNetInfo.lUserScore;
+						userdata.lUserInsure = kNetInfo.lUserInsure;
+						userdata.lCardPack = kNetInfo.lUserCardPack;
+						userdata.dwRankBoardValues[(int)MatchScore.RankBoardType.Exp] = (uint)kNetInfo.lUserExp;
+						userdata.cbCurLevel = kNetInfo.cbLevel;
+						userdata.cbCompleteDegree = kNetInfo.cbUserDegree;
+						userdata.dwCompleteTask |= 1u << kNetInfo.cbTaskIndex; // a box's too
+						userdata.dwReceiveTask |= 1u << kNetInfo.cbTaskIndex;
+						if (MovableWindow.GetInstance() != null)
+							MovableWindow.GetInstance().RefreshActivityAwardReceivedUIs();
+						if (CreateOrJoinRoom.GetInstance != null)
+							CreateOrJoinRoom.GetInstance.UpdateInfo();
+					});
+					return true;
+				}
+				case PlazaCmd.SUB_GP_MODIFY_HEAD_PIC:
+				{
+					CMD_GP_ModifyHeadPic kNetInfo = (CMD_GP_ModifyHeadPic)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ModifyHeadPic));
+					Loom.QueueOnMainThread(() =>
+					{
+						GlobalUserInfo.GetInstance().GetGlobalUserData().wHeadPicIdx = kNetInfo.wHeadPicIdx;
+						if (CreateOrJoinRoom.GetInstance != null)
+							CreateOrJoinRoom.GetInstance.UpdateInfo();
 					});
 					return true;
 				}

@@ -67,5 +67,15 @@ namespace GameNet
 		//动作 (ActionMenu): the owned actions (按位, bit k of word k/32 is action k), whether they were queried
 		public bool bIsGetActionIndexs;
 		public uint[] dwActionIndexs = new uint[8];
+
+		//头像和每日任务 (the avatar picker and the daily tasks)
+		public UInt32 dwReceiveTask; //领取的任务和活跃度宝箱 (按位, as dwCompleteTask)
+		public Byte cbCompleteDegree; //活跃度
+		public UInt32 dwNumOfBecomeMvpToday; //今天成为MVP的次数
+		public UInt32 ClassicGame; //今天完成的经典模式局数
+		public UInt32 TeamWorkWin; //今天组队胜利的局数
+		public bool bTodayCheckedOfSignIn; //今天已签到
+		public UInt32 dwTodayKillCount { get { return dwRankBoardValues[(int)MatchScore.RankBoardType.DailyKill]; } }
+		public UInt32 dwTodaySuriviveTime { get { return dwRankBoardValues[(int)MatchScore.RankBoardType.DailySurviveTime]; } }
 	}
 }

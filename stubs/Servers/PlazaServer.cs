@@ -180,7 +180,8 @@ namespace Servers
                 lock (m_Data)
                 {
                     ServerData.User user = m_Data.Users.Find(u => u.UserID == kNetInfo.dwUserID);
-                    long gold = kNetInfo.cbAwardId == (byte)UserAwardId.Advertise && kNetInfo.nParam >= 0 && kNetInfo.nParam < m_Data.AdvertiseAwardGold.Count ? m_Data.AdvertiseAwardGold[kNetInfo.nParam] : -1;
+                    long gold = kNetInfo.cbAwardId == (byte)UserAwardId.Task ? ShareAward(user, kNetInfo.nParam) // DailyTaskServer.cs
+                        : kNetInfo.cbAwardId == (byte)UserAwardId.Advertise && kNetInfo.nParam >= 0 && kNetInfo.nParam < m_Data.AdvertiseAwardGold.Count ? m_Data.AdvertiseAwardGold[kNetInfo.nParam] : -1;
                     if (user == null || gold < 0)
                     {
                         kResult.lResultCode = 1;
@@ -200,6 +201,8 @@ namespace Servers
                 RankAndMail(stream, sub, data);
             else if (sub >= 30 && sub <= 39)
                 CollectService(stream, sub, data);
+            else if (sub >= 50 && sub <= 59)
+                TaskService(stream, sub, data); // DailyTaskServer.cs
             else if (sub == PlazaCmd.SUB_GP_EXCHANGE_WAWABI)
                 ExchangeWaWaBi(stream, data);
             return true;

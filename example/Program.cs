@@ -82,10 +82,11 @@ static class Program
                 case "call": Call(rest); break;
                 case "input": Input(rest); break;
                 case "touch": Touch(rest); break;
+                case "move": Move(rest); break;
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | wait SECONDS | show [PATH] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | move PATH X Y Z | wait SECONDS | show [PATH] | quit"); break;
             }
         }
         catch (Exception e)
@@ -173,6 +174,13 @@ static class Program
         UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), p[2]) });
     }
 
+    /// <summary>Puts the object at the path at X Y Z (the player's stick moves the local player; its triggers follow).</summary>
+    static void Move(string rest)
+    {
+        string[] p = rest.Split(' ');
+        Require(p[0]).transform.position = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
+    }
+
     /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>
     static void Call(string rest)
     {
@@ -193,7 +201,7 @@ static class Program
                 for (int i = 0; i < ps.Length; i++)
                 {
                     Type t = ps[i].ParameterType;
-                    values[i] = t.IsEnum ? Enum.Parse(t, args[i]) : Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+                    values[i] = t == typeof(GameObject) ? Require(args[i]) : t.IsEnum ? Enum.Parse(t, args[i]) : Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
                 }
                 object result = mi.Invoke(mb, values);
                 if (result is System.Collections.IEnumerator routine)

@@ -86,7 +86,27 @@ static class Scenes
         offer.SpecialFavorableButton.GetComponent<Button>().onClick.AddListener(() => offer.SpecialFavorableWindows.SetActive(true));
         Child(offer.SpecialFavorableWindows, "PayButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(offer.ClickPay);
         MatchUI(manager.GetComponent<HNGameManager>());
+        NewGuide(manager.GetComponent<HNGameManager>());
         return manager;
+    }
+
+    /// <summary>The tutorial (NewGuideMgr) on the manager: its yes/no box and its hall, room and egg message boxes, each in a
+    /// root that it moves; its in-room buttons are the play HUD's, where those that the hider's steps highlight (变身
+    /// ObjectSwitch, 锁定 LockButton, the throw) lead it on (ControlManager.OnGuideButton).</summary>
+    static void NewGuide(HNGameManager manager)
+    {
+        NewGuideMgr guide = manager.gameObject.AddComponent<NewGuideMgr>();
+        GameObject ui = Child(manager.gameObject, "NewGuide", typeof(RectTransform));
+        guide.m_MessageBoxYesNoInHall = Hidden(Child(ui, "MessageBoxYesNoInHall"));
+        guide.m_MessageBoxNothingInHall = Hidden(Child(ui, "HallBoxRoot/MessageBoxNothing"));
+        guide.m_MessageBoxNothingInRoom = Hidden(Child(ui, "RoomBoxRoot/MessageBoxNothing"));
+        guide.m_MessageBoxNothingInEgg = Hidden(Child(ui, "EggBoxRoot/MessageBoxNothing"));
+        guide.m_BtnObj = manager.gamePlayUI_HT;
+        ControlManager control = manager.gamePlayUI_HT.GetComponent<ControlManager>();
+        Child(manager.gamePlayUI_HT, "ObjectSwitch", typeof(Button));
+        Child(manager.gamePlayUI_HT, "LockButton", typeof(Button));
+        foreach (string name in new[] { "ObjectSwitch", "LockButton", "HiderThrowObjectButton" })
+            manager.gamePlayUI_HT.transform.Find(name).GetComponent<Button>().onClick.AddListener(() => control.OnGuideButton(name));
     }
 
     /// <summary>The match's play HUD (ControlManager: the throw; the report button) and the report window, on the manager.</summary>
@@ -146,6 +166,7 @@ static class Scenes
     {
         Camera();
         Root("Match", typeof(GameManager), typeof(ChatSystem));
+        NewGuideObjects();
         BoxCollider ground = Root("Ground", typeof(BoxCollider)).GetComponent<BoxCollider>();
         ground.center = new Vector3(0, -0.5f, 0);
         ground.size = new Vector3(100, 1, 100);
@@ -155,6 +176,27 @@ static class Scenes
         PingDisplay ping = Child(canvas, "Ping", typeof(Text), typeof(PingDisplay)).GetComponent<PingDisplay>();
         ping.Signal = ping.GetComponent<Text>();
         Child(canvas, "LogText", typeof(Text)).SetActive(false);
+    }
+
+    /// <summary>The tutorial's things in the match, hidden until its steps show them: the hider's and the seeker's target
+    /// circles (NewGuideTrigger on a trigger), the seeker's wrong pick (the easel of RandomFurnitureObjs) and the way
+    /// that the hider to pick comes.</summary>
+    static void NewGuideObjects()
+    {
+        GameObject objs = Root("NewGuideObjs");
+        string[] names = { "NewGuide_HideMoveTarget", "NewGuide_TaggerMoveTarget", "NewGuide_PickWrongPos", "NewGuide_AIMoveFrom", "NewGuide_PickRightPos" };
+        Vector3[] places = { new Vector3(10, 0, 10), new Vector3(-10, 0, 10), new Vector3(-12, 0, 14), new Vector3(-6, 0, 20), new Vector3(-2, 0, 20) };
+        for (int i = 0; i < names.Length; i++)
+        {
+            GameObject go = Hidden(Child(objs, names[i]));
+            go.transform.position = places[i];
+            if (i < 2)
+            {
+                go.AddComponent<BoxCollider>().isTrigger = true;
+                go.AddComponent<NewGuideTrigger>();
+            }
+        }
+        Child(Root("RandomFurnitureObjs"), "easel006_p0063_72", typeof(MeshRenderer)).transform.position = places[2];
     }
 
     /// <summary>The manager's award window (HNGameManager.ShowAward), hidden until an award.</summary>

@@ -1,7 +1,8 @@
 /*
  * The lobby's create/join room screen in GameHall: one instance (GetInstance) that other windows reach
  * for its buttons, the user's texts, the shop's red point, the previewed model and effect, and the shared
- * confirmation window; its buttons start a match: the public match and the single game against the AI.
+ * confirmation window; its buttons start a match: the public match and the single game against the AI. Its start
+ * offers the tutorial (NewGuideMgr) and takes the user back from it.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,6 +58,29 @@ public class CreateOrJoinRoom : MonoBehaviour
     void Start()
     {
         UpdateInfo();
+        NewGuide();
+    }
+
+    /// <summary>
+    /// 新手引导 (NewGuideMgr, on the game's manager): offered to a user who has not done it here (PlayerPrefs "NewGuide" and
+    /// the user ID); back from its match the hall marks it done, ends its loading and leads on to the egg (扭蛋)
+    /// </summary>
+    private void NewGuide()
+    {
+        NewGuideMgr guide = NewGuideMgr.GetInstance();
+        string strKey = "NewGuide" + GameNet.GlobalUserInfo.getUserID();
+        if (guide == null)
+            return;
+        if (NewGuideMgr.m_eGuideStep == NewGuideMgr.GuideStep.TaggerEnd)
+        {
+            PlayerPrefs.SetInt(strKey, 1);
+            guide.m_NewGuideLoading.SetActive(false);
+            guide.SetGuideStep(NewGuideMgr.GuideStep.GuideNiuDan);
+        }
+        else if (NewGuideMgr.m_eGuideStep == NewGuideMgr.GuideStep.GuideUnknow && PlayerPrefs.GetInt(strKey, 0) == 0)
+        {
+            guide.SetGuideStep(NewGuideMgr.GuideStep.GuideCheck);
+        }
     }
 
     /// <summary>

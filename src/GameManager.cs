@@ -24,6 +24,7 @@ public class GameManager : MonoBehaviour
         Human human = NewPlayer<Human>("LocalHuman", PlayerTeam.PlayerTeamType.TaggerTeam, HNGameManager.listTagger[GlobalUserInfo.GetInstance().GetGlobalUserData().wSelectModelIndex].Path);
         human.tag = "LocalHuman";
         human.gameObject.AddComponent<BoxCollider>();
+        human.gameObject.AddComponent<Rigidbody>().isKinematic = true; // moved by its controls; it enters triggers
         human.UserID = GlobalUserInfo.getUserID();
         human.NickName = GlobalUserInfo.getNickName();
         Item map = HNGameManager.listItem.Find(i => i.SceneFileName == SceneManager.GetActiveScene().name);

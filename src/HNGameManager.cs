@@ -245,6 +245,15 @@ public class HNGameManager : MonoBehaviour
     }
 
     /// <summary>
+    /// 新手引导的比赛: a single game on the first map; NewGuideMgr, on this object, leads it
+    /// </summary>
+    public void LoadNewGuideScene()
+    {
+        m_iLocalChairID = 0;
+        LoadGameScene(GameSingleMultiType.SingleGame, 0);
+    }
+
+    /// <summary>
     /// 奖励窗口 (children Gold, Diamond and EggCoin, each with its Text "Num")
     /// </summary>
     public GameObject AwardUI;

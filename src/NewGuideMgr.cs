@@ -375,6 +375,12 @@ public class NewGuideMgr : MonoBehaviour
                     {
                         m_NewGuideLoading.SetActive(true);
                     }                    
+
+                    // the seeker's part follows in the same match
+                    Loom.QueueOnMainThread(() =>
+                    {
+                        SetGuideStep(GuideStep.TaggerChangePersonView);
+                    }, 1.0f);
                 }
                 break;
             case GuideStep.TaggerBegin:
@@ -703,6 +709,11 @@ public class NewGuideMgr : MonoBehaviour
                     }
 
                     SetOrderOfCanvasEasyTouch(0);
+
+                    // back to the hall, the match's controls put back (CreateOrJoinRoom goes on with the egg)
+                    ResetUIs();
+                    HNGameManager.GetInstance.gamePlayUI_HT.SetActive(false);
+                    UnityEngine.SceneManagement.SceneManager.LoadScene("GameHall");
                 }
                 break;
             case GuideStep.GuideNiuDan:

@@ -181,17 +181,20 @@ namespace Servers
                 {
                     ServerData.User user = m_Data.Users.Find(u => u.UserID == kNetInfo.dwUserID);
                     long gold = kNetInfo.cbAwardId == (byte)UserAwardId.Advertise && kNetInfo.nParam >= 0 && kNetInfo.nParam < m_Data.AdvertiseAwardGold.Count ? m_Data.AdvertiseAwardGold[kNetInfo.nParam] : -1;
-                    if (user == null || gold < 0)
+                    // the tutorial's award: one egg coin, once (kept with the user's received awards)
+                    bool guide = user != null && kNetInfo.cbAwardId == (byte)UserAwardId.CompleteNewGuide && StoreUser(user.UserID).Received.TryAdd(kNetInfo.cbAwardId, 1);
+                    if (user == null || gold < 0 && !guide)
                     {
                         kResult.lResultCode = 1;
                         kResult.szDescribeString = GlobalUserInfo.Utf8ToGB("奖励领取失败", 128);
                     }
                     else
                     {
-                        user.Score += gold;
+                        user.Score += Math.Max(gold, 0);
+                        user.CardPack += guide ? 1 : 0;
                         kResult.lUserScore = user.Score;
                         kResult.lUserInsure = user.Insure;
-                        kResult.szDescribeString = GlobalUserInfo.Utf8ToGB("获得金币x" + gold, 128);
+                        kResult.szDescribeString = GlobalUserInfo.Utf8ToGB(guide ? "获得扭蛋币x1" : "获得金币x" + gold, 128);
                     }
                 }
                 Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));

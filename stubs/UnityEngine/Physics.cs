@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (no renderer, physics, sound or scene files): Physics, Ray, RaycastHit, colliders,
-// Rigidbody, Collision. There is no physics solver: a raycast hits nothing and no trigger message is sent. Each frame
-// an awake, non-kinematic body falls and moves with its velocity, and its entering another object's collider sends
-// OnCollisionEnter to the body's scripts; bodies don't bounce, rest or push.
+// Rigidbody, Collision. There is no physics solver: a raycast hits nothing. Each frame an awake, non-kinematic body
+// falls and moves with its velocity, and its entering another object's collider sends OnCollisionEnter to the body's
+// scripts; bodies don't bounce, rest or push. A collider coming into a trigger collider (one of the two with a body,
+// as in Unity) sends OnTriggerEnter to both objects' scripts.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -49,20 +50,22 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         static readonly HashSet<KeyValuePair<Rigidbody, Collider>> s_Contacts = new HashSet<KeyValuePair<Rigidbody, Collider>>();
+        static HashSet<KeyValuePair<Collider, Collider>> s_Inside = new HashSet<KeyValuePair<Collider, Collider>>();
 
         /// <summary>The frame's bodies: moved, then OnCollisionEnter for each collider a body has come into.</summary>
         internal static void Step(float deltaTime)
         {
             List<Collider> colliders = new List<Collider>();
             List<Rigidbody> bodies = new List<Rigidbody>();
+            List<Collider> triggers = new List<Collider>();
             foreach (GameObject go in EngineHost.AllObjects())
             {
                 if (!go.activeInHierarchy)
                     continue;
                 foreach (Component c in go.Components.ToArray())
                 {
-                    if (c is Collider col && col.enabled && !col.isTrigger && !c.m_Destroyed)
-                        colliders.Add(col);
+                    if (c is Collider col && col.enabled && !c.m_Destroyed)
+                        (col.isTrigger ? triggers : colliders).Add(col);
                     else if (c is Rigidbody rb && !rb.isKinematic && !rb.IsSleeping() && !c.m_Destroyed)
                         bodies.Add(rb);
                 }
@@ -83,6 +86,19 @@ namespace UnityEngine
                         body.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = other }, SendMessageOptions.DontRequireReceiver);
                 }
             }
+            HashSet<KeyValuePair<Collider, Collider>> inside = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (Collider trigger in triggers)
+            {
+                foreach (Collider other in colliders)
+                {
+                    KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(trigger, other);
+                    if ((trigger.attachedRigidbody == null && other.attachedRigidbody == null) || !trigger.bounds.Intersects(other.bounds) || !inside.Add(pair) || s_Inside.Contains(pair))
+                        continue;
+                    trigger.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+                    other.gameObject.SendMessage("OnTriggerEnter", trigger, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            s_Inside = inside;
         }
 
         /// <summary>No physics solver: nothing is hit.</summary>

@@ -52,7 +52,8 @@ namespace UnityEngine
         static readonly HashSet<KeyValuePair<Rigidbody, Collider>> s_Contacts = new HashSet<KeyValuePair<Rigidbody, Collider>>();
         static HashSet<KeyValuePair<Collider, Collider>> s_Inside = new HashSet<KeyValuePair<Collider, Collider>>();
 
-        /// <summary>The frame's bodies: moved, then OnCollisionEnter for each collider a body has come into.</summary>
+        /// <summary>The frame's bodies: moved, then OnCollisionEnter for each collider a body has come into; then
+        /// OnTriggerEnter for each collider that has come into a trigger.</summary>
         internal static void Step(float deltaTime)
         {
             List<Collider> colliders = new List<Collider>();

@@ -246,10 +246,11 @@ public class HNGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 新手引导的比赛: a single game on the first map (this object, with the guide's NewGuideMgr, stays)
+    /// 新手引导的比赛: a single game on the first map; NewGuideMgr, on this object, leads it
     /// </summary>
     public void LoadNewGuideScene()
     {
+        m_iLocalChairID = 0;
         LoadGameScene(GameSingleMultiType.SingleGame, 0);
     }
 

@@ -431,9 +431,12 @@ static class Scenes
     /// shows the owned models) and the puzzle exchange (CollectPuzzleWindow), each opened by a lobby button.</summary>
     internal static void EggAndCollection(GameObject hall)
     {
-        GameObject egg = Hidden(Child(hall, "Window/LotteryWindow"));
+        GameObject egg = Hidden(Child(hall, "Window/EggSweepstake"));
         Lottery lottery = egg.AddComponent<Lottery>();
         OnClick(hall, "CreateOrJoinRoom/EggButton", () => egg.SetActive(true));
+        // the tutorial's box in the egg window, placed at the spin button that it points out
+        Hidden(Child(hall, "Window/NewGuide_InHallEgg/BoxRoot/MessageBoxNothing_InEgg"));
+        Hidden(Child(hall, "Window/NewGuide_InHallEgg/EggClickBtnFocus"));
         OnClick(egg, "CloseButton", () => egg.SetActive(false));
         lottery.CardPackNum = Child(egg, "CardPackNum", typeof(Text)).GetComponent<Text>();
         lottery.EggTypeToggles = Tabs(egg, "EggType", "GoldEgg", "DiamondEgg");

@@ -264,6 +264,10 @@ public class Lottery : MonoBehaviour
         {
             NewGuideMgr.GetInstance().SetGuideStep(NewGuideMgr.GuideStep.HideNiuDan);
         }
+        else if (NewGuideMgr.GetInstance().IsInGuiding() && NewGuideMgr.m_eGuideStep == NewGuideMgr.GuideStep.GuideNiuDan)
+        {
+            NewGuideMgr.GetInstance().SetGuideStep(NewGuideMgr.GuideStep.GuideClickNiuDanBtn);
+        }
     }
 
     public void OpenPack(int num)

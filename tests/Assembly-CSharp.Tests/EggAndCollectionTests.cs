@@ -11,7 +11,7 @@ namespace Tests
     /// servers stand-in.</summary>
     public class EggAndCollectionTests : EngineTest
     {
-        const string Egg = "Canvas/Window/LotteryWindow/";
+        const string Egg = "Canvas/Window/EggSweepstake/";
         const string Coll = "Canvas/CollectionWindow/";
         static uint s_NextUser = 900;
 

@@ -223,6 +223,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheEggWindowOpenedAtTheHallsEggStepLeadsToItsSpin()
+        {
+            StartGame();
+            GameObject hall = new GameObject("Canvas", typeof(RectTransform));
+            new GameObject("CreateOrJoinRoom", typeof(CreateOrJoinRoom)).transform.SetParent(hall.transform, false);
+            Scenes.EggAndCollection(hall);
+            GameManager.s_gameSingleMultiType = GameSingleMultiType.SingleGame;
+            NewGuideMgr.m_eGuideStep = Step.GuideNiuDan;
+            EngineHost.FindExisting("Canvas/CreateOrJoinRoom/EggButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(Step.GuideClickNiuDanBtn, NewGuideMgr.m_eGuideStep);
+            NewGuideMgr.m_eGuideStep = Step.GuideUnknow;
+        }
+
+        [Fact]
         public void TheTutorialsAwardIsOneEggCoinGivenOnce()
         {
             StartGame();

@@ -73,7 +73,8 @@ namespace Tests
             Assert.Equal(5, Account.Info.gold);
             Account.Info.gold = 20;
             Click("Room/Star/Coin");
-            RunUntil(() => Find("Room/ControllerPanel").activeSelf && Text("Room/Star/Gold/Text") == "10");
+            // The coin's answer (the remote control, the coins left), then the room's news of its player (game/opUser).
+            RunUntil(() => Find("Room/ControllerPanel").activeSelf && Text("Room/Star/Gold/Text") == "10" && Text("Room/PlayUser/PlayerUser/Name") != "");
             Assert.Equal(10, Account.Info.gold);
             Assert.Equal(Account.Info.nick, Text("Room/PlayUser/PlayerUser/Name"));
             Assert.False(Find("Room/Star").activeSelf);

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +19,13 @@ namespace Tests
         {
             EngineHost.Reset();
             EngineHost.SceneBuilder = null;
+            // What an earlier test's links handed to the main thread (Loom's static queues) is not this test's.
+            foreach (string queue in new[] { "_actions", "_delayed" })
+            {
+                IList items = (IList)typeof(Loom).GetField(queue, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                lock (items)
+                    items.Clear();
+            }
             DataPath = Path.Combine(Path.GetTempPath(), "engine-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             Application.persistentDataPath = DataPath;
@@ -38,6 +48,19 @@ namespace Tests
                 System.Threading.Thread.Sleep(5);
             }
             Assert.True(done(), "timed out");
+        }
+
+        /// <summary>As at the game's start, before a login of the user: no lobby link (an earlier test's is closed, and the
+        /// servers stand-in no longer knows the user on it); the login makes a new one.</summary>
+        protected static void NewLobbyLink(uint dwUserID)
+        {
+            TestPlaza.Start();
+            FieldInfo instance = typeof(Loom).Assembly.GetType("GameNet.CGPLobbyMission").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object mission = instance.GetValue(null);
+            if (mission != null)
+                ((TcpClient)typeof(GameNet.CSocketMission).GetField("m_client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mission))?.Close();
+            instance.SetValue(null, null);
+            RunUntil(() => !TestPlaza.Server.IsLobbyUser(dwUserID));
         }
 
         public virtual void Dispose()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using GameNet;
 using UnityEngine;
@@ -90,7 +89,7 @@ namespace Tests
                 TestPlaza.Data.Stats[2]["LoveLiness"] = 12;
             }
             // A new lobby connection for this test's login.
-            typeof(LoginScene).Assembly.GetType("GameNet.CGPLobbyMission").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            NewLobbyLink(1);
             EngineHost.SceneBuilder = name =>
             {
                 if (name != "GameHall")

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Reflection;
 using GameNet;
 using UnityEngine;
 using Xunit;
@@ -13,12 +12,13 @@ namespace Tests
         public void LoginConnectsTheLobbyWithTheUsersLobbyLogin()
         {
             TestPlaza.Start();
-            // The game makes its lobby connection once a run; this test's login is that run's first.
-            typeof(LoginScene).Assembly.GetType("GameNet.CGPLobbyMission").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Servers.ServerData.User user = TestPlaza.Data.Users[0];
+            // The game makes its lobby connection once a run; this test's login is that run's first (no user yet).
+            GlobalUserInfo.GetInstance().GetGlobalUserData().dwUserID = 0;
+            NewLobbyLink(user.UserID);
             EngineHost.SceneBuilder = name => name == "GameHall";
             new GameObject("Loom", typeof(Loom));
             LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
-            Servers.ServerData.User user = TestPlaza.Data.Users[0];
             login.AccountInput.text = user.GameID.ToString();
             login.PasswordInput.text = user.Password;
             login.Login();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
-using System.Reflection;
 using GameNet;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -42,6 +41,8 @@ namespace Tests
         /// (GameManager, the team chat, the ground). With a user, the login (with a fresh lobby link) loads GameHall.</summary>
         static HNGameManager Hall(Servers.ServerData.User user = null)
         {
+            if (user != null)
+                NewLobbyLink(user.UserID);
             EngineHost.SceneBuilder = name =>
             {
                 if (name == "GameHall")
@@ -63,7 +64,6 @@ namespace Tests
             if (user != null)
             {
                 TestPlaza.Start();
-                typeof(LoginScene).Assembly.GetType("GameNet.CGPLobbyMission").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
                 login.AccountInput.text = user.GameID.ToString();
                 login.PasswordInput.text = user.Password;

@@ -16,6 +16,7 @@ namespace Tests
         static void LogIn(int index)
         {
             TestPlaza.Start();
+            HNGameManager.s_ePlazaVersionCheckResult = HotUpdate.PlazaVersionCheckResul.NotAvailable; // this login's check, not an earlier one's
             EngineHost.SceneBuilder = name => name == "GameHall";
             new GameObject("Loom", typeof(Loom));
             HNGameManager manager = new GameObject("GameManager", typeof(HNGameManager)).GetComponent<HNGameManager>();

@@ -86,8 +86,7 @@ namespace Tests
             foreach (Transform t in new[] { guide.m_MessageBoxYesNoInHall.transform.parent, guide.m_MessageBoxNothingInHall.transform.parent, guide.m_MessageBoxNothingInRoom.transform.parent, guide.m_MessageBoxNothingInEgg.transform.parent, guide.m_BtnObj.transform })
                 t.SetParent(manager.transform, false);
             manager.GetComponent<HNGameManager>().ReadJsonFile();
-            TestPlaza.Start();
-            typeof(LoginScene).Assembly.GetType("GameNet.CGPLobbyMission").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            NewLobbyLink(0); // a visitor's login makes the lobby link anew
             return guide;
         }
 

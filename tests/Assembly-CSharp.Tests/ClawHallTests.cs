@@ -243,8 +243,9 @@ namespace Tests
             RunUntil(() => Rows("SubWindow/MyDolly/Scroll View/Viewport/Content").Count == 4);
             Rows("SubWindow/MyDolly/Scroll View/Viewport/Content")[0].Find("ExchangeCoin/ModifyBtn").GetComponent<Button>().onClick.Invoke();
             RunUntil(() => Text("HallUIHandler/Window/Glod/GlodCount") == "28");
+            // the list is asked again after the exchange's answer
+            RunUntil(() => Rows("SubWindow/MyDolly/Scroll View/Viewport/Content").Count == 3);
             List<Transform> rows = Rows("SubWindow/MyDolly/Scroll View/Viewport/Content");
-            Assert.Equal(3, rows.Count);
             Assert.Equal("小熊", rows[0].Find("Name").GetComponent<Text>().text);
             Assert.Equal(3, Account.Dolls.Count);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
@@ -73,6 +74,35 @@ namespace Tests
             catch (IOException)
             {
             }
+        }
+    }
+
+    /// <summary>An engine test that keeps what the game logs (from any thread) while it runs.</summary>
+    public abstract class LoggedEngineTest : EngineTest
+    {
+        protected readonly List<string> m_Log = new List<string>();
+
+        protected LoggedEngineTest()
+        {
+            Debug.Logged += OnLogged;
+        }
+
+        public override void Dispose()
+        {
+            Debug.Logged -= OnLogged;
+            base.Dispose();
+        }
+
+        void OnLogged(LogType type, string text)
+        {
+            lock (m_Log)
+                m_Log.Add(text);
+        }
+
+        protected bool Logged(string text)
+        {
+            lock (m_Log)
+                return m_Log.Contains(text);
         }
     }
 }

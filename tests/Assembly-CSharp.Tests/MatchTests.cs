@@ -10,33 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class MatchTests : EngineTest
+    public class MatchTests : LoggedEngineTest
     {
-        readonly List<string> m_Log = new List<string>();
-
-        public MatchTests()
-        {
-            Debug.Logged += OnLogged;
-        }
-
-        public override void Dispose()
-        {
-            Debug.Logged -= OnLogged;
-            base.Dispose();
-        }
-
-        void OnLogged(LogType type, string text)
-        {
-            lock (m_Log)
-                m_Log.Add(text);
-        }
-
-        bool Logged(string text)
-        {
-            lock (m_Log)
-                return m_Log.Contains(text);
-        }
-
         /// <summary>GameHall with CreateOrJoinRoom, and the game's manager with its tables and sounds; a map's scene is the match
         /// (GameManager, the team chat, the ground). With a user, the login (with a fresh lobby link) loads GameHall.</summary>
         static HNGameManager Hall(Servers.ServerData.User user = null)

@@ -10,33 +10,8 @@ using Step = NewGuideMgr.GuideStep;
 
 namespace Tests
 {
-    public class NewGuideTests : EngineTest
+    public class NewGuideTests : LoggedEngineTest
     {
-        readonly List<string> m_Log = new List<string>();
-
-        public NewGuideTests()
-        {
-            Debug.Logged += OnLogged;
-        }
-
-        public override void Dispose()
-        {
-            Debug.Logged -= OnLogged;
-            base.Dispose();
-        }
-
-        void OnLogged(LogType type, string text)
-        {
-            lock (m_Log)
-                m_Log.Add(text);
-        }
-
-        bool Logged(string text)
-        {
-            lock (m_Log)
-                return m_Log.Contains(text);
-        }
-
         /// <summary>The game as it starts: Loom and the persistent manager with the tutorial (its boxes, each in a root)
         /// and the play HUD (ControlManager, the tutorial's in-room buttons); GameHall has CreateOrJoinRoom, a map's scene
         /// the match with the tutorial's targets (a trigger each), its easel and the ground.</summary>

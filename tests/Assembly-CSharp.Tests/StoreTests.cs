@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The lobby's shop and award windows, as the example's GameHall builds them, against the servers stand-in.</summary>
-    public class StoreTests : EngineTest
+    public class StoreTests : LoggedEngineTest
     {
         const string Content = "Canvas/Window/StoreWindow/{0}/Viewport/Content/{1}";
         static uint s_NextUser = 800;
@@ -149,8 +149,6 @@ namespace Tests
         public void MoneyItemsGoToTheBillingWhichAnswersUnpaid()
         {
             Login(5000, 100);
-            List<string> log = new List<string>();
-            Debug.Logged += (type, text) => log.Add(text);
             OpenShop();
             ShowTab("DiamondView");
             Assert.Equal("￥6", TextOf(string.Format(Content, "DiamondView", "Diamond0") + "/Back/Button/DiamondCount"));
@@ -161,6 +159,9 @@ namespace Tests
             Click(string.Format(Content, "DiamondView", "WeekCard") + "/Back/Button");
             new GameObject("SpecialFavorable", typeof(SpecialFavorable)).GetComponent<SpecialFavorable>().ClickPay();
             Run(0.5f);
+            List<string> log;
+            lock (m_Log)
+                log = new List<string>(m_Log);
             Assert.Contains("EventHandle: pay Diamond 0: not paid", log);
             Assert.Contains("EventHandle: pay SpecialFavorable 0: not paid", log);
             Assert.Single(log, "EventHandle: pay DiamondCard 0: not paid");

@@ -253,6 +253,9 @@ static class Program
             sb.Append(" [button]");
         if (go.TryGetComponent(out image) && image.overrideSprite != null)
             sb.Append(" <").Append(image.overrideSprite.name).Append('>');
+        foreach (AudioSource audio in go.GetComponents<AudioSource>())
+            if (audio.clip != null)
+                sb.Append(" [audio ").Append(audio.clip.name).Append(' ').Append(audio.volume.ToString(CultureInfo.InvariantCulture)).Append(audio.isPlaying ? " playing]" : " paused]");
         Console.WriteLine(sb.ToString());
         foreach (Transform child in go.transform)
             Print(child.gameObject, depth + 1);

@@ -42,6 +42,7 @@ static class Scenes
                 HelpAndSettings(hall);
                 HallFeedback(hall);
                 ClawEntry(hall);
+                Notice(hall);
                 return true;
             case "Hall":
                 ClawHall();
@@ -335,6 +336,8 @@ static class Scenes
         limit.LimitTime = Child(limit.gameObject, "LimitTime");
         FirstRechargeAward recharge = AwardWindow(hall, "FirstRechargeWindow", typeof(FirstRechargeAward)).GetComponent<FirstRechargeAward>();
         recharge.Content = Child(recharge.gameObject, "Content");
+        foreach (GameObject content in new[] { levelUp.Content, limit.Content, recharge.Content })
+            EngineHost.NoBlankChildren(content); // the rows are copied from the windows' templates
     }
 
     static GameObject AwardWindow(GameObject hall, string name, Type script)
@@ -629,6 +632,23 @@ static class Scenes
     {
         go.SetActive(false);
         return go;
+    }
+
+    /// <summary>GameHall's scrolling notice (RollText): the text scrolls left across its bar, the mask, with its icon and
+    /// background.</summary>
+    static void Notice(GameObject hall)
+    {
+        GameObject bar = Child(hall, "NoticeBar", typeof(RectTransform));
+        bar.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 40);
+        RollText roll = Child(bar, "Notice", typeof(RectTransform), typeof(Text), typeof(RollText)).GetComponent<RollText>();
+        roll.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 40);
+        roll.start = Child(bar, "Start", typeof(RectTransform)).transform;
+        roll.end = Child(bar, "End", typeof(RectTransform)).transform;
+        roll.start.localPosition = new Vector3(-700, 0, 0);
+        roll.end.localPosition = new Vector3(700, 0, 0);
+        roll.speed = -100;
+        roll.loudspeaker = Child(bar, "Loudspeaker", typeof(Image)).GetComponent<Image>();
+        roll.BackGround = Child(bar, "BackGround", typeof(Image)).GetComponent<Image>();
     }
 
     /// <summary>GameHall's claw machine button (CreateOrJoinRoom.EnterWawaji).</summary>

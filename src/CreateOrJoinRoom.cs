@@ -65,6 +65,11 @@ public class CreateOrJoinRoom : MonoBehaviour
     {
         UpdateInfo();
         NewGuide();
+        if (AudioManager.GetInstance != null)
+        {
+            AudioManager.GetInstance.PlayHallBGM();
+        }
+        ShowChosenOnStands();
     }
 
     /// <summary>
@@ -120,6 +125,16 @@ public class CreateOrJoinRoom : MonoBehaviour
     public void ChooseEffect(int index)
     {
         ShowOnStand(EffectStand, HNGameManager.listEffect[index].Path);
+    }
+
+    /// <summary>
+    /// 展示选择的模型和特效 (the user's chosen ones)
+    /// </summary>
+    public void ShowChosenOnStands()
+    {
+        GameNet.tagGlobalUserData userdata = GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData();
+        ChooseModel(userdata.wSelectModelIndex);
+        ChooseEffect(userdata.wSelectEffectIndex);
     }
 
     private void ShowOnStand(Transform stand, string path)

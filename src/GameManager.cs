@@ -35,6 +35,10 @@ public class GameManager : MonoBehaviour
             ai.NickName = "电脑" + (i + 1);
             ai.transform.position = new Vector3(3 * (i + 1), 0, 5);
         }
+        if (AudioManager.GetInstance != null)
+        {
+            AudioManager.GetInstance.PlayBGM();
+        }
         Debug.Log("GameManager: " + s_gameSingleMultiType + " on " + map.MapName + ", chair " + HNGameManager.m_iLocalChairID + ", " + AINum + " AI");
     }
 

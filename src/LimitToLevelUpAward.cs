@@ -33,8 +33,8 @@ public class LimitToLevelUpAward : MonoBehaviour
         serverSystemtime = Data.ActivityEndTime;
         //网络时间对象
         localDateTime = CheckTimeFromNet.LocalTime;
-        //显示列表内容
-        ContentInit();
+        //查询限时升级的领取情况, 其结果显示列表内容
+        UserInfo.getInstance().QueryCompleteDegree(2);
 
         LimitTime.transform.Find("Text").GetComponent<Text>().text = "距离活动结束还有<color=red>" + 7 + "</color>天";
     }

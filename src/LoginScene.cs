@@ -141,6 +141,10 @@ public class LoginScene : MonoBehaviour
         userdata.ActivityEndTime = kNetInfo.ActivityEndTime;
         userdata.IsGetUserServerStoreItem = new bool[5]; // the shop asks this user's items again
         userdata.IsGetUserHideModel = new bool[userdata.IsGetUserHideModel.Length]; // and the avatar picker this user's hidden models
+        // the user's five choices (with each shop kind's owned items), known before anything saves them, and the notice
+        foreach (Store.StoreGoodsType eType in new[] { Store.StoreGoodsType.TaggerModel, Store.StoreGoodsType.NameColor, Store.StoreGoodsType.Effect, Store.StoreGoodsType.HiderThrowObject, Store.StoreGoodsType.Ghost })
+            UserInfo.getInstance().QueryUserStoreItem((byte)eType);
+        UserInfo.getInstance().QueryPublicNotice();
         Debug.Log("LoginScene: logon success: " + GlobalUserInfo.getNickName() + ", gold " + userdata.lUserScore + ", diamonds " + userdata.lUserInsure);
         tagGameLobby kLobby;
         if (CServerListData.shared().getGameLobbyByLobbyId(1, out kLobby))

@@ -16,6 +16,7 @@ namespace GameNet
 		public const int MDM_GP_USER_SERVICE = 3; //用户服务
 		public const int SUB_GP_QUERY_OR_UPDATE_SAWAD_INFO = 6; //看广告信息 CMD_GP_QueryOrUpdateSawADInfo, answer CMD_GP_QueryOrUpdateSawADInfoResult
 		public const int SUB_GP_USER_AWARD = 7; //领取奖励 CMD_GP_UserAward, answer CMD_GP_UserAwardResult
+		public const int SUB_GP_QUERY_NOTICE = 8; //查询公告 CMD_GP_QueryNotice (its key name), answer CMD_GP_PublicNotice
 
 		public const int SUB_GP_QUERY_TOP_PLAYERS_INFO = 40; //排行榜 CMD_GP_QueryTopPlayersInfo, answer CMD_GP_TopPlayersInfoResult
 		public const int SUB_GP_QUERY_MAIL = 41; //查询邮件 CMD_GP_QueryMail, answer CMD_GP_QueryMailResult

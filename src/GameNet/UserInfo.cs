@@ -66,6 +66,16 @@ namespace GameNet
 			sendUserService(PlazaCmd.SUB_GP_UPLOAD_REPORT, kNetInfo);
 		}
 
+		/// <summary>
+		/// 查询公告: the lobby's scrolling notice (RollText), by its key name
+		/// </summary>
+		public void QueryPublicNotice()
+		{
+			CMD_GP_QueryNotice kNetInfo = new CMD_GP_QueryNotice();
+			kNetInfo.szKeyName = GlobalUserInfo.Utf8ToGB("PublicNotice", 22);
+			sendUserService(PlazaCmd.SUB_GP_QUERY_NOTICE, kNetInfo);
+		}
+
 		//------------------------------- 排行榜和邮箱 -----------------------------------//
 
 		/// <summary>
@@ -203,7 +213,7 @@ namespace GameNet
 		}
 
 		/// <summary>
-		/// 完成度查询: 0 每日任务, 1 升级奖励, 3 充值奖励
+		/// 完成度查询: 0 每日任务, 1 升级奖励, 2 限时升级, 3 充值奖励
 		/// </summary>
 		public void QueryCompleteDegree(byte cbQueryType)
 		{
@@ -384,6 +394,22 @@ namespace GameNet
 					});
 					return true;
 				}
+				case PlazaCmd.SUB_GP_QUERY_NOTICE:
+				{
+					CMD_GP_PublicNotice kNetInfo = (CMD_GP_PublicNotice)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_PublicNotice));
+					Loom.QueueOnMainThread(() =>
+					{
+						if (kNetInfo.lResultCode != 0)
+							return;
+						string strNotice = GlobalUserInfo.GBToUtf8(kNetInfo.szDescribeString);
+						GlobalUserInfo.GetInstance().GetGlobalUserData().szPublicNotice = strNotice;
+						// a notice bar that has started already scrolls it from now on
+						RollText kRollText = UnityEngine.Object.FindObjectOfType<RollText>();
+						if (kRollText != null)
+							kRollText.GetComponent<UnityEngine.UI.Text>().text = strNotice;
+					});
+					return true;
+				}
 				case PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM:
 				{
 					CMD_GP_QueryUserStoreItemResult kNetInfo = (CMD_GP_QueryUserStoreItemResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_QueryUserStoreItemResult));
@@ -419,6 +445,8 @@ namespace GameNet
 							case Store.StoreGoodsType.HiderThrowObject: userdata.wSelectHiderThrowIndex = kNetInfo.wSelectIndex; break;
 							case Store.StoreGoodsType.Ghost: userdata.wSelectGhostIndex = kNetInfo.wSelectIndex; break;
 						}
+						if (CreateOrJoinRoom.GetInstance != null)
+							CreateOrJoinRoom.GetInstance.ShowChosenOnStands();
 						Store.OnQueryServerUserStoreItem(kNetInfo.cbQueryStoreItemType);
 					});
 					return true;
@@ -468,6 +496,11 @@ namespace GameNet
 								userdata.LevelUpQuerySuccess = true;
 								if (LeveLUpAward.GetInstance() != null)
 									LeveLUpAward.GetInstance().ContentInit();
+								break;
+							case 2:
+								userdata.dwReceiveLimitLevelUp = kNetInfo.dwReceiveResult;
+								if (LimitToLevelUpAward.GetInstance() != null)
+									LimitToLevelUpAward.GetInstance().ContentInit();
 								break;
 							case 3:
 								userdata.dwReceiveFirstRecharge = kNetInfo.dwReceiveResult;
@@ -528,6 +561,9 @@ namespace GameNet
 							tagGlobalUserData userdata = GlobalUserInfo.GetInstance().GetGlobalUserData();
 							userdata.lUserScore = kNetInfo.lUserScore;
 							userdata.lUserInsure = kNetInfo.lUserInsure;
+							// the tutorial's award is one egg coin (the answer has no egg-coin field)
+							if (kNetInfo.cbAwardId == (byte)UserAwardId.CompleteNewGuide)
+								userdata.lCardPack += 1;
 							if (CreateOrJoinRoom.GetInstance != null)
 								CreateOrJoinRoom.GetInstance.UpdateInfo();
 							// a task's award (the share's) changes the daily tasks

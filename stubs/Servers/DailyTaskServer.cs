@@ -2,7 +2,8 @@
 // complete-degree query of type 0 and the share's award). Each user's tasks of the day live in ServerData.Tasks,
 // reset on a new day; the tasks and their awards come from the game's own config table (Items.json's TaskList:
 // the tasks, then the five boxes of the activity degree). A task is finished by the logon (the login task), the
-// day's ads (the ad task), the share, or the seed; a box by the degree, the sum of the received tasks' degrees.
+// day's ads (the ad task), the share, the day's statistics that the servers keep (catches, survival time) or the
+// seed; a box by the degree, the sum of the received tasks' degrees.
 // An award is given once, and only for a finished task or a reached box.
 using System;
 using System.Collections.Generic;
@@ -13,7 +14,7 @@ namespace Servers
 {
     public partial class PlazaServer
     {
-        const int TASK_LOGIN = 0, TASK_ADVERTISE = 2, TASK_SHARE = 3, TASK_BOXES = 5; // MovableWindow's TaskDetail
+        const int TASK_LOGIN = 0, TASK_ADVERTISE = 2, TASK_SHARE = 3, TASK_KILL = 12, TASK_SURVIVE = 13, TASK_BOXES = 5; // MovableWindow's TaskDetail
 
         void TaskService(Stream stream, int sub, byte[] data)
         {
@@ -66,6 +67,14 @@ namespace Servers
                 finished |= 1u << k;
             if (user.LastSawAD.Date == DateTime.Now.Date && user.DailySawADCount >= table[TASK_ADVERTISE].Para)
                 finished |= 1u << TASK_ADVERTISE;
+            Dictionary<string, uint> stats;
+            if (m_Data.Stats.TryGetValue(user.UserID, out stats))
+            {
+                if (RankValue(stats, "DailyKill") >= table[TASK_KILL].Para)
+                    finished |= 1u << TASK_KILL;
+                if (RankValue(stats, "DailySurviveTime") >= table[TASK_SURVIVE].Para)
+                    finished |= 1u << TASK_SURVIVE;
+            }
             for (int i = 0; i < TASK_BOXES; i++)
                 if (sum >= table[taskNum + i].Para)
                     finished |= 1u << (taskNum + i);

@@ -256,7 +256,14 @@ namespace Servers
             kWriter.Write((int)LoveLiness(dwUserID));
             kWriter.Write(user.Gender);
             kWriter.Write(GlobalUserInfo.Utf8ToGB(user.NickName, 22));
-            kWriter.Write(new byte[12]); // no match records are kept: total, wins, play time
+            // match records: total, wins, play time (the survival time of its Stats)
+            Dictionary<string, uint> stats;
+            uint time = 0;
+            if (m_Data.Stats.TryGetValue(dwUserID, out stats))
+                stats.TryGetValue("SurviveTime", out time);
+            kWriter.Write(user.TotalGames);
+            kWriter.Write(user.WinGames);
+            kWriter.Write((int)time);
         }
 
         /// <summary>Users as the request list (CMD_GP_GetFriendAddRequestInfoResult) and the search (CMD_GL_SearchUserResult) have them.</summary>

@@ -170,6 +170,17 @@ namespace Servers
             }
             else if (sub == PlazaCmd.SUB_GP_UPLOAD_REPORT)
                 UploadReport(data);
+            else if (sub == PlazaCmd.SUB_GP_QUERY_NOTICE)
+            {
+                // the notice of the key name, from ServerData's Notices; an unknown key is refused
+                CMD_GP_QueryNotice kNetInfo = (CMD_GP_QueryNotice)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_QueryNotice));
+                string notice;
+                bool known;
+                lock (m_Data)
+                    known = m_Data.Notices.TryGetValue(GlobalUserInfo.GBToUtf8(kNetInfo.szKeyName), out notice);
+                CMD_GP_PublicNotice kResult = new CMD_GP_PublicNotice { lResultCode = known ? 0u : 1u, szDescribeString = GlobalUserInfo.Utf8ToGB(notice ?? "", 512) };
+                Send(stream, PlazaCmd.MDM_GP_USER_SERVICE, sub, StructConverterByteArray.StructToBytes(kResult));
+            }
             else if (sub >= PlazaCmd.SUB_GP_QUERY_USER_STORE_ITEM && sub <= PlazaCmd.SUB_GP_RECEIVE_LEVELUP_AWARD)
                 StoreService(stream, sub, data);
             else if (sub == PlazaCmd.SUB_GP_USER_AWARD)

@@ -47,6 +47,9 @@ namespace Servers
         /// <summary>The shop and the awards of each user, by UserID (a user with none starts empty).</summary>
         public Dictionary<uint, StoreUser> Store = new Dictionary<uint, StoreUser>();
 
+        /// <summary>The plaza's notices by their key name (the lobby's scrolling notice is "PublicNotice").</summary>
+        public Dictionary<string, string> Notices = new Dictionary<string, string>();
+
         /// <summary>The end of the limited level-up activity (sent with the logon).</summary>
         public System.DateTime ActivityEndTime;
 
@@ -112,6 +115,8 @@ namespace Servers
             public byte DailySawADCount;
             public System.DateTime LastSawAD;
             public long CardPack; // egg coins
+            public int TotalGames; // match records, as a friend's info shows them
+            public int WinGames;
         }
 
         public static ServerData Load(string file)

@@ -152,6 +152,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ARowFinishedByTheDaysStatisticsCanBeReceived()
+        {
+            Login();
+            lock (TestPlaza.Data)
+                TestPlaza.Data.Stats[m_User.UserID]["DailyKill"] = 3; // row 12: three catches today
+            Click("Canvas/CreateOrJoinRoom/TaskButton");
+            const string row = "Canvas/Window/MovableWindow/Tasks/Scroll View/Viewport/Content/12";
+            RunUntil(() => Find(row + "/ReceiveBtn") != null && Find(row + "/ReceiveBtn").activeSelf);
+            Click(row + "/ReceiveBtn");
+            RunUntil(() => Find(row + "/Complete").activeSelf);
+            Assert.Equal(1200, m_User.Score);
+        }
+
+        [Fact]
         public void AShareGivesTheShareTasksAwardOnceADay()
         {
             Login();

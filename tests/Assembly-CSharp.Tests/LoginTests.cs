@@ -114,6 +114,7 @@ namespace Tests
             Assert.Equal(user.Score, GlobalUserInfo.getUserScore());
             Assert.Equal(user.Insure, GlobalUserInfo.getUserInsure());
             Assert.Equal(visitor, user.NickName.StartsWith("游客"));
+            RunUntil(() => GlobalUserInfo.GetInstance().GetGlobalUserData().szPublicNotice == TestPlaza.Data.Notices["PublicNotice"]);
         }
 
         [Fact]

@@ -220,6 +220,7 @@ namespace Tests
             UserInfo.getInstance().PerformUserAward(UserAwardId.CompleteNewGuide, 0);
             RunUntil(() => Logged("ShowLog: 奖励领取失败"));
             Assert.Equal(1, ServerUser().CardPack);
+            Assert.Equal(1, GlobalUserInfo.getUserCardPack());
         }
     }
 }

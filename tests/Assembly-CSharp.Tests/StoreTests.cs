@@ -146,6 +146,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ChoicesOfTabsNotOpenedAreKeptWhenTheShopCloses()
+        {
+            // the next user owns tagger 1 and effect 1, the effect chosen
+            TestPlaza.Start();
+            lock (TestPlaza.Data)
+                TestPlaza.Data.Store[s_NextUser + 1] = new Servers.ServerData.StoreUser { Owned = { [3] = new List<int> { 1 }, [4] = new List<int> { 1 } }, Selected = { [4] = 1 } };
+            Login(5000, 100);
+            // the lobby's stand shows the chosen effect, known from the logon's queries
+            RunUntil(() => CreateOrJoinRoom.GetInstance.EffectStand.childCount == 1 && CreateOrJoinRoom.GetInstance.EffectStand.GetChild(0).name == HNGameManager.listEffect[1].Path);
+            OpenShop();
+            Click(string.Format(Content, "RechargeView", 1) + "/MakeSure");
+            Click("Canvas/Window/StoreWindow/CloseButton");
+            RunUntil(() => TestPlaza.Data.Store[m_User.UserID].Selected[3] == 1);
+            Assert.Equal(1, TestPlaza.Data.Store[m_User.UserID].Selected[4]);
+        }
+
+        [Fact]
         public void MoneyItemsGoToTheBillingWhichAnswersUnpaid()
         {
             Login(5000, 100);
@@ -194,6 +211,18 @@ namespace Tests
             }
             Assert.Equal(1500, m_User.Score);
             Assert.Equal(1500, GlobalUserInfo.getUserScore());
+        }
+
+        [Fact]
+        public void LimitedAwardReceivedBeforeShowsReceivedAfterANewLogin()
+        {
+            Login(1000, 100, level: 10);
+            lock (TestPlaza.Data)
+                TestPlaza.Data.Store[m_User.UserID] = new Servers.ServerData.StoreUser { Received = { [(byte)UserAwardId.LimitToLevelUp] = 1 } };
+            Click("Canvas/CreateOrJoinRoom/LimitToLevelUpButton");
+            const string row = "Canvas/Window/LimitToLevelUpWindow/Content/0/BackGround";
+            RunUntil(() => EngineHost.FindExisting(row + "/Complete") != null && EngineHost.FindExisting(row + "/Complete").activeSelf);
+            Assert.False(EngineHost.FindExisting(row + "/ReceiveBtn").activeSelf);
         }
 
         [Fact]

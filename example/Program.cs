@@ -17,6 +17,9 @@ static class Program
     static readonly Stopwatch s_Clock = Stopwatch.StartNew();
     static double s_LastFrame;
     static bool s_Quit;
+    static Transform s_Walker; // the object that `move ... SECONDS` walks, from where to where, and when
+    static Vector3 s_WalkFrom, s_WalkTo;
+    static double s_WalkStart, s_WalkSeconds;
 
     static int Main(string[] args)
     {
@@ -65,6 +68,13 @@ static class Program
         }
         float dt = (float)Math.Min(now - s_LastFrame, 0.25);
         s_LastFrame = now;
+        if (s_Walker != null)
+        {
+            double f = Math.Min((now - s_WalkStart) / s_WalkSeconds, 1);
+            s_Walker.position = Vector3.Lerp(s_WalkFrom, s_WalkTo, (float)f);
+            if (f >= 1)
+                s_Walker = null;
+        }
         EngineHost.Tick(dt);
     }
 
@@ -86,7 +96,7 @@ static class Program
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | move PATH X Y Z | wait SECONDS | show [PATH] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | move PATH X Y Z [SECONDS] | wait SECONDS | show [PATH] | quit"); break;
             }
         }
         catch (Exception e)
@@ -156,13 +166,19 @@ static class Program
         string[] p = rest.Split(new[] { ' ' }, 2);
         InputField field;
         Slider slider;
+        Dropdown dropdown;
         if (Require(p[0]).TryGetComponent(out slider))
         {
             slider.value = float.Parse(p[1], CultureInfo.InvariantCulture);
             return;
         }
+        if (Require(p[0]).TryGetComponent(out dropdown))
+        {
+            dropdown.value = int.Parse(p[1]); // a player's choice: its value-changed event follows
+            return;
+        }
         if (!Require(p[0]).TryGetComponent(out field))
-            throw new ArgumentException("no InputField or Slider at " + p[0]);
+            throw new ArgumentException("no InputField, Slider or Dropdown at " + p[0]);
         field.text = p.Length > 1 ? p[1] : "";
         field.onEndEdit.Invoke(field.text);
     }
@@ -180,11 +196,23 @@ static class Program
         UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), p[2]) });
     }
 
-    /// <summary>Puts the object at the path at X Y Z (the player's stick moves the local player; its triggers follow).</summary>
+    /// <summary>Puts the object at the path at X Y Z (the player's stick moves the local player; its triggers follow); with
+    /// SECONDS it walks there frame by frame in that time, while the next commands run.</summary>
     static void Move(string rest)
     {
         string[] p = rest.Split(' ');
-        Require(p[0]).transform.position = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
+        Transform t = Require(p[0]).transform;
+        Vector3 to = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
+        if (p.Length < 5)
+        {
+            t.position = to;
+            return;
+        }
+        s_Walker = t;
+        s_WalkFrom = t.position;
+        s_WalkTo = to;
+        s_WalkStart = s_Clock.Elapsed.TotalSeconds;
+        s_WalkSeconds = float.Parse(p[4], CultureInfo.InvariantCulture);
     }
 
     /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>
@@ -247,6 +275,8 @@ static class Program
             sb.Append(" [input \"").Append(field.text).Append("\"]");
         if (go.TryGetComponent(out slider))
             sb.Append(" [slider ").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(']');
+        if (go.TryGetComponent(out Dropdown dropdown) && dropdown.value < dropdown.options.Count)
+            sb.Append(" [dropdown ").Append(dropdown.value).Append(" \"").Append(dropdown.options[dropdown.value].text).Append("\"]");
         if (go.TryGetComponent(out toggle))
             sb.Append(toggle.isOn ? " [on]" : " [off]");
         else if (go.TryGetComponent(out Button _))

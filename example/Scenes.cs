@@ -116,7 +116,7 @@ static class Scenes
     }
 
     /// <summary>The match's play HUD (ControlManager: the throw; the report button) and the report window, on the manager.</summary>
-    static void MatchUI(HNGameManager manager)
+    internal static void MatchUI(HNGameManager manager)
     {
         manager.gamePlayUI_HT = Child(manager.gameObject, "GamePlayUI_HT", typeof(RectTransform), typeof(ControlManager));
         Child(manager.gamePlayUI_HT, "HiderThrowObjectButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(manager.gamePlayUI_HT.GetComponent<ControlManager>().ThrowObject);
@@ -159,11 +159,16 @@ static class Scenes
         ring.gameObject.SetActive(false);
     }
 
-    /// <summary>GameHall's feedback button: it opens the manager's report window (Report.SendReportInHall presets it).</summary>
+    /// <summary>GameHall's feedback button: it opens the manager's report window and presets it with the hall's type
+    /// (Report.SendReportInHall, once the window's start has filled the types).</summary>
     static void HallFeedback(GameObject hall)
     {
         HNGameManager manager = UnityEngine.Object.FindObjectOfType<HNGameManager>();
-        Child(hall, "CreateOrJoinRoom/FeedbackButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.Report.SetActive(true));
+        Child(hall, "CreateOrJoinRoom/FeedbackButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(() =>
+        {
+            manager.Report.SetActive(true);
+            Loom.QueueOnMainThread(manager.Report.GetComponent<Report>().SendReportInHall);
+        });
     }
 
     /// <summary>A match on a map of the map table: its manager and team chat, the ground, the lights, the loading
@@ -181,6 +186,7 @@ static class Scenes
         Child(canvas, "Loading", typeof(Loading)).GetComponent<Loading>().AnimTime = 2;
         PingDisplay ping = Child(canvas, "Ping", typeof(Text), typeof(PingDisplay)).GetComponent<PingDisplay>();
         ping.Signal = ping.GetComponent<Text>();
+        ConvenientDialog(canvas, canvas, "Hider", "Tagger"); // the room's quick chat, to the team (ChatSystem)
         Child(canvas, "LogText", typeof(Text)).SetActive(false);
     }
 
@@ -412,13 +418,20 @@ static class Scenes
         Tabs(chat, "Toggle", "WorldToggle", "FriendToggle");
         Hidden(Child(chat, "Scroll View/Viewport/Message"));
 
-        GameObject panel = Hidden(Child(hall, "ConvenientDialog"));
+        ConvenientDialog(hall, chat, "Hall", "Friend");
+    }
+
+    /// <summary>The quick-chat panel (ExpressionAndConvenientDialog) under the canvas, opened by the ExpressionButton under
+    /// the opener: its phrase lists (the hall's and the friends', or in a match the hiders' and the seekers') and emotes.</summary>
+    internal static void ConvenientDialog(GameObject canvas, GameObject opener, string first, string second)
+    {
+        GameObject panel = Hidden(Child(canvas, "ConvenientDialog"));
         ExpressionAndConvenientDialog dialog = panel.AddComponent<ExpressionAndConvenientDialog>();
-        OnClick(chat, "ExpressionButton", () => panel.SetActive(true));
+        OnClick(opener, "ExpressionButton", () => panel.SetActive(true));
         dialog.ViewToggles = Tabs(panel, "ViewToggles", "Dialog", "Expression");
         dialog.Views = new GameObject[] { Child(panel, "Views/Dialog"), Child(panel, "Views/Expression") };
-        dialog.ConvenientDialogToggles = Tabs(panel, "Views/Dialog/Toggles", "Hall", "Friend");
-        dialog.ConvenientDialogViews = new GameObject[] { Child(panel, "Views/Dialog/Hall", typeof(ScrollRect)), Child(panel, "Views/Dialog/Friend", typeof(ScrollRect)) };
+        dialog.ConvenientDialogToggles = Tabs(panel, "Views/Dialog/Toggles", first, second);
+        dialog.ConvenientDialogViews = new GameObject[] { Child(panel, "Views/Dialog/" + first, typeof(ScrollRect)), Child(panel, "Views/Dialog/" + second, typeof(ScrollRect)) };
         foreach (Toggle t in dialog.ViewToggles)
             t.onValueChanged.AddListener(dialog.OnToggleValueChange);
         foreach (Toggle t in dialog.ConvenientDialogToggles)

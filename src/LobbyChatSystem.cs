@@ -3,7 +3,8 @@
  * itself with the lobby connection, which hands it the world chat and emotes on the network thread. On the main
  * thread each becomes a bubble in Scroll View/Viewport/Content, copied from Scroll View/Viewport/Message as the
  * friend chat's are: the sender's head and frame, name, level and gender, then the text or the emote; my own
- * bubbles are mirrored and right-aligned. Past MaxChatCount bubbles the oldest one is reused.
+ * bubbles are mirrored and right-aligned, another player's carries a report button. Past MaxChatCount bubbles the
+ * oldest one is reused.
  */
 using System.Collections.Generic;
 using GameNet;
@@ -84,6 +85,15 @@ public class LobbyChatSystem : MonoBehaviour
         {
             message.transform.Find("Expression").GetComponent<Image>().sprite = ExpressionAndConvenientDialog.Emotes[cbExpressionIndex];
         }
+        // another player's bubble: its report button opens the report window (HNGameManager.Report) with that player
+        Button report = message.transform.Find("ReportButton").GetComponent<Button>();
+        report.gameObject.SetActive(!bMine);
+        report.onClick.RemoveAllListeners();
+        report.onClick.AddListener(() =>
+        {
+            HNGameManager.GetInstance.Report.SetActive(true);
+            Report.GetInstance().SendReportInWorldChat(strNickName, dwUserID);
+        });
         message.transform.SetAsLastSibling();
         message.SetActive(true);
 

@@ -1,6 +1,7 @@
 /*
  * A player of the match, the local human or an AI: its team, its chair (an AI's is the chair that hosts it), its
- * name, and its model (the child "Model", with the animator that plays its actions).
+ * name, and its model (the child "Model", with the animator that plays its actions and walks as fast as the player
+ * moves, which its steps follow).
  */
 using UnityEngine;
 
@@ -34,6 +35,25 @@ public class PlayerBase : MonoBehaviour
     /// 是否在跳跃
     /// </summary>
     public bool m_Jumping = false;
+
+    /// <summary>
+    /// 上一帧的位置 (whether there is one yet)
+    /// </summary>
+    private Vector3 m_LastPosition;
+    private bool m_bHasLastPosition = false;
+
+    /// <summary>
+    /// 移动速度: the model's animator gets how fast the player moved this frame ("Speed_f")
+    /// </summary>
+    void LateUpdate()
+    {
+        if (m_bHasLastPosition && Time.deltaTime > 0)
+        {
+            transform.Find("Model").GetComponent<Animator>().SetFloat("Speed_f", Vector3.Distance(transform.position, m_LastPosition) / Time.deltaTime);
+        }
+        m_LastPosition = transform.position;
+        m_bHasLastPosition = true;
+    }
 
     public bool IsLocalHuman()
     {

@@ -56,6 +56,7 @@ namespace Tests
             TestPlaza.Data.Claw = Servers.ServerData.Load(Path.Combine(AppContext.BaseDirectory, "ServerData.json")).Claw;
             EngineHost.SceneBuilder = name => name == "GameHall" || name == "Hall" && HallScene();
             new GameObject("Loom", typeof(Loom));
+            new GameObject("GameManager", typeof(HNGameManager)).GetComponent<HNGameManager>().ReadJsonFile(); // the tables the lobby shows
             LoginScene login = new GameObject("LoginScene", typeof(LoginScene)).GetComponent<LoginScene>();
             login.AccountInput.text = TestPlaza.Data.Users[0].GameID.ToString();
             login.PasswordInput.text = TestPlaza.Data.Users[0].Password;

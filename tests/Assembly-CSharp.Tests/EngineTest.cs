@@ -27,6 +27,8 @@ namespace Tests
                 lock (items)
                     items.Clear();
             }
+            // The quick chat's cooldown counts from an earlier test's clock.
+            typeof(ExpressionAndConvenientDialog).GetField("LastSendConvenientDialogTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
             DataPath = Path.Combine(Path.GetTempPath(), "engine-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             Application.persistentDataPath = DataPath;

@@ -296,6 +296,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AWorldChatBubblesReportButtonReportsItsPlayer()
+        {
+            Hall();
+            Scenes.MatchUI(HNGameManager.GetInstance); // the manager's report window
+            CMD_GP_CHAT chat = new CMD_GP_CHAT { dwUserID = 2, strNickName = "小兔子", strChatData = "你们好" };
+            m_Peer.Send(PlazaCmd.SUB_GL_CHAT, chat.PackToSend());
+            LobbyChatSystem lobbyChat = UnityEngine.Object.FindObjectOfType<LobbyChatSystem>();
+            RunUntil(() => Shown(lobbyChat.gameObject, "TextName").Count == 1);
+            Array.Find(lobbyChat.GetComponentsInChildren<Button>(), b => b.name == "ReportButton").onClick.Invoke();
+            Frame();
+            Report report = Report.GetInstance();
+            Assert.Equal(new[] { "小兔子" }, report.PlayerNameDropdown.options.ConvertAll(o => o.text));
+            int sent = TestPlaza.Server.Reports.Count;
+            report.ReportContent.text = "在世界频道里一直骂人骂人";
+            report.SendReport();
+            RunUntil(() => TestPlaza.Server.Reports.Count > sent);
+            Assert.Equal(2u, TestPlaza.Server.Reports[sent].dwBeingReportedUserID);
+        }
+
+        [Fact]
         public void PlayTogetherRequestReachesTheFriendAndItsAnswerComesBack()
         {
             Hall();

@@ -296,6 +296,49 @@ namespace Tests
         }
 
         [Fact]
+        public void ARoomPhraseOfTheQuickChatPanelReachesTheTeammate()
+        {
+            TestPlaza.Start();
+            Hall(TestPlaza.Data.Users[0]);
+            CreateOrJoinRoom.GetInstance.OnJoinPublic_MJ();
+            RunUntilMatch();
+            Stream other = Link(TestPlaza.RoomPort);
+            Send(other, RoomCmd.MDM_GR_PRIVATE, RoomCmd.SUB_GR_CREATE_PRIVATE, StructConverterByteArray.StructToBytes(new CMD_GR_Create_Private()));
+            Receive(other, RoomCmd.SUB_GR_LOGON_SUCCESS);
+            GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+            Scenes.ConvenientDialog(canvas, canvas, "Hider", "Tagger");
+            Run(5.5f); // phrases are 5 s apart
+            EngineHost.FindExisting("Canvas/ExpressionButton").GetComponent<Button>().onClick.Invoke();
+            // the local seeker's phrases
+            EngineHost.FindExisting("Canvas/ConvenientDialog/Views/Dialog/Tagger/Viewport/Content/DialogPrefab(Clone)").GetComponent<Button>().onClick.Invoke();
+            CMD_GP_CHAT chat = new CMD_GP_CHAT();
+            byte[] data = Receive(other, RoomCmd.SUB_GR_TEAM_CHAT);
+            chat.UnpackData(data, data.Length);
+            Assert.Equal(HNGameManager.listTaggerConvenientDialog[0].Text, chat.strChatData);
+            other.Close();
+        }
+
+        [Fact]
+        public void AWalkingPlayersStepsPlayAndPauseWhenItStops()
+        {
+            Hall();
+            CreateOrJoinRoom.GetInstance.CreateSingleGame();
+            RunUntilMatch();
+            Human human = GameObjectsManager.GetInstance().GetLocalHuman();
+            Frame();
+            AudioSource steps = human.transform.Find("Model").GetComponent<AudioSource>();
+            for (int i = 0; i < 5; i++)
+            {
+                human.transform.position += new Vector3(0.1f, 0, 0);
+                Frame();
+            }
+            Assert.True(steps.isPlaying);
+            Frame();
+            Frame();
+            Assert.False(steps.isPlaying);
+        }
+
+        [Fact]
         public void PlayTogetherHandsTheRoomNumberToTheFriendWhoJoinsTheInvitersRoom()
         {
             TestPlaza.Start();

@@ -151,7 +151,7 @@ namespace Tests
             // the next user owns tagger 1 and effect 1, the effect chosen
             TestPlaza.Start();
             lock (TestPlaza.Data)
-                TestPlaza.Data.Store[s_NextUser + 1] = new Servers.ServerData.StoreUser { Owned = { [3] = new List<int> { 1 }, [4] = new List<int> { 1 } }, Selected = { [4] = 1 } };
+                TestPlaza.Data.Store[s_NextUser + 1] = new Servers.ServerData.StoreUser { Owned = { [3] = new List<int> { 1 }, [4] = new List<int> { 1 } }, Selected = { [3] = 0, [4] = 1 } };
             Login(5000, 100);
             // the lobby's stand shows the chosen effect, known from the logon's queries
             RunUntil(() => CreateOrJoinRoom.GetInstance.EffectStand.childCount == 1 && CreateOrJoinRoom.GetInstance.EffectStand.GetChild(0).name == HNGameManager.listEffect[1].Path);

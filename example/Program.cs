@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -20,6 +21,7 @@ static class Program
     static Transform s_Walker; // the object that `move ... SECONDS` walks, from where to where, and when
     static Vector3 s_WalkFrom, s_WalkTo;
     static double s_WalkStart, s_WalkSeconds;
+    static GameObject s_Hovered; // the object the pointer is over (`hover`)
 
     static int Main(string[] args)
     {
@@ -80,6 +82,7 @@ static class Program
 
     static void Execute(string line)
     {
+        line = Regex.Replace(line, @"\s#.*$", ""); // a trailing comment after whitespace
         if (line.Length == 0 || line.StartsWith("#"))
             return;
         string[] p = line.Split(new[] { ' ' }, 2);
@@ -93,10 +96,11 @@ static class Program
                 case "input": Input(rest); break;
                 case "touch": Touch(rest); break;
                 case "move": Move(rest); break;
+                case "hover": Hover(rest); break;
                 case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                 case "show": Show(rest); break;
                 case "quit": s_Quit = true; break;
-                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | move PATH X Y Z [SECONDS] | wait SECONDS | show [PATH] | quit"); break;
+                default: Console.WriteLine("? commands: click PATH | call SCRIPT.METHOD [ARGS] | input PATH TEXT | touch X Y PHASE | move PATH X Y Z [SECONDS] | hover PATH | wait SECONDS | show [PATH] | quit"); break;
             }
         }
         catch (Exception e)
@@ -215,6 +219,18 @@ static class Program
         s_WalkSeconds = float.Parse(p[4], CultureInfo.InvariantCulture);
     }
 
+    /// <summary>Holds the pointer over the object at the path (pointer enter), or takes it away with "none" (pointer exit
+    /// from the one it was over).</summary>
+    static void Hover(string path)
+    {
+        PointerEventData pointer = new PointerEventData(null);
+        if (s_Hovered != null)
+            ExecuteEvents.Execute(s_Hovered, pointer, ExecuteEvents.pointerExitHandler);
+        s_Hovered = path == "none" ? null : Require(path);
+        if (s_Hovered != null)
+            ExecuteEvents.Execute(s_Hovered, pointer, ExecuteEvents.pointerEnterHandler);
+    }
+
     /// <summary>Calls a public method of a script in the loaded scenes, as a button wired in a scene does.</summary>
     static void Call(string rest)
     {
@@ -275,6 +291,8 @@ static class Program
             sb.Append(" [input \"").Append(field.text).Append("\"]");
         if (go.TryGetComponent(out slider))
             sb.Append(" [slider ").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(']');
+        if (go.TryGetComponent(out Camera camera))
+            sb.Append(" [camera field of view ").Append(camera.fieldOfView.ToString(CultureInfo.InvariantCulture)).Append(']');
         if (go.TryGetComponent(out Dropdown dropdown) && dropdown.value < dropdown.options.Count)
             sb.Append(" [dropdown ").Append(dropdown.value).Append(" \"").Append(dropdown.options[dropdown.value].text).Append("\"]");
         if (go.TryGetComponent(out toggle))

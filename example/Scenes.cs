@@ -24,7 +24,7 @@ static class Scenes
                 StartScreen(canvas, Login());
                 return true;
             case "GameHall":
-                Camera();
+                Camera().AddComponent<CameraAdaptation>();
                 GameObject hall = Canvas();
                 Child(hall, "CreateOrJoinRoom", typeof(CreateOrJoinRoom)).GetComponent<CreateOrJoinRoom>().SpecialFavorableButton =
                     Child(hall, "CreateOrJoinRoom/SpecialFavorableButton", typeof(Button));
@@ -175,7 +175,8 @@ static class Scenes
     /// overlay and the ping.</summary>
     static void Match()
     {
-        Camera();
+        Camera().AddComponent<CameraFieldofView>();
+        Root("SceneCheck", typeof(SceneCheck));
         Root("Match", typeof(GameManager), typeof(ChatSystem));
         NewGuideObjects();
         BoxCollider ground = Root("Ground", typeof(BoxCollider)).GetComponent<BoxCollider>();
@@ -208,7 +209,9 @@ static class Scenes
                 go.AddComponent<NewGuideTrigger>();
             }
         }
-        Child(Root("RandomFurnitureObjs"), "easel006_p0063_72", typeof(MeshRenderer)).transform.position = places[2];
+        GameObject easel = Child(Root("RandomFurnitureObjs"), "easel006_p0063_72", typeof(MeshRenderer));
+        easel.transform.position = places[2];
+        easel.tag = "RandomFurniture"; // the furniture that SceneCheck checks
     }
 
     /// <summary>The manager's award window (HNGameManager.ShowAward), hidden until an award.</summary>
@@ -558,6 +561,9 @@ static class Scenes
         {
             int box = i;
             OnClick(window, "Tasks/ProgressBarVar/" + (i + 1) * 30 + "Var/ActivityButton", () => tasks.ClickActivityButton(box));
+            // the box's awards, shown while the pointer is over it
+            ShowWindow award = Child(window, "Tasks/ProgressBarVar/" + (i + 1) * 30 + "Var/Award", typeof(RectTransform), typeof(ShowWindow)).GetComponent<ShowWindow>();
+            award.win = Hidden(Child(award.gameObject, "Window", typeof(RectTransform)));
         }
     }
 

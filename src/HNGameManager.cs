@@ -107,6 +107,7 @@ public class HNGameManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         // Fixed text on the wire is GBK.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        DeviceGeneration.JudgeDevice();
     }
 
     /// <summary>

@@ -49,7 +49,7 @@ namespace UnityEngine
         /// <summary>Settable by the host and tests.</summary>
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get { return 160f; } }
+        public static float dpi { get { return 401f; } } // a phone's: 1920x1080 is 5.5 inches
         public static int sleepTimeout { get; set; }
         public static bool fullScreen { get; set; } = true;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GameNet;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -163,6 +164,23 @@ namespace Tests
             Click(row + "/ReceiveBtn");
             RunUntil(() => Find(row + "/Complete").activeSelf);
             Assert.Equal(1200, m_User.Score);
+        }
+
+        [Fact]
+        public void AHoveredBoxShowsItsAwards()
+        {
+            Login();
+            Click("Canvas/CreateOrJoinRoom/TaskButton");
+            const string box = "Canvas/Window/MovableWindow/Tasks/ProgressBarVar/60Var/Award";
+            RunUntil(() => Find(box + "/Window/goldObj/Text") != null);
+            Assert.False(Find(box + "/Window").activeSelf);
+            ExecuteEvents.Execute(Find(box), new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+            Assert.True(Find(box + "/Window").activeSelf);
+            Assert.Equal("300", TextOf(box + "/Window/goldObj/Text"));
+            Assert.Equal("5", TextOf(box + "/Window/diamondObj/Text"));
+            Assert.False(Find(box + "/Window/cardObj").activeSelf);
+            ExecuteEvents.Execute(Find(box), new PointerEventData(null), ExecuteEvents.pointerExitHandler);
+            Assert.False(Find(box + "/Window").activeSelf);
         }
 
         [Fact]

@@ -111,8 +111,8 @@ namespace Tests
         [Fact]
         public void DeviceGenerationTellsPadsFromPhones()
         {
-            Screen.width = 2048;
-            Screen.height = 1536;
+            Screen.width = 2732; // 8.5 inches at the screen's dpi
+            Screen.height = 2048;
             DeviceGeneration.JudgeDevice();
             Assert.True(DeviceGeneration.isPad);
             Screen.width = 800;

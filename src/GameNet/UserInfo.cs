@@ -445,7 +445,9 @@ namespace GameNet
 							case Store.StoreGoodsType.HiderThrowObject: userdata.wSelectHiderThrowIndex = kNetInfo.wSelectIndex; break;
 							case Store.StoreGoodsType.Ghost: userdata.wSelectGhostIndex = kNetInfo.wSelectIndex; break;
 						}
-						if (CreateOrJoinRoom.GetInstance != null)
+						// the lobby's stands show the chosen model and effect
+						bool bOnStand = kNetInfo.cbQueryStoreItemType == (byte)Store.StoreGoodsType.TaggerModel || kNetInfo.cbQueryStoreItemType == (byte)Store.StoreGoodsType.Effect;
+						if (bOnStand && CreateOrJoinRoom.GetInstance != null)
 							CreateOrJoinRoom.GetInstance.ShowChosenOnStands();
 						Store.OnQueryServerUserStoreItem(kNetInfo.cbQueryStoreItemType);
 					});

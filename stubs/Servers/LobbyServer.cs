@@ -258,12 +258,10 @@ namespace Servers
             kWriter.Write(GlobalUserInfo.Utf8ToGB(user.NickName, 22));
             // match records: total, wins, play time (the survival time of its Stats)
             Dictionary<string, uint> stats;
-            uint time = 0;
-            if (m_Data.Stats.TryGetValue(dwUserID, out stats))
-                stats.TryGetValue("SurviveTime", out time);
+            m_Data.Stats.TryGetValue(dwUserID, out stats);
             kWriter.Write(user.TotalGames);
             kWriter.Write(user.WinGames);
-            kWriter.Write((int)time);
+            kWriter.Write((int)(stats == null ? 0 : RankValue(stats, "SurviveTime")));
         }
 
         /// <summary>Users as the request list (CMD_GP_GetFriendAddRequestInfoResult) and the search (CMD_GL_SearchUserResult) have them.</summary>

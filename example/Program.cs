@@ -209,6 +209,8 @@ static class Program
         Vector3 to = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
         if (p.Length < 5)
         {
+            if (s_Walker == t)
+                s_Walker = null; // a new move of the walking object ends its walk
             t.position = to;
             return;
         }

@@ -472,8 +472,10 @@ static class Scenes
             OnClick(lottery.TipWindows, name, () => lottery.TipWindows.SetActive(false));
         lottery.LotteryRecordingContent = Child(egg, "Record/Viewport/Content", typeof(RectTransform));
         OnClick(egg, "Record/ClearButton", lottery.ClearRecording);
-        lottery.LotteryRecordPrefabs = Hidden(Child(egg, "Record/RecordItem", typeof(RectTransform)));
-        lottery.LotteryDatePrefabs = Hidden(Child(egg, "Record/DateItem", typeof(RectTransform)));
+        // the rows' templates, active as the game copies them, in a hidden holder outside the record's list
+        Hidden(Child(egg, "Record/Templates"));
+        lottery.LotteryRecordPrefabs = Child(egg, "Record/Templates/RecordItem", typeof(RectTransform));
+        lottery.LotteryDatePrefabs = Child(egg, "Record/Templates/DateItem", typeof(RectTransform));
         lottery.ModelName = Hidden(Child(egg, "ModelName", typeof(Text))).GetComponent<Text>();
         lottery.HeadTips = Hidden(Child(egg, "HeadTips", typeof(Text))).GetComponent<Text>();
         lottery.EggTips = Child(egg, "EggTips", typeof(Text)).GetComponent<Text>();

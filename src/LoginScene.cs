@@ -139,7 +139,7 @@ public class LoginScene : MonoBehaviour
         userdata.isBuyMonthCard = kNetInfo.cbIsBuyMonthCard != 0;
         userdata.lAmount = kNetInfo.lAmount;
         userdata.ActivityEndTime = kNetInfo.ActivityEndTime;
-        userdata.IsGetUserServerStoreItem = new bool[5]; // the shop asks this user's items again
+        userdata.IsGetUserServerStoreItem = new bool[5]; // cleared: the five kinds asked below set them again as their answers come
         userdata.IsGetUserHideModel = new bool[userdata.IsGetUserHideModel.Length]; // and the avatar picker this user's hidden models
         // the user's five choices (with each shop kind's owned items), known before anything saves them, and the notice
         foreach (Store.StoreGoodsType eType in new[] { Store.StoreGoodsType.TaggerModel, Store.StoreGoodsType.NameColor, Store.StoreGoodsType.Effect, Store.StoreGoodsType.HiderThrowObject, Store.StoreGoodsType.Ghost })

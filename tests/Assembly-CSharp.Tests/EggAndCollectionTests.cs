@@ -111,6 +111,7 @@ namespace Tests
             Assert.Equal(HNGameManager.listItem[item / 64].MapName, record.GetChild(0).Find("Map").GetComponent<Text>().text);
             Assert.Equal(ModelOf(item).Name, record.GetChild(0).Find("ObjName").GetComponent<Text>().text);
             Assert.EndsWith(" 金币扭蛋 扭1次", record.GetChild(1).Find("Date").GetComponent<Text>().text);
+            Assert.True(record.GetChild(0).gameObject.activeInHierarchy && record.GetChild(1).gameObject.activeInHierarchy);
             Assert.Contains(item, Collection.NewHiderObjectList);
 
             // opened by a swipe up; a swipe sideways turns the egg, a tap ends it

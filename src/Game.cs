@@ -255,6 +255,7 @@ public class Game : MonoBehaviour
                 CommandController.Instance().CmdDone();
                 yield break;
             }
+            yield return null;
             Tips = GameObject.Find("Tips");
         }
 

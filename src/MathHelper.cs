@@ -13,6 +13,7 @@ public class MathHelper
 		Vector3 targetPos = target.transform.position;
 
 		tmpPos.y = 0;
+		tmpDir.y = 0;
 		targetPos.y = 0;
 
 		Vector3 sectorPosToTarget = targetPos - tmpPos;

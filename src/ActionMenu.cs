@@ -272,7 +272,8 @@ public class ActionMenu : MonoBehaviour
                     CurrentActionIcon.DOScale(2, 1);
                     CurrentActionIcon.GetComponent<Image>().DOFade(1, 1);
                     //动作名字
-                    CurrentActionIcon.transform.Find("Text").GetComponent<Text>().text = HNGameManager.listTaggerAction[ActionItemGameObjectList[CurrentIndex].ActionItemIndex].Name;
+                    int actionId = ActionItemGameObjectList[CurrentIndex].ActionItemIndex;
+                    CurrentActionIcon.transform.Find("Text").GetComponent<Text>().text = actionId < HNGameManager.listTaggerAction.Count ? HNGameManager.listTaggerAction[actionId].Name : string.Empty;
                 }
             }
             else

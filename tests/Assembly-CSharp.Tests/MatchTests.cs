@@ -122,8 +122,8 @@ namespace Tests
             return GameObject.Find("Canvas/LogText").GetComponent<Text>().text;
         }
 
-        [Fact]
-        public void TheActionRingHoldsTheOwnedActionsAndTheLiftedSliceMakesTheLocalSeekerPlayIt()
+        /// <summary>User 100001 in a single game, its action ring opened by a finger on the button, once it has the owned actions.</summary>
+        static ActionMenu OpenActionRing(out Vector2 button)
         {
             TestPlaza.Start();
             HNGameManager manager = Hall(TestPlaza.Data.Users[0]);
@@ -139,13 +139,21 @@ namespace Tests
             ring.TempContent = new GameObject("TempContent");
             ring.ItemPrefabs = new GameObject("ItemPrefabs", typeof(Image));
             ring.CurrentActionIcon = new GameObject("CurrentActionIcon", typeof(RectTransform), typeof(Image)).transform;
-            Vector2 button = manager.m_cameraStoreAndEgg.GetComponent<Camera>().WorldToScreenPoint(ring.ActionButton.transform.position);
-
-            // The finger on the button opens the ring, which asks for the owned actions: 2 (the servers' data) and 1.
+            button = manager.m_cameraStoreAndEgg.GetComponent<Camera>().WorldToScreenPoint(ring.ActionButton.transform.position);
             Input.SetTouches(new Touch { fingerId = 3, position = button, phase = TouchPhase.Began });
             window.SetActive(true);
             RunUntil(() => ring.isInitSuccess);
             Frame(); // the finger still on the button: the close area
+            return ring;
+        }
+
+        [Fact]
+        public void TheActionRingHoldsTheOwnedActionsAndTheLiftedSliceMakesTheLocalSeekerPlayIt()
+        {
+            // The ring asks for the owned actions: 2 (the servers' data) and 1.
+            Vector2 button;
+            ActionMenu ring = OpenActionRing(out button);
+            GameObject window = ring.gameObject;
             Transform content = window.transform.GetChild(0);
             Assert.Equal(new[] { "Close", "2", "1" }, new[] { content.GetChild(0).name, content.GetChild(1).name, content.GetChild(2).name });
 
@@ -161,6 +169,34 @@ namespace Tests
             Assert.Equal(2, played.nCustomData0);
             Assert.Equal((byte)PlayerTeam.PlayerTeamType.TaggerTeam, played.cbTeamType);
             Assert.False(window.activeSelf);
+        }
+
+        [Fact]
+        public void AnOwnedActionPastTheActionTableShowsItsSliceWithNoNameAndPlays()
+        {
+            TestPlaza.Start();
+            List<int> owned = TestPlaza.Data.Store[1].Owned[1];
+            owned.Add(3); // an action that the server knows and the client's table (0 to 2) does not
+            try
+            {
+                Vector2 button;
+                ActionMenu ring = OpenActionRing(out button);
+                Text name = ring.CurrentActionIcon.Find("Text").GetComponent<Text>();
+                // Straight left is the middle slice (action 2), down and left the first (action 3).
+                Input.SetTouches(new Touch { fingerId = 3, position = button + new Vector2(-150, 0), phase = TouchPhase.Moved });
+                Frame();
+                Assert.Equal("鼓掌", name.text);
+                Input.SetTouches(new Touch { fingerId = 3, position = button + new Vector2(-150, -150), phase = TouchPhase.Moved });
+                Frame();
+                Assert.Equal("", name.text);
+                Input.SetTouches(new Touch { fingerId = 3, position = button + new Vector2(-150, -150), phase = TouchPhase.Ended });
+                Frame();
+                Assert.Equal(3, GameObjectsManager.GetInstance().GetLocalHuman().transform.Find("Model").GetComponent<Animator>().GetInteger("Animation_int"));
+            }
+            finally
+            {
+                owned.Remove(3);
+            }
         }
 
         /// <summary>The report window, opened (its Start has run).</summary>

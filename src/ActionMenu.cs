@@ -254,8 +254,6 @@ public class ActionMenu : MonoBehaviour
                 {
                     ActionItemGameObjectList[OldIndex].ActionItemgGameObject.GetComponent<Image>().color = NormalColor;
                 }
-                // GetItemIndex returns ActionCount for an angle of exactly 180 degrees, and this
-                // guard skips highlighting in that case.
                 if (CurrentIndex < ActionItemGameObjectList.Count)
                 {
                     //颜色
@@ -302,7 +300,8 @@ public class ActionMenu : MonoBehaviour
     {
         // A touch within 100 pixels of the button centre (squared distance 10000) counts as the
         // close area. Otherwise Atan2(-x, -y) measures the angle from straight below the button: 0
-        // below, 90 to the left, 180 above, and negative angles on the right are clamped to 0.
+        // below, 90 to the left, 180 above, and negative angles on the right are clamped to 0;
+        // exactly 180 falls in the last slice.
         // With 4 actions, a touch at 100 degrees gives 100/45 = 2.2, which is index 2.
         Vector2 v = new Vector2(position.x - ActionButtonScreenPos.x, position.y - ActionButtonScreenPos.y);
         //100为触摸点离当前按钮中心距离，当触摸点在关闭按钮上，触摸距离在这个范围以内
@@ -313,7 +312,7 @@ public class ActionMenu : MonoBehaviour
         //角度
         float a = (Mathf.Atan2(-v.x, -v.y)) * Mathf.Rad2Deg;
         a = Mathf.Clamp(a, 0, 180);
-        return (int)(a / (180d / ActionCount));
+        return Mathf.Min((int)(a / (180d / ActionCount)), ActionCount - 1);
     }
     /// <summary>
     /// 选择对应的动作

@@ -1660,10 +1660,10 @@ public class NewGuideMgr : MonoBehaviour
             {
                 case GuideStep.TaggerMove:
                 case GuideStep.TaggerSawAIMoving:
-                    m_CurMessageBoxNothing.transform.Find("Mascot").gameObject.SetActive(false);
+                    m_MessageBoxNothingInRoom.transform.Find("Mascot").gameObject.SetActive(false);
                     break;
                 default:
-                    m_CurMessageBoxNothing.transform.Find("Mascot").gameObject.SetActive(true);
+                    m_MessageBoxNothingInRoom.transform.Find("Mascot").gameObject.SetActive(true);
                     break;
             }
 

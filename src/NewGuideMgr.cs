@@ -1590,6 +1590,7 @@ public class NewGuideMgr : MonoBehaviour
                     m_CurMessageBoxNothing.transform.Find("Mascot").gameObject.SetActive(false);
                     break;
                 default:
+                    m_CurMessageBoxNothing.transform.Find("Mascot").gameObject.SetActive(true);
                     break;
             }
             

@@ -52,8 +52,9 @@ public class PingDisplay : MonoBehaviour {
             pingCount = 0;
             ping = new Ping("203.0.113.10");
             yield return new WaitForSecondsRealtime(1f);
-            // A reply not received within one second counts as 999, which shows red.
-            if (ping != null && ping.isDone)
+            // A reply not received within one second, or a failed ping (time -1), counts as 999,
+            // which shows red.
+            if (ping != null && ping.isDone && ping.time >= 0)
             {
                 delayTime = ping.time;
             }

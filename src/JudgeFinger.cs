@@ -87,7 +87,7 @@ public class JudgeFinger
             {
                 backValue = 1;
             }
-            else
+            else if (nowFingerPos.y - startFingerPos.y < 0f)
             {
                 backValue = -1;
             }
@@ -156,7 +156,7 @@ public class JudgeFinger
         {
             backValue = 1;
         }
-        else
+        else if (nowFingerPos.y - startFingerPos.y < 0f)
         {
             backValue = -1;
         }
@@ -235,7 +235,7 @@ public class JudgeFinger
         {
             backValue = 1;
         }
-        else
+        else if (nowFingerPos.y - lastFramePos.y < 0f)
         {
             backValue = -1;
         }
@@ -302,7 +302,7 @@ public class JudgeFinger
             {
                 backValue = 1;
             }
-            else
+            else if (nowFingerPos.y - lastFramePos.y < 0f)
             {
                 backValue = -1;
             }

@@ -122,6 +122,7 @@ namespace Tests
             Touch(new Vector2(600, 300), new Vector2(400, 0));
             Run(1.1f);
             Assert.NotEqual(0f, Find("WorldEgg").transform.localEulerAngles.y, 1);
+            Assert.True(Find("WorldEgg").transform.localEulerAngles.y < 160f, "the last step's turn (200 degrees) ends: a finger lifted where it stood is no move");
             Touch(new Vector2(960, 300));
             Run(0.5f);
             Assert.Equal(1L << (item % 64), GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[item / 64]);

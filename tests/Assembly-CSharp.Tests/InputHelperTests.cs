@@ -28,6 +28,12 @@ namespace Tests
             JudgeFinger.JudueFingerBetweenDownAndUp();
             Touch(TouchPhase.Ended, 90, 140);
             Assert.Equal(1, JudgeFinger.JudueFingerBetweenDownAndUp());
+
+            // A tap is no swipe.
+            Touch(TouchPhase.Began, 100, 100);
+            JudgeFinger.JudueFingerBetweenDownAndUp();
+            Touch(TouchPhase.Ended, 100, 100);
+            Assert.Equal(0, JudgeFinger.JudueFingerBetweenDownAndUp());
         }
 
         [Fact]
@@ -47,13 +53,21 @@ namespace Tests
             Frame();
             Input.SetMouseButton(0, false, new Vector3(310, 150, 0));
             Assert.Equal(-1, JudgeFinger.JudueFingerPCBetweenDownAndUp());
+            Frame();
+
+            // A click that moved less than 25 pixels sideways is no swipe.
+            Input.SetMouseButton(0, true, new Vector3(300, 200, 0));
+            JudgeFinger.JudueFingerPCBetweenDownAndUp();
+            Frame();
+            Input.SetMouseButton(0, false, new Vector3(310, 200, 0));
+            Assert.Equal(0, JudgeFinger.JudueFingerPCBetweenDownAndUp());
         }
 
         [Fact]
         public void MouseDragReportsEachFrameAndAShortPressIsAClick()
         {
             Input.SetMouseButton(0, true, new Vector3(200, 300, 0));
-            Assert.Equal(-1, JudgeFinger.JudueFingerPC());
+            Assert.Equal(0, JudgeFinger.JudueFingerPC());
             Frame();
             Input.mousePosition = new Vector3(170, 305, 0);
             Assert.Equal(1, JudgeFinger.JudueFingerPC());

@@ -253,7 +253,7 @@ public class Collection : MonoBehaviour {
                 StopCoroutine(c);
                 c = null;
             }
-            c = StartCoroutine("CollectionInitEnumerator");
+            StartCoroutine("CollectionInitEnumerator");
         }
     }
 
@@ -269,7 +269,7 @@ public class Collection : MonoBehaviour {
                     for (int j = 0; j < RarityToggles.Length; j++) {
                         if (RarityToggles[j].isOn) {
                             SetLoadingVisible(true);
-                            StartCoroutine(CollectionInit(i, j));
+                            c = StartCoroutine(CollectionInit(i, j));
                             break;
                         }
                     }

@@ -241,6 +241,18 @@ namespace Tests
             Assert.Equal("", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, m_User.UserID + "NewHiderObject.txt")));
         }
 
+        [Fact]
+        public void CollectionOpenedTwiceInARowPlacesEachCardOnce()
+        {
+            Login(0, 0, new[] { 0 });
+            Click("Canvas/CreateOrJoinRoom/CollectionButton");
+            OpenCollection();
+            Run(0.5f);
+            // five cards in three columns: two rows (not the first load's list doubled by the second's)
+            for (int i = 0; i < 5; i++)
+                Assert.True(Find("Collection/" + i).transform.localPosition.y > 1.5f - 3f - 0.01f);
+        }
+
         /// <summary>Taps the collection's card of the model.</summary>
         static void TapCard(int index)
         {

@@ -318,7 +318,8 @@ public class Store : MonoBehaviour {
 							if(!pGlobalUserData.IsGetUserServerStoreItem[0]){//没有查询过,发送查询消息
 								QueryUserStoreItem(StoreGoodsType.TaggerModel);
 							}else{
-								StartCoroutine(RefreshTaggerModelWind());
+								StopCoroutine("RefreshTaggerModelWind");
+								StartCoroutine("RefreshTaggerModelWind");
 							}
 							break;
 						}
@@ -341,7 +342,8 @@ public class Store : MonoBehaviour {
 												if(!pGlobalUserData.IsGetUserServerStoreItem[1]){//没有查询过,发送查询消息
 													QueryUserStoreItem(StoreGoodsType.NameColor);
 												}else{
-													StartCoroutine(RefreshPersonalityWind());
+													StopCoroutine("RefreshPersonalityWind");
+													StartCoroutine("RefreshPersonalityWind");
 												}
 												break;
 											}
@@ -353,7 +355,8 @@ public class Store : MonoBehaviour {
 												}
 												else
 												{
-													StartCoroutine(RefreshGhostWind());
+													StopCoroutine("RefreshGhostWind");
+													StartCoroutine("RefreshGhostWind");
 												}
 												break;
 											}
@@ -365,7 +368,8 @@ public class Store : MonoBehaviour {
 												}
 												else
 												{
-													StartCoroutine(RefreshHiderThrowObjectWind());
+													StopCoroutine("RefreshHiderThrowObjectWind");
+													StartCoroutine("RefreshHiderThrowObjectWind");
 												}
 												break;
 											}
@@ -380,7 +384,8 @@ public class Store : MonoBehaviour {
 							if(!pGlobalUserData.IsGetUserServerStoreItem[2]){//没有查询过,发送查询消息
 								QueryUserStoreItem(StoreGoodsType.Effect);
 							}else{
-								StartCoroutine(RefreshEffectWind());
+								StopCoroutine("RefreshEffectWind");
+								StartCoroutine("RefreshEffectWind");
 							}
 							break;
 						}

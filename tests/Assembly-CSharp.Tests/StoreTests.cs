@@ -99,6 +99,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TabLeftAndShownAgainWhileItsGridIsBuiltShowsEachItemOnce()
+        {
+            Login(5000, 100);
+            Click("Canvas/CreateOrJoinRoom/StoreButton");
+            Frame();
+            EngineHost.FindExisting("Canvas/Window/StoreWindow/Tabs/GlodView").GetComponent<Toggle>().isOn = true;
+            ShowTab("RechargeView");
+            RunUntil(() => Item("RechargeView", 2) != null && Item("RechargeView", 2).gameObject.activeSelf);
+            Run(0.5f);
+            List<string> items = new List<string>();
+            foreach (Transform item in EngineHost.FindExisting(string.Format(Content, "RechargeView", "")).transform)
+                items.Add(item.name);
+            items.Sort();
+            Assert.Equal(new[] { "0", "1", "2", "Bar0" }, items);
+        }
+
+        [Fact]
         public void GoldBoughtWithDiamondsAddsTheGold()
         {
             Login(5000, 100);

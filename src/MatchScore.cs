@@ -176,9 +176,9 @@ public class MatchScore : MonoBehaviour
         }
 
         // Reuse needs the same calendar day as the local clock. In the same hour the cache is
-        // shown directly; otherwise the minute test applies. Stored at 14:50 and now 15:10 gives
-        // 10 + 60 - 50 = 20, which is under 60, so the cache is shown. Stored at 14:10 and now
-        // 15:20 gives 70, so the server is queried.
+        // shown directly; in the hour before, the minute test applies. Stored at 14:50 and now
+        // 15:10 gives 10 + 60 - 50 = 20, which is under 60, so the cache is shown. Stored at 14:10
+        // and now 15:20 gives 70, so the server is queried.
         GameNet.systemtime time = topPlayersInfoResult.UpdateTime;
         if (time.wYear == tNowTime.Year && time.wMonth == tNowTime.Month && time.wDay == tNowTime.Day)
         {
@@ -187,14 +187,14 @@ public class MatchScore : MonoBehaviour
                 CreateTopPlayersListView(topPlayersInfoResult);
                 return;
             }
-            else if ((tNowTime.Minute + 60 - time.wMinute) < 60)
+            else if (time.wHour + 1 == tNowTime.Hour && (tNowTime.Minute + 60 - time.wMinute) < 60)
             {
                 CreateTopPlayersListView(topPlayersInfoResult);
                 return;
             }
         }
-        // Reached when the day differs or the minute test fails; the cache slot itself is not
-        // changed here.
+        // Reached when the day differs, the hour is neither this one nor the one before, or the
+        // minute test fails; the cache slot itself is not changed here.
         GameNet.UserInfo.getInstance().queryTopPlayersInfo(this, rankBoardType);
     }
     /// <summary>

@@ -90,6 +90,20 @@ namespace Tests
         }
 
         [Fact]
+        public void BoardKeptFromHoursEarlierTodayIsAskedAgain()
+        {
+            LogIn(0);
+            MatchScore ms = ShowBoard(MatchScore.RankBoardType.DailyKill);
+            // kept three hours away from now, the same day, at minute 59 (past the present minute)
+            DateTime now = DateTime.Now;
+            systemtime then = new systemtime { wYear = (ushort)now.Year, wMonth = (ushort)now.Month, wDay = (ushort)now.Day, wHour = (ushort)(now.Hour >= 3 ? now.Hour - 3 : now.Hour + 3), wMinute = 59 };
+            ms.SaveTopPlayerInfo(new CMD_GP_TopPlayersInfoResult { cbRankBoardType = (byte)MatchScore.RankBoardType.DailyKill, UpdateTime = then, TopPlayersInfoItems = new TopPlayersInfoItem[0] });
+            string kept = Text(ms, "UpdateTime");
+            ms.CheckDate(MatchScore.RankBoardType.DailyKill);
+            RunUntil(() => Text(ms, "UpdateTime") != kept, 5f);
+        }
+
+        [Fact]
         public void OwnLineOfAnUnrankedUserShowsOut()
         {
             LogIn(-1);

@@ -168,6 +168,7 @@ public class FirstRechargeAward : MonoBehaviour
             {
                 go = Content.transform.Find(i + "").gameObject;
                 _completeDegree = go.transform.Find("CompleteDegree").GetComponent<Text>();
+                _completeDegree.text = string.Format("{0}<color=#FFE600>/{1}</color>", pUserData.lAmount, HNGameManager.Activities.FirstRechargeList[i].RechargeValue);
             }
             showNum++;
             int index = i;
@@ -186,6 +187,8 @@ public class FirstRechargeAward : MonoBehaviour
                 _completeDegree.text = HNGameManager.Activities.FirstRechargeList[i].RechargeValue + "/" + HNGameManager.Activities.FirstRechargeList[i].RechargeValue;
                 go.transform.Find("ReceiveBtn").GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/MovableWindows/CircleBtn1");
                 go.transform.Find("ReceiveBtn/Text").GetComponent<Text>().text = "领取";
+                go.transform.Find("ReceiveBtn/Text").GetComponent<Text>().color = RechargeAwardObj.transform.Find("ReceiveBtn/Text").GetComponent<Text>().color;
+                go.transform.Find("ReceiveBtn/Text").GetComponent<Shadow>().effectColor = RechargeAwardObj.transform.Find("ReceiveBtn/Text").GetComponent<Shadow>().effectColor;
                 go.transform.Find("ReceiveBtn").GetComponent<Button>().enabled = true;
                 go.transform.Find("ReceiveBtn").GetComponent<Button>().onClick.AddListener(() => ReceiveLevelAward(index));
             }

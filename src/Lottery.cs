@@ -182,8 +182,8 @@ public class Lottery : MonoBehaviour
                 if (canMove)
                     if (!b)
                     {
-                        UpPart.localPosition = UpPart.localPosition - new Vector3(0, Time.unscaledTime * 20);
-                        DownPart.localPosition = DownPart.localPosition + new Vector3(0, Time.unscaledTime * 20);
+                        UpPart.localPosition = UpPart.localPosition - new Vector3(0, Time.unscaledDeltaTime * 20);
+                        DownPart.localPosition = DownPart.localPosition + new Vector3(0, Time.unscaledDeltaTime * 20);
                     }
             }
             else if (flag == 1)
@@ -633,7 +633,7 @@ public class Lottery : MonoBehaviour
             {
                 Debug.LogError("MVP缺少" + m.Path.Replace("SceneObjs", "MVPObjs"));
             }
-            var hideModel = Instantiate(hideModelResource, HideModel.transform, false);
+            var hideModel = hideModelResource != null ? Instantiate(hideModelResource, HideModel.transform, false) : new GameObject(m.Name);
 
             if (SceneManager.GetActiveScene().name == "GameHall")
             {

@@ -154,6 +154,8 @@ public class CollectPuzzleWindow : MonoBehaviour
             {
                 go.transform.Find("ExchangeButton").GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/MovableWindows/CircleBtn1");
                 go.transform.Find("ExchangeButton/Text").GetComponent<Text>().text = "兑换";
+                go.transform.Find("ExchangeButton/Text").GetComponent<Text>().color = Prefab.transform.Find("ExchangeButton/Text").GetComponent<Text>().color;
+                go.transform.Find("ExchangeButton/Text").GetComponent<Shadow>().effectColor = Prefab.transform.Find("ExchangeButton/Text").GetComponent<Shadow>().effectColor;
                 go.transform.Find("ExchangeButton").GetComponent<Button>().enabled = true;
                 go.transform.Find("ExchangeButton").GetComponent<Button>().onClick.AddListener(() => Exchange(index));
             }

@@ -35,6 +35,7 @@ public class LimitToLevelUpAward : MonoBehaviour
         localDateTime = CheckTimeFromNet.LocalTime;
         //查询限时升级的领取情况, 其结果显示列表内容
         UserInfo.getInstance().QueryCompleteDegree(2);
+        isStart = true;
 
         LimitTime.transform.Find("Text").GetComponent<Text>().text = "距离活动结束还有<color=red>" + 7 + "</color>天";
     }

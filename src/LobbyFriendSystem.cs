@@ -1338,6 +1338,7 @@ public class LobbyFriendSystem : MonoBehaviour {
             return;
         }
 
+        CloseSearchUserResultWin();
         float y = UserItemTemplate.GetComponent<RectTransform>().anchoredPosition.y;
 
         int requestCount = pNetInfo.kUserID.Count;

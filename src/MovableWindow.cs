@@ -186,6 +186,10 @@ public class MovableWindow : MonoBehaviour
                     Award[i].transform.Find("ActivityButton/HighLight").gameObject.SetActive(true); //显示 能领取 的高亮
 
                 }
+                else
+                {
+                    Award[i].transform.Find("ActivityButton/HighLight").gameObject.SetActive(false);
+                }
             }
         }
     }

@@ -65,14 +65,14 @@ public class RollText : MonoBehaviour
             trans.localPosition = new Vector3(pos, start.localPosition.y, 1);
             // Text wholly left or right of the mask hides the icon and background and makes the
             // text transparent.
-            if (trans.localPosition.x + HalfOfWidth < transform.parent.localPosition.x - HalfOfMaskWidth)
+            if (trans.localPosition.x + HalfOfWidth < -HalfOfMaskWidth)
             {
                 loudspeaker.gameObject.SetActive(false);
                 BackGround.gameObject.SetActive(false);
                 transform.GetComponent<Text>().color = new Color(1f, 1f, 1f, 0);
                 return;
             }
-            if(trans.localPosition.x-HalfOfWidth> transform.parent.localPosition.x + HalfOfMaskWidth)
+            if(trans.localPosition.x-HalfOfWidth> HalfOfMaskWidth)
             {
                 loudspeaker.gameObject.SetActive(false);
                 BackGround.gameObject.SetActive(false);

@@ -122,6 +122,7 @@ namespace Tests
             Touch(new Vector2(600, 300), new Vector2(400, 0));
             Run(1.1f);
             Assert.NotEqual(0f, Find("WorldEgg").transform.localEulerAngles.y, 1);
+            Assert.True(Find("WorldEgg").transform.localEulerAngles.y < 160f, "the last step's turn (200 degrees) ends: a finger lifted where it stood is no move");
             Touch(new Vector2(960, 300));
             Run(0.5f);
             Assert.Equal(1L << (item % 64), GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[item / 64]);
@@ -238,6 +239,18 @@ namespace Tests
             Assert.True(Find("Collection/1/New").activeSelf);
             Assert.Equal(0b100, GlobalUserInfo.GetInstance().GetGlobalUserData().LHideModelIndexs[1]);
             Assert.Equal("", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, m_User.UserID + "NewHiderObject.txt")));
+        }
+
+        [Fact]
+        public void CollectionOpenedTwiceInARowPlacesEachCardOnce()
+        {
+            Login(0, 0, new[] { 0 });
+            Click("Canvas/CreateOrJoinRoom/CollectionButton");
+            OpenCollection();
+            Run(0.5f);
+            // five cards in three columns: two rows (not the first load's list doubled by the second's)
+            for (int i = 0; i < 5; i++)
+                Assert.True(Find("Collection/" + i).transform.localPosition.y > 1.5f - 3f - 0.01f);
         }
 
         /// <summary>Taps the collection's card of the model.</summary>

@@ -53,7 +53,7 @@ namespace MQTTNS
             UnityEngine.Random.InitState((int)DateTime.UtcNow.Ticks);
 
             DontDestroyOnLoad(gameObject);
-            if (PlayerPrefs.GetInt("BGMusic", 0) == 1)
+            if (PlayerPrefs.GetInt("BGMusic", 1) == 0)
             {
                 BGSound.Stop();
             }

@@ -2,6 +2,7 @@ using UnityEngine;
 using MQTTNS;
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 
@@ -32,8 +33,8 @@ namespace MQTTNS
         public Dictionary<string, Sprite> HeadSprites = new Dictionary<string, Sprite>();
 
         MqttClient mqttClient;
-        Dictionary<string, ClientCmdCallback> ClientCallbackList;
-        Dictionary<string, ServerCmdCallback> ServerCallbackList;
+        ConcurrentDictionary<string, ClientCmdCallback> ClientCallbackList;
+        ConcurrentDictionary<string, ServerCmdCallback> ServerCallbackList;
 
         static private MqttSingleton _Instance;
         static public MqttSingleton Instance()
@@ -48,8 +49,8 @@ namespace MQTTNS
         void Awake()
         {
             _Instance = this;
-            ClientCallbackList = new Dictionary<string, ClientCmdCallback>();
-            ServerCallbackList = new Dictionary<string, ServerCmdCallback>();
+            ClientCallbackList = new ConcurrentDictionary<string, ClientCmdCallback>();
+            ServerCallbackList = new ConcurrentDictionary<string, ServerCmdCallback>();
             UnityEngine.Random.InitState((int)DateTime.UtcNow.Ticks);
 
             DontDestroyOnLoad(gameObject);
@@ -104,7 +105,7 @@ namespace MQTTNS
                 Debug.Log("重复注册topic处理函数！ " + topic);
                 return;
             }
-            ServerCallbackList.Add(topic, callback);
+            ServerCallbackList.TryAdd(topic, callback);
         }
 
 
@@ -116,7 +117,7 @@ namespace MQTTNS
                 Debug.Log("重复注册topic处理函数！ " + topic);
                 return;
             }
-            ClientCallbackList.Add(topic, callback);
+            ClientCallbackList.TryAdd(topic, callback);
         }
 
 
@@ -127,7 +128,7 @@ namespace MQTTNS
                 Debug.Log("注销不存在的topic处理函数！ " + topic);
                 return;
             }
-            ClientCallbackList.Remove(topic);
+            ClientCallbackList.TryRemove(topic, out _);
         }
 
         //发送命令 分为是否有回复两种情况
@@ -137,7 +138,7 @@ namespace MQTTNS
             {
                 
                 topic += string.Format("/{0}", m_lCommandId++);
-                ClientCallbackList.Add(topic, callback);
+                ClientCallbackList.TryAdd(topic, callback);
             }
             Debug.Log("发送消息:" + topic);
             mqttClient.Publish(topic, System.Text.Encoding.UTF8.GetBytes(" " + msg));

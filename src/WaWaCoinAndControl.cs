@@ -133,6 +133,10 @@ public class WaWaCoinAndControl : MonoBehaviour
     /// </summary>
     public void ToogleCamera()
     {
+        if (videoCtrl == null)
+        {
+            return;
+        }
         bCameraOne = !bCameraOne;
         videoCtrl.Stop();
         if (bCameraOne)

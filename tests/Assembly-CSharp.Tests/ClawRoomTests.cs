@@ -28,11 +28,13 @@ namespace Tests
             typeof(CommandController).GetField("m_pInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        /// <summary>The hall, then its first machine (A01, table 1) joined from the grid: the room with its recent catches.</summary>
-        static void EnterRoom()
+        /// <summary>The hall, then its first machine (A01, table 1) joined from the grid: the room with its recent catches
+        /// (and no video player in the scene, without video).</summary>
+        static void EnterRoom(bool video = true)
         {
             NewCommandQueue();
             Enter();
+            UnityEngine.Object.FindObjectOfType<Game>().VideoPlayerCtrl.gameObject.SetActive(video);
             Func<string, bool> hall = EngineHost.SceneBuilder;
             EngineHost.SceneBuilder = name => name == "Game" ? Scenes.Build(name) : hall(name);
             Rows("HallUIHandler/Scroll View/Scroll View/Viewport/Content")[0].Find("Wawaji_0").GetComponent<Button>().onClick.Invoke();
@@ -58,6 +60,14 @@ namespace Tests
             Assert.Equal("1", Text("Side/Viewport/Content/SameList/TongkuanTS/Text"));
             Assert.Equal("开始游戏", Text("Room/Star/Coin/Text"));
             Assert.Equal(4, Table.num);
+        }
+
+        [Fact]
+        public void TheRoomWithoutAVideoPlayerShowsTheCoins()
+        {
+            EnterRoom(false);
+            Assert.Equal("20", Text("Room/Star/Gold/Text"));
+            Assert.False(Find("Room/PlayUser").activeSelf);
         }
 
         [Fact]

@@ -73,13 +73,14 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
         conentRect.anchoredPosition = new Vector2(conentRect.anchoredPosition.x, conentLimit);
         StartCoroutine(firstUpdate());
         SelectStr = string.Empty;
+        selectedObjName = null;
     }
 
 
     // Update index and text
     private void updateChildUI()
     {
-        if (_itemType == ItemType._State && m_itemStrArray != null)
+        if (_itemType == ItemType._State && m_itemStrArray != null && selectedObjName != null)
         {
             HallUIHandler hall = FindObjectOfType<HallUIHandler>();
             if (hall == null){ return;}
@@ -100,7 +101,7 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
 
             }
         }
-        else if (_itemType == ItemType._City && m_itemStrArray != null)
+        else if (_itemType == ItemType._City && m_itemStrArray != null && selectedObjName != null)
         {
             HallUIHandler hall = FindObjectOfType<HallUIHandler>();
             if (hall == null) { return; }

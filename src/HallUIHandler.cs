@@ -698,6 +698,7 @@ public class HallUIHandler : MonoBehaviour
     void updateSuccessRankUI(SCSuccessRank rank)
     {
         rankWindow.transform.Find("Dashen").gameObject.SetActive(true);
+        rankWindow.transform.Find("Chongzhi").gameObject.SetActive(false);
 
         rankWindow.transform.Find("MyRanking/Head/Name").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getNickName();
         rankWindow.transform.Find("MyRanking/Head/Ranking").GetComponent<Text>().text = (rank.rank == 0) ? "暂未上榜" : rank.rank.ToString();

@@ -205,6 +205,17 @@ namespace Tests
             Assert.Equal("6", Text("Rank/MyRanking/Head/Number"));
         }
 
+        [Fact]
+        public void TheSuccessRankingAfterThePayRankingHidesIt()
+        {
+            HallUIHandler hall = Enter();
+            hall.ShowRanks(false);
+            RunUntil(() => Text("Rank/Chongzhi/Head/Rank/rank") != "");
+            hall.ShowRanks(true);
+            RunUntil(() => Find("Rank/Dashen").activeSelf);
+            Assert.False(Find("Rank/Chongzhi").activeSelf);
+        }
+
         /// <summary>Fills the new-address form, picks the area the picker centres and saves.</summary>
         static void AddAddress(HallUIHandler hall, string name, string tel)
         {

@@ -75,7 +75,7 @@ namespace MQTTNS
 
             try
             {
-                mqttClient.Connect("watherever");
+                mqttClient.Connect(Guid.NewGuid().ToString("N"));
             }
             catch (System.Exception)
             {

@@ -2,8 +2,8 @@
 // The game never subscribes: it publishes a request on "<topic>/<n>" (a reply wanted) or on "<topic>" (none), with
 // a leading space before the body. The gate hands the trimmed body to the handler of <topic>, answers on the full
 // topic to the asking client alone with {"Error":"","Result":"<text>"}, never routes a request on to anyone, and
-// delivers pushes straight into a client's session. Every game connects as "watherever", so each connection is a
-// session of its own; its user is the game's, by the last plaza logon made from the same process.
+// delivers pushes straight into a client's session. Each connection's client id gets "#<n>" added, so each
+// connection is a session of its own; its user is the game's, by the last plaza logon made from the same process.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -455,6 +455,8 @@ public class HallUIHandler : MonoBehaviour
         Transform stateImg = tipWindow.transform.Find("Messages/MessagesState");
         if (mailInfo.read)
         {
+            getBtn.GetComponent<Button>().onClick.RemoveAllListeners();
+            getBtn.GetComponent<Button>().onClick.AddListener(() => { tipWindow.transform.Find("Messages").gameObject.SetActive(false); });
             if(mailInfo.reward>0)
             {
                 stateImg.gameObject.SetActive(true);

@@ -1344,7 +1344,7 @@ public class HallUIHandler : MonoBehaviour
         }
         wawaDeliveryWindow.transform.Find("TotalView/Viewport/Content/Mail/SurplusCost").GetComponent<Text>().text = string.Format("当前我的娃娃币：{0}", BrileZo.GlobalUserInfo_wawaji.getUserGold());
         Button askBtn = wawaDeliveryWindow.transform.Find("TotalView/Viewport/Content/Mail/SeedBtn").GetComponent<Button>();
-        if (BrileZo.GlobalUserInfo_wawaji.getUserGold() > 6)
+        if (BrileZo.GlobalUserInfo_wawaji.getUserGold() >= 6)
         {
             askBtn.interactable = true;
             askBtn.transform.Find("Text").GetComponent<Text>().text ="支付并发货";

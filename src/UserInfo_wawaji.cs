@@ -44,6 +44,7 @@ public class UserInfo_wawaji : MonoBehaviour
                 img2Render.sprite = sp;
             }
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -64,6 +65,7 @@ public class UserInfo_wawaji : MonoBehaviour
                 Sprite sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
                 MQTTNS.MqttSingleton.Instance().HeadSprites.Add(url[i], sp);
             }
+            www.Dispose();
         }
 
         doneAction.Invoke();

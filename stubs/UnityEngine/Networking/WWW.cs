@@ -18,6 +18,9 @@ namespace UnityEngine
 
         public bool isDone { get { return m_Worker.isDone; } }
 
+        /// <summary>Ends the request; the stand-in holds nothing more to free.</summary>
+        public void Dispose() { }
+
         /// <summary>Null while loading and on success; the failure (or "404 Not Found" for an HTTP error) otherwise.</summary>
         public string error { get { return m_Worker.isDone ? m_Worker.error : null; } }
 

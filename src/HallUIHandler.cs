@@ -455,6 +455,8 @@ public class HallUIHandler : MonoBehaviour
         Transform stateImg = tipWindow.transform.Find("Messages/MessagesState");
         if (mailInfo.read)
         {
+            getBtn.GetComponent<Button>().onClick.RemoveAllListeners();
+            getBtn.GetComponent<Button>().onClick.AddListener(() => { tipWindow.transform.Find("Messages").gameObject.SetActive(false); });
             if(mailInfo.reward>0)
             {
                 stateImg.gameObject.SetActive(true);
@@ -698,6 +700,7 @@ public class HallUIHandler : MonoBehaviour
     void updateSuccessRankUI(SCSuccessRank rank)
     {
         rankWindow.transform.Find("Dashen").gameObject.SetActive(true);
+        rankWindow.transform.Find("Chongzhi").gameObject.SetActive(false);
 
         rankWindow.transform.Find("MyRanking/Head/Name").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getNickName();
         rankWindow.transform.Find("MyRanking/Head/Ranking").GetComponent<Text>().text = (rank.rank == 0) ? "暂未上榜" : rank.rank.ToString();
@@ -1341,7 +1344,7 @@ public class HallUIHandler : MonoBehaviour
         }
         wawaDeliveryWindow.transform.Find("TotalView/Viewport/Content/Mail/SurplusCost").GetComponent<Text>().text = string.Format("当前我的娃娃币：{0}", BrileZo.GlobalUserInfo_wawaji.getUserGold());
         Button askBtn = wawaDeliveryWindow.transform.Find("TotalView/Viewport/Content/Mail/SeedBtn").GetComponent<Button>();
-        if (BrileZo.GlobalUserInfo_wawaji.getUserGold() > 6)
+        if (BrileZo.GlobalUserInfo_wawaji.getUserGold() >= 6)
         {
             askBtn.interactable = true;
             askBtn.transform.Find("Text").GetComponent<Text>().text ="支付并发货";

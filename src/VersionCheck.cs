@@ -114,11 +114,11 @@ public class VersionCheck : MonoBehaviour {
                 childChannelCode = eventH.onRequestChildChannelCode();
             }
             ThisChannel = GetChannelByCode(channelCode, childChannelCode);
-            if (ThisChannel == null)
-            {
-                // Unknown channel or child codes fall back to the code 134 "default" entry.
-                ThisChannel = GetChannelByCode(134, "default");
-            }
+        }
+        if (ThisChannel == null)
+        {
+            // No EventHandle, or unknown channel or child codes, fall back to the code 134 "default" entry.
+            ThisChannel = GetChannelByCode(134, "default");
         }
 
 		ModifyByChannel();

@@ -195,5 +195,18 @@ namespace Tests
             Assert.Equal(!login, version.UpdateWindow.activeSelf);
             Assert.False(version.YouKeLoginButton.activeSelf);
         }
+
+        [Fact]
+        public void ShowsLoginWithoutAnEventHandle()
+        {
+            HotFix.State = HotFix.HotFixState.UpdateComplete;
+            HNGameManager.s_ePlazaVersionCheckResult = PlazaVersionCheckResul.Equal;
+            VersionCheck.ThisChannel = null;
+            new GameObject("GameManager", typeof(HNGameManager));
+            VersionCheck version = new GameObject("Version", typeof(Text), typeof(VersionCheck)).GetComponent<VersionCheck>();
+            Run(0.5f);
+            Assert.True(version.LoginButton.activeSelf);
+            Assert.Equal(134, VersionCheck.ThisChannel.Code);
+        }
     }
 }

@@ -282,6 +282,11 @@ public class HttpDownLoad
             UnityEngine.Debug.LogFormat("\nMessage:{0}", e.Message);
             UnityEngine.Debug.LogFormat("\nStatus:{0}", e.Status);
         }
+        catch (Exception e)
+        {
+            _isTimeOut = true;
+            UnityEngine.Debug.Log(e);
+        }
         allDone.Set();
     }
 
@@ -347,10 +352,12 @@ public class HttpDownLoad
             if (webRequest != null)
             {
                 webRequest.Method = "HEAD";
-                HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse;
-                if (webResponse != null)
+                using (HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse)
                 {
-                    return webResponse.ContentLength;
+                    if (webResponse != null)
+                    {
+                        return webResponse.ContentLength;
+                    }
                 }
             }
         }

@@ -73,6 +73,41 @@ namespace Tests
             HNGameManager.GetInstance.ReadJsonFile();
             Assert.Equal("新小镇", HNGameManager.listItem[0].MapName);
         }
+
+        [Fact]
+        public void ADownloadCutOffMidwayIsFetchedAgain()
+        {
+            TestHttp.Start();
+            IWebProxy served = WebRequest.DefaultWebProxy;
+            TcpListener cutter = new TcpListener(IPAddress.Loopback, 0);
+            cutter.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)cutter.LocalEndpoint).Port);
+            // The sizes' and the first download's link: the download's body ends before its length, then the link is back.
+            new System.Threading.Thread(() =>
+            {
+                for (bool cut = false; !cut; )
+                    using (TcpClient client = cutter.AcceptTcpClient())
+                    {
+                        StreamReader reader = new StreamReader(client.GetStream());
+                        cut = reader.ReadLine().StartsWith("GET");
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        if (cut)
+                            WebRequest.DefaultWebProxy = served;
+                        byte[] head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 10\r\nConnection: close\r\n\r\n");
+                        client.GetStream().Write(head, 0, head.Length);
+                    }
+                cutter.Stop();
+            }) { IsBackground = true }.Start();
+            try
+            {
+                Update();
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = served;
+            }
+            Assert.Contains("/jsonfile|" + HotFix.md5file(Path.Combine(HotFix.LocalResPath, "jsonfile")), File.ReadAllText(Path.Combine(TestHttp.UpdateDir, "MD5.txt")));
+        }
     }
 
     public class ConfigTableTests : EngineTest

@@ -1,6 +1,6 @@
 /*
- * Keeps the first instance's game object alive across scene loads and destroys every later copy in
- * Awake, so only one survives.
+ * Keeps the first instance's game object alive across scene loads (when its DontDestroyOnLoad field
+ * is set) and destroys every later copy in Awake, so only one survives.
  */
 using UnityEngine;
 
@@ -23,9 +23,6 @@ public class DontDestroyTool : MonoBehaviour
 
     private void Awake()
     {
-        // Runs before the duplicate check, so the object persists even when the DontDestroyOnLoad
-        // field is false.
-        Object.DontDestroyOnLoad(gameObject);
         if (Instance != null)
         {
             Destroy(gameObject);

@@ -43,6 +43,21 @@ namespace Tests
             Assert.Single(GameObject.FindObjectsOfType<DontDestroyTool>());
         }
 
+        [Fact]
+        public void DontDestroyToolLeavesItsObjectWhenPersistenceIsOff()
+        {
+            Scenes(new Dictionary<string, Action>
+            {
+                ["A"] = () => new GameObject("Keeper", typeof(DontDestroyTool)).GetComponent<DontDestroyTool>().DontDestroyOnLoad = false,
+                ["B"] = () => new GameObject("Other"),
+            });
+            DontDestroyTool.Instance = null;
+            EngineHost.Boot("A");
+            SceneManager.LoadScene("B");
+            Frame();
+            Assert.Null(GameObject.FindObjectOfType<DontDestroyTool>());
+        }
+
         [Theory]
         [InlineData(1024, 768, 1.375f, 0f)]
         [InlineData(1920, 1080, 1f, 0f)]

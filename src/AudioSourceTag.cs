@@ -10,7 +10,7 @@ public class AudioSourceTag : MonoBehaviour
 	private void OnEnable()
 	{
         AudioSource audio = gameObject.GetComponent<AudioSource>();
-        if (audio != null)
+        if (audio != null && !AudioManager.GetInstance.soundEffectList.Contains(audio))
         {
             audio.volume = AudioManager.GetInstance.m_soundEffectVolume;
             AudioManager.GetInstance.soundEffectList.Add(audio);

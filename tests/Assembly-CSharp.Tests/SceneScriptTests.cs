@@ -160,6 +160,20 @@ namespace Tests
             Frame();
             Assert.DoesNotContain(tagged.GetComponent<AudioSource>(), audio.soundEffectList);
         }
+
+        [Fact]
+        public void AReEnabledTaggedSourceLeavesThePoolWithItsTag()
+        {
+            AudioManager audio = new GameObject("Audio", typeof(AudioManager)).GetComponent<AudioManager>();
+            GameObject tagged = new GameObject("Tagged", typeof(AudioSource), typeof(AudioSourceTag));
+            Frame();
+            AudioSource source = tagged.GetComponent<AudioSource>();
+            tagged.SetActive(false);
+            tagged.SetActive(true);
+            UnityEngine.Object.Destroy(tagged.GetComponent<AudioSourceTag>());
+            Frame();
+            Assert.DoesNotContain(source, audio.soundEffectList);
+        }
     }
 
     public class SceneCheckTests : EngineTest

@@ -257,8 +257,7 @@ public class HotFix : MonoBehaviour
         Debug.Log("<color=blue>总共要下载：" + MByte.ToString("0.00") +"M</color>");
         if (_downloadTotalSize == 0)
         {
-            State = HotFixState.UpdateComplete;
-            gameObject.SetActive(false);
+            GameSceneUIHandler.ShowLog("文件下载失败，请重新启动", 3);
             yield break;
         }
         _alreadyDownloadTotalSize = 0;
@@ -270,7 +269,7 @@ public class HotFix : MonoBehaviour
             // wait until current thread to complete
             if (thread != null)
             {
-                while ((thread.ThreadState&ThreadState.Stopped)<0)
+                while ((thread.ThreadState&ThreadState.Stopped)==0)
                 {
                     yield return new WaitForEndOfFrame();
                 }

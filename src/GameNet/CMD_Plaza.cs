@@ -545,7 +545,7 @@ namespace GameNet
 		public uint dwMatchID; //比赛 I D
 		public uint dwMatchNO; //比赛 I D
 		public uint dwUserID; //用户 I D
-		[MarshalAs(UnmanagedType.Struct)]
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 33)]
 		public byte[] szPassword; //用户密码
 	};
 
@@ -561,7 +561,7 @@ namespace GameNet
 		public systemtime MatchSignupEndTime; //报名截至时间
 		public systemtime MatchStartTime; //比赛开送时间
 		public systemtime MatchEndTime; //比赛截至时间
-		[MarshalAs(UnmanagedType.Struct)]
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
 		public byte[] szDescribeString; //描述消息
 	};
 
@@ -575,7 +575,7 @@ namespace GameNet
 		public uint dwMatchID; //比赛 I D
 		public uint dwMatchNO; //比赛 I D
 		public uint dwUserID; //用户 I D
-		[MarshalAs(UnmanagedType.Struct)]
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 33)]
 		public byte[] szPassword; //用户密码
 	};
 

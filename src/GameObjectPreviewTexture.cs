@@ -1,7 +1,7 @@
 /*
  * Renders an off-screen clone of a prefab with a temporary camera into a RenderTexture, copies the
- * right half of that image into a new Texture2D, and then destroys the clone and camera. The clone
- * and camera sit at fixed world positions, and only layer 21 is drawn.
+ * right half of that image into a new Texture2D, and then destroys the clone, camera and
+ * RenderTexture. The clone and camera sit at fixed world positions, and only layer 21 is drawn.
  */
 using UnityEngine;
 
@@ -19,7 +19,7 @@ public class GameObjectPreviewTexture : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new GameObjectPreviewTexture();
+                _instance = new GameObject("GameObjectPreviewTexture").AddComponent<GameObjectPreviewTexture>();
             }
             return _instance;
         }
@@ -85,7 +85,7 @@ public class GameObjectPreviewTexture : MonoBehaviour
         cameraObj.transform.localEulerAngles = new Vector3(0, 0, 0);
         var camera = cameraObj.AddComponent<Camera>();
         camera.backgroundColor = new Color(1, 1, 1, 0);
-        camera.clearFlags = CameraClearFlags.Depth;
+        camera.clearFlags = CameraClearFlags.SolidColor;
         camera.cameraType = CameraType.Preview;
         camera.cullingMask = (1<<21);
 
@@ -112,9 +112,11 @@ public class GameObjectPreviewTexture : MonoBehaviour
         RenderTexture.active = rendRT;
         halfTex.ReadPixels(new Rect(rtWidthHalf/2f, 0, rtWidthHalf/2f, rtHeighthalf), 0, 0);//指定读取像素的区域
         halfTex.Apply();
+        RenderTexture.active = null;
 
         DestroyImmediate(playerObj);
         DestroyImmediate(cameraObj);
+        DestroyImmediate(rendRT);
 
         return halfTex;
     }

@@ -343,10 +343,6 @@ public class AudioManager : MonoBehaviour
 
     public void UnloadAllBGMClips()
     {
-        // This also stops pending RemoveAudioSource waits, so sources playing at this moment keep
-        // their clip and are not picked as free by PlaySound.
-        StopAllCoroutines();
-
         // 0 is for logon background music and 1 is for hall background music
         for (int i = 1; i < (int)Sound_BGM_Difines.BGM_Num; ++i)
         {

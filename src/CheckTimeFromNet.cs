@@ -71,11 +71,13 @@ public class CheckTimeFromNet : MonoBehaviour
     IEnumerator GetTime()
     {
         // 获取时间模块
-        WWW www;
-        // Each failed attempt builds a new WWW and retries at once, ending only when a response
-        // has a null error.
+        WWW www = null;
+        // Each failed attempt disposes its WWW, builds a new one and retries at once, ending only
+        // when a response has a null error.
         do
         {
+            if (www != null)
+                www.Dispose();
             www = new WWW(timeURL);
             // 若未完成，则返回www
             while (!www.isDone)
@@ -86,6 +88,7 @@ public class CheckTimeFromNet : MonoBehaviour
         while(www.error != null);
 
         SplitTime(www.text);
+        www.Dispose();
     }
     
     // 将网络获取的时间进行拆分

@@ -5,7 +5,7 @@ using UnityEngine.Networking;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, System.IDisposable
     {
         readonly WebRequestWorker m_Worker;
 
@@ -24,6 +24,8 @@ namespace UnityEngine
         public byte[] bytes { get { return m_Worker.isDone ? m_Worker.data : new byte[0]; } }
 
         public int bytesDownloaded { get { return bytes.Length; } }
+
+        public void Dispose() { }
 
         /// <summary>The body decoded with the response's charset, UTF-8 if it names none (a UTF-8 BOM is dropped).</summary>
         public string text

@@ -343,6 +343,17 @@ public class AudioManager : MonoBehaviour
 
     public void UnloadAllBGMClips()
     {
+        // This also stops pending RemoveAudioSource waits; the pooled sources still holding a clip
+        // get theirs again, so they become free for PlaySound.
+        StopAllCoroutines();
+        foreach (AudioSource src in soundEffectList)
+        {
+            if (src.clip != null && src.gameObject == gameObject)
+            {
+                StartCoroutine(RemoveAudioSource(src));
+            }
+        }
+
         // 0 is for logon background music and 1 is for hall background music
         for (int i = 1; i < (int)Sound_BGM_Difines.BGM_Num; ++i)
         {

@@ -23,6 +23,11 @@ public class DontDestroyTool : MonoBehaviour
 
     private void Awake()
     {
+        // Runs before the duplicate check, and only when the DontDestroyOnLoad field is set.
+        if (DontDestroyOnLoad)
+        {
+            Object.DontDestroyOnLoad(gameObject);
+        }
         if (Instance != null)
         {
             Destroy(gameObject);

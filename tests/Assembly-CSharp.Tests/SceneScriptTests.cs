@@ -43,6 +43,21 @@ namespace Tests
             Assert.Single(GameObject.FindObjectsOfType<DontDestroyTool>());
         }
 
+        [Fact]
+        public void DontDestroyToolLeavesItsObjectWhenPersistenceIsOff()
+        {
+            Scenes(new Dictionary<string, Action>
+            {
+                ["A"] = () => new GameObject("Keeper", typeof(DontDestroyTool)).GetComponent<DontDestroyTool>().DontDestroyOnLoad = false,
+                ["B"] = () => new GameObject("Other"),
+            });
+            DontDestroyTool.Instance = null;
+            EngineHost.Boot("A");
+            SceneManager.LoadScene("B");
+            Frame();
+            Assert.Null(GameObject.FindObjectOfType<DontDestroyTool>());
+        }
+
         [Theory]
         [InlineData(1024, 768, 1.375f, 0f)]
         [InlineData(1920, 1080, 1f, 0f)]
@@ -144,6 +159,20 @@ namespace Tests
             UnityEngine.Object.Destroy(tagged);
             Frame();
             Assert.DoesNotContain(tagged.GetComponent<AudioSource>(), audio.soundEffectList);
+        }
+
+        [Fact]
+        public void AReEnabledTaggedSourceLeavesThePoolWithItsTag()
+        {
+            AudioManager audio = new GameObject("Audio", typeof(AudioManager)).GetComponent<AudioManager>();
+            GameObject tagged = new GameObject("Tagged", typeof(AudioSource), typeof(AudioSourceTag));
+            Frame();
+            AudioSource source = tagged.GetComponent<AudioSource>();
+            tagged.SetActive(false);
+            tagged.SetActive(true);
+            UnityEngine.Object.Destroy(tagged.GetComponent<AudioSourceTag>());
+            Frame();
+            Assert.DoesNotContain(source, audio.soundEffectList);
         }
     }
 

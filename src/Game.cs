@@ -219,7 +219,7 @@ public class Game : MonoBehaviour
             BrileZo.GlobalUserInfo_wawaji.setUserGold((int)cointRet.gold);
             Loom.QueueOnMainThread(() =>
             {
-                bPlayEffect = PlayerPrefs.GetInt("PlayEffect", 0) == 1;
+                bPlayEffect = PlayerPrefs.GetInt("PlayEffect", 1) == 1;
                 
                 WaWaCoinAndControl wawaControl = GameObject.FindObjectOfType<WaWaCoinAndControl>();
                 if (wawaControl != null)

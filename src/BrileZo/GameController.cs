@@ -637,10 +637,10 @@ namespace BrileZo
         {
             if (selfUICommandList.Count > 0 && !selfUICommandList.First().bRunning)
             {
-                PlayerUICommand m = selfUICommandList[0];
-                m.bRunning = true;
+                PlayerUICommand cmd = selfUICommandList[0];
+                cmd.bRunning = true;
 
-                Debug.Log(m.type);
+                Debug.Log(cmd.type);
             }
             else
             {
@@ -760,14 +760,12 @@ namespace BrileZo
         /// </summary>
         /// <returns></returns>
         static public string GBToUtf8(byte[] bytes){
-			byte[] dd = System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding(936), System.Text.Encoding.UTF8, bytes);
-			string aa = System.Text.Encoding.UTF8.GetString(dd);
-			return aa;
+			byte[] utf8Bytes = System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding(936), System.Text.Encoding.UTF8, bytes);
+			return System.Text.Encoding.UTF8.GetString(utf8Bytes);
 		}
 		static public string GBToUtf8(byte[] bytes, int startIdx, int len){
-			byte[] dd = System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding(936), System.Text.Encoding.UTF8, bytes, startIdx, len);
-			string aa = System.Text.Encoding.UTF8.GetString(dd);
-			return aa;
+			byte[] utf8Bytes = System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding(936), System.Text.Encoding.UTF8, bytes, startIdx, len);
+			return System.Text.Encoding.UTF8.GetString(utf8Bytes);
 		}
 		static public string GBToUtf8Safe(byte[] bytes){
 			int startAt = bytes.Length;

@@ -100,10 +100,10 @@ public class WaWaCoinAndControl : MonoBehaviour
     public void SendChat(string chatStr)
     {
         Debug.Log("发送聊天信息： " + chatStr );
-        CSRoomChat csa = new CSRoomChat();
-        csa.id = BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.dev.id;
-        csa.chat = chatStr;
-        MqttSingleton.Instance().SendCommand("MatchRoom/HD_RoomChat", JsonWriter.Serialize(csa));
+        CSRoomChat chatMsg = new CSRoomChat();
+        chatMsg.id = BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.dev.id;
+        chatMsg.chat = chatStr;
+        MqttSingleton.Instance().SendCommand("MatchRoom/HD_RoomChat", JsonWriter.Serialize(chatMsg));
     }
 
     private IEnumerator showchatInfo(GameObject label,float targetX)
@@ -301,9 +301,9 @@ public class WaWaCoinAndControl : MonoBehaviour
             head_2.sprite = head_1.sprite;
             Frame_3.sprite = Frame_2.sprite;
             Frame_2.sprite = Frame_1.sprite;
-            var dd= int.Parse(userInfo.head);
-            head_1.sprite = UserInfoWin.GetHeadPic(dd);
-            Frame_1.sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(dd));
+            var headIndex= int.Parse(userInfo.head);
+            head_1.sprite = UserInfoWin.GetHeadPic(headIndex);
+            Frame_1.sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(headIndex));
 
         }
     }
@@ -329,17 +329,17 @@ public class WaWaCoinAndControl : MonoBehaviour
     public void UpdateLastPlayers(Hall.SCRoomLast2Players players)
     {
         //设置房间内用户
-        int nnn = 3;
-        LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text= string.Format("{0} 人", BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num + nnn);
+        int shownCountExtra = 3;
+        LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text= string.Format("{0} 人", BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num + shownCountExtra);
         Debug.Log("Enterok"+ LastPlayers.transform.Find("PlayerNum").GetComponent<Text>().text);
-        Gloab.NumText = BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num + nnn;
+        Gloab.NumText = BrileZo.GlobalUserInfo_wawaji.GetInstance().CurTableInfo.num + shownCountExtra;
 
         var head_1 = LastPlayers.transform.Find("Frame_1/Head_1").GetComponent<Image>();
         var Frame_1 = LastPlayers.transform.Find("Frame_1").GetComponent<Image>();
         //transform new head in
-        var i = int.Parse(BrileZo.GlobalUserInfo_wawaji.getHeadHttp());
-        head_1.sprite = UserInfoWin.GetHeadPic(i);
-        Frame_1.sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(i));
+        var myHeadIndex = int.Parse(BrileZo.GlobalUserInfo_wawaji.getHeadHttp());
+        head_1.sprite = UserInfoWin.GetHeadPic(myHeadIndex);
+        Frame_1.sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(myHeadIndex));
         if (string.IsNullOrEmpty(players.ids[0]))
         {
             return;
@@ -370,26 +370,26 @@ public class WaWaCoinAndControl : MonoBehaviour
         int kongxian_num = 0;
 
 
-        Transform dingyue = SameList.transform.Find("Scroll View/Viewport/Content");
-        for (int i = 0; i < dingyue.childCount; i++)
+        Transform sameContent = SameList.transform.Find("Scroll View/Viewport/Content");
+        for (int i = 0; i < sameContent.childCount; i++)
         {
-            GameObject obj = dingyue.GetChild(i).gameObject;
+            GameObject obj = sameContent.GetChild(i).gameObject;
             if (obj.name != "Head")
 
                 Destroy(obj);
         }
 
-        Vector2 conSize = dingyue.GetComponent<RectTransform>().offsetMin;
+        Vector2 conSize = sameContent.GetComponent<RectTransform>().offsetMin;
         conSize.x = 835;
-        dingyue.GetComponent<RectTransform>().offsetMin = conSize;
+        sameContent.GetComponent<RectTransform>().offsetMin = conSize;
 
-        Transform headTSF = dingyue.Find("Head");
+        Transform headTSF = sameContent.Find("Head");
         if (headTSF != null)
         {
             headTSF.gameObject.SetActive(false);
         }
 
-        float startY = headTSF.GetComponent<RectTransform>().anchoredPosition.x;
+        float startX = headTSF.GetComponent<RectTransform>().anchoredPosition.x;
 
         for (int i = 0; i < Hall.CurRoomInfo.tables.Length; ++i)
         {
@@ -402,7 +402,7 @@ public class WaWaCoinAndControl : MonoBehaviour
                 tongkuan_num++;
                 var temp = Instantiate(headTSF.gameObject);
 
-                temp.transform.SetParent(dingyue);
+                temp.transform.SetParent(sameContent);
 
                 temp.transform.localScale = headTSF.localScale;
                 RectTransform tempRect = temp.GetComponent<RectTransform>();
@@ -411,7 +411,7 @@ public class WaWaCoinAndControl : MonoBehaviour
                 //按照一定的位置间距发送
 
                 // 165像素 为item的间距
-                int nitemOffsetY = 165;
+                int nitemOffsetX = 165;
                 //activeItem
                 temp.SetActive(true);
                 //头像url
@@ -438,14 +438,14 @@ public class WaWaCoinAndControl : MonoBehaviour
                     );
                 //同类设备设置位置
                 Vector3 pos = headTSF.GetComponent<RectTransform>().anchoredPosition;
-                pos.x = startY;
+                pos.x = startX;
                 temp.GetComponent<RectTransform>().anchoredPosition = pos;
-                startY += nitemOffsetY;
+                startX += nitemOffsetX;
                 //同类设备数量
 
-                Vector2 conSize1 = dingyue.GetComponent<RectTransform>().offsetMin;
-                conSize1.x += nitemOffsetY;
-                dingyue.GetComponent<RectTransform>().offsetMin = conSize1;
+                Vector2 conSize1 = sameContent.GetComponent<RectTransform>().offsetMin;
+                conSize1.x += nitemOffsetX;
+                sameContent.GetComponent<RectTransform>().offsetMin = conSize1;
 
             }
             if (Hall.CurRoomInfo.tables[i].num == 0)
@@ -453,10 +453,10 @@ public class WaWaCoinAndControl : MonoBehaviour
                 kongxian_num++;
             }
         }
-        var TSF = SameList.transform.Find("TongkuanTS/Text");
-        TSF.GetComponent<Text>().text = tongkuan_num.ToString();
-        var TSFK = SameList.transform.Find("KongxianTS/Text");
-        TSFK.GetComponent<Text>().text = kongxian_num.ToString();
+        var tongkuanText = SameList.transform.Find("TongkuanTS/Text");
+        tongkuanText.GetComponent<Text>().text = tongkuan_num.ToString();
+        var kongxianText = SameList.transform.Find("KongxianTS/Text");
+        kongxianText.GetComponent<Text>().text = kongxian_num.ToString();
 
     }
     /// <summary>
@@ -465,19 +465,19 @@ public class WaWaCoinAndControl : MonoBehaviour
     /// <param name="list"></param>
     public void updateSuccessList(Game.SCSuccessList list)
     {
-        Transform dyname = SameList.transform.Find("Zuijin/Scroll View/Viewport/Content");
-        for (int i = 0; i < dyname.childCount; i++)
+        Transform recordContent = SameList.transform.Find("Zuijin/Scroll View/Viewport/Content");
+        for (int i = 0; i < recordContent.childCount; i++)
         {
-            GameObject obj = dyname.GetChild(i).gameObject;
+            GameObject obj = recordContent.GetChild(i).gameObject;
             if (obj.name != "Head")
 
                 Destroy(obj);
         }
-        Vector2 conSize = dyname.GetComponent<RectTransform>().offsetMin;
+        Vector2 conSize = recordContent.GetComponent<RectTransform>().offsetMin;
         conSize.y = -400;
-        dyname.GetComponent<RectTransform>().offsetMin = conSize;
+        recordContent.GetComponent<RectTransform>().offsetMin = conSize;
 
-        Transform headTSF = dyname.Find("Head");
+        Transform headTSF = recordContent.Find("Head");
         if (headTSF != null)
         {
             headTSF.gameObject.SetActive(false);
@@ -486,8 +486,7 @@ public class WaWaCoinAndControl : MonoBehaviour
         if (list == null || list.records == null)
             return;
 
-        var vec4 = headTSF.GetComponent<RectTransform>().anchoredPosition;
-        float startY =vec4.y;
+        float startY = headTSF.GetComponent<RectTransform>().anchoredPosition.y;
         //按照一定的位置间距发送
         int nitemOffsetY = 165;
         for (int i = 0; i < list.records.Length; ++i)
@@ -497,7 +496,7 @@ public class WaWaCoinAndControl : MonoBehaviour
             //防止成功列表里面的克隆对象被销毁
             DontDestroyOnLoad(temp);
 
-            temp.transform.SetParent(dyname);
+            temp.transform.SetParent(recordContent);
 
             temp.transform.localScale = headTSF.localScale;
             RectTransform tempRect = temp.GetComponent<RectTransform>();
@@ -524,9 +523,9 @@ public class WaWaCoinAndControl : MonoBehaviour
             pos.y = startY;
             temp.GetComponent<RectTransform>().anchoredPosition = pos;
             startY -= nitemOffsetY;
-            Vector2 coSize = dyname.GetComponent<RectTransform>().offsetMin;
+            Vector2 coSize = recordContent.GetComponent<RectTransform>().offsetMin;
             coSize.y -= nitemOffsetY;
-            dyname.GetComponent<RectTransform>().offsetMin = coSize;
+            recordContent.GetComponent<RectTransform>().offsetMin = coSize;
 
         }
 
@@ -643,9 +642,9 @@ public class WawajiShareInfo : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        var head_2n =int.Parse(BrileZo.GlobalUserInfo_wawaji.getHeadHttp());
-        Head.GetComponent<Image>().sprite = UserInfoWin.GetHeadPic(head_2n);
-        Nick.GetComponent<Text>().text = GameNet.GlobalUserInfo.getNickName().ToString();
+        var headIndex =int.Parse(BrileZo.GlobalUserInfo_wawaji.getHeadHttp());
+        Head.GetComponent<Image>().sprite = UserInfoWin.GetHeadPic(headIndex);
+        Nick.GetComponent<Text>().text = GameNet.GlobalUserInfo.getNickName();
         ID.GetComponent<Text>().text = GameNet.GlobalUserInfo.getUserID().ToString();
         transform.Find("backbox/Box/Head portrait").GetComponent<Image>().sprite= UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(GameNet.GlobalUserInfo.getHeadIndex()));//调用头像框的图片
     }

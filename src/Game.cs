@@ -313,11 +313,10 @@ public class Game : MonoBehaviour
         Loom.QueueOnMainThread(() =>
         {
             Debug.Log(jsonData + "test2");
-            string userName = jsonData;
             WaWaCoinAndControl wawaControl = GameObject.FindObjectOfType<WaWaCoinAndControl>();
             if (wawaControl != null)
             {
-                wawaControl.UserLeave(userName);
+                wawaControl.UserLeave(jsonData);
             }
         });
     }

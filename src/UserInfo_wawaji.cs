@@ -16,7 +16,6 @@ public class UserInfo_wawaji : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        MQTTNS.MqttSingleton singleton = MQTTNS.MqttSingleton.Instance();
         UserName.text = BrileZo.GlobalUserInfo_wawaji.getNickName();
         UserGender.text =  BrileZo.GlobalUserInfo_wawaji.getGender()?"男":"女";
         int iconidx = int.Parse(BrileZo.GlobalUserInfo_wawaji.getHeadHttp());

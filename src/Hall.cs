@@ -156,8 +156,7 @@ public class Hall : MonoBehaviour
         CSQueryRoomInfo query = new CSQueryRoomInfo();
         query.id = type;
 
-        string str = JsonWriter.Serialize(query);
-        MqttSingleton.Instance().SendCommand("Lobby/HD_GetRoomsInfo", str, roomsInfo);
+        MqttSingleton.Instance().SendCommand("Lobby/HD_GetRoomsInfo", JsonWriter.Serialize(query), roomsInfo);
     }
 
     public void activesInfo(string jsonData, string errorStr, string topic) {
@@ -266,9 +265,9 @@ public class Hall : MonoBehaviour
             return;
         }
         Transform content = handler.transform.Find("Scroll View/Scroll View/Viewport/Content");
-        Vector2 pivot = content.GetComponent<RectTransform>().offsetMin;
-        pivot.y = -1;
-        content.GetComponent<RectTransform>().offsetMin = pivot;
+        Vector2 offsetMin = content.GetComponent<RectTransform>().offsetMin;
+        offsetMin.y = -1;
+        content.GetComponent<RectTransform>().offsetMin = offsetMin;
 
         for (int i = 0; i < content.childCount; i++){
             GameObject child = content.GetChild(i).gameObject;
@@ -277,36 +276,36 @@ public class Hall : MonoBehaviour
             }
         }
 
-        Transform mSample = content.Find("Jiqi");
-        if (mSample == null) {
+        Transform rowTemplate = content.Find("Jiqi");
+        if (rowTemplate == null) {
             return;
         }
-        mSample.gameObject.SetActive(false);
+        rowTemplate.gameObject.SetActive(false);
 
         Debug.Log("updateRoomUI " + tables.Length);
         int offsetY = 410;
-        float curY = mSample.GetComponent<RectTransform>().anchoredPosition.y;
+        float curY = rowTemplate.GetComponent<RectTransform>().anchoredPosition.y;
         GameObject lastItem = null;
         for (int i = 0; i < tables.Length; i++)
         {
             GameObject item;
             if (i % 3 == 0)
             {
-                item = GameObject.Instantiate(mSample.gameObject);
+                item = GameObject.Instantiate(rowTemplate.gameObject);
                 lastItem = item;
                 item.transform.SetParent(content);
-                item.transform.localScale = mSample.localScale;
+                item.transform.localScale = rowTemplate.localScale;
                 RectTransform rect = item.GetComponent<RectTransform>();
                 rect.anchoredPosition3D = new Vector3(rect.anchoredPosition3D.x, rect.anchoredPosition3D.y, 0);
 
-                Vector2 itemPos = mSample.GetComponent<RectTransform>().anchoredPosition;
+                Vector2 itemPos = rowTemplate.GetComponent<RectTransform>().anchoredPosition;
                 itemPos.y = curY;
                 item.GetComponent<RectTransform>().anchoredPosition = itemPos;
                 curY -= offsetY;
 
-                Vector2 contentPivot = content.GetComponent<RectTransform>().offsetMin;
-                contentPivot.y -= offsetY;
-                content.GetComponent<RectTransform>().offsetMin = contentPivot;
+                Vector2 contentOffsetMin = content.GetComponent<RectTransform>().offsetMin;
+                contentOffsetMin.y -= offsetY;
+                content.GetComponent<RectTransform>().offsetMin = contentOffsetMin;
                 item.SetActive(true);
 
                 item.transform.Find("Wawaji_1").gameObject.SetActive(false);

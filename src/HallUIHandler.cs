@@ -245,9 +245,9 @@ public class HallUIHandler : MonoBehaviour
         transform.Find("User/Name").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getNickName();
         transform.Find("User/ID/Number").GetComponent<Text>().text = GameNet.GlobalUserInfo.getUserID().ToString();
 
-        Image newThubImg = transform.Find("User/UserMask/UserImage").GetComponent<Image>();
+        Image userHeadImg = transform.Find("User/UserMask/UserImage").GetComponent<Image>();
         int HeadIndex = int.Parse(BrileZo.GlobalUserInfo_wawaji.getHeadHttp());
-        newThubImg.sprite = UserInfoWin.GetHeadPic(HeadIndex);
+        userHeadImg.sprite = UserInfoWin.GetHeadPic(HeadIndex);
 
         Image frameImg = transform.Find("User/UserFrame").GetComponent<Image>();
         frameImg.sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(GameNet.GlobalUserInfo.getHeadIndex()));
@@ -302,10 +302,10 @@ public class HallUIHandler : MonoBehaviour
     {
         if (allAreaInfos == null)
         {
-            var r = Resources.LoadAsync<AreaInfo>("LocData/localData");
-            while (!r.isDone)
+            var request = Resources.LoadAsync<AreaInfo>("LocData/localData");
+            while (!request.isDone)
                 yield return null ;
-            allAreaInfos = r.asset as AreaInfo;
+            allAreaInfos = request.asset as AreaInfo;
         }
         
         if (allAreaInfos != null)
@@ -439,9 +439,9 @@ public class HallUIHandler : MonoBehaviour
             go.GetComponent<RectTransform>().anchoredPosition = anchorPosition;
 
             yPos -= tipHeight;
-            Vector2 offsetMax = contentTrans.GetComponent<RectTransform>().offsetMin;
-            offsetMax.y -= tipHeight;
-            contentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+            Vector2 newOffsetMin = contentTrans.GetComponent<RectTransform>().offsetMin;
+            newOffsetMin.y -= tipHeight;
+            contentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
         }
     }
 
@@ -666,9 +666,9 @@ public class HallUIHandler : MonoBehaviour
                 go.GetComponent<RectTransform>().anchoredPosition = anchorPosition;
 
                 yPos -= height;
-                Vector2 offsetMax = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
-                offsetMax.y -= height;
-                scrollContentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+                Vector2 newOffsetMin = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
+                newOffsetMin.y -= height;
+                scrollContentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
 
             }
         }
@@ -776,17 +776,17 @@ public class HallUIHandler : MonoBehaviour
                 go.GetComponent<RectTransform>().anchoredPosition = anchorPosition;
 
                 yPos -= height;
-                Vector2 offsetMax = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
-                offsetMax.y -= height;
-                scrollContentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+                Vector2 newOffsetMin = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
+                newOffsetMin.y -= height;
+                scrollContentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
             }
 
             go.transform.Find("Head/Name").GetComponent<Text>().text = rank.users[i];
             go.transform.Find("Head/Text").GetComponent<Text>().text = rank.counts[i];
             Image headImg = go.transform.Find("Head").GetComponent<Image>();
-            int headIndexIsBool = int.Parse(rank.head[i]);
-            headImg.sprite = UserInfoWin.GetHeadPic(headIndexIsBool);
-            go.transform.Find("Frame").GetComponent<Image>().sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(headIndexIsBool));
+            int headIndex = int.Parse(rank.head[i]);
+            headImg.sprite = UserInfoWin.GetHeadPic(headIndex);
+            go.transform.Find("Frame").GetComponent<Image>().sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(headIndex));
         }
     }
     void rankList(string jsonData, string errorStr, string topic)
@@ -860,9 +860,9 @@ public class HallUIHandler : MonoBehaviour
             go.GetComponent<RectTransform>().anchoredPosition = anchorPosition;
 
             yPos -= height;
-            Vector2 offsetMax = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
-            offsetMax.y -= height;
-            scrollContentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+            Vector2 newOffsetMin = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
+            newOffsetMin.y -= height;
+            scrollContentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
         }
 
         Transform addBtnTrans = scrollContentTrans.Find("AddAddress");
@@ -1144,9 +1144,9 @@ public class HallUIHandler : MonoBehaviour
             {
                 templateXpos += singleHeight;
             }
-            Vector2 offsetMax = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
-            offsetMax.y -= 120;
-            scrollContentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+            Vector2 newOffsetMin = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
+            newOffsetMin.y -= 120;
+            scrollContentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
         }
     }
 
@@ -1177,8 +1177,7 @@ public class HallUIHandler : MonoBehaviour
         {
             Debug.Log("人民币兑换娃娃币后：" + jsonData);
             Hall.SCUserInfoRet info = JsonReader.Deserialize<Hall.SCUserInfoRet>(jsonData);
-            int golds = (int)info.gold;
-            BrileZo.GlobalUserInfo_wawaji.setUserGold(golds);
+            BrileZo.GlobalUserInfo_wawaji.setUserGold((int)info.gold);
             Loom.QueueOnMainThread(() => {
                 transform.Find("Window/Glod/GlodCount").GetComponent<Text>().text = BrileZo.GlobalUserInfo_wawaji.getUserGold().ToString();
             });
@@ -1232,10 +1231,10 @@ public class HallUIHandler : MonoBehaviour
 
             go.transform.Find("Address").GetComponent<Text>().text = string.Format("{0} {1}", allAddressInfos.addrs[i].area, allAddressInfos.addrs[i].addr);
             go.transform.Find("Name").GetComponent<Text>().text = string.Format("{0}   {1}", allAddressInfos.addrs[i].name, allAddressInfos.addrs[i].tel);
-            Toggle btn = go.transform.Find("Toggle").GetComponent<Toggle>();
+            Toggle toggle = go.transform.Find("Toggle").GetComponent<Toggle>();
             int idx = i;
-            addrMap.Add(i, btn);
-            btn.onValueChanged.AddListener((bool bSelected) => {
+            addrMap.Add(i, toggle);
+            toggle.onValueChanged.AddListener((bool bSelected) => {
                 if (selectedAddr != -1)
                 {
                     addrMap[selectedAddr].isOn = false;
@@ -1248,9 +1247,9 @@ public class HallUIHandler : MonoBehaviour
             go.GetComponent<RectTransform>().anchoredPosition = anchorPosition;
 
             yPos -= height;
-            Vector2 offsetMax = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
-            offsetMax.y -= 50;
-            scrollContentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+            Vector2 newOffsetMin = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
+            newOffsetMin.y -= 50;
+            scrollContentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
         }
     }
 
@@ -1307,9 +1306,9 @@ public class HallUIHandler : MonoBehaviour
             go.GetComponent<RectTransform>().anchoredPosition = anchorPosition;
 
             yPos -= height;
-            Vector2 offsetMax = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
-            offsetMax.y -= 90;
-            scrollContentTrans.GetComponent<RectTransform>().offsetMin = offsetMax;
+            Vector2 newOffsetMin = scrollContentTrans.GetComponent<RectTransform>().offsetMin;
+            newOffsetMin.y -= 90;
+            scrollContentTrans.GetComponent<RectTransform>().offsetMin = newOffsetMin;
         }
 
         if (allAddressInfos == null)

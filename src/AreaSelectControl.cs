@@ -91,11 +91,11 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
             if (areaInfo.cidx != null && areaInfo.cidx.Length == 2)
             {
                 HallUIHandler.LocalAreaInfo[] Cities = new HallUIHandler.LocalAreaInfo[areaInfo.cidx[1] - areaInfo.cidx[0] + 1];
-                int citiess = 0;
+                int cityIdx = 0;
                 Debug.Log("城市起始索引为：" +  areaInfo.cidx[0] + " : " + areaInfo.cidx[1]);
                 for (int i = areaInfo.cidx[0]; i <= areaInfo.cidx[1]; i++)
                 {
-                    Cities[citiess++] = totalInfo.City[i];
+                    Cities[cityIdx++] = totalInfo.City[i];
                 }
                 transform.parent.Find("City").GetComponent<AreaSelectControl>().Init(Cities);
 
@@ -113,11 +113,11 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
             if (areaInfo.cidx != null && areaInfo.cidx.Length == 2)
             {
                 HallUIHandler.LocalAreaInfo[] Countries = new HallUIHandler.LocalAreaInfo[areaInfo.cidx[1] - areaInfo.cidx[0] + 1];
-                int countriess = 0;
+                int countyIdx = 0;
                 Debug.Log("县区起始索引为：" + areaInfo.cidx[0] + " : " + areaInfo.cidx[1]);
                 for (int i = areaInfo.cidx[0]; i <= areaInfo.cidx[1]; i++)
                 {
-                    Countries[countriess++] = totalInfo.County[i];
+                    Countries[countyIdx++] = totalInfo.County[i];
                 }
                 transform.parent.Find("Country").GetComponent<AreaSelectControl>().Init(Countries);
             }
@@ -146,12 +146,12 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
     private void InstantiateData()
     {
         GameObject cloneObj;
-        List<Transform> temp = new List<Transform>();
+        List<Transform> oldChildren = new List<Transform>();
 
         Transform initBaseObj = conentRect.GetChild(0);//初始顶部位置的模板
         for (int i = 0; i < conentRect.childCount; i++)
         {
-            temp.Add(conentRect.GetChild(i));
+            oldChildren.Add(conentRect.GetChild(i));
         }
 
         if (m_itemStrArray != null && m_itemStrArray.Length > 0)
@@ -166,19 +166,19 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
                 
                 ShowItem(true);
             }
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < oldChildren.Count; i++)
             {
-                Destroy(temp[i].gameObject);
+                Destroy(oldChildren[i].gameObject);
             }
         }
         else
         {
-            temp[0].gameObject.SetActive(true);
-            temp[0].GetComponent<Text>().text = "无";
-            textList.Add(temp[0].GetComponent<Text>());
+            oldChildren[0].gameObject.SetActive(true);
+            oldChildren[0].GetComponent<Text>().text = "无";
+            textList.Add(oldChildren[0].GetComponent<Text>());
             for (int i = 1; i < conentRect.childCount; i++)
             {
-                Destroy(temp[i].gameObject);
+                Destroy(oldChildren[i].gameObject);
             }
         }
     }
@@ -215,12 +215,12 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
         foreach (var item in textList)
         {
 
-            float indexStyle_scale = Mathf.Abs(((item.GetComponent<RectTransform>().position.y - targetRec.position.y)));
-            float scale = Mathf.Abs(curve_scale.Evaluate(indexStyle_scale / contentParentHeight));
-            float colorType = Mathf.Abs(curve_color.Evaluate(indexStyle_scale / contentParentHeight));
+            float distance = Mathf.Abs(((item.GetComponent<RectTransform>().position.y - targetRec.position.y)));
+            float scale = Mathf.Abs(curve_scale.Evaluate(distance / contentParentHeight));
+            float fade = Mathf.Abs(curve_color.Evaluate(distance / contentParentHeight));
 
 
-            if (indexStyle_scale < 10) // 获取被选择的item
+            if (distance < 10) // 获取被选择的item
             {
                 item.color = itemColor_hig;
                 SelectStr = item.text;
@@ -228,7 +228,7 @@ public class AreaSelectControl : MonoBehaviour , IBeginDragHandler, IDragHandler
             }
             else
             {
-                item.color = new Color(0, 0, 0, 1 - colorType);
+                item.color = new Color(0, 0, 0, 1 - fade);
             }
             //缩放
             item.GetComponent<RectTransform>().localScale = new Vector3(1 - scale, 1 - scale, 1 - scale);

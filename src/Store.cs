@@ -576,11 +576,11 @@ public class Store : MonoBehaviour {
 	}
 
 	private int Compare(ShopItemStatus s1, ShopItemStatus s2){
-		int e1 = s1.m_ItemStatus;
-		int e2 = s2.m_ItemStatus;
-		if(e1 > e2) return -1;
-		if(e1 < e2) return 1;
-		if(e1 == 0){
+		int status1 = s1.m_ItemStatus;
+		int status2 = s2.m_ItemStatus;
+		if(status1 > status2) return -1;
+		if(status1 < status2) return 1;
+		if(status1 == 0){
 			double discount1 = double.Parse(s1.gameObject.transform.Find("Discount/Num").GetComponent<Text>().text);
 			double discount2 = double.Parse(s2.gameObject.transform.Find("Discount/Num").GetComponent<Text>().text);
 			if(discount1 > discount2) return 1;
@@ -839,12 +839,12 @@ public class Store : MonoBehaviour {
 					shopObj.GetComponent<ShopItemStatus>().m_ItemStatus = 2;
 				}
 
-				bool Tag1 = (HNGameManager.listHiderThrow[i].Tag & 1) == 1;
-				bool Tag2 = ((HNGameManager.listHiderThrow[i].Tag >> 1) & 1) == 1;
-				bool Tag3 = ((HNGameManager.listHiderThrow[i].Tag >> 2) & 1) == 1;
-				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(Tag1);
-				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(Tag2);
-				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(Tag3);
+				bool hasAnim = (HNGameManager.listHiderThrow[i].Tag & 1) == 1;
+				bool hasFx = ((HNGameManager.listHiderThrow[i].Tag >> 1) & 1) == 1;
+				bool hasSoundEffect = ((HNGameManager.listHiderThrow[i].Tag >> 2) & 1) == 1;
+				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(hasAnim);
+				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(hasFx);
+				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(hasSoundEffect);
 				shopObj.transform.Find("Info/ThrowObjectImg").GetComponent<Image>().overrideSprite = AssetManager.Load<Sprite>("UI/Store/HiderThrowSprite/" + HNGameManager.listHiderThrow[i].Path.Replace("HiderThrowObject/", ""));
 	
 				yield return new WaitForEndOfFrame();
@@ -1006,12 +1006,12 @@ public class Store : MonoBehaviour {
 					shopObj.GetComponent<ShopItemStatus>().m_ItemStatus = 2;
 				}
 
-				bool Tag1 = (HNGameManager.listGhost[i].Tag & 1) == 1;
-				bool Tag2 = ((HNGameManager.listGhost[i].Tag >> 1) & 1) == 1;
-				bool Tag3 = ((HNGameManager.listGhost[i].Tag >> 2) & 1) == 1;
-				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(Tag1);
-				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(Tag2);
-				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(Tag3);
+				bool hasAnim = (HNGameManager.listGhost[i].Tag & 1) == 1;
+				bool hasFx = ((HNGameManager.listGhost[i].Tag >> 1) & 1) == 1;
+				bool hasSoundEffect = ((HNGameManager.listGhost[i].Tag >> 2) & 1) == 1;
+				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(hasAnim);
+				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(hasFx);
+				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(hasSoundEffect);
 				shopObj.transform.Find("Info/GhostImg").GetComponent<Image>().overrideSprite = AssetManager.Load<Sprite>("UI/Store/GhostSprite/" + HNGameManager.listGhost[i].Path.Replace("GhostPrefabs/", ""));
 
 				yield return new WaitForEndOfFrame();
@@ -1026,10 +1026,10 @@ public class Store : MonoBehaviour {
 		{
 			GameObject o = GhostStoreGameObjects[i];
 			o.transform.SetSiblingIndex(i);
-			GameObject HiderThrowObjectPrefab = GhostPrefabs[i % MaxColumnNum];
+			GameObject GhostPrefab = GhostPrefabs[i % MaxColumnNum];
 			o.SetActive(true);
-			o.transform.rectTransform().anchoredPosition = new Vector2(HiderThrowObjectPrefab.transform.localPosition.x,
-																	   HiderThrowObjectPrefab.transform.localPosition.y - (i / MaxColumnNum) * (BarPrefabs.transform.rectTransform().rect.height + HiderThrowObjectPrefab.transform.rectTransform().rect.height));
+			o.transform.rectTransform().anchoredPosition = new Vector2(GhostPrefab.transform.localPosition.x,
+																	   GhostPrefab.transform.localPosition.y - (i / MaxColumnNum) * (BarPrefabs.transform.rectTransform().rect.height + GhostPrefab.transform.rectTransform().rect.height));
 		}
 		int row = (int)Math.Ceiling(GhostStoreGameObjects.Count * 1.0f / MaxColumnNum);
 		for (int i = 0; i < row; i++)

@@ -465,7 +465,7 @@ public class Store : MonoBehaviour {
 						LimitText.transform.Find("Name").GetComponent<Text>().text = HNGameManager.listTagger[i].Name.Replace("女", "男");
 					}
 				}
-				if(m_TaggerModelItem.Contains((int)(HNGameManager.listTagger[i].Index))){//我买了的商品
+				if(m_TaggerModelItem.Contains(HNGameManager.listTagger[i].Index)){//我买了的商品
 					Select.gameObject.SetActive(true);
 					True.gameObject.SetActive(false);
 					Diamond.gameObject.SetActive(false);
@@ -616,7 +616,7 @@ public class Store : MonoBehaviour {
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + PersonalityPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(HNGameManager.listPersonalityColors.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for (int i = 0; i < HNGameManager.listPersonalityColors.Count; i++) {
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate (PersonalityPrefabs[nColumnIdx]);
 				if (nColumnIdx == 0) {
@@ -752,7 +752,7 @@ public class Store : MonoBehaviour {
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + HiderThrowObjectPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(HNGameManager.listHiderThrow.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for(int i = 0; i < HNGameManager.listHiderThrow.Count; i++){
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate(HiderThrowObjectPrefabs[nColumnIdx]);
 				if(nColumnIdx == 0){
@@ -780,7 +780,7 @@ public class Store : MonoBehaviour {
 				LimitText.GetComponent<Text>().text = HNGameManager.listHiderThrow[i].Name;
 				LimitText.transform.Find("Name").GetComponent<Text>().text = HNGameManager.listHiderThrow[i].Name;
 				itemStatus.GoodsName = HNGameManager.listHiderThrow[i].Name;
-				if(m_HiderThrowItem.Contains((int)(HNGameManager.listHiderThrow[i].Index))){//我买了的商品
+				if(m_HiderThrowItem.Contains(HNGameManager.listHiderThrow[i].Index)){//我买了的商品
 					Select.gameObject.SetActive(true);
 					True.gameObject.SetActive(false);
 					Diamond.gameObject.SetActive(false);
@@ -900,7 +900,7 @@ public class Store : MonoBehaviour {
 			Content.transform.localPosition = new Vector3(0, 0, 0);
 			for (int i = 0; i < HNGameManager.listGhost.Count; i++)
 			{
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate(GhostPrefabs[nColumnIdx]);
 				if (nColumnIdx == 0)
@@ -929,7 +929,7 @@ public class Store : MonoBehaviour {
 				LimitText.GetComponent<Text>().text = HNGameManager.listGhost[i].Name;
 				LimitText.transform.Find("Name").GetComponent<Text>().text = HNGameManager.listGhost[i].Name;
 				itemStatus.GoodsName = HNGameManager.listGhost[i].Name;
-				if (m_GhostItem.Contains((int)(HNGameManager.listGhost[i].Index)))
+				if (m_GhostItem.Contains(HNGameManager.listGhost[i].Index))
 				{//我买了的商品
 					Select.gameObject.SetActive(true);
 					True.gameObject.SetActive(false);
@@ -1054,7 +1054,7 @@ public class Store : MonoBehaviour {
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + GoldPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(tagGlobalUserInfoPointer.m_GoldItemInfoList.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for(int i = 0; i < tagGlobalUserInfoPointer.m_GoldItemInfoList.Count; i++){
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject obj = (GameObject)Instantiate(GoldPrefabs[nColumnIdx]);
 				if(nColumnIdx == 0){
@@ -1235,12 +1235,11 @@ public class Store : MonoBehaviour {
 			for (int i = 0; i < tempTransforms.Count; i++) {  
 				DestroyImmediate (tempTransforms [i].gameObject);  
 			} 
-			Sprite[] StatusSprite = new Sprite[3];
-			StatusSprite = Resources.LoadAll<Sprite>("UI/Store/EffectSprite/Status");
+			Sprite[] StatusSprite = Resources.LoadAll<Sprite>("UI/Store/EffectSprite/Status");
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + EffectPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(HNGameManager.listEffect.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for(int i = 0; i < HNGameManager.listEffect.Count; i++){
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate(EffectPrefabs[nColumnIdx]);
 				if(nColumnIdx == 0){

@@ -868,33 +868,33 @@ public class LobbyFriendSystem : MonoBehaviour {
         }
         m_listFriendsChatTextObj.Remove(dwFriendUserID);
     }
-    private void AddChatText(uint dwFromUserID, int dwFromUserHeadindex, string dwFromUserName, string szChatData, uint dwToUserID, byte cbExpressionIndex = 255)
+    private void AddChatText(uint dwFromUserID, int fromUserHeadIndex, string szFromUserName, string szChatData, uint dwToUserID, byte cbExpressionIndex = 255)
     {
         GameObject Message = null;
         if (FriendWindow == null)
         {
             return;
         }
-        uint dwSystemMessageUserID = 0;
+        uint dwChatFriendUserID = 0;
         uint dwMyUserID = GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData().dwUserID;
         if (dwFromUserID == dwMyUserID)
         {
-            dwSystemMessageUserID = dwToUserID;
+            dwChatFriendUserID = dwToUserID;
         }
         else
         {
-            dwSystemMessageUserID = dwFromUserID;
+            dwChatFriendUserID = dwFromUserID;
         }
         
         GameObject ViewPort = FriendWindow.transform.Find("Scroll View/Viewport").gameObject;
         GameObject Content = FriendWindow.transform.Find("Scroll View/Viewport/Content").gameObject;
-        if (!m_listFriendsChatTextObj.ContainsKey(dwSystemMessageUserID))
+        if (!m_listFriendsChatTextObj.ContainsKey(dwChatFriendUserID))
         {
             List<GameObject> copiedChatTextList = new List<GameObject>();
-            m_listFriendsChatTextObj.Add(dwSystemMessageUserID, copiedChatTextList);
+            m_listFriendsChatTextObj.Add(dwChatFriendUserID, copiedChatTextList);
         }
         
-        if (m_listFriendsChatTextObj[dwSystemMessageUserID].Count <= MaxFriendChatDataLenght)
+        if (m_listFriendsChatTextObj[dwChatFriendUserID].Count <= MaxFriendChatDataLenght)
         {
             Message = UnityEngine.Object.Instantiate(ViewPort.transform.Find("Message").gameObject);
             if (dwFromUserID == dwMyUserID)
@@ -908,11 +908,11 @@ public class LobbyFriendSystem : MonoBehaviour {
                 Message.GetComponent<RectTransform>().anchoredPosition = User.GetComponent<RectTransform>().anchoredPosition;
             }
 
-            m_listFriendsChatTextObj[dwSystemMessageUserID].Add(Message);
+            m_listFriendsChatTextObj[dwChatFriendUserID].Add(Message);
         }
         else
         {
-            Message = m_listFriendsChatTextObj[dwSystemMessageUserID][0];
+            Message = m_listFriendsChatTextObj[dwChatFriendUserID][0];
             if (dwFromUserID == dwMyUserID)
             {
                 Message.transform.localScale = new Vector3(-1f, 1f, 1f);
@@ -923,8 +923,8 @@ public class LobbyFriendSystem : MonoBehaviour {
                 Message.transform.localScale = new Vector3(1f, 1f, 1f);
                 Message.GetComponent<RectTransform>().anchoredPosition = User.GetComponent<RectTransform>().anchoredPosition;
             }
-            m_listFriendsChatTextObj[dwSystemMessageUserID].RemoveAt(0);
-            m_listFriendsChatTextObj[dwSystemMessageUserID].Add(Message);
+            m_listFriendsChatTextObj[dwChatFriendUserID].RemoveAt(0);
+            m_listFriendsChatTextObj[dwChatFriendUserID].Add(Message);
         }
 
         float y = Message.GetComponent<RectTransform>().anchoredPosition.y;
@@ -974,17 +974,17 @@ public class LobbyFriendSystem : MonoBehaviour {
             Message.transform.Find("TextName").localScale = new Vector3(1, 1, 1);
             Message.transform.Find("TextName").GetComponent<Text>().alignment = TextAnchor.MiddleLeft;
         }
-        Message.transform.Find("HeadImageMask/HeadImage").GetComponent<Image>().sprite = UserInfoWin.GetHeadPic(dwFromUserHeadindex);
-        Message.transform.Find("Headmask").GetComponent<Image>().sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(dwFromUserHeadindex));
-        Message.transform.Find("TextUserID").GetComponent<Text>().text = dwSystemMessageUserID.ToString();
-        Message.transform.Find("TextName").GetComponent<Text>().text = dwFromUserName;
+        Message.transform.Find("HeadImageMask/HeadImage").GetComponent<Image>().sprite = UserInfoWin.GetHeadPic(fromUserHeadIndex);
+        Message.transform.Find("Headmask").GetComponent<Image>().sprite = UserInfoWin.GetHeadPicFrame(UserInfoWin.ReturnFrameIndex(fromUserHeadIndex));
+        Message.transform.Find("TextUserID").GetComponent<Text>().text = dwChatFriendUserID.ToString();
+        Message.transform.Find("TextName").GetComponent<Text>().text = szFromUserName;
         Message.transform.Find("Text").GetComponent<Text>().text = szChatData;
         Message.transform.Find("Text/Text").GetComponent<Text>().text = szChatData;
-        if (dwSystemMessageUserID != m_dwCurChoosedFriendUserID)
+        if (dwChatFriendUserID != m_dwCurChoosedFriendUserID)
         {
             return;
         }
-        ShowUserChatList(dwSystemMessageUserID);
+        ShowUserChatList(dwChatFriendUserID);
     }
 
     private void ShowUserChatList(uint UserID)

@@ -90,16 +90,16 @@ public class SpecialFavorable : MonoBehaviour
             GameObject AP1 = SpecialFavorableWindows.transform.Find("Content/AddPoint1").gameObject;
             GameObject AP2 = SpecialFavorableWindows.transform.Find("Content/AddPoint2").gameObject;
 
-            // fcc counts the shown reward entries and is also the next sibling index, so shown
+            // shownCount counts the shown reward entries and is also the next sibling index, so shown
             // entries pack to the front in diamond, gold, egg order. For example, with gold and
-            // egg only, gold gets index 0, egg gets 1 and fcc ends at 2.
-            int fcc = 0;
+            // egg only, gold gets index 0, egg gets 1 and shownCount ends at 2.
+            int shownCount = 0;
             if (SpecialFavorableInfo.Diamond > 0)
             {
                 SpecialFavorableWindows.transform.Find("Content/DiamondObj/ObjImage/Var").GetComponent<Text>().text = "x" + SpecialFavorableInfo.Diamond;
                 SpecialFavorableWindows.transform.Find("Content/DiamondObj").gameObject.SetActive(true);
-                SpecialFavorableWindows.transform.Find("Content/DiamondObj").SetSiblingIndex(fcc);
-                fcc++;
+                SpecialFavorableWindows.transform.Find("Content/DiamondObj").SetSiblingIndex(shownCount);
+                shownCount++;
             }
             else
             {
@@ -109,8 +109,8 @@ public class SpecialFavorable : MonoBehaviour
             {
                 SpecialFavorableWindows.transform.Find("Content/GoldObj/ObjImage/Var").GetComponent<Text>().text = "x" + SpecialFavorableInfo.Gold;
                 SpecialFavorableWindows.transform.Find("Content/GoldObj").gameObject.SetActive(true);
-                SpecialFavorableWindows.transform.Find("Content/GoldObj").SetSiblingIndex(fcc);
-                fcc++;
+                SpecialFavorableWindows.transform.Find("Content/GoldObj").SetSiblingIndex(shownCount);
+                shownCount++;
             }
             else
             {
@@ -120,8 +120,8 @@ public class SpecialFavorable : MonoBehaviour
             {
                 SpecialFavorableWindows.transform.Find("Content/EggObj/ObjImage/Var").GetComponent<Text>().text = "x" + SpecialFavorableInfo.EggCoin;
                 SpecialFavorableWindows.transform.Find("Content/EggObj").gameObject.SetActive(true);
-                SpecialFavorableWindows.transform.Find("Content/EggObj").SetSiblingIndex(fcc);
-                fcc++;
+                SpecialFavorableWindows.transform.Find("Content/EggObj").SetSiblingIndex(shownCount);
+                shownCount++;
             }
             else
             {
@@ -130,14 +130,14 @@ public class SpecialFavorable : MonoBehaviour
             // The points go between entries. With three entries, moving AP1 to index 1 and then
             // AP2 to 3 gives entry, AP1, entry, AP2, entry. With two entries only AP1 is used, and
             // with one or none both are hidden.
-            if (fcc == 3)
+            if (shownCount == 3)
             {//放前面｜  中间   ｜放后面
                 AP1.transform.SetSiblingIndex(1);
                 AP2.transform.SetSiblingIndex(3);
                 AP1.SetActive(true);
                 AP2.SetActive(true);
             }
-            else if (fcc == 2)
+            else if (shownCount == 2)
             {//放前面
                 AP1.transform.SetSiblingIndex(1);
                 AP1.SetActive(true);

@@ -121,38 +121,38 @@ public class FirstRechargeAward : MonoBehaviour
                 _special = go.transform.Find("SpecialObj").gameObject;
                 if (HNGameManager.Activities.FirstRechargeList[i].AwardOtherType != 0)
                 {
-                    int num = HNGameManager.Activities.FirstRechargeList[i].AwardOtherIndex;
+                    int awardOtherIndex = HNGameManager.Activities.FirstRechargeList[i].AwardOtherIndex;
                     _specialDes = go.transform.Find("Limit").GetComponent<Text>();
                     _special.transform.Find("Image").gameObject.SetActive(true);
                     switch ((Store.StoreGoodsType)HNGameManager.Activities.FirstRechargeList[i].AwardOtherType)
                     {
                         case Store.StoreGoodsType.TaggerModel:
-                            _specialDes.text = "角色:" + HNGameManager.listTagger[num].Name;
-                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/Sprite/" + HNGameManager.listTagger[num].FileName, "");
+                            _specialDes.text = "角色:" + HNGameManager.listTagger[awardOtherIndex].Name;
+                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/Sprite/" + HNGameManager.listTagger[awardOtherIndex].FileName, "");
                             _special.transform.Find("Image").GetComponent<Image>().SetNativeSize();
                             break;
                         case Store.StoreGoodsType.Effect:
-                            _specialDes.text = "特效:" + HNGameManager.listEffect[num].Name;
-                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/EffectSprite/" + HNGameManager.listEffect[num].Path.Replace("Effect_Prefabs/", ""), "");
+                            _specialDes.text = "特效:" + HNGameManager.listEffect[awardOtherIndex].Name;
+                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/EffectSprite/" + HNGameManager.listEffect[awardOtherIndex].Path.Replace("Effect_Prefabs/", ""), "");
                             _special.transform.Find("Image").rectTransform().anchoredPosition = new Vector2(0, 10);
                             _special.transform.Find("Image").rectTransform().sizeDelta = new Vector2(193, 193);
                             break;
                         case Store.StoreGoodsType.HiderThrowObject:
-                            _specialDes.text = "皮弹:" + HNGameManager.listHiderThrow[num].Name;
-                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/HiderThrowSprite/" + HNGameManager.listHiderThrow[num].Path.Replace("HiderThrowObject/", ""), "");
+                            _specialDes.text = "皮弹:" + HNGameManager.listHiderThrow[awardOtherIndex].Name;
+                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/HiderThrowSprite/" + HNGameManager.listHiderThrow[awardOtherIndex].Path.Replace("HiderThrowObject/", ""), "");
                             _special.transform.Find("Image").rectTransform().anchoredPosition = Vector2.zero;
                             _special.transform.Find("Image").rectTransform().sizeDelta = new Vector2(255, 255);
                             break;
                         case Store.StoreGoodsType.Ghost:
-                            _specialDes.text = "幽灵:" + HNGameManager.listGhost[num].Name;
-                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/GhostSprite/" + HNGameManager.listGhost[num].Path.Replace("GhostPrefabs/", ""), "");
+                            _specialDes.text = "幽灵:" + HNGameManager.listGhost[awardOtherIndex].Name;
+                            _special.transform.Find("Image").GetComponent<Image>().sprite = AssetManager.Load<Sprite>("UI/Store/GhostSprite/" + HNGameManager.listGhost[awardOtherIndex].Path.Replace("GhostPrefabs/", ""), "");
                             _special.transform.Find("Image").GetComponent<Image>().SetNativeSize();
                             _special.transform.Find("Image").rectTransform().anchoredPosition = new Vector2(-5, 9);
                             break;
                         case Store.StoreGoodsType.NameColor:
-                            _specialDes.text = "昵称:" + HNGameManager.listPersonalityColors[num].ColorName;
-                            _special.transform.Find("NameColor/Cans").GetComponent<Image>().color = HNGameManager.listPersonalityColors[num].NickNameColor;
-                            _special.transform.Find("NameColor/Paint").GetComponent<Image>().color = HNGameManager.listPersonalityColors[num].NickNameColor;
+                            _specialDes.text = "昵称:" + HNGameManager.listPersonalityColors[awardOtherIndex].ColorName;
+                            _special.transform.Find("NameColor/Cans").GetComponent<Image>().color = HNGameManager.listPersonalityColors[awardOtherIndex].NickNameColor;
+                            _special.transform.Find("NameColor/Paint").GetComponent<Image>().color = HNGameManager.listPersonalityColors[awardOtherIndex].NickNameColor;
                             _special.transform.Find("NameColor").gameObject.SetActive(true);
                             _special.transform.Find("Image").gameObject.SetActive(false);
                             break;

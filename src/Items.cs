@@ -295,12 +295,12 @@ public class Personality_Color
         // Removes every "#" and reads the rest as hexadecimal. With HexNumber, eight digits above
         // 7FFFFFFF parse as a negative bit pattern rather than overflowing. Text that is not hex
         // throws FormatException, and a null string throws before parsing.
-        int idata = int.Parse(nicknamecolor.Replace("#", string.Empty), System.Globalization.NumberStyles.HexNumber);
+        int rgba = int.Parse(nicknamecolor.Replace("#", string.Empty), System.Globalization.NumberStyles.HexNumber);
         // The digits are read as RRGGBBAA, so "#FF8000FF" gives bytes FF, 80, 00 and FF, an opaque
         // orange. Six digits such as "FF8000" land one byte lower: red 0, green FF, blue 80 and
         // alpha 0, which is fully transparent. Masking with 255 after each shift keeps every
         // channel to one byte even when the parsed value is negative.
-        Color32 result = new Color32((byte)((idata >> 24) & 255), (byte)((idata >> 16) & 255), (byte)((idata >> 8) & 255), (byte)(idata & 255));
+        Color32 result = new Color32((byte)((rgba >> 24) & 255), (byte)((rgba >> 16) & 255), (byte)((rgba >> 8) & 255), (byte)(rgba & 255));
         // Assigning a Color32 to a Color converts it implicitly, scaling each channel from 0–255
         // to 0–1.
         NickNameColor = result;

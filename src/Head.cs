@@ -186,7 +186,7 @@ public class Head : MonoBehaviour {
 
             //Head: HeadPicType_Rarity_MapID_ItemIndex
             //1 << 15  | (Rarity - 1) << 13   | MapID << 6  | ItemIndex
-            int idx = (ushort)0b1000_0000_0000_0000;
+            int idx = 0b1000_0000_0000_0000;
             // Example: rarity 3, map 2, item 5 gives 32768 + (2 << 13) + (2 << 6) + 5 = 32768 +
             // 16384 + 128 + 5 = 49285. The item index fits in the low 6 bits because the mask has
             // 64 positions.

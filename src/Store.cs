@@ -599,7 +599,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find ("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find ("SelfdomView/NameView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_NameColor") as GameObject ;
-		GameObject[] PersonalityPrefabs = new GameObject[3];
+		GameObject[] PersonalityPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < PersonalityPrefabs.Length; i++) {
 			PersonalityPrefabs [i] = Resources.Load ("UI/Store/Prefabs/NameColorItem" + i) as GameObject;
 		}
@@ -736,7 +736,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find ("SelfdomView/HiderThrowObjectView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_HiderThrowObject") as GameObject ;
-		GameObject[] HiderThrowObjectPrefabs = new GameObject[3];
+		GameObject[] HiderThrowObjectPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < HiderThrowObjectPrefabs.Length; i++){
 			HiderThrowObjectPrefabs[i] = Resources.Load ("UI/Store/Prefabs/HiderThrowObjectItem" + i) as GameObject;
 		}
@@ -879,7 +879,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find("SelfdomView/GhostView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_Ghost") as GameObject;
-		GameObject[] GhostPrefabs = new GameObject[3];
+		GameObject[] GhostPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < GhostPrefabs.Length; i++)
 		{
 			GhostPrefabs[i] = Resources.Load("UI/Store/Prefabs/GhostItem" + i) as GameObject;
@@ -1047,7 +1047,7 @@ public class Store : MonoBehaviour {
 			GameObject StoreObj = m_Canvas.transform.Find ("Window/StoreWindow").gameObject;
 			GameObject Content = StoreObj.transform.Find ("GlodView/Viewport/Content").gameObject;
 			GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_Glod") as GameObject ;
-			GameObject[] GoldPrefabs = new GameObject[3];
+			GameObject[] GoldPrefabs = new GameObject[MaxColumnNum];
 			for (int i = 0; i < GoldPrefabs.Length; i++){
 				GoldPrefabs [i] = Resources.Load ("UI/Store/Prefabs/Glod" + i) as GameObject;
 			}
@@ -1222,7 +1222,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find ("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find("EffectView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_Effect") as GameObject ;
-		GameObject[] EffectPrefabs = new GameObject[3];
+		GameObject[] EffectPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < EffectPrefabs.Length; i++) {
 			EffectPrefabs [i] = Resources.Load ("UI/Store/Prefabs/Effect" + i) as GameObject;
 		}

@@ -465,7 +465,7 @@ public class Store : MonoBehaviour {
 						LimitText.transform.Find("Name").GetComponent<Text>().text = HNGameManager.listTagger[i].Name.Replace("女", "男");
 					}
 				}
-				if(m_TaggerModelItem.Contains((int)(HNGameManager.listTagger[i].Index))){//我买了的商品
+				if(m_TaggerModelItem.Contains(HNGameManager.listTagger[i].Index)){//我买了的商品
 					Select.gameObject.SetActive(true);
 					True.gameObject.SetActive(false);
 					Diamond.gameObject.SetActive(false);
@@ -576,11 +576,11 @@ public class Store : MonoBehaviour {
 	}
 
 	private int Compare(ShopItemStatus s1, ShopItemStatus s2){
-		int e1 = s1.m_ItemStatus;
-		int e2 = s2.m_ItemStatus;
-		if(e1 > e2) return -1;
-		if(e1 < e2) return 1;
-		if(e1 == 0){
+		int status1 = s1.m_ItemStatus;
+		int status2 = s2.m_ItemStatus;
+		if(status1 > status2) return -1;
+		if(status1 < status2) return 1;
+		if(status1 == 0){
 			double discount1 = double.Parse(s1.gameObject.transform.Find("Discount/Num").GetComponent<Text>().text);
 			double discount2 = double.Parse(s2.gameObject.transform.Find("Discount/Num").GetComponent<Text>().text);
 			if(discount1 > discount2) return 1;
@@ -599,7 +599,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find ("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find ("SelfdomView/NameView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_NameColor") as GameObject ;
-		GameObject[] PersonalityPrefabs = new GameObject[3];
+		GameObject[] PersonalityPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < PersonalityPrefabs.Length; i++) {
 			PersonalityPrefabs [i] = Resources.Load ("UI/Store/Prefabs/NameColorItem" + i) as GameObject;
 		}
@@ -616,7 +616,7 @@ public class Store : MonoBehaviour {
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + PersonalityPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(HNGameManager.listPersonalityColors.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for (int i = 0; i < HNGameManager.listPersonalityColors.Count; i++) {
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate (PersonalityPrefabs[nColumnIdx]);
 				if (nColumnIdx == 0) {
@@ -736,7 +736,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find ("SelfdomView/HiderThrowObjectView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_HiderThrowObject") as GameObject ;
-		GameObject[] HiderThrowObjectPrefabs = new GameObject[3];
+		GameObject[] HiderThrowObjectPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < HiderThrowObjectPrefabs.Length; i++){
 			HiderThrowObjectPrefabs[i] = Resources.Load ("UI/Store/Prefabs/HiderThrowObjectItem" + i) as GameObject;
 		}
@@ -752,7 +752,7 @@ public class Store : MonoBehaviour {
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + HiderThrowObjectPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(HNGameManager.listHiderThrow.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for(int i = 0; i < HNGameManager.listHiderThrow.Count; i++){
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate(HiderThrowObjectPrefabs[nColumnIdx]);
 				if(nColumnIdx == 0){
@@ -780,7 +780,7 @@ public class Store : MonoBehaviour {
 				LimitText.GetComponent<Text>().text = HNGameManager.listHiderThrow[i].Name;
 				LimitText.transform.Find("Name").GetComponent<Text>().text = HNGameManager.listHiderThrow[i].Name;
 				itemStatus.GoodsName = HNGameManager.listHiderThrow[i].Name;
-				if(m_HiderThrowItem.Contains((int)(HNGameManager.listHiderThrow[i].Index))){//我买了的商品
+				if(m_HiderThrowItem.Contains(HNGameManager.listHiderThrow[i].Index)){//我买了的商品
 					Select.gameObject.SetActive(true);
 					True.gameObject.SetActive(false);
 					Diamond.gameObject.SetActive(false);
@@ -839,12 +839,12 @@ public class Store : MonoBehaviour {
 					shopObj.GetComponent<ShopItemStatus>().m_ItemStatus = 2;
 				}
 
-				bool Tag1 = (HNGameManager.listHiderThrow[i].Tag & 1) == 1;
-				bool Tag2 = ((HNGameManager.listHiderThrow[i].Tag >> 1) & 1) == 1;
-				bool Tag3 = ((HNGameManager.listHiderThrow[i].Tag >> 2) & 1) == 1;
-				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(Tag1);
-				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(Tag2);
-				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(Tag3);
+				bool hasAnim = (HNGameManager.listHiderThrow[i].Tag & 1) == 1;
+				bool hasFx = ((HNGameManager.listHiderThrow[i].Tag >> 1) & 1) == 1;
+				bool hasSoundEffect = ((HNGameManager.listHiderThrow[i].Tag >> 2) & 1) == 1;
+				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(hasAnim);
+				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(hasFx);
+				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(hasSoundEffect);
 				shopObj.transform.Find("Info/ThrowObjectImg").GetComponent<Image>().overrideSprite = AssetManager.Load<Sprite>("UI/Store/HiderThrowSprite/" + HNGameManager.listHiderThrow[i].Path.Replace("HiderThrowObject/", ""));
 	
 				yield return new WaitForEndOfFrame();
@@ -879,7 +879,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find("SelfdomView/GhostView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_Ghost") as GameObject;
-		GameObject[] GhostPrefabs = new GameObject[3];
+		GameObject[] GhostPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < GhostPrefabs.Length; i++)
 		{
 			GhostPrefabs[i] = Resources.Load("UI/Store/Prefabs/GhostItem" + i) as GameObject;
@@ -900,7 +900,7 @@ public class Store : MonoBehaviour {
 			Content.transform.localPosition = new Vector3(0, 0, 0);
 			for (int i = 0; i < HNGameManager.listGhost.Count; i++)
 			{
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate(GhostPrefabs[nColumnIdx]);
 				if (nColumnIdx == 0)
@@ -929,7 +929,7 @@ public class Store : MonoBehaviour {
 				LimitText.GetComponent<Text>().text = HNGameManager.listGhost[i].Name;
 				LimitText.transform.Find("Name").GetComponent<Text>().text = HNGameManager.listGhost[i].Name;
 				itemStatus.GoodsName = HNGameManager.listGhost[i].Name;
-				if (m_GhostItem.Contains((int)(HNGameManager.listGhost[i].Index)))
+				if (m_GhostItem.Contains(HNGameManager.listGhost[i].Index))
 				{//我买了的商品
 					Select.gameObject.SetActive(true);
 					True.gameObject.SetActive(false);
@@ -1006,12 +1006,12 @@ public class Store : MonoBehaviour {
 					shopObj.GetComponent<ShopItemStatus>().m_ItemStatus = 2;
 				}
 
-				bool Tag1 = (HNGameManager.listGhost[i].Tag & 1) == 1;
-				bool Tag2 = ((HNGameManager.listGhost[i].Tag >> 1) & 1) == 1;
-				bool Tag3 = ((HNGameManager.listGhost[i].Tag >> 2) & 1) == 1;
-				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(Tag1);
-				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(Tag2);
-				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(Tag3);
+				bool hasAnim = (HNGameManager.listGhost[i].Tag & 1) == 1;
+				bool hasFx = ((HNGameManager.listGhost[i].Tag >> 1) & 1) == 1;
+				bool hasSoundEffect = ((HNGameManager.listGhost[i].Tag >> 2) & 1) == 1;
+				shopObj.transform.Find("Info/Tag/Anim").gameObject.SetActive(hasAnim);
+				shopObj.transform.Find("Info/Tag/Fx").gameObject.SetActive(hasFx);
+				shopObj.transform.Find("Info/Tag/SoundEffect").gameObject.SetActive(hasSoundEffect);
 				shopObj.transform.Find("Info/GhostImg").GetComponent<Image>().overrideSprite = AssetManager.Load<Sprite>("UI/Store/GhostSprite/" + HNGameManager.listGhost[i].Path.Replace("GhostPrefabs/", ""));
 
 				yield return new WaitForEndOfFrame();
@@ -1026,10 +1026,10 @@ public class Store : MonoBehaviour {
 		{
 			GameObject o = GhostStoreGameObjects[i];
 			o.transform.SetSiblingIndex(i);
-			GameObject HiderThrowObjectPrefab = GhostPrefabs[i % MaxColumnNum];
+			GameObject GhostPrefab = GhostPrefabs[i % MaxColumnNum];
 			o.SetActive(true);
-			o.transform.rectTransform().anchoredPosition = new Vector2(HiderThrowObjectPrefab.transform.localPosition.x,
-																	   HiderThrowObjectPrefab.transform.localPosition.y - (i / MaxColumnNum) * (BarPrefabs.transform.rectTransform().rect.height + HiderThrowObjectPrefab.transform.rectTransform().rect.height));
+			o.transform.rectTransform().anchoredPosition = new Vector2(GhostPrefab.transform.localPosition.x,
+																	   GhostPrefab.transform.localPosition.y - (i / MaxColumnNum) * (BarPrefabs.transform.rectTransform().rect.height + GhostPrefab.transform.rectTransform().rect.height));
 		}
 		int row = (int)Math.Ceiling(GhostStoreGameObjects.Count * 1.0f / MaxColumnNum);
 		for (int i = 0; i < row; i++)
@@ -1047,14 +1047,14 @@ public class Store : MonoBehaviour {
 			GameObject StoreObj = m_Canvas.transform.Find ("Window/StoreWindow").gameObject;
 			GameObject Content = StoreObj.transform.Find ("GlodView/Viewport/Content").gameObject;
 			GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_Glod") as GameObject ;
-			GameObject[] GoldPrefabs = new GameObject[3];
+			GameObject[] GoldPrefabs = new GameObject[MaxColumnNum];
 			for (int i = 0; i < GoldPrefabs.Length; i++){
 				GoldPrefabs [i] = Resources.Load ("UI/Store/Prefabs/Glod" + i) as GameObject;
 			}
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + GoldPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(tagGlobalUserInfoPointer.m_GoldItemInfoList.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for(int i = 0; i < tagGlobalUserInfoPointer.m_GoldItemInfoList.Count; i++){
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject obj = (GameObject)Instantiate(GoldPrefabs[nColumnIdx]);
 				if(nColumnIdx == 0){
@@ -1222,7 +1222,7 @@ public class Store : MonoBehaviour {
 		GameObject StoreObj = m_Canvas.transform.Find ("Window/StoreWindow").gameObject;
 		GameObject Content = StoreObj.transform.Find("EffectView/Viewport/Content").gameObject;
 		GameObject BarPrefabs = Resources.Load("UI/Store/Prefabs/Bar_Effect") as GameObject ;
-		GameObject[] EffectPrefabs = new GameObject[3];
+		GameObject[] EffectPrefabs = new GameObject[MaxColumnNum];
 		for (int i = 0; i < EffectPrefabs.Length; i++) {
 			EffectPrefabs [i] = Resources.Load ("UI/Store/Prefabs/Effect" + i) as GameObject;
 		}
@@ -1235,12 +1235,11 @@ public class Store : MonoBehaviour {
 			for (int i = 0; i < tempTransforms.Count; i++) {  
 				DestroyImmediate (tempTransforms [i].gameObject);  
 			} 
-			Sprite[] StatusSprite = new Sprite[3];
-			StatusSprite = Resources.LoadAll<Sprite>("UI/Store/EffectSprite/Status");
+			Sprite[] StatusSprite = Resources.LoadAll<Sprite>("UI/Store/EffectSprite/Status");
 			Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 100 + (BarPrefabs.transform.rectTransform().rect.height + EffectPrefabs[0].transform.rectTransform().rect.height) * (float)System.Math.Ceiling(HNGameManager.listEffect.Count / (double)MaxColumnNum));
 			Content.transform.localPosition = new Vector3(0,0,0);
 			for(int i = 0; i < HNGameManager.listEffect.Count; i++){
-				int nRowIdx = (int)(i / MaxColumnNum);
+				int nRowIdx = i / MaxColumnNum;
 				int nColumnIdx = i % MaxColumnNum;
 				GameObject shopObj = (GameObject)Instantiate(EffectPrefabs[nColumnIdx]);
 				if(nColumnIdx == 0){

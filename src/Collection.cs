@@ -123,13 +123,12 @@ public class Collection : MonoBehaviour {
 
         NewHiderObjectList.Clear();
         if (File.Exists(FilePath)) {
-            string strText1 = string.Empty;
-            strText1 = File.ReadAllText(FilePath);
+            string text = File.ReadAllText(FilePath);
 
-            string[] Array = strText1.Split(' ');
-            for (int i = 0; i < Array.Length; i++) {
+            string[] codes = text.Split(' ');
+            for (int i = 0; i < codes.Length; i++) {
                 int index;
-                if (int.TryParse(Array[i], out index)) {
+                if (int.TryParse(codes[i], out index)) {
                     NewHiderObjectList.Add(index);
                 }
             }
@@ -207,11 +206,11 @@ public class Collection : MonoBehaviour {
         }
         GameObject Point = null;
         Debug.LogError("Collection:StartEnumerator maxHideNum=" + maxHideNum);
-        System.Collections.Generic.List<Transform> lst = new System.Collections.Generic.List<Transform>();
-        foreach (Transform i in transform)
-            lst.Add(i);
-        for (int i = 0; i < lst.Count; i++)
-            Destroy(lst[i].gameObject);
+        System.Collections.Generic.List<Transform> children = new System.Collections.Generic.List<Transform>();
+        foreach (Transform child in transform)
+            children.Add(child);
+        for (int i = 0; i < children.Count; i++)
+            Destroy(children[i].gameObject);
         for (int i = 0; i < maxHideNum; i++) {
             Point = GameObject.Instantiate(PointPrefab, gameObject.transform, false) as GameObject;
 
@@ -371,10 +370,10 @@ public class Collection : MonoBehaviour {
         int columns = 0;
         _collectHideModelList.Clear();
         int nModelCountToShow = CalaCollectionCount(MapID, Rarity);
-        float height = 256;
+        float rowHeight = 256;
         int rowCount = (nModelCountToShow % Columns == 0 ? nModelCountToShow / Columns : nModelCountToShow / Columns + 1);
 
-        float hegiht = rowCount * height;
+        float hegiht = rowCount * rowHeight;
         if (hegiht < 620) {
             Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 620);
         }
@@ -519,11 +518,11 @@ public class Collection : MonoBehaviour {
                     break;
                 }
             }
-            string strText2 = string.Empty;
+            string text = string.Empty;
             foreach (int item in NewHiderObjectList) {
-                strText2 += item + " ";
+                text += item + " ";
             }
-            File.WriteAllText(FilePath, strText2);
+            File.WriteAllText(FilePath, text);
         }
 
         Resources.UnloadUnusedAssets();
@@ -552,11 +551,11 @@ public class Collection : MonoBehaviour {
 	/// </summary>
 	public static void WriteNew() {
 		string filePath = Application.persistentDataPath + "/" + GameNet.GlobalUserInfo.getUserID() + "NewHiderObject.txt";
-		string strText2 = string.Empty;
+		string text = string.Empty;
 		foreach (int item in NewHiderObjectList) {
-			strText2 += item + " ";
+			text += item + " ";
 		}
-		File.WriteAllText(filePath, strText2);
+		File.WriteAllText(filePath, text);
 	}
 	private void Update() {
 		anchoredPositionY = Content.GetComponent<RectTransform>().anchoredPosition.y;
@@ -726,8 +725,8 @@ public class Collection : MonoBehaviour {
 				break;
 			}
 		}
-		Model modelName = HNGameManager.listItem[cbMapId].SchemeItem.ModelNameList[index];
-		StartCoroutine(FuseAnim((byte)index, (byte)modelName.Rarity, cbMapId));
+		Model model = HNGameManager.listItem[cbMapId].SchemeItem.ModelNameList[index];
+		StartCoroutine(FuseAnim((byte)index, (byte)model.Rarity, cbMapId));
 		GameNet.GlobalUserInfo pGlobalUserInfo = GameNet.GlobalUserInfo.GetInstance();
 		GameNet.tagGlobalUserData pGlobalUserData = pGlobalUserInfo.GetGlobalUserData();
 
@@ -764,10 +763,10 @@ public class Collection : MonoBehaviour {
 		Transform hide = transform.Find(index + "/Card/Hide");
 		for (int i = 0; i < _cubeList.Count; i++) {
 			GameObject tmpCube = _cubeList[i];
-			int index1 = i;
+			int cubeIndex = i;
 			Tween tween = ShortcutExtensions.DOScale(tmpCube.transform, (Vector3.one * 2.5f), 0.4f).OnComplete(delegate {
-				Tween tween1 = ShortcutExtensions.DOShakeRotation(tmpCube.transform, 1.0f, 90, 10, 90);
-				Tween tween2 = ShortcutExtensions.DOMove(tmpCube.transform, hide.transform.Find("Model").position + new Vector3(Mathf.Sin(index1 * 30 * Mathf.Deg2Rad) * 1, Mathf.Cos(index1 * 30 * Mathf.Deg2Rad) * 1, 0), 1f, false).SetEase(Ease.InBack).SetDelay(UnityEngine.Random.Range(0.1f, 0.5f)).OnComplete(delegate {
+				Tween shakeTween = ShortcutExtensions.DOShakeRotation(tmpCube.transform, 1.0f, 90, 10, 90);
+				Tween moveTween = ShortcutExtensions.DOMove(tmpCube.transform, hide.transform.Find("Model").position + new Vector3(Mathf.Sin(cubeIndex * 30 * Mathf.Deg2Rad) * 1, Mathf.Cos(cubeIndex * 30 * Mathf.Deg2Rad) * 1, 0), 1f, false).SetEase(Ease.InBack).SetDelay(UnityEngine.Random.Range(0.1f, 0.5f)).OnComplete(delegate {
 					if (_isFristTweenComplete == false) {
 						OnComplete(index, rarity, cbMapId);
 						_isFristTweenComplete = true;
@@ -776,8 +775,8 @@ public class Collection : MonoBehaviour {
 					GameObject.Destroy(tmpCube);
 					_scale += 0.08f;
 				});
-				_tweenList.Add(tween1);
-				_tweenList.Add(tween2);
+				_tweenList.Add(shakeTween);
+				_tweenList.Add(moveTween);
 			});
 			_tweenList.Add(tween);
 		}
@@ -792,7 +791,7 @@ public class Collection : MonoBehaviour {
 	}
 
 	public void OnComplete(byte index, byte rarity, byte cbMapId) {
-		Model m = HNGameManager.listItem[(int)cbMapId].SchemeItem.ModelNameList[(int)index];
+		Model m = HNGameManager.listItem[cbMapId].SchemeItem.ModelNameList[index];
 		Transform model = AssetManager.Load<GameObject>(m.Path.Replace("SceneObjs", "MVPObjs"), HNGameManager.listItem[cbMapId].Map + "_mvpobj").transform.Find("Model");
 		Texture mainTexture = model.GetComponent<MeshRenderer>().sharedMaterial.GetTexture("_MainTex");
 		if (HNGameManager.GetInstance != null) {
@@ -819,9 +818,9 @@ public class Collection : MonoBehaviour {
 		fuseModelName.GetComponent<Text>().text = m.Name;
 		fuseModelName.GetComponent<Text>().color = Rarities[m.Rarity].color;
 
-		MeshRenderer[] _mrs = transform.Find(index + "/Card/Hide/Model").GetComponentsInChildren<MeshRenderer>();
-		for (int i = 0; i < _mrs.Length; i++) {
-			MeshRenderer mr = _mrs[i];
+		MeshRenderer[] meshRenderers = transform.Find(index + "/Card/Hide/Model").GetComponentsInChildren<MeshRenderer>();
+		for (int i = 0; i < meshRenderers.Length; i++) {
+			MeshRenderer mr = meshRenderers[i];
 			mr.material = _dissolveSurfaceMaterial;
 			mr.material.SetTexture("_MainTex", mainTexture);
 			mr.material.SetColor("_Color", Rarities[m.Rarity].color);

@@ -49,7 +49,7 @@ public class Lottery : MonoBehaviour
     public GameObject HideModel;
     HideModelItem[] m_HideModelItemOfOwned;
     HNGameManager hnManager;
-    int index;
+    int eggTypeIndex;
     bool isClickContinue;
     bool isEnterClickContinueStage;
     public Color LegendColor;
@@ -131,11 +131,11 @@ public class Lottery : MonoBehaviour
                 }
                 else
                 {
-                    var tmp = contentList[i].Replace("Content", string.Empty).Split('_');
+                    var fields = contentList[i].Replace("Content", string.Empty).Split('_');
                     GameObject content = Instantiate(LotteryRecordPrefabs, LotteryRecordingContent.transform);
-                    content.transform.Find("Map").GetComponent<Text>().text = tmp[0];
-                    content.transform.Find("ObjName").GetComponent<Text>().color = Rarities[int.Parse(tmp[1])].color;
-                    content.transform.Find("ObjName").GetComponent<Text>().text = tmp[2];
+                    content.transform.Find("Map").GetComponent<Text>().text = fields[0];
+                    content.transform.Find("ObjName").GetComponent<Text>().color = Rarities[int.Parse(fields[1])].color;
+                    content.transform.Find("ObjName").GetComponent<Text>().text = fields[2];
                     LotteryRecordGameObjectList.Add(content);
                 }
             RefreshRecordContent();
@@ -164,29 +164,29 @@ public class Lottery : MonoBehaviour
 
         if (canMove || canRotato)
         {
-            var flag = JudgeFinger.JudueFinger();
+            var direction = JudgeFinger.JudueFinger();
 
             if (isEnterClickContinueStage && JudgeFinger.isClick && !isShowAward)
             {
                 isClickContinue = true;
             }
 
-            if (flag == 0)
+            if (direction == 0)
             {
-                var b = false;
+                var isTouching = false;
 
                 if (Input.touchCount > 0)
-                    b = true;
+                    isTouching = true;
                 else
-                    b = false;
+                    isTouching = false;
                 if (canMove)
-                    if (!b)
+                    if (!isTouching)
                     {
                         UpPart.localPosition = UpPart.localPosition - new Vector3(0, Time.unscaledDeltaTime * 20);
                         DownPart.localPosition = DownPart.localPosition + new Vector3(0, Time.unscaledDeltaTime * 20);
                     }
             }
-            else if (flag == 1)
+            else if (direction == 1)
             {
                 if (JudgeFinger.MoveYDistance > JudgeFinger.MoveXDistance)
                 {
@@ -210,7 +210,7 @@ public class Lottery : MonoBehaviour
                     }
                 }
             }
-            else if (flag == -1)
+            else if (direction == -1)
             {
                 if (JudgeFinger.MoveYDistance > JudgeFinger.MoveXDistance)
                 {
@@ -279,9 +279,9 @@ public class Lottery : MonoBehaviour
                 if (num == 1)
                 {
                     LotteryButton[i].transform.localEulerAngles = new Vector3(0, 0, 0);
-                    index = i;
+                    eggTypeIndex = i;
                     LotteryButton[i].transform.DOLocalRotate(LotteryButton[i].transform.localEulerAngles + Vector3.back * 360, 0.5f, RotateMode.FastBeyond360)
-                        .OnComplete(() => { LotteryButton[index].transform.localEulerAngles = new Vector3(0, 0, 0); });
+                        .OnComplete(() => { LotteryButton[eggTypeIndex].transform.localEulerAngles = new Vector3(0, 0, 0); });
                     if (HNGameManager.GetInstance != null)
                     {
                         HNGameManager.GetInstance.PlaySoundEffect(AudioManager.Sound_Effect_Defines.SOUND_CLICK_LOTTERY_BUTTON);
@@ -291,9 +291,9 @@ public class Lottery : MonoBehaviour
                 else if (num == 5)
                 {
                     LotteryButton[i + 2].transform.localEulerAngles = new Vector3(0, 0, 0);
-                    index = i;
+                    eggTypeIndex = i;
                     LotteryButton[i + 2].transform.DOLocalRotate(LotteryButton[i + 2].transform.localEulerAngles + Vector3.back * 360, 0.5f, RotateMode.FastBeyond360)
-                        .OnComplete(() => { LotteryButton[index + 2].transform.localEulerAngles = new Vector3(0, 0, 0); });
+                        .OnComplete(() => { LotteryButton[eggTypeIndex + 2].transform.localEulerAngles = new Vector3(0, 0, 0); });
                     if (HNGameManager.GetInstance != null)
                     {
                         HNGameManager.GetInstance.PlaySoundEffect(AudioManager.Sound_Effect_Defines.SOUND_CLICK_LOTTERY_BUTTON);
@@ -310,9 +310,9 @@ public class Lottery : MonoBehaviour
         {
             var globalUserInfo = GlobalUserInfo.GetInstance();
             var pGlobalUserData = globalUserInfo.GetGlobalUserData();
-            var o = (byte) 1;
-            o = (byte) ~o;
-            pGlobalUserData.cbOnOffFlag &= o;
+            var mask = (byte) 1;
+            mask = (byte) ~mask;
+            pGlobalUserData.cbOnOffFlag &= mask;
 
             Loom.QueueOnMainThread(() =>
             {
@@ -342,7 +342,7 @@ public class Lottery : MonoBehaviour
             }
             packs.Sort((p1, p2) => { return Compare(p1, p2); });
 
-            string QQ = string.Empty;
+            string newModelCodes = string.Empty;
             for (var i = 0; i < packs.Count; i++)
             {
                 var model = packs[i].Model;
@@ -356,7 +356,7 @@ public class Lottery : MonoBehaviour
                 if (packs[i].IsContain == 0)
                 {
                     Collection.NewHiderObjectList.Add(packs[i].ItemIndex + packs[i].MapID * 64);
-                    QQ += (packs[i].ItemIndex + packs[i].MapID * 64) + " ";
+                    newModelCodes += (packs[i].ItemIndex + packs[i].MapID * 64) + " ";
                 }
             }
             Collection.WriteNew();
@@ -448,7 +448,7 @@ public class Lottery : MonoBehaviour
             {
                 var globalUserInfo = GlobalUserInfo.GetInstance();
                 var pGlobalUserData = globalUserInfo.GetGlobalUserData();
-                if ((pGlobalUserData.cbOnOffFlag & ((byte) 1)) == 0)
+                if ((pGlobalUserData.cbOnOffFlag & 1) == 0)
                 {
                     buttonNo.GetComponent<Button>().interactable = true;
                     buttonNo.transform.Find("Text").GetComponent<Text>().color = new Color32(120, 40, 8, 255);
@@ -516,7 +516,7 @@ public class Lottery : MonoBehaviour
         });
     }
 
-    private IEnumerator OpenEgg(List<Pack> pack, uint dwCarbon)
+    private IEnumerator OpenEgg(List<Pack> packs, uint dwCarbon)
     {
         var globalUserInfo = GlobalUserInfo.GetInstance();
         var pGlobalUserData = globalUserInfo.GetGlobalUserData();
@@ -574,7 +574,7 @@ public class Lottery : MonoBehaviour
         }
         punchTween = WorldEgg.transform.DOPunchRotation(new Vector3(0, 0, 1), 3, 0, 1).SetLoops(-1);
         canMove = true;
-        var m = pack[0].Model;
+        var m = packs[0].Model;
         EggEffect.material.SetColor("_EggLightCol", Rarities[m.Rarity].color);
         EggEffect.gameObject.SetActive(true);
         yield return new WaitUntil(() => { return canShow; });
@@ -587,11 +587,11 @@ public class Lottery : MonoBehaviour
         EggEffect.material.SetFloat("_LightPower", 0);
         EggEffect.gameObject.SetActive(false);
 
-        for (var i = 0; i < pack.Count; i++)
+        for (var i = 0; i < packs.Count; i++)
         {
-            m = pack[i].Model;
+            m = packs[i].Model;
 
-            if (pack[i].IsContain == 1)
+            if (packs[i].IsContain == 1)
             {
                 ReturnScore.GetComponent<Image>().DOKill(false);
                 ReturnScore.GetComponent<Image>().fillAmount = 0;
@@ -601,10 +601,10 @@ public class Lottery : MonoBehaviour
                 var returnScoreNum = ReturnScore.transform.Find("Num");
                 if (returnScoreNum != null)
                 {
-                    returnScoreNum.GetComponent<Text>().text = "x" + pack[i].Carbon;
+                    returnScoreNum.GetComponent<Text>().text = "x" + packs[i].Carbon;
                 }
 
-                pGlobalUserData.dwCarbon += pack[i].Carbon; //返还的炭
+                pGlobalUserData.dwCarbon += packs[i].Carbon; //返还的炭
                 if (CreateOrJoinRoom.GetInstance != null)
                 {
                     CreateOrJoinRoom.GetInstance.UpdateInfo();
@@ -614,21 +614,21 @@ public class Lottery : MonoBehaviour
             {
                 if (m.Rarity == 3 || m.Rarity == 4)
                 {
-                    var newHideModel = 32768 | ((m.Rarity - 1) << 13) | ((pack[i].MapID * 64) + pack[i].ItemIndex);
+                    var newHideModel = 32768 | ((m.Rarity - 1) << 13) | ((packs[i].MapID * 64) + packs[i].ItemIndex);
                     HeadTips.gameObject.SetActive(true);
                 }
             }
 
-            if (pack[i].ItemIndex < 10)
+            if (packs[i].ItemIndex < 10)
             {
                 Debug.LogError("抽到免费物品");
             }
 
-            pGlobalUserData.LHideModelIndexs[pack[i].MapID] |= (long) 1 << pack[i].ItemIndex;
+            pGlobalUserData.LHideModelIndexs[packs[i].MapID] |= (long) 1 << packs[i].ItemIndex;
 
             if (WorldEgg != null)
                 WorldEgg.transform.Find("Effect").gameObject.SetActive(true);
-            var hideModelResource = AssetManager.Load<GameObject>(m.Path.Replace("SceneObjs", "MVPObjs"), HNGameManager.listItem[pack[i].MapID].Map + "_mvpobj");
+            var hideModelResource = AssetManager.Load<GameObject>(m.Path.Replace("SceneObjs", "MVPObjs"), HNGameManager.listItem[packs[i].MapID].Map + "_mvpobj");
             if (hideModelResource == null)
             {
                 Debug.LogError("MVP缺少" + m.Path.Replace("SceneObjs", "MVPObjs"));
@@ -669,9 +669,7 @@ public class Lottery : MonoBehaviour
 
             var down = DownPart.transform.DOLocalMove(new Vector3(0, -4, 0), 3);
             hideModel.transform.DOScale(Vector3.one * 3f, 3f);
-            var str = Rarities[m.Rarity].text + " " + m.Name;
-
-            ModelName.text = str;
+            ModelName.text = Rarities[m.Rarity].text + " " + m.Name;
             ModelName.color = Rarities[m.Rarity].color;
             ModelName.gameObject.SetActive(true);
             EggTips.gameObject.SetActive(false);

@@ -214,29 +214,29 @@ public class Mailbox : MonoBehaviour
             newObj.transform.Find("MailDate").GetComponent<Text>().text = strDate;
             
             //绑定点击事件
-            int lamdaI = i;
+            int mailIndex = i;
             newObj.transform.GetComponent<Button>().onClick.AddListener(delegate ()
             {
-                mailsList[lamdaI] = ShowMailDetailWind(mailsList[lamdaI], strDate);
+                mailsList[mailIndex] = ShowMailDetailWind(mailsList[mailIndex], strDate);
 
                 //设置点击效果
                 {
                     //让上一次点击的恢复为浅蓝色
                     if (lastRecordID != -1)
                     {
-                        Transform trans = MailContent.transform.transform.Find($"{lastRecordID}");
-                        if (trans != null)
+                        Transform lastItem = MailContent.transform.Find($"{lastRecordID}");
+                        if (lastItem != null)
                         {
-                            trans.GetComponent<Image>().color = new Color32(54, 73, 96, 80);
+                            lastItem.GetComponent<Image>().color = new Color32(54, 73, 96, 80);
                         }
                     }
 
                     //让点击的变为深蓝色
-                    lastRecordID = mailsList[lamdaI].kRecordID;
-                    Transform trans1 = MailContent.transform.transform.Find($"{mailsList[lamdaI].kRecordID}");
-                    if (trans1 != null)
+                    lastRecordID = mailsList[mailIndex].kRecordID;
+                    Transform clickedItem = MailContent.transform.Find($"{mailsList[mailIndex].kRecordID}");
+                    if (clickedItem != null)
                     {
-                        trans1.GetComponent<Image>().color = new Color32(44, 133, 240, 80);
+                        clickedItem.GetComponent<Image>().color = new Color32(44, 133, 240, 80);
                     }
                 }
             });
@@ -307,13 +307,12 @@ public class Mailbox : MonoBehaviour
                 });
 
                 //设置大小
-                float newCententHeight = 0.0f;
-                newCententHeight = trans.Find("Title").rectTransform().rect.height +
+                float contentHeight = trans.Find("Title").rectTransform().rect.height +
                     trans.Find("From").rectTransform().rect.height +
                     trans.Find("Content/Text").rectTransform().rect.height +
                     trans.Find("Content/Award").rectTransform().rect.height;
 
-                trans.rectTransform().sizeDelta = new Vector2(0, newCententHeight);
+                trans.rectTransform().sizeDelta = new Vector2(0, contentHeight);
             }
 
             if (mail.kIsReaded == false || mail.kIsReceive == false)
@@ -400,18 +399,18 @@ public class Mailbox : MonoBehaviour
             return;
         }
 
-        CMD_GP_ReceiveMailAttachmentResult _mail = (CMD_GP_ReceiveMailAttachmentResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ReceiveMailAttachmentResult));
-        if (_mail.result == 0)
+        CMD_GP_ReceiveMailAttachmentResult attachmentResult = (CMD_GP_ReceiveMailAttachmentResult)StructConverterByteArray.BytesToStruct(data, typeof(CMD_GP_ReceiveMailAttachmentResult));
+        if (attachmentResult.result == 0)
         {
-            int findID = -1;
+            int foundIndex = -1;
             //更新邮件状态
             for(int i = 0; i < mailsList.Count; i++)
             {
                 Mail mail = mailsList[i];
 
-                if (mail.kRecordID == _mail.dwRecordID)
+                if (mail.kRecordID == attachmentResult.dwRecordID)
                 {
-                    findID = i;
+                    foundIndex = i;
 
                     mail.kIsReaded = true;
                     mail.kIsReceive = true;
@@ -420,12 +419,12 @@ public class Mailbox : MonoBehaviour
                 }
             }
 
-            if(findID != -1)
+            if(foundIndex != -1)
             {
                 //更新自己的钱
-                GlobalUserInfo.setUserScore(_mail.lScore);
-                GlobalUserInfo.setUserInsure(_mail.lInsureScore);
-                GlobalUserInfo.setUserCardPack(_mail.lEggCoin);
+                GlobalUserInfo.setUserScore(attachmentResult.lScore);
+                GlobalUserInfo.setUserInsure(attachmentResult.lInsureScore);
+                GlobalUserInfo.setUserCardPack(attachmentResult.lEggCoin);
 
                 CalculateMailCount();
 
@@ -434,12 +433,12 @@ public class Mailbox : MonoBehaviour
                     CreateOrJoinRoom.GetInstance.UpdateInfo();
 
                 //显示礼物动画
-                HNGameManager.GetInstance.ShowAward(0, 0, mailsList[findID].kGoldNum, mailsList[findID].kDiamondNum, mailsList[findID].kEggCoinNum, -1, -1);
+                HNGameManager.GetInstance.ShowAward(0, 0, mailsList[foundIndex].kGoldNum, mailsList[foundIndex].kDiamondNum, mailsList[foundIndex].kEggCoinNum, -1, -1);
 
                 //更新邮件详情窗口
-                systemtime sysTime = mailsList[findID].kCollectDate;
+                systemtime sysTime = mailsList[foundIndex].kCollectDate;
                 string strDate = sysTime.wYear.ToString("0000") + "/" + sysTime.wMonth.ToString("00") + "/" + sysTime.wDay.ToString("00") + "  " + sysTime.wHour.ToString("00") + ":" + sysTime.wMinute.ToString("00");
-                ShowMailDetailWind(mailsList[findID], strDate);
+                ShowMailDetailWind(mailsList[foundIndex], strDate);
 
                 RefreshMailboxInfo();
             }

@@ -476,13 +476,13 @@ public class MatchScore : MonoBehaviour
                 if (i < nRankTopCount)
                 {
                     infoItemObj.transform.Find("RankingBack").GetComponent<Image>().sprite = NumSprite[i];
-                    infoItemObj.transform.Find("NumInfo").gameObject.gameObject.SetActive(false);
+                    infoItemObj.transform.Find("NumInfo").gameObject.SetActive(false);
                 }
                 else
                 {
                     SetNumInfo(infoItemObj, i);
                     infoItemObj.transform.Find("RankingBack").GetComponent<Image>().sprite = NumSprite[nRankTopCount];
-                    infoItemObj.transform.Find("NumInfo").gameObject.gameObject.SetActive(true);
+                    infoItemObj.transform.Find("NumInfo").gameObject.SetActive(true);
                 }
                 bHasMe = true;
                 break;
@@ -517,7 +517,7 @@ public class MatchScore : MonoBehaviour
         // Each pass fills pool row i with the entry at index i + 3 (rank i + 4) and lowers
         // Content's bottom edge by one row height, extending the scrollable area. The earlier step
         // has already grown the pool to at least this many rows.
-        for (int i = 0; i < TopPlayersInfoItems.Length - 3; ++i)
+        for (int i = 0; i < TopPlayersInfoItems.Length - nRankTopCount; ++i)
         {
             GameObject itemObj = m_infoItemObjList[i];
             if (itemObj == null)
@@ -588,8 +588,7 @@ public class MatchScore : MonoBehaviour
         Transform NameInfo = infoItemObj.transform.Find("NameInfo");
         if (NameInfo != null)
         {
-            string str = name;
-            NameInfo.GetComponent<Text>().text = str;
+            NameInfo.GetComponent<Text>().text = name;
         }
     }
     private void SetValueInfo(GameObject infoItemObj, long Value, string unit)

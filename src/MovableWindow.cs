@@ -22,8 +22,8 @@ public class MovableWindow : MonoBehaviour
     public Slider ActivitySlider;
     public GameObject TaskObject;
     public GameObject TaskContent;
-    private Sequence s = null;
-    private Coroutine c;
+    private Sequence receiveSequence = null;
+    private Coroutine taskInitCoroutine;
     private bool isStart = false;
 
     private uint completeLevelUp = 0;
@@ -54,8 +54,8 @@ public class MovableWindow : MonoBehaviour
         UserInfo.getInstance().QueryCompleteDegree(0);
 
         isStart = true;
-        s = DOTween.Sequence();    // Sequence的DOTween方法, 负责动画, SetAutoKill 参数false, 重复使用
-        s.SetAutoKill(false);
+        receiveSequence = DOTween.Sequence();    // Sequence的DOTween方法, 负责动画, SetAutoKill 参数false, 重复使用
+        receiveSequence.SetAutoKill(false);
 
         degreeText = gameObject.transform.Find("Tasks/ActivityVar/Text").GetComponent<Text>();
 
@@ -244,7 +244,7 @@ public class MovableWindow : MonoBehaviour
         yield return new WaitUntil(
                     () =>
                     {
-                        return !s.IsActive();
+                        return !receiveSequence.IsActive();
                     }
                 );
         Debug.Log("is no playing");
@@ -258,8 +258,7 @@ public class MovableWindow : MonoBehaviour
         TaskList.Clear();
         for (int i = 0; i < TaskNum; i++)
         {
-            Task t;
-            t = new Task();
+            Task t = new Task();
             t.index = i;
             t.task = TaskContent.transform.Find(t.index + "");
             t.status = TaskStatus.NotComplete;
@@ -385,31 +384,31 @@ public class MovableWindow : MonoBehaviour
 
     public void TaskInit()
     {
-        if (c != null)
+        if (taskInitCoroutine != null)
         {
-            StopCoroutine(c);
-            c = null;
+            StopCoroutine(taskInitCoroutine);
+            taskInitCoroutine = null;
         }
-        c = StartCoroutine(TaskInitEnumerator());
+        taskInitCoroutine = StartCoroutine(TaskInitEnumerator());
 
     }
 
     // 根据动态任务的index进行领取
     public void ClickReceive(int index)
     {
-        s = DOTween.Sequence();
+        receiveSequence = DOTween.Sequence();
 
         for (int i = 0; i < TaskList.Count; i++)
         {
             if (TaskList[i].index == index)
             {
-                s.Append(TaskList[i].task.rectTransform().DOAnchorPos(new Vector2(0, TaskList[i].task.rectTransform().anchoredPosition.y), 0.4f));
-                s.Append(TaskList[i].task.rectTransform().DOAnchorPos(new Vector2(-900, TaskList[i].task.rectTransform().anchoredPosition.y), 0.2f).OnComplete(() =>
+                receiveSequence.Append(TaskList[i].task.rectTransform().DOAnchorPos(new Vector2(0, TaskList[i].task.rectTransform().anchoredPosition.y), 0.4f));
+                receiveSequence.Append(TaskList[i].task.rectTransform().DOAnchorPos(new Vector2(-900, TaskList[i].task.rectTransform().anchoredPosition.y), 0.2f).OnComplete(() =>
                 {
                     TaskInit();
                 }
                 ));
-                s.Play();
+                receiveSequence.Play();
             }
         }
         UserInfo.getInstance().ReceiveTaskAward(UserAwardId.Task, (byte)index);

@@ -109,33 +109,33 @@ public class CollectPuzzleWindow : MonoBehaviour
             byte index = (byte)i;
             go.transform.Find("ExchangeButton").GetComponent<Button>().onClick.RemoveAllListeners();
             bool isOwning = false;
-            ushort westValue = (ushort)(HNGameManager.Activities.CollectPuzzleList[i].AwardNum / 32);
-            ushort digital = (ushort)(HNGameManager.Activities.CollectPuzzleList[i].AwardNum % 32);
-            uint digitBytes = (uint)1 << digital;
+            ushort wordIndex = (ushort)(HNGameManager.Activities.CollectPuzzleList[i].AwardNum / 32);
+            ushort bitIndex = (ushort)(HNGameManager.Activities.CollectPuzzleList[i].AwardNum % 32);
+            uint bitMask = (uint)1 << bitIndex;
             switch ((Store.StoreGoodsType)HNGameManager.Activities.CollectPuzzleList[i].AwardType)
             {
                 case Store.StoreGoodsType.TaggerModel:
-                    if (westValue <= HNGameManager.listTagger.Count / 32)
+                    if (wordIndex <= HNGameManager.listTagger.Count / 32)
                     {
-                        if ((pUserData.dwTaggerModelIndexs[westValue] & digitBytes) > 0)
+                        if ((pUserData.dwTaggerModelIndexs[wordIndex] & bitMask) > 0)
                         {
                             isOwning = true;
                         }
                     }
                     break;
                 case Store.StoreGoodsType.Effect:
-                    if (westValue <= HNGameManager.listEffect.Count / 32)
+                    if (wordIndex <= HNGameManager.listEffect.Count / 32)
                     {
-                        if ((pUserData.dwEffectIndexs[westValue] & digitBytes) > 0)
+                        if ((pUserData.dwEffectIndexs[wordIndex] & bitMask) > 0)
                         {
                             isOwning = true;
                         }
                     }
                     break;
                 case Store.StoreGoodsType.HiderThrowObject:
-                    if (westValue <= HNGameManager.listHiderThrow.Count / 32)
+                    if (wordIndex <= HNGameManager.listHiderThrow.Count / 32)
                     {
-                        if ((pUserData.dwHiderThrowIndexs[westValue] & digitBytes) > 0)
+                        if ((pUserData.dwHiderThrowIndexs[wordIndex] & bitMask) > 0)
                         {
                             isOwning = true;
                         }

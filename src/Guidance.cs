@@ -29,17 +29,17 @@ public class Guidance : MonoBehaviour {
         GuidanceImage.sprite = GuidanceImages[0];
         Left.SetActive(false);
     }
-    public void changeGuidanceImage(int c) {
+    public void changeGuidanceImage(int direction) {
         HNGameManager.GetInstance.PlaySoundEffect(AudioManager.Sound_Effect_Defines.SOUND_BUTTON_CLICK);
 
-        if (c == 0)//左
+        if (direction == 0)//左
         {
             GuidanceIndex--;
             // Wraps left past the first page to the last page.
             if (GuidanceIndex <= -1) GuidanceIndex = GuidanceImageCount - 1;
             GuidanceImage.sprite = GuidanceImages[GuidanceIndex];
         }
-        else if (c == 1)//右
+        else if (direction == 1)//右
         {
             GuidanceIndex++;
             if (GuidanceIndex >= GuidanceImageCount) {

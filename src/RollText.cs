@@ -26,10 +26,10 @@ public class RollText : MonoBehaviour
         {
             GameNet.GlobalUserInfo userInfo = GameNet.GlobalUserInfo.GetInstance();
             GameNet.tagGlobalUserData info = userInfo.GetGlobalUserData();
-            string tmp = info.szPublicNotice;
-            publicNotice.text = tmp;
+            string notice = info.szPublicNotice;
+            publicNotice.text = notice;
             // An empty notice hides the icon and background straight away.
-            if (tmp.Length == 0)
+            if (notice.Length == 0)
             {
                 loudspeaker.gameObject.SetActive(false);
                 BackGround.gameObject.SetActive(false);

@@ -49,7 +49,7 @@ public class HiderThrowObject : MonoBehaviour
             return;
         }
 
-        if ((bool)collision.collider.transform.parent && collision.collider.transform.parent.CompareTag("LocalHuman"))
+        if (collision.collider.transform.parent && collision.collider.transform.parent.CompareTag("LocalHuman"))
         {
             return;
         }
@@ -64,12 +64,12 @@ public class HiderThrowObject : MonoBehaviour
 
             // InventoryRotate turns the transform every frame; disabling it leaves the tween as
             // the only source of rotation.
-            if ((bool)base.gameObject.GetComponent<InventoryRotate>())
+            if (gameObject.GetComponent<InventoryRotate>())
             {
-                base.gameObject.GetComponent<InventoryRotate>().enabled = false;
+                gameObject.GetComponent<InventoryRotate>().enabled = false;
             }
 
-            base.gameObject.GetComponent<Rigidbody>().Sleep();
+            gameObject.GetComponent<Rigidbody>().Sleep();
 
             switch (type)
             {
@@ -80,10 +80,10 @@ public class HiderThrowObject : MonoBehaviour
                 case HiderThrowObjectType.RandomRotate:
                     // Ten full turns per axis over 2 s, easing out, then a 0.2 s turn to the Euler
                     // angles of the chosen face.
-                    base.gameObject.GetComponent<Rigidbody>()
+                    gameObject.GetComponent<Rigidbody>()
                         .DORotate(Vector3.one * 3600f, 2f, RotateMode.FastBeyond360).SetEase(Ease.OutCirc).OnComplete(delegate
                         {
-                            base.gameObject.GetComponent<Rigidbody>().DORotate(ReturnVector3ByPoints_Hexahedron(RandomSeed), 0.2f).SetEase(Ease.OutCirc);
+                            gameObject.GetComponent<Rigidbody>().DORotate(ReturnVector3ByPoints_Hexahedron(RandomSeed), 0.2f).SetEase(Ease.OutCirc);
                         });
                     break;
                 case HiderThrowObjectType.DisappearImmediately:
@@ -91,7 +91,7 @@ public class HiderThrowObject : MonoBehaviour
             }
 
             // Runs for every type; the delay in seconds is element 19 of m_fHSParameters.
-            Object.Destroy(base.gameObject, GlobalUserInfo.GetInstance().m_fHSParameters[19]);
+            Object.Destroy(gameObject, GlobalUserInfo.GetInstance().m_fHSParameters[19]);
         }
     }
 

@@ -73,8 +73,8 @@ public class ActionMenu : MonoBehaviour
     void Start()
     {
         // Slices are white but fully transparent until highlighted, when their alpha becomes 255.
-        NormalColor = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
-        HighlightedColor = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+        NormalColor = new Color32(255, 255, 255, 0);
+        HighlightedColor = new Color32(255, 255, 255, 255);
     }
 
     private void OnEnable()
@@ -109,11 +109,11 @@ public class ActionMenu : MonoBehaviour
             }
         }
         FingerId = tempId;
-        GameNet.tagGlobalUserData tgr = GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData();
+        GameNet.tagGlobalUserData userData = GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData();
         // Without the owned-action masks, only the request is sent here; InitAction is not called
         // on this path, so isInitSuccess stays false and Update returns early until InitAction
         // runs.
-        if (!tgr.bIsGetActionIndexs)
+        if (!userData.bIsGetActionIndexs)
         {
             GameNet.UserInfo.getInstance().QueryUserStoreItem(1);//数据为空再申请
         }
@@ -139,12 +139,12 @@ public class ActionMenu : MonoBehaviour
         m_ActionItem.Clear();
         // Action 1 is always listed, whatever the masks hold.
         m_ActionItem.Add(1);
-        GameNet.tagGlobalUserData tgr = GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData();
+        GameNet.tagGlobalUserData userData = GameNet.GlobalUserInfo.GetInstance().GetGlobalUserData();
         // Each 32-bit word j holds flags for ids 32*j to 32*j+31, read from the low bit up.
         // Example: if the first word is 9 (binary 1001), ids 0 and 3 are added, giving [1, 0, 3].
-        for (int j = 0; j < tgr.dwActionIndexs.Length; j++)
+        for (int j = 0; j < userData.dwActionIndexs.Length; j++)
         {
-            uint id = tgr.dwActionIndexs[j];
+            uint id = userData.dwActionIndexs[j];
             if (id != 0)
             {
                 for (int a = 0; a < 32; a++) //uint类型 32位

@@ -405,8 +405,8 @@ public class NewGuideMgr : MonoBehaviour
                         m_NewGuideLoading.SetActive(false);
                     }
                 }, 0.1f);
-                int AIYnum = GameObjectsManager.GetInstance().GetAINum(PlayerTeam.PlayerTeamType.HideTeam, HNGameManager.m_iLocalChairID);
-                for (byte i = 0; i < AIYnum; ++i)
+                int hideAINum = GameObjectsManager.GetInstance().GetAINum(PlayerTeam.PlayerTeamType.HideTeam, HNGameManager.m_iLocalChairID);
+                for (byte i = 0; i < hideAINum; ++i)
                 {
                     PlayerBase AIbase = GameObjectsManager.GetInstance().GetPlayerByChairID(PlayerTeam.PlayerTeamType.HideTeam, 0, i);
                     if (AIbase)
@@ -1129,8 +1129,7 @@ public class NewGuideMgr : MonoBehaviour
     public bool IsInGuiding()
     {
         bool bIsSingleGame = GameManager.s_gameSingleMultiType == GameSingleMultiType.SingleGame;//单机状态下
-        bool bIsGuideStep = (m_eGuideStep> GuideStep.GuideStart && m_eGuideStep < GuideStep.GuideComplete) && bIsSingleGame;
-        return bIsGuideStep;
+        return (m_eGuideStep> GuideStep.GuideStart && m_eGuideStep < GuideStep.GuideComplete) && bIsSingleGame;
     }
 
     /// <summary>
@@ -1140,8 +1139,7 @@ public class NewGuideMgr : MonoBehaviour
     public bool IsInGuidingOfTagger()
     {
         bool bIsSingleGame = GameManager.s_gameSingleMultiType == GameSingleMultiType.SingleGame;//单机状态下
-        bool bIsGuideStep = (m_eGuideStep >= GuideStep.TaggerBegin && m_eGuideStep <= GuideStep.TaggerEnd) && bIsSingleGame;
-        return bIsGuideStep;
+        return (m_eGuideStep >= GuideStep.TaggerBegin && m_eGuideStep <= GuideStep.TaggerEnd) && bIsSingleGame;
     }
 
     /// <summary>
@@ -1151,8 +1149,7 @@ public class NewGuideMgr : MonoBehaviour
     public bool IsInGuidingOfHide()
     {
         bool bIsSingleGame = GameManager.s_gameSingleMultiType == GameSingleMultiType.SingleGame;//单机状态下
-        bool bIsGuideStep = (m_eGuideStep >= GuideStep.HideBegin && m_eGuideStep <= GuideStep.HideEnd) && bIsSingleGame;
-        return bIsGuideStep;
+        return (m_eGuideStep >= GuideStep.HideBegin && m_eGuideStep <= GuideStep.HideEnd) && bIsSingleGame;
     }
 
 

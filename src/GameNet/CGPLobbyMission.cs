@@ -133,8 +133,7 @@ namespace GameNet {
 
 		public bool isLobbyFriendSystemSetted()
 		{
-			bool bReturn = (mLobbyFriendSystem != null);
-			return bReturn;
+			return mLobbyFriendSystem != null;
 		}
 
 		public LobbyFriendSystem GetLobbyFriendSystem()
@@ -341,7 +340,7 @@ namespace GameNet {
 					chat.strChatData = m_chatText;
 					
 					byte[] cbuf = chat.PackToSend();
-					send(10, 232, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_CHAT, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_SEND_CHAT_EXPRESSION:
@@ -357,7 +356,7 @@ namespace GameNet {
                     expression.cbExpressionIndex = m_expressionIndex;
 
                     byte[] cbuf = expression.PackToSend();
-                    send(10, 254, cbuf, cbuf.Length);
+                    send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_EXPRESSION, cbuf, cbuf.Length);
                 }
                     break;
 				case Type.MISSION_SEND_FRIEND_CHAT_DATA:
@@ -372,7 +371,7 @@ namespace GameNet {
 					chat.strChatData = m_strFriendChatText;
 					
 					byte[] cbuf = chat.PackToSend();
-					send(10, 242, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_FRIEND_CHAT, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_SEND_FRIEND_CHAT_EXPRESSION:
@@ -387,7 +386,7 @@ namespace GameNet {
 					chat.cbExpressionIndex = m_cbfriendExpressionIndex;
 					
 					byte[] cbuf = chat.PackToSend();
-					send(10, 255, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_FRIEND_EXPRESSION, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_LOGIN_USER: {
@@ -409,7 +408,7 @@ namespace GameNet {
 						login.dwUserID = userdata.dwUserID;
 
 						byte[] cbuf = StructConverterByteArray.StructToBytes(login);
-						send(10, 233, cbuf, cbuf.Length);
+						send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_LOGIN_USER, cbuf, cbuf.Length);
 					}else
 					{
 						Debug.LogError("MISSION_LOGIN_USER:error kNetInfo.wLobbyPort==0");
@@ -425,7 +424,7 @@ namespace GameNet {
 					userState.cbUserState = (byte)m_eUserState;
 					
 					byte[] cbuf = StructConverterByteArray.StructToBytes(userState);
-					send(10, 250, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_USER_STATE, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_FRIEND_ADD_REQUEST: {
@@ -437,7 +436,7 @@ namespace GameNet {
 					kNetInfo.dwReceiveUserID = m_dwReceiveUserID;
 					System.Buffer.BlockCopy(userdata.szPassword, 0, kNetInfo.szPassword, 0, userdata.szPassword.Length);
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 234, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_FRIEND_ADD_REQUEST, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_GET_FRIEND_ADD_REQUEST_TO_ME: {
@@ -446,7 +445,7 @@ namespace GameNet {
 					tagGlobalUserData userdata = ui.GetGlobalUserData();
 					kNetInfo.dwReceiveUserID = userdata.dwUserID;
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 236, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_GET_FRIEND_ADD_REQUEST, cbuf, cbuf.Length);
 				}
 					break;
                 case Type.MISSION_HANDLE_FRIEND_ADD_REQUEST: {
@@ -458,7 +457,7 @@ namespace GameNet {
 					kNetInfo.dwReceiveUserID = userdata.dwUserID;
 					kNetInfo.cbAgreed = (byte)(m_bAgreeFriendAddRequest ? 1 : 0);
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 238, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_HANDLE_FRIEND_ADD_REQUEST, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_GET_FRIEND_SHIP_INFO: {
@@ -468,7 +467,7 @@ namespace GameNet {
 					kNetInfo.dwUserID = userdata.dwUserID;
 					
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 240, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_GET_FRIEND_SHIP, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_FRIEND_PLAY_TOGETHER_REQUEST: {
@@ -479,7 +478,7 @@ namespace GameNet {
 					kNetInfo.dwReceiveUserID = m_dwFriendUserIDOfRequestPlayTogether;
 					
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 243, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_FRIEND_PLAY_TOGETHER, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_HANDLE_FRIEND_PLAY_TOGETHER_REQUEST: {
@@ -490,7 +489,7 @@ namespace GameNet {
 					kNetInfo.dwReceiveUserID = userdata.dwUserID;
 					kNetInfo.cbAgreed = (byte)(m_bAgreeOfHandlePlayTogether ? 1 : 0);
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 244, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_HANDLE_FRIEND_PLAY_TOGETHER, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_START_FRIEND_PLAY_TOGETHER: {
@@ -501,7 +500,7 @@ namespace GameNet {
 					kNetInfo.dwReceiveUserID = m_dwReceiveUserIDOfStartPlayTogether;
 					kNetInfo.dwRoomNum = m_dwRoomNumOfStartPlayTogether;
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 245, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_START_FRIEND_PLAY_TOGETHER, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_DIANZAN_FRIEND: {
@@ -513,7 +512,7 @@ namespace GameNet {
                     kNetInfo.cbUpDown = m_cbUpDownOfDianZan;
 					kNetInfo.cbIsMVPDianZan = (byte)(m_bIsMVPDianZan ? 1 : 0);
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 246, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_DIANZAN_FRIEND, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_REMOVE_FRIEND: {
@@ -523,14 +522,14 @@ namespace GameNet {
 					kNetInfo.dwSendUserID = userdata.dwUserID;
 					kNetInfo.dwFriendUserIDOfRemoved = m_dwFriendUserIDOfRemoved;
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 248, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_REMOVE_FRIEND, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_SEARCH_USER_BY_ID: {
 					CMD_GL_SearchUserByID kNetInfo = new CMD_GL_SearchUserByID();
 					kNetInfo.dwSearchUserID = m_dwSearchUserID;
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 251, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_SEARCH_USER_BY_ID, cbuf, cbuf.Length);
 				}
 					break;
 				case Type.MISSION_SEARCH_USER_BY_NICKNAME: {
@@ -540,7 +539,7 @@ namespace GameNet {
 					byte[] nameBuffer = System.Text.Encoding.UTF8.GetBytes(m_strSearchUserNickName);
 					System.Buffer.BlockCopy( nameBuffer, 0, kNetInfo.szNickName, 0, Math.Min(nameBuffer.Length, kNetInfo.szNickName.Length));
 					byte[] cbuf = StructConverterByteArray.StructToBytes(kNetInfo);
-					send(10, 252, cbuf, cbuf.Length);
+					send(PlazaCmd.MDM_GL_LOBBY, PlazaCmd.SUB_GL_SEARCH_USER_BY_NICKNAME, cbuf, cbuf.Length);
 				}
 				break;
 			}
@@ -556,64 +555,64 @@ namespace GameNet {
 		}
 		
 		public override bool onEventTCPSocketRead(int main, int sub, byte[] data, int dataSize) {
-			if(main != 10)
+			if(main != PlazaCmd.MDM_GL_LOBBY)
 				return false;
 
 			switch(sub)
 			{
-				case 232:
+				case PlazaCmd.SUB_GL_CHAT:
 				{ //大厅聊天
 					return onSubGPLobbyChat(data, dataSize);
 				}
-				case 254:
+				case PlazaCmd.SUB_GL_EXPRESSION:
 				{ //大厅表情
 					return onSubGPLobbyChatExpression(data, dataSize);
 				}
-				case 242:
+				case PlazaCmd.SUB_GL_FRIEND_CHAT:
 				{ //好友聊天
 					return onSubGLFriendChat(data, dataSize);
 				}
-				case 255:
+				case PlazaCmd.SUB_GL_FRIEND_EXPRESSION:
 				{ //好友表情
 					return onSubGLFriendChatExpression(data, dataSize);
 				}
-				case 235:
+				case PlazaCmd.SUB_GL_FRIEND_ADD_REQUEST_RESULT:
 				{ //加好友申请
 					return onSubGLFriendAddRequestResult(data, dataSize);
 				}
-				case 237:
+				case PlazaCmd.SUB_GL_GET_FRIEND_ADD_REQUEST_RESULT:
 				{ //获取收到的加好友申请
 					return onSubGLGetFriendAddRequestInfoResult(data, dataSize);
 				}
-				case 239:
+				case PlazaCmd.SUB_GL_HANDLE_FRIEND_ADD_REQUEST_RESULT:
 				{ //处理加好友申请
 					return onSubGLHandleFriendAddRequestResult(data, dataSize);
 				}
-				case 241:
+				case PlazaCmd.SUB_GL_GET_FRIEND_SHIP_RESULT:
 				{ //请求好友列表
 					return onSubGLGetFriendShipInfoResult(data, dataSize);
 				}
-				case 243:
+				case PlazaCmd.SUB_GL_FRIEND_PLAY_TOGETHER:
 				{ //约战申请
 					return onSubGLFriendPlayTogetherRequest(data, dataSize);
 				}
-				case 244:
+				case PlazaCmd.SUB_GL_HANDLE_FRIEND_PLAY_TOGETHER:
                 { //处理约战
 					return onSubGLHandleFriendPlayTogetherRequest(data, dataSize);
 				}
-				case 245:
+				case PlazaCmd.SUB_GL_START_FRIEND_PLAY_TOGETHER:
 				{ //开始约战
 					return onSubGLStartFriendPlayTogether(data, dataSize);
 				}
-				case 247:
+				case PlazaCmd.SUB_GL_DIANZAN_FRIEND_RESULT:
 				{ //好友点赞
 					return onSubGLDianZanFriendResult(data, dataSize);
 				}
-				case 249:
+				case PlazaCmd.SUB_GL_REMOVE_FRIEND_RESULT:
 				{ //删除好友
 					return onSubGLRemoveFriendResult(data, dataSize);
 				}
-				case 253:
+				case PlazaCmd.SUB_GL_SEARCH_USER_RESULT:
 				{ //搜索用户
 					return onSubGLSearchUserResult(data, dataSize);
 				}
@@ -648,8 +647,8 @@ namespace GameNet {
 		//好友聊天
 		bool onSubGLFriendChat(byte[] data, int size) {
 			CMD_GL_FriendChat chat = new CMD_GL_FriendChat();
-			bool bParddSucc = chat.UnpackData(data, size);
-			if (bParddSucc) 
+			bool bIsUserOfSendToOffline = chat.UnpackData(data, size);
+			if (bIsUserOfSendToOffline) 
 			{
 				if (m_listFriendShipInfo.ContainsKey(chat.dwToUserID))
 				{
@@ -665,15 +664,15 @@ namespace GameNet {
 			}
 
 			if (mLobbyFriendSystem != null){
-				mLobbyFriendSystem.onSubGLFriendChat(chat, bParddSucc);
+				mLobbyFriendSystem.onSubGLFriendChat(chat, bIsUserOfSendToOffline);
 			}
 			return true;
 		}
 		//好友表情
 		bool onSubGLFriendChatExpression(byte[] data, int size) {
 			CMD_GL_FriendChatExpression chat = new CMD_GL_FriendChatExpression();
-			bool bParddSucc = chat.UnpackData(data, size);
-			if (bParddSucc) 
+			bool bIsUserOfSendToOffline = chat.UnpackData(data, size);
+			if (bIsUserOfSendToOffline) 
 			{
 				if (m_listFriendShipInfo.ContainsKey(chat.dwToUserID))
 				{
@@ -689,7 +688,7 @@ namespace GameNet {
 			}
 
 			if (mLobbyFriendSystem != null){
-				mLobbyFriendSystem.onSubGLFriendChatExpression(chat, bParddSucc);
+				mLobbyFriendSystem.onSubGLFriendChatExpression(chat, bIsUserOfSendToOffline);
 			}
 			return true;
 		}
@@ -936,14 +935,12 @@ namespace GameNet {
 
 		public bool IsPlayTogetherCanceled()
 		{
-			bool bReturn = (m_dwFriendUserIDOfRequestPlayTogether == 0);
-			return bReturn;
+			return m_dwFriendUserIDOfRequestPlayTogether == 0;
 		}
 
 		public bool IsPlayTogetherStarted()
 		{
-			bool bReturn = (m_dwFriendUserIDOfPlayTogether != 0);
-			return bReturn;
+			return m_dwFriendUserIDOfPlayTogether != 0;
 		}
 
 		//处理好友约战申请

@@ -42,7 +42,7 @@ namespace GameNet
 		//举报
 		public const int SUB_GP_UPLOAD_REPORT = 70; //举报 CMD_GP_UploadReport, no answer
 
-		public const int MDM_GL_LOBBY = 10; //大厅 (CGPLobbyMission writes its ids as numbers)
+		public const int MDM_GL_LOBBY = 10; //大厅
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 
 		// 大厅好友与聊天 (issue 11)

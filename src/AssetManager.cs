@@ -356,11 +356,11 @@ public class AssetManager
         if (Manifest != null)
         {
             string[] allAssetBundles = Manifest.GetAllAssetBundles();
-            foreach (string allAssetBundle in allAssetBundles)
+            foreach (string bundleName in allAssetBundles)
             {
-                if (allAssetBundle.Equals("jsonfile"))
+                if (bundleName.Equals("jsonfile"))
                 {
-                    AssetBundle assetBundle = LoadAssetBundle(allAssetBundle);
+                    AssetBundle assetBundle = LoadAssetBundle(bundleName);
                     if (assetBundle != null)
                     {
                         return assetBundle.GetAllAssetNames().Select(a => a.Replace("assets/resources/", string.Empty)).ToArray();
@@ -381,11 +381,11 @@ public class AssetManager
         if (Manifest != null)
         {
             string[] allAssetBundles = Manifest.GetAllAssetBundles();
-            foreach (string allAssetBundle in allAssetBundles)
+            foreach (string bundleName in allAssetBundles)
             {
-                if (allAssetBundle.Equals("higherfrequencyjsonfile"))
+                if (bundleName.Equals("higherfrequencyjsonfile"))
                 {
-                    AssetBundle assetBundle = LoadAssetBundle(allAssetBundle);
+                    AssetBundle assetBundle = LoadAssetBundle(bundleName);
                     if (assetBundle != null)
                     {
                         return assetBundle.GetAllAssetNames().Select(a => a.Replace("assets/resources/", string.Empty)).ToArray();

@@ -101,11 +101,11 @@ public class CheckTimeFromNet : MonoBehaviour
         dateTime = dateTime.Replace(" ", "|");
         dateTime = dateTime.Replace(":", "|");
         dateTime = dateTime.Replace("\n", string.Empty);
-        string[] A = dateTime.Split('|');
+        string[] fields = dateTime.Split('|');
         Debug.LogError(dateTime);
         // On too few fields, a non-integer field or an out-of-range value, the method logs and
         // returns, so the fields keep their earlier values.
-        if (A.Length < 6)
+        if (fields.Length < 6)
         {
             Debug.LogError("Unexpected time format: " + dateTime);
             return;
@@ -113,7 +113,7 @@ public class CheckTimeFromNet : MonoBehaviour
         int[] parts = new int[6];
         for (int i = 0; i < 6; i++)
         {
-            if (!int.TryParse(A[i], out parts[i]))
+            if (!int.TryParse(fields[i], out parts[i]))
             {
                 Debug.LogError("Unexpected time format: " + dateTime);
                 return;

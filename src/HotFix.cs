@@ -149,10 +149,10 @@ public class HotFix : MonoBehaviour
 
 		if (Directory.Exists (LocalResPath)) {
 			var dir = new DirectoryInfo (LocalResPath);
-            var files2 = dir.GetFiles ("*", SearchOption.AllDirectories);
-            Debug.Log(files2.Length);
-			for (int i = 0; i < files2.Length; i++) {
-				localFileMD5Dictionary.Add ("/" + files2 [i].Name, md5file (files2 [i].FullName.ToString ()));
+            var localFiles = dir.GetFiles ("*", SearchOption.AllDirectories);
+            Debug.Log(localFiles.Length);
+			for (int i = 0; i < localFiles.Length; i++) {
+				localFileMD5Dictionary.Add ("/" + localFiles [i].Name, md5file (localFiles [i].FullName));
 			}
 			
 			for (int i = 0; i < serverFileMD5Dictionary.Count; i++) {
@@ -323,8 +323,7 @@ public class HotFix : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
 
-            var timeout = http.IsTimeOut;
-            if (timeout)
+            if (http.IsTimeOut)
             {
                 i--;
             }
@@ -339,8 +338,8 @@ public class HotFix : MonoBehaviour
 
     public void SetUpdateProgressPercentage(double progress)
     {
-        float a = (float)(80f + (390f*progress));
-        UpdateProgress.transform.rectTransform().sizeDelta = new Vector2(a, UpdateProgress.transform.rectTransform().sizeDelta.y);
+        float width = (float)(80f + (390f*progress));
+        UpdateProgress.transform.rectTransform().sizeDelta = new Vector2(width, UpdateProgress.transform.rectTransform().sizeDelta.y);
     }
 
     void Update()

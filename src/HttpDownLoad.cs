@@ -101,8 +101,8 @@ public class HttpDownLoad
         {
             _savePath = savePath;
             _fileName = fileName;
-            long i = GetLength(url);
-            if (i != 0)
+            long length = GetLength(url);
+            if (length != 0)
             {
                 _totalFileLength = GetLength(url);
             }
@@ -417,12 +417,12 @@ class WebReqState
             fs.Dispose();
         }
         UnityEngine.Debug.Log("本地文件位置" + directory + fileName);
-        var temp = directory + fileName;
+        var filePath = directory + fileName;
         Buffer = new byte[BufferSize];
 
-        if (File.Exists(temp))
+        if (File.Exists(filePath))
         {
-            fs = File.OpenWrite(temp);
+            fs = File.OpenWrite(filePath);
             FileLength = fs.Length;
             fs.Seek(FileLength, System.IO.SeekOrigin.Begin);
         }
@@ -433,7 +433,7 @@ class WebReqState
                 Directory.CreateDirectory(directory);
             }
 
-            fs = new FileStream(temp, FileMode.Create);
+            fs = new FileStream(filePath, FileMode.Create);
             FileLength = 0;
         }
     }

@@ -20,7 +20,7 @@ public class Loading : MonoBehaviour
     /// <summary>
     /// Loading已经显示的时间
     /// </summary>
-    private float Time;
+    private float ElapsedTime;
 
 	// Use this for initialization
 	void Start ()
@@ -28,15 +28,15 @@ public class Loading : MonoBehaviour
     }
     void OnEnable()
     {
-        Time = 0;
+        ElapsedTime = 0;
     }
     // Update is called once per frame
     void Update ()
     {
-        Time += UnityEngine.Time.deltaTime;
+        ElapsedTime += Time.deltaTime;
         // The comparison is strict: with AnimTime 2, the first frame whose total exceeds 2 (for
         // example 2.01) triggers it.
-        if (Time > AnimTime) 
+        if (ElapsedTime > AnimTime) 
         {
             if (HNGameManager.GetInstance != null && HNGameManager.GetInstance.gamePlayUI_HT != null)
             {

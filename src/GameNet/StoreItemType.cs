@@ -11,11 +11,11 @@ namespace GameNet
         TaggerModel = 3,                            // 标签模型
         Effect = 4,                                 // 特效
         SpecialFavorable = 5,                       // 超级优惠
+        UserCard = 6,                               // 会员特惠
         /// <summary>
         /// StoreItemTypeNum must stay last; it counts the types above and relies on values running
         /// 0 upward without gaps.
         /// </summary>
-        UserCard = 6,                               // 会员特惠
         StoreItemTypeNum
     }
 }

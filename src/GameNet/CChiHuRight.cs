@@ -4,26 +4,26 @@ namespace GameNet
 {
 	internal class CChiHuRight
 	{
-		private uint[] m_dwRight = new uint[1];
+		private uint[] m_dwRight = new uint[HNMJLogic_Defines.MAX_RIGHT_COUNT];
 
 		private static bool m_bInit = false;
 
-		private static uint[] m_dwRightMask = new uint[1];
+		private static uint[] m_dwRightMask = new uint[HNMJLogic_Defines.MAX_RIGHT_COUNT];
 
 		public CChiHuRight()
 		{
 			if (!CChiHuRight.m_bInit)
 			{
 				CChiHuRight.m_bInit = true;
-				for (byte b = 0; b < CChiHuRight.m_dwRightMask.Length; b += 1)
+				for (byte i = 0; i < CChiHuRight.m_dwRightMask.Length; i++)
 				{
-					if (b == 0)
+					if (i == 0)
 					{
-						CChiHuRight.m_dwRightMask[(int)b] = 0u;
+						CChiHuRight.m_dwRightMask[i] = 0u;
 					}
 					else
 					{
-						CChiHuRight.m_dwRightMask[(int)b] = (uint)Math.Pow(2.0, (double)(b - 1)) << 28;
+						CChiHuRight.m_dwRightMask[i] = (uint)Math.Pow(2.0, i - 1) << 28;
 					}
 				}
 			}
@@ -31,7 +31,7 @@ namespace GameNet
 
 		public CChiHuRight(uint dwRight)
 		{
-			uint num = 0u;
+			uint dwFill = 0u;
 			if (!this.IsValidRight(dwRight))
 			{
 				if (!this.IsValidRight(~dwRight))
@@ -39,17 +39,17 @@ namespace GameNet
 					return;
 				}
 				dwRight = ~dwRight;
-				num = 268435455u;
+				dwFill = 268435455u;
 			}
-			for (byte b = 0; b < CChiHuRight.m_dwRightMask.Length; b += 1)
+			for (byte i = 0; i < CChiHuRight.m_dwRightMask.Length; i++)
 			{
-				if ((dwRight & CChiHuRight.m_dwRightMask[(int)b]) != 0u || (b == 0 && dwRight < 268435456u))
+				if ((dwRight & CChiHuRight.m_dwRightMask[i]) != 0u || (i == 0 && dwRight < 268435456u))
 				{
-					this.m_dwRight[(int)b] = (dwRight & 268435455u);
+					this.m_dwRight[i] = (dwRight & 268435455u);
 				}
 				else
 				{
-					this.m_dwRight[(int)b] = num;
+					this.m_dwRight[i] = dwFill;
 				}
 			}
 		}
@@ -61,57 +61,57 @@ namespace GameNet
 
 		public static CChiHuRight operator &(CChiHuRight chr, uint dwRight)
 		{
-			CChiHuRight cChiHuRight = new CChiHuRight();
-			cChiHuRight.CloneFrom(chr);
-			bool flag = false;
-			if (!cChiHuRight.IsValidRight(dwRight))
+			CChiHuRight chrResult = new CChiHuRight();
+			chrResult.CloneFrom(chr);
+			bool bInverted = false;
+			if (!chrResult.IsValidRight(dwRight))
 			{
-				if (!cChiHuRight.IsValidRight(~dwRight))
+				if (!chrResult.IsValidRight(~dwRight))
 				{
-					return cChiHuRight;
+					return chrResult;
 				}
-				uint num = ~dwRight & 4026531840u;
-				uint num2 = dwRight & 268435455u;
-				dwRight = (num | num2);
-				flag = true;
+				uint dwMask = ~dwRight & 4026531840u;
+				uint dwBits = dwRight & 268435455u;
+				dwRight = (dwMask | dwBits);
+				bInverted = true;
 			}
-			for (byte b = 0; b < CChiHuRight.m_dwRightMask.Length; b += 1)
+			for (byte i = 0; i < CChiHuRight.m_dwRightMask.Length; i++)
 			{
-				if ((dwRight & CChiHuRight.m_dwRightMask[(int)b]) != 0u || (b == 0 && dwRight < 268435456u))
+				if ((dwRight & CChiHuRight.m_dwRightMask[i]) != 0u || (i == 0 && dwRight < 268435456u))
 				{
-					cChiHuRight.m_dwRight[(int)b] &= (dwRight & 268435455u);
+					chrResult.m_dwRight[i] &= (dwRight & 268435455u);
 				}
-				else if (!flag)
+				else if (!bInverted)
 				{
-					cChiHuRight.m_dwRight[(int)b] = 0u;
+					chrResult.m_dwRight[i] = 0u;
 				}
 			}
-			return cChiHuRight;
+			return chrResult;
 		}
 
 		public static CChiHuRight operator |(CChiHuRight chr, uint dwRight)
 		{
-			CChiHuRight cChiHuRight = new CChiHuRight();
-			cChiHuRight.CloneFrom(chr);
-			if (!cChiHuRight.IsValidRight(dwRight))
+			CChiHuRight chrResult = new CChiHuRight();
+			chrResult.CloneFrom(chr);
+			if (!chrResult.IsValidRight(dwRight))
 			{
-				return cChiHuRight;
+				return chrResult;
 			}
-			for (byte b = 0; b < CChiHuRight.m_dwRightMask.Length; b += 1)
+			for (byte i = 0; i < CChiHuRight.m_dwRightMask.Length; i++)
 			{
-				if ((dwRight & CChiHuRight.m_dwRightMask[(int)b]) != 0u || (b == 0 && dwRight < 268435456u))
+				if ((dwRight & CChiHuRight.m_dwRightMask[i]) != 0u || (i == 0 && dwRight < 268435456u))
 				{
-					cChiHuRight.m_dwRight[(int)b] |= (dwRight & 268435455u);
+					chrResult.m_dwRight[i] |= (dwRight & 268435455u);
 				}
 			}
-			return cChiHuRight;
+			return chrResult;
 		}
 
 		public bool IsEmpty()
 		{
-			for (byte b = 0; b < this.m_dwRight.Length; b += 1)
+			for (byte i = 0; i < this.m_dwRight.Length; i++)
 			{
-				if (this.m_dwRight[(int)b] != 0u)
+				if (this.m_dwRight[i] != 0u)
 				{
 					return false;
 				}
@@ -141,16 +141,16 @@ namespace GameNet
 				return false;
 			}
 			Array.Clear(this.m_dwRight, 0, this.m_dwRight.Length);
-			Array.Copy(dwRight, 0, this.m_dwRight, 0, (int)cbRightCount);
+			Array.Copy(dwRight, 0, this.m_dwRight, 0, cbRightCount);
 			return true;
 		}
 
 		private bool IsValidRight(uint dwRight)
 		{
-			uint num = dwRight & 4026531840u;
-			for (byte b = 0; b < CChiHuRight.m_dwRightMask.Length; b += 1)
+			uint dwMask = dwRight & 4026531840u;
+			for (byte i = 0; i < CChiHuRight.m_dwRightMask.Length; i++)
 			{
-				if (CChiHuRight.m_dwRightMask[(int)b] == num)
+				if (CChiHuRight.m_dwRightMask[i] == dwMask)
 				{
 					return true;
 				}

@@ -25,84 +25,78 @@ namespace GameNet
 
 		public bool RemoveValueCard(ref byte[] cbCardData, byte cbCardCount, byte[] cbRemoveCard, byte cbRemoveCount)
 		{
-			byte b = 0;
-			byte[] array = new byte[17];
-			if (cbCardCount > array.Length)
+			byte cbDeleteCount = 0;
+			byte[] cbTempCardData = new byte[17];
+			if (cbCardCount > cbTempCardData.Length)
 			{
 				return false;
 			}
-			Buffer.BlockCopy(cbCardData, 0, array, 0, (int)cbCardCount);
-			for (byte b2 = 0; b2 < cbRemoveCount; b2 += 1)
+			Buffer.BlockCopy(cbCardData, 0, cbTempCardData, 0, cbCardCount);
+			for (byte i = 0; i < cbRemoveCount; i++)
 			{
-				for (byte b3 = 0; b3 < cbCardCount; b3 += 1)
+				for (byte j = 0; j < cbCardCount; j++)
 				{
-					if (cbRemoveCard[(int)b2] == array[(int)b3])
+					if (cbRemoveCard[i] == cbTempCardData[j])
 					{
-						b += 1;
-						array[(int)b3] = 0;
+						cbDeleteCount++;
+						cbTempCardData[j] = 0;
 						break;
 					}
 				}
 			}
-			if (b != cbRemoveCount)
+			if (cbDeleteCount != cbRemoveCount)
 			{
 				return false;
 			}
-			byte b4 = 0;
-			for (byte b5 = 0; b5 < cbCardCount; b5 += 1)
+			byte cbCardPos = 0;
+			for (byte i = 0; i < cbCardCount; i++)
 			{
-				if (array[(int)b5] != 0)
+				if (cbTempCardData[i] != 0)
 				{
-					byte[] array2 = cbCardData;
-					byte b6 = b4;
-					b4 = (byte)(b6 + 1);
-					array2[(int)b6] = array[(int)b5];
+					cbCardData[cbCardPos++] = cbTempCardData[i];
 				}
 			}
-			while (b4 < 17)
+			while (cbCardPos < 17)
 			{
-				byte[] array2 = cbCardData;
-				byte b6 = b4;
-				b4 = (byte)(b6 + 1);
-				array2[(int)b6] = 0;
+				cbCardData[cbCardPos++] = 0;
 			}
 			return true;
 		}
 
 		public byte RemoveValueCardAll(ref byte[] cbCardData, byte cbCardCount, byte cbRemoveCard)
 		{
-			byte[] array = new byte[34];
-			this.SwitchToCardIndex(cbCardData, cbCardCount, ref array);
-			byte[] array2 = new byte[34];
-			byte typeCount = array[(int)this.SwitchToCardIndex(cbRemoveCard)];
-			for (int i = 0; i < (int)typeCount; i++)
+			byte[] cbCardIndex = new byte[34];
+			this.SwitchToCardIndex(cbCardData, cbCardCount, ref cbCardIndex);
+			byte[] cbRemoveCardData = new byte[34];
+			byte typeCount = cbCardIndex[this.SwitchToCardIndex(cbRemoveCard)];
+			for (int i = 0; i < typeCount; i++)
 			{
-				array2[i] = cbRemoveCard;
+				cbRemoveCardData[i] = cbRemoveCard;
 			}
-			this.RemoveValueCard(ref cbCardData, cbCardCount, array2, typeCount);
+			this.RemoveValueCard(ref cbCardData, cbCardCount, cbRemoveCardData, typeCount);
 			return (byte)(cbCardCount - typeCount);
 		}
 
 		public bool RemoveValueCardOne(ref byte[] cbCardData, byte cbCardCount, byte cbRemoveCard)
 		{
-			byte[] array = new byte[]
+			byte[] cbRemoveCardData = new byte[]
 			{
 				cbRemoveCard
 			};
-			return this.RemoveValueCard(ref cbCardData, cbCardCount, array, 1);
+			return this.RemoveValueCard(ref cbCardData, cbCardCount, cbRemoveCardData, 1);
 		}
 
 		public byte SwitchToCardIndex(byte cbCardData)
 		{
-			return (byte)(((cbCardData & 240) >> 4) * 9 + (cbCardData & 15) - 1);
+			return (byte)(((cbCardData & HNMJLogic_Defines.MASK_COLOR) >> 4) * 9 + (cbCardData & HNMJLogic_Defines.MASK_VALUE) - 1);
 		}
 
 		public byte SwitchToCardIndex(byte[] cbCardData, byte cbCardCount, ref byte[] cbCardIndex)
 		{
-			for (byte b = 0; b < cbCardCount; b += 1)
+			for (byte i = 0; i < cbCardCount; i++)
 			{
-				int num = (int)this.SwitchToCardIndex(cbCardData[(int)b]);
-				cbCardIndex[num] += 1;
+				int index = this.SwitchToCardIndex(cbCardData[i]);
+				cbCardIndex[index] += 1;
 			}
 			return cbCardCount;
 		}
@@ -113,38 +107,38 @@ namespace GameNet
 			{
 				return false;
 			}
-			int num = 0;
-			for (int i = 0; i < (int)cbCardCount; i++)
+			int magicCount = 0;
+			for (int i = 0; i < cbCardCount; i++)
 			{
 				if (cbCardData[i] == 55)
 				{
-					num++;
+					magicCount++;
 					cbCardData[i] = 0;
 				}
 			}
-			bool flag = true;
-			byte b = 0;
-			byte b2 = (byte)(cbCardCount - 1);
+			bool bSorted = true;
+			byte cbSwapCard = 0;
+			byte cbLast = (byte)(cbCardCount - 1);
 			do
 			{
-				flag = true;
-				for (byte b3 = 0; b3 < b2; b3 += 1)
+				bSorted = true;
+				for (byte i = 0; i < cbLast; i++)
 				{
-					if (cbCardData[(int)b3] != 55)
+					if (cbCardData[i] != 55)
 					{
-						if (cbCardData[(int)b3] > cbCardData[(int)(b3 + 1)])
+						if (cbCardData[i] > cbCardData[i + 1])
 						{
-							flag = false;
-							b = cbCardData[(int)b3];
-							cbCardData[(int)b3] = cbCardData[(int)(b3 + 1)];
-							cbCardData[(int)(b3 + 1)] = b;
+							bSorted = false;
+							cbSwapCard = cbCardData[i];
+							cbCardData[i] = cbCardData[i + 1];
+							cbCardData[i + 1] = cbSwapCard;
 						}
 					}
 				}
-				b2 -= 1;
+				cbLast -= 1;
 			}
-			while (!flag);
-			for (int j = 0; j < num; j++)
+			while (!bSorted);
+			for (int j = 0; j < magicCount; j++)
 			{
 				cbCardData[j] = 55;
 			}

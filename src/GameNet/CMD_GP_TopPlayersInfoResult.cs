@@ -30,19 +30,19 @@ namespace GameNet {
 
             // Size comes from the marshalled struct layout, so systemtime must stay packed
             // identically to the sender.
-            Type kType0 = typeof(systemtime);
-            int Size0 = Marshal.SizeOf(UpdateTime);
-            byte[] kBytes0 = new byte[Size0];
-            Buffer.BlockCopy (kData, kPos, kBytes0, 0, Size0);
-            UpdateTime = (systemtime)StructConverterByteArray.BytesToStruct(kBytes0, kType0);
-            kPos += Size0;
+            Type kTimeType = typeof(systemtime);
+            int timeSize = Marshal.SizeOf(UpdateTime);
+            byte[] kTimeBytes = new byte[timeSize];
+            Buffer.BlockCopy (kData, kPos, kTimeBytes, 0, timeSize);
+            UpdateTime = (systemtime)StructConverterByteArray.BytesToStruct(kTimeBytes, kTimeType);
+            kPos += timeSize;
 
-            Type kType1 = typeof(TopPlayersInfoItem);
-            int PerSize1 = Marshal.SizeOf(kType1);
+            Type kItemType = typeof(TopPlayersInfoItem);
+            int itemSize = Marshal.SizeOf(kItemType);
             int kEnd = Math.Min(dataSize, kData.Length);
             // Counts only whole records left before the end of valid data, e.g. 130 bytes left
             // with 40-byte records gives 3.
-            int kAvailable = (kEnd > kPos && PerSize1 > 0) ? (kEnd - kPos) / PerSize1 : 0;
+            int kAvailable = (kEnd > kPos && itemSize > 0) ? (kEnd - kPos) / itemSize : 0;
             // Clamps the server's count to 50 and to what the buffer actually holds, so a large or
             // truncated count never reads past the data.
             int kCount = Math.Min(Math.Min((int)wItemCount, 50), kAvailable);
@@ -50,10 +50,10 @@ namespace GameNet {
             wItemCount = (ushort)kCount;
             TopPlayersInfoItems = new TopPlayersInfoItem[wItemCount];
             for (int tcount = 0; tcount < wItemCount; tcount++) {
-                byte[] kBytes2 = new byte[PerSize1];
-                Buffer.BlockCopy (kData, kPos, kBytes2, 0, PerSize1);
-                TopPlayersInfoItems[tcount] = (TopPlayersInfoItem)StructConverterByteArray.BytesToStruct(kBytes2, kType1);
-                kPos += PerSize1;
+                byte[] kItemBytes = new byte[itemSize];
+                Buffer.BlockCopy (kData, kPos, kItemBytes, 0, itemSize);
+                TopPlayersInfoItems[tcount] = (TopPlayersInfoItem)StructConverterByteArray.BytesToStruct(kItemBytes, kItemType);
+                kPos += itemSize;
             }
         }
         

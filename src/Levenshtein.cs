@@ -8,37 +8,37 @@ public class Levenshtein
 {
     public static float levenshtein(string str1, string str2)
     {
-        int length = str1.Length;
+        int length1 = str1.Length;
         int length2 = str2.Length;
         // Cell [i,j] holds the distance between the first i characters of str1 and the first j of
         // str2. The first row and column are the cost of inserting or deleting every character.
-        int[,] array = new int[length + 1, length2 + 1];
-        for (int i = 0; i <= length; i++)
+        int[,] distance = new int[length1 + 1, length2 + 1];
+        for (int i = 0; i <= length1; i++)
         {
-            array[i, 0] = i;
+            distance[i, 0] = i;
         }
 
         for (int j = 0; j <= length2; j++)
         {
-            array[0, j] = j;
+            distance[0, j] = j;
         }
 
-        for (int i = 1; i <= length; i++)
+        for (int i = 1; i <= length1; i++)
         {
             for (int j = 1; j <= length2; j++)
             {
-                int num;
+                int cost;
                 if (str1[i - 1] == str2[j - 1])
                 {
-                    num = 0;
+                    cost = 0;
                 }
                 else
                 {
-                    num = 1;
+                    cost = 1;
                 }
 
                 // Cheapest of match or substitute, insert, and delete.
-                array[i, j] = min(array[i - 1, j - 1] + num, array[i, j - 1] + 1, array[i - 1, j] + 1);
+                distance[i, j] = min(distance[i - 1, j - 1] + cost, distance[i, j - 1] + 1, distance[i - 1, j] + 1);
             }
         }
 
@@ -51,14 +51,12 @@ public class Levenshtein
 
         // Example: "kitten" against "sitting" has distance 3 and maximum length 7, so 1 - 3/7 ≈
         // 0.571.
-        float result = 1f - (float)array[length, length2] / (float)maxLength;
-        return result;
+        return 1f - (float)distance[length1, length2] / maxLength;
     }
 
     private static int min(int a, int b, int c)
     {
         int[] values = new int[3] { a, b, c };
-        int result = Mathf.Min(values);
-        return result;
+        return Mathf.Min(values);
     }
 }

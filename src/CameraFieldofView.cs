@@ -5,12 +5,12 @@
 using UnityEngine;
 
 public class CameraFieldofView : MonoBehaviour {
-    float rate1=0.5625f;
-    float rate2;
+    float designHeightToWidth=0.5625f;
+    float screenHeightToWidth;
 	// Use this for initialization
 	void Start () {
-        rate2 = (float)Screen.height / (float)Screen.width;
-        var tar = gameObject.GetComponent<Camera>();
-        tar.fieldOfView *= 1f+(rate2-rate1)*2;
+        screenHeightToWidth = (float)Screen.height / Screen.width;
+        var cam = gameObject.GetComponent<Camera>();
+        cam.fieldOfView *= 1f+(screenHeightToWidth-designHeightToWidth)*2;
 	}
 }

@@ -11,7 +11,7 @@ public class CanvasAdaption : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        if ( (float)Screen.width / (float)Screen.height > 1.7786666f)
+        if ( (float)Screen.width / Screen.height > 1.7786666f)
         {
             this.gameObject.GetComponent<CanvasScaler>().matchWidthOrHeight = 1f;
         }else

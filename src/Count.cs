@@ -10,27 +10,27 @@ public class Count : MonoBehaviour
   
     public InputField num;
 
-    int n = 1;
+    int count = 1;
 
 	// Use this for initialization
 	void OnEnable()
 	{
-		num.text = n + "";
+		num.text = count + "";
 	}
 
     public void add()
     {
-        n++;
-        num.text = n + "";
+        count++;
+        num.text = count + "";
     }
 
     public void Reduce()
     {
-        n--;
-        if (n < 1)
+        count--;
+        if (count < 1)
         {
-            n = 1;
+            count = 1;
         }
-        num.text = n + "";
+        num.text = count + "";
     }
 }

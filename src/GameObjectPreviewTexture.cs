@@ -67,8 +67,8 @@ public class GameObjectPreviewTexture : MonoBehaviour
         tran.localScale = Vector3.one * 5;
         tran.localEulerAngles = new Vector3(0f, -10f, 0f);
 
-        var trans = playerObj.GetComponentsInChildren<Transform>();
-        foreach (var item in trans)
+        var childTransforms = playerObj.GetComponentsInChildren<Transform>();
+        foreach (var item in childTransforms)
         {
             // Every child goes on layer 21 to match the camera's culling mask, so the camera draws
             // only this clone.
@@ -76,10 +76,7 @@ public class GameObjectPreviewTexture : MonoBehaviour
         }
         
         var bounds = GetBounds(playerObj);
-        Vector3 htw_min = bounds.min; 
-        Vector3 htw_max = bounds.max; 
-        var temsize = bounds.size;
-        Debug.Log(temsize);
+        Debug.Log(bounds.size);
         GameObject cameraObj = new GameObject("render camera");
         cameraObj.transform.position = new Vector3(4.556f, 634f, -8.07f);
         cameraObj.transform.localEulerAngles = new Vector3(0, 0, 0);
@@ -103,14 +100,14 @@ public class GameObjectPreviewTexture : MonoBehaviour
 
         camera.RenderDontRestore();
 
-        var rtWidthHalf = rendRT.width;
-        var rtHeighthalf = rendRT.height ;
+        var rtWidth = rendRT.width;
+        var rtHeight = rendRT.height ;
 
         // Holds only the right half: for an 888x500 render it is 444x500, read from x = 444 of the
         // active RenderTexture.
-        var halfTex = new Texture2D(rtWidthHalf /2, rtHeighthalf , TextureFormat.ARGB32, false);     
+        var halfTex = new Texture2D(rtWidth /2, rtHeight , TextureFormat.ARGB32, false);     
         RenderTexture.active = rendRT;
-        halfTex.ReadPixels(new Rect(rtWidthHalf/2f, 0, rtWidthHalf/2f, rtHeighthalf), 0, 0);//指定读取像素的区域
+        halfTex.ReadPixels(new Rect(rtWidth/2f, 0, rtWidth/2f, rtHeight), 0, 0);//指定读取像素的区域
         halfTex.Apply();
         RenderTexture.active = null;
 

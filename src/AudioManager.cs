@@ -28,7 +28,7 @@ public class AudioManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = FindObjectOfType<AudioManager>() as AudioManager;
+                _instance = FindObjectOfType<AudioManager>();
             }
             return _instance;            
         }            
@@ -283,17 +283,17 @@ public class AudioManager : MonoBehaviour
     public AudioClip getBGMClip( Sound_BGM_Difines Bgm)
     {
         // Same load-once caching as getEffectClip, for a track chosen by enum.
-        int effectIndex = (int)Bgm;
-        if (m_BGM[effectIndex].clip == null)
+        int bgmIndex = (int)Bgm;
+        if (m_BGM[bgmIndex].clip == null)
         {
-            string soundFilPath = m_BGM[effectIndex].clipFilePlath;
-            m_BGM[effectIndex].clip =Resources.Load(soundFilPath) as AudioClip;
-            if (m_BGM[effectIndex].clip == null)
+            string soundFilPath = m_BGM[bgmIndex].clipFilePlath;
+            m_BGM[bgmIndex].clip =Resources.Load(soundFilPath) as AudioClip;
+            if (m_BGM[bgmIndex].clip == null)
             {
-                Debug.LogError("缺少音乐文件" + m_BGM[effectIndex].clipFilePlath);
+                Debug.LogError("缺少音乐文件" + m_BGM[bgmIndex].clipFilePlath);
             }
         }         
-        return m_BGM[effectIndex].clip;
+        return m_BGM[bgmIndex].clip;
     }
     //获得随机音乐Clip
     public AudioClip getBGMClip(int iBgmId)
@@ -355,7 +355,7 @@ public class AudioManager : MonoBehaviour
         }
 
         // 0 is for logon background music and 1 is for hall background music
-        for (int i = 1; i < (int)Sound_BGM_Difines.BGM_Num; ++i)
+        for (int i = (int)Sound_BGM_Difines.HallBGM; i < (int)Sound_BGM_Difines.BGM_Num; ++i)
         {
             // The loop starts at 1, so only the login track keeps its audio data and the hall
             // track is unloaded too; cached clip references are kept, so later requests return the
@@ -457,7 +457,7 @@ public class AudioManager : MonoBehaviour
             // Redraws until the index is a match track (2 to 16) other than the last one; e.g.
             // after track 5, any of 2 to 16 except 5 can come.
             index = (int) (MersenneTwister.MT19937.Int63() % (int) Sound_BGM_Difines.BGM_Num);
-        } while ( (index == lastBGMId) || (index == 0) || (index == 1) ) ;
+        } while ( (index == lastBGMId) || (index == (int)Sound_BGM_Difines.LandBGM) || (index == (int)Sound_BGM_Difines.HallBGM) ) ;
 
         backGroundAudioSource.Stop();
         backGroundAudioSource.volume = m_backGroundVolume;
@@ -479,8 +479,7 @@ public class AudioManager : MonoBehaviour
     }
     public void PlayHallBGM()
     {
-        // 1 is HallBGM.
-        int index = 1;
+        int index = (int)Sound_BGM_Difines.HallBGM;
         backGroundAudioSource.Stop();
         backGroundAudioSource.volume = m_backGroundVolume;
         backGroundAudioSource.clip = getBGMClip(index);
@@ -524,7 +523,7 @@ public class AudioManager : MonoBehaviour
         {
             _timeSinceLastPlayChangeVolumeSound = 0f;
 
-            PlaySound(5);
+            PlaySound((int)Sound_Effect_Defines.SOUND_DU);
         }
 
         PlayerPrefs.SetFloat("SoundEffectVolume", m_soundEffectVolume);

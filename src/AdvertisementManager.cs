@@ -38,7 +38,7 @@ public class AdvertisementManager : MonoBehaviour
     {
         //刷新当前游戏的广告平台
         HideSeekMobvistaAD tempHideSeekMobvistaAD = transform.GetComponent<HideSeekMobvistaAD>();
-        HideSeekPolyAD tempHickSeekPolyAD = transform.GetComponent<HideSeekPolyAD>();
+        HideSeekPolyAD tempHideSeekPolyAD = transform.GetComponent<HideSeekPolyAD>();
         OtherAdSDK tempOtherSDK = transform.GetComponent<OtherAdSDK>();
 
         // The channel value is cast straight to ADPlatform; a value that matches none of the four
@@ -54,9 +54,9 @@ public class AdvertisementManager : MonoBehaviour
             {
                 Destroy(tempHideSeekMobvistaAD);
             }
-            if (tempHickSeekPolyAD != null)
+            if (tempHideSeekPolyAD != null)
             {
-                Destroy(tempHickSeekPolyAD);
+                Destroy(tempHideSeekPolyAD);
             }
             if (tempOtherSDK != null)
             {
@@ -90,9 +90,9 @@ public class AdvertisementManager : MonoBehaviour
                 tempHideSeekMobvistaAD = this.gameObject.AddComponent<HideSeekMobvistaAD>();
 
             }
-            if (tempHickSeekPolyAD != null)
+            if (tempHideSeekPolyAD != null)
             {
-                Destroy(tempHickSeekPolyAD);
+                Destroy(tempHideSeekPolyAD);
             }
             if (tempOtherSDK != null)
             {
@@ -106,15 +106,15 @@ public class AdvertisementManager : MonoBehaviour
             {
                 Destroy(tempHideSeekMobvistaAD);
             }
-            if (tempHickSeekPolyAD == null)
+            if (tempHideSeekPolyAD == null)
             {
-                tempHickSeekPolyAD = this.gameObject.AddComponent<HideSeekPolyAD>();
+                tempHideSeekPolyAD = this.gameObject.AddComponent<HideSeekPolyAD>();
             }
             if (tempOtherSDK != null)
             {
                 Destroy(tempOtherSDK);
             }
-            tempHickSeekPolyAD.CheckToHideADButtonOfHall();
+            tempHideSeekPolyAD.CheckToHideADButtonOfHall();
 
         }
         else if (HNGameManager.CurrentAdPlatform == ADPlatform.Other)
@@ -123,9 +123,9 @@ public class AdvertisementManager : MonoBehaviour
             {
                 Destroy(tempHideSeekMobvistaAD);
             }
-            if (tempHickSeekPolyAD != null)
+            if (tempHideSeekPolyAD != null)
             {
-                Destroy(tempHickSeekPolyAD);
+                Destroy(tempHideSeekPolyAD);
             }
             if (tempOtherSDK == null)
             {

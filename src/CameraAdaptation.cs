@@ -14,13 +14,13 @@ public class CameraAdaptation : MonoBehaviour {
         {
             
             float orthographicSize = GetComponent<Camera>().orthographicSize;
-            float screenRadio = Screen.width * 1.0f / Screen.height;
-            float width = orthographicSize * 2 * screenRadio;
+            float screenRatio = Screen.width * 1.0f / Screen.height;
+            float width = orthographicSize * 2 * screenRatio;
             // Visible width is 2 × size × aspect; e.g. size 1 at 4:3 gives 2.67, below 3.2, so
             // size becomes 3.2 / (2 × 1.333) = 1.2.
             if (width < devWidth)
             {
-                orthographicSize = (devWidth / (2 * screenRadio));
+                orthographicSize = (devWidth / (2 * screenRatio));
                 GetComponent<Camera>().orthographicSize = orthographicSize;
             }
         }
@@ -28,13 +28,13 @@ public class CameraAdaptation : MonoBehaviour {
        
         if (!GetComponent<Camera>().orthographic )
         {
-            float screenRadio = Screen.width * 1.0f / Screen.height;
+            float screenRatio = Screen.width * 1.0f / Screen.height;
             // Only screens narrower than 3.2:1.8 (16:9) change; e.g. at 4:3 the field of view
             // becomes 1.778 × 40 / 1.333 ≈ 53.3 degrees.
-            if (screenRadio < (devWidth / devHeight))
+            if (screenRatio < (devWidth / devHeight))
             {
-                float devScreenRaido = 16f/9f;
-                float fieldOfView = devScreenRaido * 40 / GetComponent<Camera>().aspect;
+                float devScreenRatio = 16f/9f;
+                float fieldOfView = devScreenRatio * 40 / GetComponent<Camera>().aspect;
                 GetComponent<Camera>().fieldOfView = fieldOfView;
             }
         }

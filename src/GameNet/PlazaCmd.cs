@@ -45,7 +45,7 @@ namespace GameNet
 		public const int MDM_GL_LOBBY = 10; //大厅
 		public const int SUB_GL_LOGIN_USER = 233; //大厅登录 CMD_GL_LoginUser
 
-		// 大厅好友与聊天 (issue 11)
+		// 大厅好友与聊天
 		public const int SUB_GL_CHAT = 232; //大厅聊天 CMD_GP_CHAT, to every lobby user
 		public const int SUB_GL_FRIEND_ADD_REQUEST = 234; //加好友申请 CMD_GL_FriendAddRequest
 		public const int SUB_GL_FRIEND_ADD_REQUEST_RESULT = 235; //CMD_GL_FriendAddRequestResult, to both users
